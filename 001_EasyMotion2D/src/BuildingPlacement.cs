@@ -1,0 +1,6 @@
+class BuildingPlacement
+{
+	public bool use_offset;
+	public int location;
+	public EBuildings m_building;
+}

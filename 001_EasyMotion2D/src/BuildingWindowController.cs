@@ -1,0 +1,249 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System;
+
+
+partial class BuildingWindowController
+{
+	UITexture m_Texture;
+	EventHandler m_BackHandler;
+	EScreenID m_ScreenID;
+	EBuildings m_Building;
+	ConditionCheck m_RemovedEvent;
+	
+	GameObject m_BuildingsPanel;
+	UpdateWndHandler m_UpWnd;
+	GameObject m_Object;
+	
+	int m_LocationFrom = -1;
+	
+	/// <summary>
+	/// Hides the buildings panel and offsets it toward this building, takes over the character's
+	/// back handling and opens the upgrade window.
+	/// </summary>
+	internal BuildingWindowController (EScreenID ScreenID, System.EventHandler eh, int location_from, ConditionCheck removed_event)
+	{
+		m_RemovedEvent = removed_event;
+		
+		m_LocationFrom = location_from;
+		
+		switch (ScreenID) 
+		{
+		case EScreenID.golden_mine:
+		case EScreenID.shrooms_treasury:
+		case EScreenID.tower:
+		case EScreenID.gold_treasury:
+			// For these storage-type screens the transition is hidden when the window opens.
+			World.SetTransitionVisible (false);
+			break;
+		}
+		
+		m_Building = World.BuildingFromScreen (ScreenID);
+		
+		m_BuildingsPanel = GameObject.Find (PanelNames.bnz ());
+		if (m_BuildingsPanel != null) {
+			m_BuildingsPanel.BroadcastMessage ("ForceHide", SendMessageOptions.DontRequireReceiver);
+			
+			BuildingPlacement o = new BuildingPlacement ();
+			o.m_building = m_Building;
+			o.use_offset = true;
+			
+			
+			// This call has no DontRequireReceiver option, so Unity logs an error if no object in
+			// the panel handles SetOffset.
+			m_BuildingsPanel.BroadcastMessage ("SetOffset", o);
+			m_BuildingsPanel.BroadcastMessage ("DisableCollider", true, SendMessageOptions.DontRequireReceiver);
+		}
+		
+		
+		m_BackHandler = eh;
+		
+		
+		if (World.GetCharacter () != null) {
+			World.GetCharacter ().esg (ViewVisibilityMode.back);
+			// Delete and OnBack remove this OnBack handler; without that the handler would stay
+			// attached after the window closes.
+			World.GetCharacter ().ero (new System.EventHandler (OnBack));
+		}
+		
+		// Only one before-save handler is held at a time; Delete clears it back to null.
+		CharacterSaveAction.beforeSaveHandler = new System.EventHandler (OnBeforeSave);
+		
+		
+		
+		m_ScreenID = ScreenID;
+		
+		
+		m_UpWnd = World.LoadGuiObject ("GUIUpWnd", PanelNames.blf (), true).GetComponent<UpdateWndHandler> ();
+		
+		m_UpWnd.headerLocaleId = GetHeaderLocaleId ();
+		m_UpWnd.desc1Text = string.Empty;
+		m_UpWnd.desc2Text = string.Empty;
+		m_UpWnd.upgradeActions = this;
+		
+		// The first view refresh happens only after the upgrade window fields are filled in.
+		OnUpdateView (this, null);	
+	}	
+
+	internal int GetHelpID ()
+	{
+		return (int)World.ScreenFromBuilding (m_Building);
+	}
+	
+	/// <summary>
+	/// This is the reverse of the constructor: it detaches the handlers, turns the panel colliders
+	/// back on and destroys the texture and the upgrade window.
+	/// </summary>
+	internal void Delete (bool use_hud_avatar)
+	{
+		CharacterSaveAction.beforeSaveHandler = null;
+		World.GetCharacter ().erp (new System.EventHandler (OnBack));
+		
+		World.GetCharacter ().esk (false);
+		
+		
+		if (use_hud_avatar)
+			World.GetCharacter ().esg (ViewVisibilityMode.avatar);
+		
+		if (m_BuildingsPanel != null) {
+			m_BuildingsPanel.BroadcastMessage ("DisableCollider", false, SendMessageOptions.DontRequireReceiver);
+			// m_LocationFrom is -1 when it was not given.
+			m_BuildingsPanel.SendMessage ("ResetCurrscreen", (int)m_LocationFrom, SendMessageOptions.DontRequireReceiver);
+			m_BuildingsPanel.SendMessage ("ReinitArrows", SendMessageOptions.DontRequireReceiver);
+		}
+		
+		m_BuildingsPanel = null;
+		
+		if (m_Texture != null) {
+			GameObject.Destroy (m_Texture.gameObject);
+		}
+		m_Texture = null;
+		
+		
+		if (m_UpWnd != null) {
+			GameObject.Destroy (m_UpWnd.gameObject);
+		}
+		m_UpWnd = null;
+		
+	}
+	
+	internal void CloseDlg ()
+	{
+		if (m_BuildingsPanel != null) {
+			// The placement object built here is never sent; only ForceHide and
+			// DisableCollider(false) reach the panel.
+			BuildingPlacement o = new BuildingPlacement ();
+			o.location = -1;
+			o.m_building = m_Building;
+			o.use_offset = false;
+			
+			m_BuildingsPanel.BroadcastMessage ("ForceHide");
+			m_BuildingsPanel.BroadcastMessage ("DisableCollider", false);
+		}
+		
+		OnBack (null, null);
+	}
+	
+	void OnBack (object sender, System.EventArgs e)
+	{
+		if (World.GetCharacter () != null) {
+			World.GetCharacter ().esg (ViewVisibilityMode.avatar);
+			World.GetCharacter ().erp (new System.EventHandler (OnBack));
+			if (m_BackHandler != null)
+				m_BackHandler (null, null);
+		}
+	}
+	
+	
+	
+	/// <summary>
+	/// A level of -1 means the character's current level is used. At the maximum level, rez is
+	/// flagged and the method returns false.
+	/// </summary>
+	internal static bool CheckUpgradeRequirements (out PriceHolder rez, int level, EBuildings m_Building)
+	{
+		if (level == -1)
+			level = World.Instance.Character.cio (m_Building);
+		if (level == BuildingConfig.awy (m_Building)) {
+			rez = new PriceHolder ();
+			rez.IsFlagged = true;
+			return false;
+		}
+		
+		// The last three table columns are read as cost columns: kk-3 is the first cost and kk-2
+		// the second; an empty cell or "-" counts as 0.
+		Dictionary<int, string> text = TableManager.GetTableValues (m_Building, level);
+		
+		int kk = text.Keys.Count;
+		int k = 0;
+		if (text [kk - 3] != string.Empty && text [kk - 3] != "-") {
+			k = int.Parse (text [kk - 3]);
+		}
+		int m = 0;
+		if (text [kk - 2] != string.Empty && text [kk - 2] != "-") {
+			m = int.Parse (text [kk - 2]);
+		}
+
+		// The costs are also kept in static fields, so the last call overwrites them.
+		s_FirstCost = k;
+		s_SecondCost = m;
+			
+		bool possible_check = false;
+		// When short of either resource, rez holds the shortfall for both, for example needing 100
+		// and having 70 gives 30. A resource that is covered gives zero or a negative value.
+		if (World.Instance.Character.ckt () < k ||
+		    World.Instance.Character.clh () < m) {
+			rez = new PriceHolder ();
+			rez.Costs [0] = k - World.Instance.Character.ckt ();
+			rez.Costs [1] = m - World.Instance.Character.clh ();
+		} else {
+			rez = null;
+			possible_check = true;
+		}
+		
+		return possible_check;
+	}
+	
+	static int s_FirstCost;
+	static int s_SecondCost;
+	
+	internal static void ShowUpgradeError (int lvl, EBuildings m_Building)
+	{
+		WrapWndParams p = DialogManager.GetWndParams (55, null);
+		
+		p.Extras = ScreenBase.GetUpgradeErrorParamsTable (Ecurrency.gold, m_Building, null);
+
+		string txt = Locale.GetText (788);
+		// The building name is wrapped in an NGUI colour tag.
+		txt = txt.Replace ("&building", "[feb7b5]" + World.GetBuildingName (m_Building) + "[-]");
+		txt = txt.Replace ("&m_lvl", lvl.ToString());
+		
+		WrapAssignDelegate w = new WrapAssignDelegate (OnUpgradeAnimationLoaded, txt);
+		ResourceHandler.Load ("guiupgradeanimation", w);
+	}
+	
+	internal bool IsShowBackGroundTxt ()
+	{
+		return m_ScreenID == EScreenID.golden_mine ||
+		m_ScreenID == EScreenID.treasury ||
+		m_ScreenID == EScreenID.tower ||
+		m_ScreenID == EScreenID.shrooms_treasury ||
+		m_ScreenID == EScreenID.gold_treasury;
+	}
+
+	bool OnBackClick (object sender, EButton bt)
+	{
+		return true;
+	}
+	
+	
+	internal static void ShowBuildingDialog(EBuildings bld, ButtonResultHandler dlg)
+	{
+		WrapWndParams p = DialogManager.GetWndParams(54, dlg);
+		
+		p.Extras = new Dictionary<string, object> ();
+		p.Extras.Add("building", World.GetBuildingName (bld));
+		
+		DialogManager.ShowDialogWindowNGUI(p);
+	}
+}

@@ -1,0 +1,4 @@
+internal class ButtonMessageHandler : UIButtonMessage
+{
+    public ButtonMessageHandler() { }
+}

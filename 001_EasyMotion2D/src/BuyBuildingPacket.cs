@@ -1,0 +1,17 @@
+using UnityEngine;
+
+internal class BuyBuildingPacket : Packet
+{
+	internal BuyBuildingPacket(string _name) {
+		// The building name is sent as the form field "building".
+		m_form.ail("building", _name);
+	}
+
+	internal override string GetAddUrl() {
+		return "mansion/buy/";
+	}
+
+	internal override string GetModelName() {
+		return "userbuilding";
+	}
+}

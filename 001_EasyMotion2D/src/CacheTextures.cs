@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Serializable so Unity stores the name list with the object that holds it.
+/// </summary>
+[Serializable]
+class CacheTextures {
+    [SerializeField]
+    internal string[] m_TextureNames;
+}

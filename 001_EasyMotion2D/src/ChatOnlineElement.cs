@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// One row in the location user list, filled by ChatOnlineHandler.
+/// </summary>
+public class ChatOnlineElement : MonoBehaviour {
+
+	public ChatOnlineHandler chatOnlineHandler;
+		
+    public UILabel labelName;
+    public UISprite genderSprite;
+}

@@ -1,0 +1,4 @@
+internal class DefaultItemAction : ItemActionBase {
+    public DefaultItemAction() {
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+
+internal class DictionaryUpdateAction : Action {
+	/// <summary>
+	/// The update is skipped when the character has no cgg, but the callback still runs.
+	/// </summary>
+	internal DictionaryUpdateAction(Dictionary<string, object> tbl, EventHandler ev) {
+		if(World.GetCharacter().cgg != null) {
+			World.GetCharacter().cgg.Update(tbl);
+		}
+
+		if(ev != null) {
+			ev(tbl, null);
+		}
+	}
+}

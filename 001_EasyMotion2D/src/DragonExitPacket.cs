@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+
+internal partial class DragonExitPacket : Packet
+{
+	private string crcPrefix;
+
+	internal DragonExitPacket(Dictionary<int, PacketDataBase> tmpl) : base()
+	{
+		this.crcPrefix = string.Empty;
+		// With no hits, neither hits nor ats is sent.
+		if (tmpl.Count > 0)
+		{
+			string hits = HitsPacket.BuildPayload(tmpl);
+			this.m_form.ail("hits", hits);
+			this.ats(hits);
+		}
+	}
+
+	protected override void AddCRC(string cw)
+	{
+		// The crc is the MD5 of crcPrefix + cw; crcPrefix is empty unless ats sets it.
+		string crc = World.ComputeMd5Text(this.crcPrefix + cw);
+		this.m_form.ail("crc", crc);
+	}
+
+	internal override string GetAddUrl()
+	{
+		return "dragon/exit/";
+	}
+}

@@ -1,0 +1,47 @@
+using System.Collections.Concurrent;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.Animations;
+using UnityEngine.Audio;
+using UnityEngine.Bindings;
+using UnityEngine.Experimental.Director;
+using UnityEngine.Experimental.Rendering;
+using UnityEngine.Events;
+using UnityEngine.Playables;
+using UnityEngine.Profiling;
+using UnityEngine.Scripting;
+using UnityEngine.SceneManagement;
+using UnityEngine.U2D;
+using UnityEngine.UI;
+/// <summary>
+/// Values 0 to 15 are implicit. 16 to 18 have no member, and starhit is fixed at 19.
+/// </summary>
+public enum EBoneType
+{
+    unknow,
+    Head,
+    Body,
+    Arm1,
+    Arm2,
+    Forearm1,
+    Forearm2,
+    Leg1,
+    Leg2,
+    Thigh1,
+    Thigh2,
+    Head_angry,
+    Head_dead,
+    Head_hurt,
+    Head_glad,
+    Head_sad,
+    starhit = 19,
+    /// <summary>
+    /// Implicit values continue from starhit: shadow 20, Helmet 21, Armor 22, Shield 23, Weapon 24.
+    /// </summary>
+    shadow,
+    Helmet,
+    Armor,
+    Shield,
+    Weapon
+}

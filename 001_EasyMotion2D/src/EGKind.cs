@@ -1,0 +1,32 @@
+using System.Collections.Concurrent;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+using UnityEngine.AI;
+using UnityEngine.Animations;
+using UnityEngine.Audio;
+using UnityEngine.Bindings;
+using UnityEngine.Experimental.Director;
+using UnityEngine.Experimental.Rendering;
+using UnityEngine.Events;
+using UnityEngine.Playables;
+using UnityEngine.Profiling;
+using UnityEngine.Scripting;
+using UnityEngine.SceneManagement;
+using UnityEngine.U2D;
+using UnityEngine.UI;
+/// <summary>
+/// Guild log entry kinds with fixed values. Keep the numbers unchanged when reordering members.
+/// </summary>
+public enum EGKind
+{
+    INVALID = 0,
+    GUILD_LOG_UPGRADE_BUILDING = 1,
+    GUILD_LOG_PUT_MONEY = 2,
+    GUILD_LOG_NEW_MEMBER = 3,
+    GUILD_LOG_KICK_MEMBER = 4,
+    GUILD_LOG_USER_LEFT_GUILD = 5,
+    GUILD_LOG_NEW_ALTERNATE = 6,
+    GUILD_LOG_LEADER_DROP_ALTERNATE = 7,
+    GUILD_LOG_LEADER_HAS_CHANGED = 8,
+    GUILD_LOG_LEADER_CHANGE_GUILD_INFO = 9
+}

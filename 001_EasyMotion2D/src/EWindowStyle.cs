@@ -1,0 +1,9 @@
+/// <summary>
+/// DecorFrame is 0, the default style.
+/// </summary>
+public enum EWindowStyle
+{
+    DecorFrame,
+    SingleFrame,
+    TutorialFrame,
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// normal (0) is the default.
+/// </summary>
+public enum Emode
+{
+    normal = 0,
+    extention = 1,
+}

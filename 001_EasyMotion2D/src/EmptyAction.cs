@@ -1,0 +1,9 @@
+internal class EmptyAction : Action
+{
+	/// <summary>
+	/// Does nothing when built.
+	/// </summary>
+	internal EmptyAction()
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using System;
+
+/// <summary>
+/// Передать расширенные данные игроку.
+/// </summary>
+class EmptyEventArgs2 : EventArgs
+{
+}

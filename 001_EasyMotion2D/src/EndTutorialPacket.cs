@@ -1,0 +1,30 @@
+using System;
+
+/// <summary>
+/// Ends the tutorial on the client side before the request is built.
+/// </summary>
+class EndTutorialPacket : Packet
+{
+    internal EndTutorialPacket()
+    {
+        World.RemoveLock("tutorial");
+        World.IsFirstLaunch = false;
+        World.Instance.Character.SetTutorAvailable(false);
+        // A step of 0 is raised to 1, so the server never gets step 0 here.
+        if (World.ActiveAction.GetTutorialStep() == 0)
+            World.ActiveAction.SetTutorialStep(1);
+        string str;
+        str = World.ActiveAction.GetTutorialStep().ToString();
+        m_form.AddField("step", str);
+    }
+
+    override internal String GetAddUrl()
+    {
+        return "player/end_tutorial/";
+    }
+
+    override internal string GetModelName()
+    {
+        return "current_user";
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Carries only an error text; Dispose does nothing.
+/// </summary>
+class ErrorMessagePacket : Packet, IDisposable
+{
+    internal ErrorMessagePacket(String msg)
+    {
+        m_form.AddField("errorMSG", msg);
+    }
+
+    public void Dispose()
+    {
+
+    }
+}

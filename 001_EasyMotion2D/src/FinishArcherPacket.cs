@@ -1,0 +1,30 @@
+using UnityEngine;
+
+internal partial class FinishArcherPacket : Packet {
+    /// <summary>
+    /// The score is sent as a form field and also passed to StoreScore as its decimal text.
+    /// </summary>
+    internal FinishArcherPacket(int score) {
+        m_crcPrefix = string.Empty;
+        m_form.ail("score", score);
+        StoreScore(score.ToString());
+    }
+
+    /// <summary>
+    /// Same crc scheme as the tournament score: MD5 of an empty prefix plus the given text.
+    /// </summary>
+    protected override void AddCRC(string cw) {
+        string crc = World.ComputeMd5Text(m_crcPrefix + cw);
+        m_form.ail("crc", crc);
+    }
+
+    internal override string GetAddUrl() {
+        return "fair/finish_archer/";
+    }
+
+    internal override string GetModelName() {
+        return "archer_result";
+    }
+
+    private string m_crcPrefix;
+}

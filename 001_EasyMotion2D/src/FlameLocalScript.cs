@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no behaviour; only works as a marker component.
+/// </summary>
+internal class FlameLocalScript : MonoBehaviour
+{
+	public FlameLocalScript() : base()
+	{
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour.
+/// </summary>
+class GUIDartsHandler : MonoBehaviour 
+{
+
+
+}

@@ -1,0 +1,33 @@
+using UnityEngine;
+
+internal class GuildFlagEditorScreen : ScreenBase
+{
+    internal override EScreenID ScreenID
+    {
+        get
+        {
+            return EScreenID.guild_falg_editor;
+        }
+    }
+
+    internal override int GetStartStepTutorial(int step)
+    {
+        return -1;
+    }
+
+    internal override bool IsSendBlank()
+    {
+        return false;
+    }
+
+    internal override bool CanSetScreen()
+    {
+        return false;
+    }
+
+    internal override void Init(object state)
+    {
+        World.UpdateWindowState(ViewVisibilityMode.back);
+        this.m_ScreenGameObject = World.LoadGuiObject("GUIGuildFlagEditor", PanelNames.bmo(), false);
+    }
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// bag is 0, the default filter.
+/// </summary>
+public enum HeroBagFiltr
+{
+    bag,
+    magic,
+}

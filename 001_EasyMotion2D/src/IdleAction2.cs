@@ -1,0 +1,9 @@
+internal class IdleAction2 : Action
+{
+	/// <summary>
+	/// Does nothing when built.
+	/// </summary>
+	internal IdleAction2()
+	{
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Holds an inventory handler together with the slot handler it is paired with.
+/// </summary>
+internal class InventorySlotPair
+{
+	public InventoryHandler Inventory;
+
+	public SlotHandler Slots;
+}

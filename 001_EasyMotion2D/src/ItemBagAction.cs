@@ -1,0 +1,24 @@
+internal class ItemBagAction : ItemActionBase {
+    internal ItemBagAction() { }
+
+    /// <summary>
+    /// A null item fails. Otherwise the item is placed in the first bag slot found, if any, and is
+    /// marked as bag-held either way.
+    /// </summary>
+    internal override PurchaseResult ActionDo(ItemHandler itm) {
+        if(itm != null && itm.item != null) {
+            int i = (World.GetCharacter().cis(ItemHolders.bag));
+            int i_2_ = (World.GetCharacter().icl().ayg(i, itm.item));
+            // -1 means no bag slot was found, so the item is not placed in a container.
+            if(i_2_ != -1) {
+                World.GetCharacter().cio(itm.item, ItemContainer.bag, i_2_);
+            }
+
+            itm.CurrHolder = ItemHolders.bag;
+            BaseScreenInventoryHandler.cbb(itm);
+            // Returns next rather than success, so the caller continues to a further step.
+            return (PurchaseResult.next);
+        }
+        return (PurchaseResult.fail);
+    }
+}

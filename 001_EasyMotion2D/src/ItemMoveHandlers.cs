@@ -1,0 +1,5 @@
+class ItemMoveHandlers
+{
+    public ItemHandler m_takeOff;
+    public ItemHandler m_takeOn;
+}

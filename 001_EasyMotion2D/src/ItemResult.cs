@@ -1,0 +1,10 @@
+internal class ItemResult
+{
+    public bool result;
+    public Item item;
+
+    public ItemResult()
+    {
+        this.result = true;
+    }
+}

@@ -1,0 +1,5 @@
+class ItemScreenContext
+{
+	internal ItemHandler Handler;
+	internal TransferKind Owner;
+}

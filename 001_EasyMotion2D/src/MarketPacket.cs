@@ -1,0 +1,11 @@
+internal class MarketPacket : Packet
+{
+    public MarketPacket()
+    {
+    }
+
+    internal override string GetAddUrl()
+    {
+        return "market/";
+    }
+}

@@ -1,0 +1,5 @@
+internal class NoOpItemAction : ItemActionBase
+{
+	public NoOpItemAction() {
+	}
+}

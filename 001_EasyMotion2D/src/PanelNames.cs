@@ -1,0 +1,6 @@
+internal partial class PanelNames
+{
+	internal const string ShortPanel = "short_panel";
+	internal const string AuthSelect = "auth_select";
+	public PanelNames() {}
+}

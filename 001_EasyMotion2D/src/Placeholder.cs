@@ -1,0 +1,5 @@
+internal class Placeholder
+{
+	public Placeholder() {
+	}
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Has no members.
+/// </summary>
+internal class ReservedMarker
+{
+	public ReservedMarker()
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+class SocialSession : SocialBase 
+{
+	public SocialSession ()
+	{
+		
+	}
+}

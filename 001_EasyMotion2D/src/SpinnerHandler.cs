@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using System.Timers;
+using UnityEngine;
+
+/// <summary>
+/// Shows the spinner while at least one named lock is held. Each lock records the time it was
+/// taken.
+/// </summary>
+internal class SpinnerHandler : MonoBehaviour {
+	
+	// Threshold of spinner wait time. Just in case
+	private const float spinner_waittime = 5.0f;
+
+	private Dictionary<string, float> mapTimelocker;
+
+	public SpinnerHandler(){
+		mapTimelocker = new Dictionary<string, float>();
+	}
+
+	void Awake ()
+	{
+		TransformTools.SetActiveRecursively(gameObject, false);
+	}
+
+	internal bool IsVisible() {
+		return mapTimelocker.Count > 0;
+	}
+	
+	internal bool IsLocked (string name) {
+		return mapTimelocker.ContainsKey(name);
+	}
+	
+	/// <summary>
+	/// Adding a lock that already exists returns early without refreshing its visibility. Removing
+	/// a lock that does not exist is harmless.
+	/// </summary>
+	internal void SetLock (string name_lock, bool visible) {
+		
+		if (visible)
+		{
+			if (mapTimelocker.ContainsKey(name_lock)) { 
+				return; 
+			}else { 
+				mapTimelocker.Add(name_lock, Time.time); 
+			}
+		}else
+		{
+			mapTimelocker.Remove(name_lock);
+		}
+
+		// Visibility is recomputed after every change, so the spinner hides when the last lock is
+		// released.
+		TransformTools.SetActiveRecursively(gameObject, mapTimelocker.Count > 0);
+	}
+}

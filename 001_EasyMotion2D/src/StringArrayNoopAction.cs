@@ -1,0 +1,9 @@
+internal class StringArrayNoopAction : Action
+{
+	/// <summary>
+	/// Ignores the array; building it has no effect.
+	/// </summary>
+	internal StringArrayNoopAction(global::System.String[] arr)
+	{
+	}
+}

@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+internal partial class SubmitScorePacket : Packet
+{
+	/// <summary>
+	/// The score parts are joined with no separator, e.g. ["12","34"] -&gt; "1234".
+	/// </summary>
+	internal SubmitScorePacket(int id, List<string> score) {
+		string joined = string.Empty;
+		m_crcPrefix = string.Empty;
+		m_form.ail("id", id);
+		score.ForEach(delegate(string s) {
+			joined += s;
+		});
+		if(World.UseDebugLog) {
+			Debug.LogWarning("##### " + joined);
+		}
+
+		m_form.ail("score", joined);
+		StoreScore(joined);
+	}
+
+	/// <summary>
+	/// The crc is the MD5 of m_crcPrefix followed by the given text. The prefix is empty here, so
+	/// only the text is hashed.
+	/// </summary>
+	protected override void AddCRC(string cw) {
+		string crc = World.ComputeMd5Text(m_crcPrefix + cw);
+		m_form.ail("crc", crc);
+	}
+
+	internal override string GetAddUrl() {
+		return "v1/tournament/submit_score/";
+	}
+
+	internal override string GetModelName() {
+		return "score_submitted";
+	}
+
+	private string m_crcPrefix;
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+
+internal partial class TableApplyAction : Action
+{
+	/// <summary>
+	/// Applies the table through asa before the handler runs, so the handler sees applied data.
+	/// </summary>
+	internal TableApplyAction(Dictionary<string, object> tbl, EventHandler e)
+	{
+		this.asa(tbl);
+		if (e != null)
+		{
+			e(null, null);
+		}
+	}
+}

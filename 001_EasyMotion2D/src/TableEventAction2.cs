@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+internal class TableEventAction2 : Action
+{
+	/// <summary>
+	/// Passes the table on to the handler as the sender; a null handler is ignored.
+	/// </summary>
+	internal TableEventAction2(Dictionary<string, object> ht_table, EventHandler e)
+	{
+		if (e != null)
+		{
+			e(ht_table, null);
+		}
+	}
+}

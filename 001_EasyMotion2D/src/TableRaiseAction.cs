@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+internal class TableRaiseAction : Action
+{
+	/// <summary>
+	/// Passes the table on to the handler as the sender; a null handler is ignored.
+	/// </summary>
+	internal TableRaiseAction(Dictionary<string, object> tbl, EventHandler ev)
+	{
+		if (ev != null)
+		{
+			ev(tbl, null);
+		}
+	}
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+internal partial class TreasuryScreen : ScreenBase
+{
+
+	private TreHandler treasuryHandler;
+
+	internal override int GetStartStepTutorial(int step)
+	{
+		return -1;
+	}
+
+	internal override EScreenID ScreenID => EScreenID.treasury;
+
+	internal override void Init(object state)
+	{
+		// Unlike the other screens, this one uses a fixed panel name string.
+		m_ScreenGameObject = World.LoadGuiObject("GUIInterface/GUITreasury", "Treasury", false);
+		// The null checks let Init finish without a handler or character.
+		if (m_ScreenGameObject != null)
+		{
+			treasuryHandler = m_ScreenGameObject.GetComponent<TreHandler>();
+		}
+		if (World.GetCharacter() != null)
+		{
+			World.GetCharacter().esg(ViewVisibilityMode.back);
+		}
+		// OnDestroy must remove this subscription. Otherwise the handler keeps firing after the
+		// screen is gone.
+		CharacterSaveAction.afterSaveHandler += ait;
+		// After a dialog, the game returns to the mansion screen.
+		World.ScreenBeforeDialog = EScreenID.mansion;
+	}
+
+	protected override void OnDestroy()
+	{
+		CharacterSaveAction.afterSaveHandler -= ait;
+		UnityEngine.Object.Destroy(m_ScreenGameObject);
+	}
+}
