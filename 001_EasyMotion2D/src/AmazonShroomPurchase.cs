@@ -6,8 +6,8 @@ internal class AmazonShroomPurchase : Packet
     /// </summary>
     internal AmazonShroomPurchase(string amazonUserId, string token)
     {
-        this.m_form.ail("userId", amazonUserId);
-        this.m_form.ail("purchaseToken", token);
+        this.m_form.AddField("userId", amazonUserId);
+        this.m_form.AddField("purchaseToken", token);
     }
 
     internal override string GetAddUrl()

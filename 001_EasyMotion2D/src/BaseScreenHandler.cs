@@ -28,7 +28,7 @@ public class BaseScreenHandler : MonoBehaviour
     {
         instance = this;
         World.GetCharacter().LevelChanged += OnLevelChanged;
-        CharacterInfo.cim(OnAmuletEvent);
+        CharacterInfo.AddDragonChanged(OnAmuletEvent);
         ShowPopupDragon();
         isActiveStart = true;
     }//void Start
@@ -80,9 +80,9 @@ public class BaseScreenHandler : MonoBehaviour
         {
             //Подключаем аудио для дракона
             EScreenID scid = World.GetCurrentScreen();
-            World.Instance.activeDragon.erd(scid, transform);
+            World.Instance.activeDragon.AttachScreenTo(scid, transform);
             //проверка на праздник
-            if (World.Instance.activeHoliday != null) World.Instance.activeHoliday.erd(World.Instance.activeHoliday.erd(World.GetCurrentScreen()), false);
+            if (World.Instance.activeHoliday != null) World.Instance.activeHoliday.SetScreenActive(World.Instance.activeHoliday.GetScreen(World.GetCurrentScreen()), false);
         } RefreshMusicStatic();
     }
     internal void RefreshMusic()
@@ -91,8 +91,8 @@ public class BaseScreenHandler : MonoBehaviour
         currentMusicTrack = GetScreenTrack(World.GetCurrentScreen());
         if (World.Instance.activeHoliday != null && transform != null)
         {
-            World.Instance.activeHoliday.erd(World.GetCurrentScreen(), transform);
-            currentMusicTrack = World.Instance.activeHoliday.erd(World.GetCurrentScreen(), currentMusicTrack);
+            World.Instance.activeHoliday.AttachScreenTo(World.GetCurrentScreen(), transform);
+            currentMusicTrack = World.Instance.activeHoliday.GetScreenSound(World.GetCurrentScreen(), currentMusicTrack);
         }
         InitMusic(currentMusicTrack);
     }
@@ -101,7 +101,7 @@ public class BaseScreenHandler : MonoBehaviour
         // Clears the static reference even if a newer screen has already replaced it.
         instance = null;
         if (World.GetCharacter() != null) World.GetCharacter().LevelChanged -= OnLevelChanged;
-        CharacterInfo.cin(OnAmuletEvent);
+        CharacterInfo.RemoveDragonChanged(OnAmuletEvent);
     }
     private void OnLevelChanged(object sender, EventArgs e)
     {
@@ -117,13 +117,13 @@ public class BaseScreenHandler : MonoBehaviour
     {
         currentMusicTrack = GetScreenTrack(World.GetCurrentScreen());
         //проверка на праздник
-        if (World.Instance.activeHoliday != null && !DragonIntroHandler.isActive) currentMusicTrack = World.Instance.activeHoliday.erd(World.GetCurrentScreen(), currentMusicTrack);
+        if (World.Instance.activeHoliday != null && !DragonIntroHandler.isActive) currentMusicTrack = World.Instance.activeHoliday.GetScreenSound(World.GetCurrentScreen(), currentMusicTrack);
         InitMusic(currentMusicTrack);
     }
     internal static void InitMusic(EScreenID scID)
     {
         string music = GetScreenTrack(scID);
-        if (World.Instance.activeHoliday != null) music = World.Instance.activeHoliday.erd(scID, music);
+        if (World.Instance.activeHoliday != null) music = World.Instance.activeHoliday.GetScreenSound(scID, music);
         World.PlayMusicPositioned(music, true, true, false);
     }
 

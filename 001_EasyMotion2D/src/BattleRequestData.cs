@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using bugreporting;
 
 using UnityEngine;
 

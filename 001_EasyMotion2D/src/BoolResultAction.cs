@@ -1,5 +1,4 @@
 using UnityEngine;
-using EZGUI;
 using SimpleJSON;
 using System;
 

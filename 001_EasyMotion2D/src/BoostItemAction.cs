@@ -11,13 +11,13 @@ internal class BoostItemAction : ItemActionBase
     {
         if (itm != null && itm.item != null)
         {
-            if (itm.item.ewr == "b_015")
+            if (itm.item.key == "b_015")
             {
                 ExistenceInfo existence = new ExistenceInfo();
                 MerchantHandler.IsExistBoost_epic(existence);
                 // Refused if the character already holds this boost or an epic boost exists. In
                 // that case dialog 242 is shown and boost_type is returned.
-                if (World.GetCharacter().icl().ayi(itm.item.ewr) || existence.is_exist)
+                if (World.GetCharacter().GetItemBag().ayi(itm.item.key) || existence.is_exist)
                 {
                     DialogManager.ShowDialogWindowNGUI(242);
                     return PurchaseResult.boost_type;

@@ -10,11 +10,11 @@ internal class BoostItemCheckAction : ItemActionBase
     {
         if (itm != null && itm.item != null)
         {
-            if (itm.item.ewr == "b_015")
+            if (itm.item.key == "b_015")
             {
                 ExistenceInfo existence = new ExistenceInfo();
                 MerchantHandler.IsExistBoost_epic(existence);
-                if (World.GetCharacter().icl().ayi(itm.item.ewr) || existence.is_exist)
+                if (World.GetCharacter().GetItemBag().ayi(itm.item.key) || existence.is_exist)
                 {
                     DialogManager.ShowDialogWindowNGUI(242);
                     return PurchaseResult.boost_type;

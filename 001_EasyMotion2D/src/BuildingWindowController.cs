@@ -163,7 +163,7 @@ partial class BuildingWindowController
 	internal static bool CheckUpgradeRequirements (out PriceHolder rez, int level, EBuildings m_Building)
 	{
 		if (level == -1)
-			level = World.Instance.Character.cio (m_Building);
+			level = World.Instance.Character.GetBuildingIndex (m_Building);
 		if (level == BuildingConfig.awy (m_Building)) {
 			rez = new PriceHolder ();
 			rez.IsFlagged = true;
@@ -191,10 +191,10 @@ partial class BuildingWindowController
 		bool possible_check = false;
 		// When short of either resource, rez holds the shortfall for both, for example needing 100
 		// and having 70 gives 30. A resource that is covered gives zero or a negative value.
-		if (World.Instance.Character.ckt () < k ||
+		if (World.Instance.Character.GetMoneyOne () < k ||
 		    World.Instance.Character.clh () < m) {
 			rez = new PriceHolder ();
-			rez.Costs [0] = k - World.Instance.Character.ckt ();
+			rez.Costs [0] = k - World.Instance.Character.GetMoneyOne ();
 			rez.Costs [1] = m - World.Instance.Character.clh ();
 		} else {
 			rez = null;

@@ -11,7 +11,7 @@ class BuyAndUseItemPacket : Packet
 		// here.
 		if(confirm)
 			m_form.AddField ("confirm", confirm ? "true" : "false");
-		if(World.get_UseDebugLog())
+		if(World.UseDebugLog)
 			Debug.LogError("PacketByAndUse PacketByAndUse ==========0: " + buffer);
 		m_form.AddField ("items", buffer);
 	}
@@ -95,7 +95,7 @@ class BuyAndUseItemPacket : Packet
 		
 		buffer += "]";
 		
-		if(World.get_UseDebugLog())
+		if(World.UseDebugLog)
 			Debug.LogError("PacketByAndUse PacketByAndUse ==========111:  " + buffer);
 		
 		m_form.AddField ("items", buffer);
@@ -120,7 +120,7 @@ class BuyAndUseItemPacket : Packet
 		
 		buffer += "]";
 		
-		if(World.get_UseDebugLog())
+		if(World.UseDebugLog)
 			Debug.LogError("PacketByAndUse PacketByAndUse ==========222: " + buffer);
 		
 		m_form.AddField ("items", buffer);

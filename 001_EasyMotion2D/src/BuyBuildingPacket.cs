@@ -4,7 +4,7 @@ internal class BuyBuildingPacket : Packet
 {
 	internal BuyBuildingPacket(string _name) {
 		// The building name is sent as the form field "building".
-		m_form.ail("building", _name);
+		m_form.AddField("building", _name);
 	}
 
 	internal override string GetAddUrl() {

@@ -282,16 +282,19 @@ public class CharacterInfo
 		}
 	}
 
-	[MethodImpl(MethodImplOptions.Synchronized)]
-	internal void add_LevelChanged(EventHandler value)
+	internal event EventHandler LevelChanged
 	{
-		levelChanged += value;
-	}
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		add
+		{
+			levelChanged += value;
+		}
 
-	[MethodImpl(MethodImplOptions.Synchronized)]
-	internal void remove_LevelChanged(EventHandler value)
-	{
-		levelChanged -= value;
+		[MethodImpl(MethodImplOptions.Synchronized)]
+		remove
+		{
+			levelChanged -= value;
+		}
 	}
 
 	[MethodImpl(MethodImplOptions.Synchronized)]
@@ -1818,9 +1821,9 @@ public class CharacterInfo
 		int bodyCount = appearanceCatalog.GetBodyCount();
 		int headCount = appearanceCatalog.GetHeadCount();
 		int randomValue = UnityEngine.Random.Range(1, 4);
-		set_CurrRace((ERace)randomValue);
+		CurrRace = (ERace)randomValue;
 		randomValue = UnityEngine.Random.Range(1, 3);
-		set_CurrGender((EGender)randomValue);
+		CurrGender = (EGender)randomValue;
 		SetBody(UnityEngine.Random.Range(0, bodyCount));
 		SetHead(UnityEngine.Random.Range(0, headCount));
 		isRandomizing = false;
@@ -1839,7 +1842,7 @@ public class CharacterInfo
 		if (with_name && LoginHandler.authData.GetCurrentProvider() != AuthProvider.mgates)
 		{
 			int levelsCount = 1;
-			Packet packet = new GenerateNamePacket(get_CurrGender(), levelsCount);
+			Packet packet = new GenerateNamePacket(CurrGender, levelsCount);
 			ServerHandler.QueuePacket(packet, eh);
 		}
 		else
@@ -1974,39 +1977,45 @@ public class CharacterInfo
 		}
 	}
 
-	public void set_CurrGender(EGender value)
+	public EGender CurrGender
 	{
-		gender = value;
-		if (side == EPoliticalSide.self && appearanceChanged != null && !isRandomizing)
+		get
 		{
-			appearanceChanged(null, null);
+			return gender;
 		}
-		if (genderChanged != null && !isRandomizing)
+
+		set
 		{
-			genderChanged(gender);
+			gender = value;
+			if (side == EPoliticalSide.self && appearanceChanged != null && !isRandomizing)
+			{
+				appearanceChanged(null, null);
+			}
+			if (genderChanged != null && !isRandomizing)
+			{
+				genderChanged(gender);
+			}
 		}
 	}
 
-	public EGender get_CurrGender()
+	public ERace CurrRace
 	{
-		return gender;
-	}
-
-	public ERace get_CurrRace()
-	{
-		return race;
-	}
-
-	public void set_CurrRace(ERace value)
-	{
-		race = value;
-		if (side == EPoliticalSide.self && appearanceChanged != null && !isRandomizing)
+		get
 		{
-			appearanceChanged(null, null);
+			return race;
 		}
-		if (raceChanged != null && !isRandomizing)
+
+		set
 		{
-			raceChanged(race);
+			race = value;
+			if (side == EPoliticalSide.self && appearanceChanged != null && !isRandomizing)
+			{
+				appearanceChanged(null, null);
+			}
+			if (raceChanged != null && !isRandomizing)
+			{
+				raceChanged(race);
+			}
 		}
 	}
 
@@ -2549,12 +2558,12 @@ public class CharacterInfo
 
 	internal void SetGenderValue(EGender _gender)
 	{
-		set_CurrGender(_gender);
+		CurrGender = _gender;
 	}
 
 	internal void SetRaceValue(ERace _race)
 	{
-		set_CurrRace(_race);
+		CurrRace = _race;
 	}
 
 	private void RegisterValueHandlers()
@@ -2743,7 +2752,7 @@ public class CharacterInfo
 	{
 		if (table == null || table.Count == 0)
 		{
-			if (World.get_UseDebugLog())
+			if (World.UseDebugLog)
 			{
 				Debug.LogError("table.Count == 0");
 			}
@@ -2897,11 +2906,11 @@ public class CharacterInfo
 			// packets. Later values only update the request mode.
 			if (table.ContainsKey("request_num"))
 			{
-				bool isFirstRequest = ServerHandler.get_RequestMode() == 0;
-				ServerHandler.set_RequestMode((int)table["request_num"]);
+				bool isFirstRequest = ServerHandler.RequestMode == 0;
+				ServerHandler.RequestMode = (int)table["request_num"];
 				if (isFirstRequest)
 				{
-					RegisterPacket.DefaultVersion = ServerHandler.get_RequestMode();
+					RegisterPacket.DefaultVersion = ServerHandler.RequestMode;
 				}
 			}
 			if (table.ContainsKey("is_friendly"))
@@ -3117,7 +3126,7 @@ public class CharacterInfo
 					}
 					World.ActiveAction = new FlagSet(result);
 				}
-				else if (World.get_UseDebugLog())
+				else if (World.UseDebugLog)
 				{
 					Debug.Log("---------------------" + stepText);
 				}
@@ -3152,12 +3161,12 @@ public class CharacterInfo
 
 	internal string GetAppearanceName()
 	{
-		return appearanceCatalog.BuildHeadName(get_CurrGender(), get_CurrRace());
+		return appearanceCatalog.BuildHeadName(CurrGender, CurrRace);
 	}
 
 	internal Texture2D GetAppearanceTexture()
 	{
-		return appearanceCatalog.GetHeadTexture(get_CurrGender(), get_CurrRace());
+		return appearanceCatalog.GetHeadTexture(CurrGender, CurrRace);
 	}
 
 	/// <summary>
@@ -3179,7 +3188,7 @@ public class CharacterInfo
 	/// </summary>
 	internal string GetAtlasName()
 	{
-		if (get_CurrRace() == ERace.boss)
+		if (CurrRace == ERace.boss)
 		{
 			switch (GetBody())
 			{
@@ -3201,8 +3210,8 @@ public class CharacterInfo
 				return "atlas_boss_granny";
 			}
 		}
-		string raceName = (!(get_CurrRace().ToString() == "human")) ? get_CurrRace().ToString() : "hum";
-		string genderName = get_CurrGender().ToString();
+		string raceName = (!(CurrRace.ToString() == "human")) ? CurrRace.ToString() : "hum";
+		string genderName = CurrGender.ToString();
 		int bodyIndex = GetBody();
 		string bodyText = bodyIndex.ToString();
 		bodyText = bodyText.PadLeft(2, '0');
@@ -3322,14 +3331,14 @@ public class CharacterInfo
 	/// </summary>
 	private void OnGender(object o, bool from_vars)
 	{
-		set_CurrGender((Convert.ToString(o) != "m") ? EGender.female : EGender.male);
+		CurrGender = (Convert.ToString(o) != "m") ? EGender.female : EGender.male;
 	}
 
 	private void OnRace(object o, bool from_vars)
 	{
 		ERace eRace = (ERace)Convert.ToInt32(o);
 		// Race 0 falls back to elf.
-		set_CurrRace((eRace != 0) ? eRace : ERace.elf);
+		CurrRace = (eRace != 0) ? eRace : ERace.elf;
 	}
 
 	private void OnBody(object o, bool from_vars)
@@ -3572,7 +3581,7 @@ public class CharacterInfo
 
 	private void OnRequestNum(object o, bool from_vars)
 	{
-		ServerHandler.set_RequestMode((int)o);
+		ServerHandler.RequestMode = (int)o;
 	}
 
 	private void OnMaxLife(object o, bool from_vars)
@@ -3590,7 +3599,7 @@ public class CharacterInfo
 		{
 			return;
 		}
-		if (World.get_UseDebugLog())
+		if (World.UseDebugLog)
 		{
 			Debug.LogWarning("########## SetLocale = " + o);
 		}
@@ -3603,7 +3612,7 @@ public class CharacterInfo
 		{
 			m_Locale = SystemLanguageShort.en;
 		}
-		Locale.set_m_Locale((int)m_Locale);
+		Locale.m_Locale = (int)m_Locale;
 		PlayerPrefs.SetInt("Locale", (int)m_Locale);
 		PlayerPrefs.Save();
 		Locale.InitLocale();

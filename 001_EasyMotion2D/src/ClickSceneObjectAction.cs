@@ -142,7 +142,7 @@ internal partial class ClickSceneObjectAction : TBaseAction
     /// </summary>
     internal override void ResetLocks()
     {
-        World.GetBlankTexture().BroadcastMessage("TutorialReset_Z", SendMessageOptions.DontRequireReceiver);
+        World.GetUiRoot().BroadcastMessage("TutorialReset_Z", SendMessageOptions.DontRequireReceiver);
         if (World.GetCharacter() != null)
         {
             StringListInfo info = new StringListInfo();
@@ -150,7 +150,7 @@ internal partial class ClickSceneObjectAction : TBaseAction
             World.GetCharacter().SendMessage("SetEnable", info);
         }
         this.bfg(false);
-        World.GetBlankTexture().BroadcastMessage("ReSetZorderMerchArena");
+        World.GetUiRoot().BroadcastMessage("ReSetZorderMerchArena");
         base.m_Stop = true;
         this.openBuilding = false;
         UnityEngine.Object.Destroy(this.arrow);

@@ -33,8 +33,8 @@ partial class CloudsTemplate : MonoBehaviour
         if (sender != null)
         {
             Plate se = (Plate)sender;
-            size.x = se.texr.width;
-            size.y = se.texr.height;
+            size.x = se.Texture.width;
+            size.y = se.Texture.height;
         }
     }
 }

@@ -38,6 +38,8 @@ public enum EColor
     vitality_mixture,
     karma,
     level,
+    shrums,
+    veliriums,
 };
 
 

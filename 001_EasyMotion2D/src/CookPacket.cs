@@ -5,7 +5,7 @@ internal class CookPacket : Packet
 	/// </summary>
 	internal CookPacket(string ids) : base()
 	{
-		this.m_form.ail("ids", ids);
+		this.m_form.AddField("ids", ids);
 	}
 
 	/// <summary>

@@ -102,7 +102,7 @@ public class DialogDragonReward : MonoBehaviour
         m_ItemImg.useMaxHeight = true;
         m_ItemImg.maxHeight = 40f;
         m_ItemImg.m_UseAutoPixelPerfect = true;
-        m_ItemImg.set_TextureName(m_Bottle);
+        m_ItemImg.TextureName = m_Bottle;
         if (m_Bottle == string.Empty)
             TransformTools.SetActiveRecursively(m_Border.gameObject, false);
     }

@@ -281,7 +281,7 @@ internal static class DialogManager
 			bool flag = false;
 			// The character flag is read only when a character exists and ckr() returns a
 			// non-empty string. Otherwise it stays false.
-			if (World.GetCharacter() != null && World.GetCharacter().ckr() != string.Empty)
+			if (World.GetCharacter() != null && World.GetCharacter().GetLocale() != string.Empty)
 			{
 				flag = World.GetCharacter().cil();
 			}
@@ -557,7 +557,7 @@ internal static class DialogManager
 			// The Tower button is offered only when the tower's value from cio differs from
 			// BuildingConfig.awy and cil() is false. Otherwise only Back is shown. This case calls
 			// World.GetCharacter() without a null check.
-			if (World.GetCharacter().cio(EBuildings.tower) != BuildingConfig.awy(EBuildings.tower) && !World.GetCharacter().cil())
+			if (World.GetCharacter().GetBuildingIndex(EBuildings.tower) != BuildingConfig.awy(EBuildings.tower) && !World.GetCharacter().cil())
 			{
 				wrapWndParams.Buttons = new ArrayList
 				{

@@ -44,7 +44,7 @@ public class DialogZombiHandler : MonoBehaviour
 		m_BattleLog = log;
 		m_ItemName = _rare.key;
 		m_ItemDescTxt = Locale.GetText(1967).Replace("&item", _rare.BuildTitle());
-		m_WinNameTxt = log.Opponent_info.ckr();
+		m_WinNameTxt = log.Opponent_info.GetLocale();
 
 		m_ItemImg.maxHeight = m_ItemImgBG.transform.localScale.y - 10;
 		m_ItemImg.useMaxHeight = true;

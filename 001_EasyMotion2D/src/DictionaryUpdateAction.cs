@@ -6,8 +6,8 @@ internal class DictionaryUpdateAction : Action {
 	/// The update is skipped when the character has no cgg, but the callback still runs.
 	/// </summary>
 	internal DictionaryUpdateAction(Dictionary<string, object> tbl, EventHandler ev) {
-		if(World.GetCharacter().cgg != null) {
-			World.GetCharacter().cgg.Update(tbl);
+		if(World.GetCharacter().guildData != null) {
+			World.GetCharacter().guildData.Update(tbl);
 		}
 
 		if(ev != null) {

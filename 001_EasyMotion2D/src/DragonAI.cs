@@ -112,7 +112,7 @@ class DragonAI
         // Phase 4 and death share a larger target of twice stage_3_hits; every other phase gets a
         // fixed 9.
         if (m_CurrPhase == EDragonPhase.phase_4 || m_DragonFly.m_AI.m_CurrPhase == EDragonPhase.death)
-            return 2 * World.GetCharacter().cgg.stage_3_hits;
+            return 2 * World.GetCharacter().guildData.stage_3_hits;
         return 9;
     }
     internal int SkinIndex
@@ -234,16 +234,16 @@ class DragonAI
             case EDragonPhase.phase_1:
                 // Phases 1 to 3 need strictly more shots than their threshold; phase 4 already
                 // counts at equal.
-                return shotCount > World.GetCharacter().cgg.stage_1_hits;
+                return shotCount > World.GetCharacter().guildData.stage_1_hits;
 
             case EDragonPhase.phase_2:
-                return shotCount > World.GetCharacter().cgg.stage_2_hits;
+                return shotCount > World.GetCharacter().guildData.stage_2_hits;
 
             case EDragonPhase.phase_3:
-                return shotCount > World.GetCharacter().cgg.stage_3_hits;
+                return shotCount > World.GetCharacter().guildData.stage_3_hits;
 
             case EDragonPhase.phase_4:
-                return shotCount >= World.GetCharacter().cgg.stage_3_hits;
+                return shotCount >= World.GetCharacter().guildData.stage_3_hits;
         }
 
         return true;
@@ -256,16 +256,16 @@ class DragonAI
         switch (m_CurrPhase)
         {
             case EDragonPhase.phase_1:
-                return shotCount - World.GetCharacter().cgg.stage_1_hits;
+                return shotCount - World.GetCharacter().guildData.stage_1_hits;
 
             case EDragonPhase.phase_2:
-                return shotCount - World.GetCharacter().cgg.stage_2_hits;
+                return shotCount - World.GetCharacter().guildData.stage_2_hits;
 
             case EDragonPhase.phase_3:
-                return shotCount - World.GetCharacter().cgg.stage_3_hits;
+                return shotCount - World.GetCharacter().guildData.stage_3_hits;
 
             case EDragonPhase.phase_4:
-                return shotCount - World.GetCharacter().cgg.stage_3_hits;
+                return shotCount - World.GetCharacter().guildData.stage_3_hits;
         }
         return 0;
     }
@@ -385,7 +385,7 @@ class DragonAI
             // The timer starts only while the return is still ahead and lies inside the away
             // window.
             if (l_iBackToEarthIn > 0 && l_iAwayDuration > 0 && l_iAwayDuration > l_iBackToEarthIn)
-                World.Instance.TimerService.bae(ETimer.dragon_timer, l_iBackToEarthIn, l_iAwayDuration, DragonMapHandler.SendInitialRequest);
+                World.Instance.TimerService.SetTimer(ETimer.dragon_timer, l_iBackToEarthIn, l_iAwayDuration, DragonMapHandler.SendInitialRequest);
         }
     }
     internal Vector3 DragonAway()

@@ -11,7 +11,7 @@ internal partial class DragonExitPacket : Packet
 		if (tmpl.Count > 0)
 		{
 			string hits = HitsPacket.BuildPayload(tmpl);
-			this.m_form.ail("hits", hits);
+			this.m_form.AddField("hits", hits);
 			this.ats(hits);
 		}
 	}
@@ -20,7 +20,7 @@ internal partial class DragonExitPacket : Packet
 	{
 		// The crc is the MD5 of crcPrefix + cw; crcPrefix is empty unless ats sets it.
 		string crc = World.ComputeMd5Text(this.crcPrefix + cw);
-		this.m_form.ail("crc", crc);
+		this.m_form.AddField("crc", crc);
 	}
 
 	internal override string GetAddUrl()

@@ -367,13 +367,13 @@ public class DragonMapHandler : BaseScreenHandler
 	/// </summary>
 	internal static bool CheckLaunchAllowed(out WarningKind reasone)
 	{
-		float life = (float)World.GetCharacter().cks() / (float)World.GetCharacter().ckb() * 100f;
+		float life = (float)World.GetCharacter().GetLife() / (float)World.GetCharacter().ckb() * 100f;
 		if (life < 3f)
 		{
 			reasone = WarningKind.low_life;
 			return false;
 		}
-		if (World.GetCharacter().ckm() < GameSettings.dragon_min_level)
+		if (World.GetCharacter().GetLevel() < GameSettings.dragon_min_level)
 		{
 			reasone = WarningKind.low_level;
 			return false;
@@ -668,13 +668,13 @@ public class DragonMapHandler : BaseScreenHandler
 		{
 			World.GetCharacter().cjb(OnMinesChanged);
 			World.GetCharacter().civ(OnMoneyChanged);
-			World.GetCharacter().ciz(OnMessagesCountChanged);
+			World.GetCharacter().RemoveMailCountChanged(OnMessagesCountChanged);
 		}
 
 		EntryCollection.bbi(OnEntriesChanged);
 		if (World.GetCharacter() != null)
 		{
-			World.GetCharacter().cit(CorrectLife);
+			World.GetCharacter().RemoveLifeFilter(CorrectLife);
 			World.GetCharacter().guildData.m_BonusEvent -= OnBonusReceived;
 		}
 
@@ -707,7 +707,7 @@ public class DragonMapHandler : BaseScreenHandler
 			World.GetCharacter().guildData.m_UserCountTrajectoryCorrection -= CorrectTrajectory;
 			World.GetCharacter().guildData.m_UserHealthCorrection -= CorrectHealth;
 
-			World.GetCharacter().cip(OnUserLifeChanged);
+			World.GetCharacter().RemoveLifeChanged(OnUserLifeChanged);
 
 			World.GetCharacter().guildData.bha();
 		}
@@ -777,7 +777,7 @@ public class DragonMapHandler : BaseScreenHandler
 		OnShellCountChanged(0, World.GetCharacter().guildData.CountShell);
 		OnTrajectoryCountChanged(0, World.GetCharacter().guildData.CountTrajectory);
 		OnHealthCountChanged(0, World.GetCharacter().guildData.CountHealth);
-		OnUserLifeChanged(0, World.GetCharacter().cks());
+		OnUserLifeChanged(0, World.GetCharacter().GetLife());
 		OnUserMaxLifeChanged(0, World.GetCharacter().ckb());
 	}
 
@@ -827,7 +827,7 @@ public class DragonMapHandler : BaseScreenHandler
 
 		s_Instance = this;
 
-		World.GetCharacter().cis(CorrectLife);
+		World.GetCharacter().AddLifeFilter(CorrectLife);
 
 		GameObject tut_obj = GameObject.Find(PanelNames.bln());
 		if (tut_obj != null)
@@ -872,12 +872,12 @@ public class DragonMapHandler : BaseScreenHandler
 
 		World.GetCharacter().cja(OnMinesChanged);
 		World.GetCharacter().ciu(OnMoneyChanged);
-		World.GetCharacter().cio(OnUserLifeChanged);
+		World.GetCharacter().AddLifeChanged(OnUserLifeChanged);
 
 		World.GetCharacter().guildData.Init();
 
 
-		World.Instance.m_SpinnerHandler.gjv("LOCK_WAIT_RESPONSE", true);
+		World.Instance.m_SpinnerHandler.SetLock("LOCK_WAIT_RESPONSE", true);
 
 		m_RightAttachTooltip.SendMessage("FadeOut");
 
@@ -918,7 +918,7 @@ public class DragonMapHandler : BaseScreenHandler
 	void OnDragonIndex(object sender, System.EventArgs e)
 	{
 		// The spinner is unlocked before the destroyed-object check, so it is never left locked.
-		World.Instance.m_SpinnerHandler.gjv("LOCK_WAIT_RESPONSE", false);
+		World.Instance.m_SpinnerHandler.SetLock("LOCK_WAIT_RESPONSE", false);
 		if (this == null || sender == null) return;
 		if (sender is ServerResponse)
 		{
@@ -997,7 +997,7 @@ public class DragonMapHandler : BaseScreenHandler
 
 		if (money[0] != 0 || money[1] != 0 || experience != 0)
 		{
-			string reward_str = Locale.GetText(1982) + CostFormatter.amd(money) +
+			string reward_str = Locale.GetText(1982) + CostFormatter.FormatCost(money) +
 				"  " + CostFormatter.amd(experience);
 			m_RewardCount.text = reward_str;
 			m_RewardCount.MarkAsChanged();
@@ -1015,7 +1015,7 @@ public class DragonMapHandler : BaseScreenHandler
 
 	void OnMessagesCountChanged(object sender, System.EventArgs e)
 	{
-		HudHandler.esg((int)sender, mLabelMessagesCount);
+		HudHandler.SetMessageCount((int)sender, mLabelMessagesCount);
 	}
 
 	void OnClickChat()
@@ -1153,7 +1153,7 @@ public class DragonMapHandler : BaseScreenHandler
 		if (dm != 0)
 		{
 			GameObject obj = (GameObject)GameObject.Instantiate(m_DamageTemplate.gameObject);
-			obj.transform.parent = World.GetBlankTexture().transform;
+			obj.transform.parent = World.GetUiRoot().transform;
 			obj.transform.localScale = Vector3.one * 25f;
 
 			DamageHandler dmh = obj.GetComponent<DamageHandler>();
@@ -1163,7 +1163,7 @@ public class DragonMapHandler : BaseScreenHandler
 			dmh.m_SpeedCoeff = 200f;
 
 			Vector3 ab_pos = m_DamageTemplate.transform.TransformPoint(Vector3.zero);
-			obj.transform.localPosition = World.GetBlankTexture().transform.InverseTransformPoint(ab_pos);
+			obj.transform.localPosition = World.GetUiRoot().transform.InverseTransformPoint(ab_pos);
 			obj.SendMessage("SetValue", dm.ToString());
 
 			// Round-robin over m_DamageDirections, wrapping back to 0 after 4.
@@ -1295,7 +1295,7 @@ public class DragonMapHandler : BaseScreenHandler
 			PlayerPrefs.Save();
 		}
 		m_Table.Reposition(true);
-		World.Instance.Character.ciy(OnMessagesCountChanged);
+		World.Instance.Character.AddMailCountChanged(OnMessagesCountChanged);
 
 		ShowRating(true);
 
@@ -1312,7 +1312,7 @@ public class DragonMapHandler : BaseScreenHandler
 
 		m_UserLife.LabelStyle = UIProgressBarColored.ELabelStyle.CustomText;
 
-		int cur_pos = World.GetCharacter().GetItemBag().ayg(HeroBagFiltr.bag);
+		int cur_pos = World.GetCharacter().GetItemBag().CountFreeSlots(HeroBagFiltr.bag);
 
 		TransformTools.SetActiveRecursively(m_NoEnoughtSlots.gameObject, (cur_pos == 0));
 		TransformTools.SetActiveRecursively(m_HelthLow.gameObject, false);
@@ -1353,7 +1353,7 @@ public class DragonMapHandler : BaseScreenHandler
 	/// </summary>
 	internal bool CanFireShot()
 	{
-		float health = (float)World.GetCharacter().cks() * 100f / (float)World.GetCharacter().ckb();
+		float health = (float)World.GetCharacter().GetLife() * 100f / (float)World.GetCharacter().ckb();
 		if (health <= 1f)
 		{
 			if (World.GetCharacter().guildData.CountShell == 0 ||
@@ -1462,7 +1462,7 @@ public class DragonMapHandler : BaseScreenHandler
 		// the money.
 		BuyPacketData.BuyType bt = (BuyPacketData.BuyType)param;
 		if (bt == BuyPacketData.BuyType.health &&
-			World.GetCharacter().cks() == World.GetCharacter().ckb())
+			World.GetCharacter().GetLife() == World.GetCharacter().ckb())
 		{
 			return;
 		}
@@ -1900,7 +1900,7 @@ public class DragonMapHandler : BaseScreenHandler
 		}
 
 		// At 3% life or below, the end dialog is shown instead of firing.
-		float health = World.GetCharacter().cks() / (float)World.GetCharacter().ckb();
+		float health = World.GetCharacter().GetLife() / (float)World.GetCharacter().ckb();
 		if (health <= 0.03f)
 		{
 			DialogManager.ShowDialogWindowNGUI(250, OnEndDialogResult);
@@ -1949,7 +1949,7 @@ public class DragonMapHandler : BaseScreenHandler
 			m_AliveCheckTimer = 1f;
 			// This check runs once per second. The screen leaves when the dragon timer has run
 			// out.
-			if (World.Instance.TimerService.iby(ETimer.dragon_timer) == 0f ||
+			if (World.Instance.TimerService.GetTimerValue(ETimer.dragon_timer) == 0f ||
 				World.GetDragonTimer() <= World.GetCharacter())
 			{
 				World.GoBackScreen();
@@ -2081,7 +2081,7 @@ public class DragonMapHandler : BaseScreenHandler
 		{
 			// Overdamage is the part of the hit beyond the remaining life, as a value of zero or
 			// below. For example, life 20 and damage 50 give -30.
-			overdamage = World.GetCharacter().cks() - (int)dsh.owner.Damage;
+			overdamage = World.GetCharacter().GetLife() - (int)dsh.owner.Damage;
 			if (overdamage > 0f) overdamage = 0f;
 
 			// The miss is counted only if this call did not just flush the batch, since that flush
@@ -2093,7 +2093,7 @@ public class DragonMapHandler : BaseScreenHandler
 			// not subtracted twice.
 			m_ApplyLifeCorrection = false;
 			CharacterInfo character = World.GetCharacter();
-			character.SetLife(character.cks() - (int)dsh.owner.Damage);
+			character.SetLife(character.GetLife() - (int)dsh.owner.Damage);
 			m_ApplyLifeCorrection = true;
 
 		}
@@ -2101,7 +2101,7 @@ public class DragonMapHandler : BaseScreenHandler
 		if (m_DamageTemplate != null)
 		{
 			GameObject obj = (GameObject)GameObject.Instantiate(m_DamageTemplate.gameObject);
-			obj.transform.parent = World.GetBlankTexture().transform;
+			obj.transform.parent = World.GetUiRoot().transform;
 			obj.transform.localScale = Vector3.one * 15f;
 
 			DamageHandler dmh = obj.GetComponent<DamageHandler>();

@@ -1,19 +1,6 @@
 using System.Collections.Concurrent;
 using System.Runtime.CompilerServices;
 using UnityEngine;
-using UnityEngine.AI;
-using UnityEngine.Animations;
-using UnityEngine.Audio;
-using UnityEngine.Bindings;
-using UnityEngine.Experimental.Director;
-using UnityEngine.Experimental.Rendering;
-using UnityEngine.Events;
-using UnityEngine.Playables;
-using UnityEngine.Profiling;
-using UnityEngine.Scripting;
-using UnityEngine.SceneManagement;
-using UnityEngine.U2D;
-using UnityEngine.UI;
 /// <summary>
 /// invalid is 8, after the eight directions 0 to 7. The default value 0 is top, not invalid, so an
 /// unset field reads as top.

@@ -1,19 +1,6 @@
 using System.Collections.Concurrent;
 using System.Runtime.CompilerServices;
 using UnityEngine;
-using UnityEngine.AI;
-using UnityEngine.Animations;
-using UnityEngine.Audio;
-using UnityEngine.Bindings;
-using UnityEngine.Experimental.Director;
-using UnityEngine.Experimental.Rendering;
-using UnityEngine.Events;
-using UnityEngine.Playables;
-using UnityEngine.Profiling;
-using UnityEngine.Scripting;
-using UnityEngine.SceneManagement;
-using UnityEngine.U2D;
-using UnityEngine.UI;
 /// <summary>
 /// Only invalid takes an implicit 0. All other buttons have fixed numbers in no particular order,
 /// so new members need an explicit value that no other button uses.

@@ -1,19 +1,6 @@
 using System.Collections.Concurrent;
 using System.Runtime.CompilerServices;
 using UnityEngine;
-using UnityEngine.AI;
-using UnityEngine.Animations;
-using UnityEngine.Audio;
-using UnityEngine.Bindings;
-using UnityEngine.Experimental.Director;
-using UnityEngine.Experimental.Rendering;
-using UnityEngine.Events;
-using UnityEngine.Playables;
-using UnityEngine.Profiling;
-using UnityEngine.Scripting;
-using UnityEngine.SceneManagement;
-using UnityEngine.U2D;
-using UnityEngine.UI;
 /// <summary>
 /// Names for colours keyed by purpose: races, currencies, stats and potions. gray and grey are
 /// separate members with different values.

@@ -11,6 +11,11 @@ class ErrorMessagePacket : Packet, IDisposable
         m_form.AddField("errorMSG", msg);
     }
 
+    internal override string GetAddUrl()
+    {
+        return "error_message/";
+    }
+
     public void Dispose()
     {
 

@@ -42,7 +42,7 @@ internal class ErrorReportException : Exception
 		// With no world or character, the user id is empty and the second field reads "<<null>>".
 		if (World.Instance != null && World.Instance.Character != null) {
 			text = World.Instance.Character.m_UserID;
-			text2 = World.Instance.Character.ckr();
+			text2 = World.Instance.Character.GetLocale();
 		}
 
 		EScreenID eScreenID = EScreenID.invalid;

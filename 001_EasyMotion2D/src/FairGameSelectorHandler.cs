@@ -76,7 +76,7 @@ public class FairGameSelectorHandler : BaseScreenHandler
 	{
 		ScreenSaveData data;
 
-		if (!World.GetCharacter().cis(EScreenID.game_shell, false))
+		if (!World.GetCharacter().CanOpenScreen(EScreenID.game_shell, false))
 		{
 			return;
 		}

@@ -6,7 +6,7 @@ internal partial class FinishArcherPacket : Packet {
     /// </summary>
     internal FinishArcherPacket(int score) {
         m_crcPrefix = string.Empty;
-        m_form.ail("score", score);
+        m_form.AddIntField("score", score);
         StoreScore(score.ToString());
     }
 
@@ -15,7 +15,7 @@ internal partial class FinishArcherPacket : Packet {
     /// </summary>
     protected override void AddCRC(string cw) {
         string crc = World.ComputeMd5Text(m_crcPrefix + cw);
-        m_form.ail("crc", crc);
+        m_form.AddField("crc", crc);
     }
 
     internal override string GetAddUrl() {

@@ -131,7 +131,7 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 	void ReSetInventoryCountItems (Transform trans, ItemHolders fltr, HeroBagFiltr bagFiltr)
 	{
 		// TotalSlots is the number of usable slots; slots past it are drawn as locked.
-		int TotalSlots = World.GetCharacter().cis(fltr);
+		int TotalSlots = World.GetCharacter().GetHolderCapacity(fltr);
 		
 		// Inactive windows are switched on so GetComponentsInChildren finds all slots; the old
 		// state is restored at the end.
@@ -142,7 +142,7 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 		
 		SlotHandler[] slots = trans.GetComponentsInChildren<SlotHandler>(true);
 		
-		int WishCount  = World.GetCharacter().icl().CountFreeSlots(bagFiltr);
+		int WishCount  = World.GetCharacter().GetItemBag().CountFreeSlots(bagFiltr);
 
 		int CountItems = 0;
 		
@@ -150,7 +150,7 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 		{
 			//Ресурсы
 			case HeroBagFiltr.bag:
-				CountItems = World.GetCharacter().icl().GetItemsByHolder(ItemContainer.bag, ItemHolders.none, new List<EPlaceHolder>() {
+				CountItems = World.GetCharacter().GetItemBag().GetItemsByHolder(ItemContainer.bag, ItemHolders.none, new List<EPlaceHolder>() {
 					EPlaceHolder.ingredient,
 					EPlaceHolder.essence
 				}).Count;
@@ -160,7 +160,7 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 			//Части магии
 			case HeroBagFiltr.magic:
 
-				CountItems = World.GetCharacter().icl().GetItemsByHolder(ItemContainer.bag, ItemHolders.none, new List<EPlaceHolder>() {
+				CountItems = World.GetCharacter().GetItemBag().GetItemsByHolder(ItemContainer.bag, ItemHolders.none, new List<EPlaceHolder>() {
 					EPlaceHolder.discounts,					
 				}).Count;
 				
@@ -445,7 +445,7 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 	/// </summary>
 	void ReLoadInventoryIng()
 	{
-		Inventory _productModel = World.GetCharacter().icl();
+		Inventory _productModel = World.GetCharacter().GetItemBag();
 		
 		// Ресурсы
 		List<Item> items = _productModel.GetItemsByHolder(ItemContainer.bag, 
@@ -978,7 +978,7 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 		ItemHandler[] handl = slotInventory.GetComponentsInChildren<ItemHandler>();
 		for (int i = 0; i < handl.Length; i++)
 		{
-			World.GetCharacter().icl().azk(handl[i].item);
+			World.GetCharacter().GetItemBag().azk(handl[i].item);
 		}
 	}
 	
@@ -1060,14 +1060,14 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 	{
 		// An item already in the ingredient and essence list of the bag is not added a second
 		// time.
-		if (World.GetCharacter().icl().GetItemsByHolder(ItemContainer.bag, ItemHolders.none, 
+		if (World.GetCharacter().GetItemBag().GetItemsByHolder(ItemContainer.bag, ItemHolders.none, 
 											new List<EPlaceHolder>() { // filter holders
 												EPlaceHolder.essence,
 												EPlaceHolder.ingredient
 											}).Contains(it.item)) return;
 		
-		int holder = World.GetCharacter().cis(ItemHolders.bag);
-		int index = World.GetCharacter().icl().FindFreeSlot(holder, it.item);
+		int holder = World.GetCharacter().GetHolderCapacity(ItemHolders.bag);
+		int index = World.GetCharacter().GetItemBag().FindFreeSlot(holder, it.item);
 
 		// Holders are reset before the free slot check, so they change even when no slot is found.
 		it.item.SecondaryHolders(it.StartHolder);
@@ -1075,7 +1075,7 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 		
 		if (index == -1) return;
 		
-		World.GetCharacter().icl().ayl(it.item, ItemContainer.bag, index);
+		World.GetCharacter().GetItemBag().ayl(it.item, ItemContainer.bag, index);
 	}
 	
 	/// <summary>

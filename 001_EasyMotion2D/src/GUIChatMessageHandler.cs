@@ -1,4 +1,3 @@
-using PRN;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,7 +1,4 @@
 using UnityEngine;
-using GameEntitySystem;
-using SpriteAnimation;
-using Raltadex.Utilities;
 
 /// <summary>
 /// Drag-to-throw ring minigame: dragging moves the ring on a plane tilted 25 degrees, releasing

@@ -1,7 +1,5 @@
 using UnityEngine;
-using SpriteAnimation;
 using GUIJalrizo;
-using Raltadex.Utilities;
 
 /// <summary>
 /// Plays a recorded arena battle between two animated characters, then opens the results popup

@@ -1,6 +1,4 @@
 using UnityEngine;
-using GameEntitySystem;
-using SpriteAnimation;
 
 /// <summary>
 /// Arena preview: choosing an opponent shows their name, skills and animated character.

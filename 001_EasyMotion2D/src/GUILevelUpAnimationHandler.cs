@@ -9,12 +9,12 @@ public class GUILevelUpAnimationHandler : MonoBehaviour
 		// it.
 		GUILevelUpAnimationHandler.isActive = true;
 		this.label = NGUITools.AddWidget<UILabel>(this.labelTarget.gameObject);
-		this.label.set_font(World.GetFontComponent());
+		this.label.font = World.GetFontComponent();
 		this.label.transform.localScale = new Vector3(26f, 26f, 1f);
 		this.label.transform.localPosition = new Vector3(0f, 0f, -1f);
-		this.label.set_effectStyle(UIBaseLabel.Effect.Shadow);
-		this.label.set_LocaleID(804);
-		this.label.set_alpha(0f);
+		this.label.effectStyle = UIBaseLabel.Effect.Shadow;
+		this.label.LocaleID = 804;
+		this.label.alpha = 0f;
 		// Fades the label from 0 to full alpha over one second via SetAlpha.
 		TweenValue alphaTween = TweenValue.Begin(this.label.gameObject, 1f, 1f);
 		alphaTween.target = base.transform;
@@ -77,7 +77,7 @@ public class GUILevelUpAnimationHandler : MonoBehaviour
 		TweenValue tweenValue = TweenValue.Begin(this.wind1.gameObject, 0.4f, 2f);
 		tweenValue.style = UITweener.Style.PingPong;
 		tweenValue.from = -3f;
-		tweenValue.set_Value(0f);
+		tweenValue.Value = 0f;
 		tweenValue.target = base.transform;
 		tweenValue.customFunction = "OnWind";
 	}
@@ -98,7 +98,7 @@ public class GUILevelUpAnimationHandler : MonoBehaviour
 	{
 		if (this.label != null)
 		{
-			this.label.set_alpha(val);
+			this.label.alpha = val;
 		}
 	}
 

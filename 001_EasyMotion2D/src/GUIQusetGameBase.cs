@@ -69,7 +69,7 @@ public abstract class GUIQusetGameBase : MonoBehaviour
 		mparams.Style = OnSkipDialogResult;
 		mparams.NoticeId = "ib_stranger";
 		mparams.Buttons = new ArrayList { EButton.Yes, EButton.No };
-		Dlg.ShowDialogWindowNGUI(mparams);
+		DialogManager.ShowDialogWindowNGUI(mparams);
 	}
 	bool OnSkipDialogResult(object sender, EButton btn)
 	{
@@ -116,7 +116,7 @@ public abstract class GUIQusetGameBase : MonoBehaviour
 			mparams.text = Locale.GetText(2039).Replace("&result", GetRewardString(questHandler.miniGame));
 			mparams.sound = EDialogSound.ui_uspeh;
 			mparams.Style = OnWinDialogResult;
-			Dlg.ShowDialogWindowNGUI(mparams);
+			DialogManager.ShowDialogWindowNGUI(mparams);
 		}
 		else
 		{
@@ -128,7 +128,7 @@ public abstract class GUIQusetGameBase : MonoBehaviour
 			mparams.sound = EDialogSound.ui_neudacha;
 			mparams.Buttons = playAgain? new ArrayList { EButton.Ok } : new ArrayList { EButton.Yes, EButton.No };
 			mparams.Style = OnLooseDialogResult;
-			Dlg.ShowDialogWindowNGUI(mparams);
+			DialogManager.ShowDialogWindowNGUI(mparams);
 		}
 	}
 

@@ -488,12 +488,12 @@ class GUIShellHandler : BaseScreenHandler
         // controls without contacting the server.
         if (World.GetCharacter().GetTokens() < price_token)
         {
-            Dlg.ShowDialogWindowNGUI(232);
+            DialogManager.ShowDialogWindowNGUI(232);
             Enable(true);
         }
         else if(World.GetCharacter().GetMoney() <= 0)
         {
-            Dlg.ShowDialogWindowNGUI(233);
+            DialogManager.ShowDialogWindowNGUI(233);
             Enable(true);
         }
         else

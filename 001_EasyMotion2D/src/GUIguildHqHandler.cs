@@ -328,7 +328,7 @@ public class GUIguildHqHandler : BaseScreenHandler
 
     private void OnGetGuildsList(object sender, System.EventArgs e)
     {
-        if (World.get_UseDebugLog()) Debug.LogWarning("OnGetGuildsList");
+        if (World.UseDebugLog) Debug.LogWarning("OnGetGuildsList");
         if (this == null || sender == null)
         {
             return;

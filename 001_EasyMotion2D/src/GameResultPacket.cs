@@ -5,7 +5,7 @@ internal class GameResultPacket : Packet
     /// </summary>
     internal GameResultPacket(string result)
     {
-        this.m_form.ail("moves", result);
+        this.m_form.AddField("moves", result);
     }
 
     internal override string GetAddUrl()

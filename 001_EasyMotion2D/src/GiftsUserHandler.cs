@@ -1,4 +1,3 @@
-using Assets.Scripts.UI.Controls;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -126,7 +125,7 @@ public class GiftsUserHandler : MonoBehaviour
 		m_AvaBG.color = ColorManager.GetRaceColor(m_CharInfo.CurrRace);
 		m_Head.TextureName = m_CharInfo.GetAppearanceName();
 		m_LabelName.text = m_CharInfo.GetLocale();
-		m_LabelLevel.text = Locale.GetText(624) + " [feb7b5] " + m_CharInfo.ckm() + " [-]";
+		m_LabelLevel.text = Locale.GetText(624) + " [feb7b5] " + m_CharInfo.GetLevel() + " [-]";
 		m_Labelrace.text = World.GetRaceName(m_CharInfo.CurrRace);
 		m_ResultHandler = dlg_rez;
 		// Numbering starts at 3, as in the shop screen, so the first row is "003Item".

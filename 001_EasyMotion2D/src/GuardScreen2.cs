@@ -29,12 +29,12 @@ internal class GuardScreen2 : ScreenBase {
   /// redirects to the guarding screen instead of opening this one.
   /// </summary>
   internal override void Init(object state) {
-    if (!World.Instance.TimerService.bae(ETimer.guard_timer, false)) {
+    if (!World.Instance.TimerService.CanStartTimerSaving(ETimer.guard_timer, false)) {
       return;
     }
 
     World.UpdateWindowState(ViewVisibilityMode.back);
-    float time = World.Instance.TimerService.iby(ETimer.guard_timer);
+    float time = World.Instance.TimerService.GetTimerValue(ETimer.guard_timer);
     if (time > 0.0f) {
       World.ShowScreen(EScreenID.guarding);
       return;

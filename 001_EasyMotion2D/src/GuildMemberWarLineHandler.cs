@@ -10,7 +10,7 @@ public class GuildMemberWarLineHandler : MonoBehaviour
 	internal void Init(GuildMember _member, bool is_opponent)
 	{
 		this.member = _member;
-		this.labelName.set_text(this.member.name);
+		this.labelName.text = this.member.name;
 		this.isOpponent = is_opponent;
 		this.setBackground();
 		this.setHealth();
@@ -28,11 +28,11 @@ public class GuildMemberWarLineHandler : MonoBehaviour
 		{
 			if (this.bg1 != null)
 			{
-				this.bg1.set_spriteName("c_gre");
+				this.bg1.spriteName = "c_gre";
 			}
 			if (this.bg2 != null)
 			{
-				this.bg2.set_spriteName("c_gre");
+				this.bg2.spriteName = "c_gre";
 			}
 		}
 	}
@@ -51,7 +51,7 @@ public class GuildMemberWarLineHandler : MonoBehaviour
 			// Only minutes and seconds are shown, so 3725 seconds reads "02:05" with the hour
 			// dropped.
 			TimeSpan timeSpan = new TimeSpan(0, 0, (int)this.potionTime);
-			this.labelTimer.set_text(timeSpan.Minutes.ToString().PadLeft(2, '0') + ":" + timeSpan.Seconds.ToString().PadLeft(2, '0'));
+			this.labelTimer.text = timeSpan.Minutes.ToString().PadLeft(2, '0') + ":" + timeSpan.Seconds.ToString().PadLeft(2, '0');
 			if ((double)this.potionTime == 0.0)
 			{
 				this.setState(false);
@@ -63,7 +63,7 @@ public class GuildMemberWarLineHandler : MonoBehaviour
 	{
 		// Showing the timer hides the attack button and the reverse, so exactly one of them is
 		// visible.
-		this.labelTimer.set_text((!_enable) ? string.Empty : "00:00");
+		this.labelTimer.text = (!_enable) ? string.Empty : "00:00";
 		TransformTools.SetActiveRecursively(this.attackButton.gameObject, !_enable);
 		TransformTools.SetActiveRecursively(this.labelTimer.gameObject, _enable);
 		this.isActive = _enable;
@@ -100,19 +100,19 @@ public class GuildMemberWarLineHandler : MonoBehaviour
 		float num = (float)this.member.life / (float)this.member.maxLife * 100f;
 		if ((double)num >= 60.0)
 		{
-			this.spriteHeart.set_color(Color.green);
+			this.spriteHeart.color = Color.green;
 		}
 		else if ((double)num >= 30.0)
 		{
-			this.spriteHeart.set_color(Color.yellow);
+			this.spriteHeart.color = Color.yellow;
 		}
 		else if ((double)num > 0.0)
 		{
-			this.spriteHeart.set_color(Color.red);
+			this.spriteHeart.color = Color.red;
 		}
 		else
 		{
-			this.spriteHeart.set_color(Color.gray);
+			this.spriteHeart.color = Color.gray;
 		}
 	}
 

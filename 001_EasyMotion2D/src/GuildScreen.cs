@@ -41,7 +41,7 @@ internal partial class GuildScreen : ScreenBase
 
     internal override void Init(object state)
     {
-        if (World.GetCharacter().cki() == 0)
+        if (World.GetCharacter().GetGuildId() == 0)
         {
             World.UpdateWindowState(ViewVisibilityMode.back);
             this.m_ScreenGameObject = World.LoadGuiObject("GUIGuildCreate", PanelNames.bmn(), false);

@@ -14,27 +14,27 @@ public class GuildTabLineHandler : MonoBehaviour
 		}
 		if (this.labelName != null)
 		{
-			this.labelName.set_text(this.guildName);
+			this.labelName.text = this.guildName;
 		}
 		if (this.labelFame != null)
 		{
-			this.labelFame.set_text(this.fame.ToString());
+			this.labelFame.text = this.fame.ToString();
 		}
 		if (this.labelRating1 != null)
 		{
-			this.labelRating1.set_text(this.ratingText1);
+			this.labelRating1.text = this.ratingText1;
 		}
 		if (this.labelRating2 != null)
 		{
-			this.labelRating2.set_text(this.ratingText2);
+			this.labelRating2.text = this.ratingText2;
 		}
 		if (this.labelMembers != null)
 		{
-			this.labelMembers.set_text(this.memberCount.ToString() + "/" + this.maxMembers.ToString());
+			this.labelMembers.text = this.memberCount.ToString() + "/" + this.maxMembers.ToString();
 		}
 		if (this.labelPosition != null)
 		{
-			this.labelPosition.set_text(this.position.ToString());
+			this.labelPosition.text = this.position.ToString();
 		}
 		if (World.CurrentGuild != null)
 		{
@@ -43,11 +43,11 @@ public class GuildTabLineHandler : MonoBehaviour
 				// The allied guild gets the "of" union icon, every other guild the "on" one.
 				if (this.guildId == World.CurrentGuild.m_FriendGuildId)
 				{
-					this.spriteUnion.set_spriteName("guild_ic_uni_of");
+					this.spriteUnion.spriteName = "guild_ic_uni_of";
 				}
 				else
 				{
-					this.spriteUnion.set_spriteName("guild_ic_uni_on");
+					this.spriteUnion.spriteName = "guild_ic_uni_on";
 				}
 			}
 			// Request icon and highlight only apply while the player belongs to a guild.
@@ -65,19 +65,19 @@ public class GuildTabLineHandler : MonoBehaviour
 		{
 			if (this.bg1 != null)
 			{
-				this.bg1.set_spriteName("c_gre");
+				this.bg1.spriteName = "c_gre";
 			}
 			if (this.bg2 != null)
 			{
-				this.bg2.set_spriteName("c_gre");
+				this.bg2.spriteName = "c_gre";
 			}
 			if (this.bg3 != null)
 			{
-				this.bg3.set_spriteName("c_gre");
+				this.bg3.spriteName = "c_gre";
 			}
 			if (this.bg4 != null)
 			{
-				this.bg4.set_spriteName("c_gre");
+				this.bg4.spriteName = "c_gre";
 			}
 		}
 	}
@@ -89,15 +89,15 @@ public class GuildTabLineHandler : MonoBehaviour
 			// A requestable guild shows exit while a request is pending, otherwise the join icon.
 			if (this.isRequestable)
 			{
-				this.spriteRequest.set_spriteName(this.pendingExit ? "guild_ic_exit" : "guild_ic_anwen");
+				this.spriteRequest.spriteName = this.pendingExit ? "guild_ic_exit" : "guild_ic_anwen";
 			}
 			else
 			{
 				// A guild that cannot be requested keeps the join icon, grayed, with its collider
 				// set to trigger.
-				this.spriteRequest.set_spriteName("guild_ic_anwen");
+				this.spriteRequest.spriteName = "guild_ic_anwen";
 				this.spriteRequest.GetComponent<BoxCollider>().isTrigger = true;
-				this.spriteRequest.set_color(Color.gray);
+				this.spriteRequest.color = Color.gray;
 			}
 		}
 	}

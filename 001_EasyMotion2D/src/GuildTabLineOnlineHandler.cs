@@ -7,7 +7,7 @@ public class GuildTabLineOnlineHandler : MonoBehaviour
 	{
 		this.memberId = id;
 		this.memberName = name;
-		this.labelName.set_text(name);
+		this.labelName.text = name;
 		this.isOnline = _isOnline;
 		this.status = (EGuildMemberStatus)_status;
 		EGuildMemberStatus eguildMemberStatus = this.status;
@@ -19,12 +19,12 @@ public class GuildTabLineOnlineHandler : MonoBehaviour
 			{
 				if (eguildMemberStatus == EGuildMemberStatus.viceleader)
 				{
-					this.statusSprite.set_spriteName("guild_ic_vice_lead_on");
+					this.statusSprite.spriteName = "guild_ic_vice_lead_on";
 				}
 			}
 			else
 			{
-				this.statusSprite.set_spriteName("guild_ic_lead");
+				this.statusSprite.spriteName = "guild_ic_lead";
 			}
 		}
 		else
@@ -33,22 +33,22 @@ public class GuildTabLineOnlineHandler : MonoBehaviour
 			this.statusSprite.enabled = false;
 		}
 		// Online members are green, offline ones white.
-		this.labelName.set_color((!this.isOnline) ? Color.white : Color.green);
+		this.labelName.color = (!this.isOnline) ? Color.white : Color.green;
 		// Any gender value other than "f" shows the male marker.
 		if (gender == "f")
 		{
-			this.genderSprite.set_spriteName("female_point");
+			this.genderSprite.spriteName = "female_point";
 		}
 		else
 		{
-			this.genderSprite.set_spriteName("male_point");
+			this.genderSprite.spriteName = "male_point";
 		}
 	}
 
 	internal void SetOnline(bool _isOnline)
 	{
 		this.isOnline = _isOnline;
-		this.labelName.set_color((!this.isOnline) ? Color.white : Color.green);
+		this.labelName.color = (!this.isOnline) ? Color.white : Color.green;
 	}
 
 	private void OnItemClick()

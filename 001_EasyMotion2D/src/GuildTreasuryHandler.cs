@@ -49,8 +49,8 @@ public class GuildTreasuryHandler : BaseScreenHandler
 
 	private void guild_onListContribute(TreasuryIndex treasuryIndex)
 	{
-		this.labelLastContr.set_text(treasuryIndex.GetLastContent());
-		this.labelLastContrMonth.set_text(treasuryIndex.GetMonthContent());
+		this.labelLastContr.text = treasuryIndex.GetLastContent();
+		this.labelLastContrMonth.text = treasuryIndex.GetMonthContent();
 	}
 
 	private void SetSlidersData()
@@ -66,17 +66,17 @@ public class GuildTreasuryHandler : BaseScreenHandler
 	private void initListGold()
 	{
 		this.initList(ref this.sliceValGold, World.GetCharacter().GetGold());
-		this.sliderGold.set_NumberOfSteps(this.sliceValGold.Count);
+		this.sliderGold.NumberOfSteps = this.sliceValGold.Count;
 		// The step is reset from currentGold, which stays 0 here, so every rebuild puts the slider
 		// back to the first step.
-		this.sliderGold.SetCurrentStep(Mathf.Clamp(this.currentGold, 0, this.sliderGold.get_NumberOfSteps()));
+		this.sliderGold.SetCurrentStep(Mathf.Clamp(this.currentGold, 0, this.sliderGold.NumberOfSteps));
 	}
 
 	private void initListShrooms()
 	{
 		this.initList(ref this.sliceValShrooms, World.GetCharacter().GetShrooms());
-		this.sliderShrooms.set_NumberOfSteps(this.sliceValShrooms.Count);
-		this.sliderShrooms.SetCurrentStep(Mathf.Clamp(this.currentShrooms, 0, this.sliderShrooms.get_NumberOfSteps()));
+		this.sliderShrooms.NumberOfSteps = this.sliceValShrooms.Count;
+		this.sliderShrooms.SetCurrentStep(Mathf.Clamp(this.currentShrooms, 0, this.sliderShrooms.NumberOfSteps));
 	}
 
 	protected override void Start()
@@ -133,12 +133,12 @@ public class GuildTreasuryHandler : BaseScreenHandler
 	{
 		// The slider step indexes the slice list; locale text 1869 has its "&value" token replaced
 		// by the colored amount.
-		this.contrSumGold.set_text(Locale.GetText(1869).Replace("&value", "[ebb31b]" + this.sliceValGold[this.sliderGold.get_currentStep()].ToString() + "[-]") + " [i:i_gold]");
+		this.contrSumGold.text = Locale.GetText(1869).Replace("&value", "[ebb31b]" + this.sliceValGold[this.sliderGold.currentStep].ToString() + "[-]") + " [i:i_gold]";
 	}
 
 	private void OnShroomsChangeSlider()
 	{
-		this.contrSumShrooms.set_text(Locale.GetText(1869).Replace("&value", "[bb44bb]" + this.sliceValShrooms[this.sliderShrooms.get_currentStep()] + "[-]") + " [i:i_shroo]");
+		this.contrSumShrooms.text = Locale.GetText(1869).Replace("&value", "[bb44bb]" + this.sliceValShrooms[this.sliderShrooms.currentStep] + "[-]") + " [i:i_shroo]";
 	}
 
 	private void OnSliderGoldChange(UISlider sender)
@@ -200,8 +200,8 @@ public class GuildTreasuryHandler : BaseScreenHandler
 	private void OnClickContribute()
 	{
 		// The amounts sent are the slice values at the current steps, not the raw step numbers.
-		int num = this.sliceValGold[this.sliderGold.get_currentStep()];
-		int num2 = this.sliceValShrooms[this.sliderShrooms.get_currentStep()];
+		int num = this.sliceValGold[this.sliderGold.currentStep];
+		int num2 = this.sliceValShrooms[this.sliderShrooms.currentStep];
 		this.guild.Contribute(num, num2);
 	}
 

@@ -22,7 +22,7 @@ public class GuildWallsHandler : BaseScreenHandler
 		TableManager.TableData costData = TableManager.GetCostData(EBuildings.guild_wall);
 		string[] array = costData.HTMLTable[num].ToArray();
 		// Column 1 of the current level's row fills the "&count" token of locale text 1743.
-		this.labelInfo.set_text(Locale.GetText(1743).Replace("&level", num.ToString()).Replace("&count", array[1]));
+		this.labelInfo.text = Locale.GetText(1743).Replace("&level", num.ToString()).Replace("&count", array[1]);
 		UpTableItemHandler[] componentsInChildren = this.upgradeTable.GetComponentsInChildren<UpTableItemHandler>();
 		for (int i = 0; i < componentsInChildren.Length; i++)
 		{

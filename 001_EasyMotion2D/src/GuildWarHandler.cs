@@ -7,7 +7,7 @@ public class GuildWarHandler : MonoBehaviour
 	{
 		this.m_MyGuild = World.CurrentGuild;
 		this.m_MyGuild.onGuildMembersUpdated += new Action<bool>(this.OnGuildMembersUpdated);
-		this.memGuildName.set_text(this.m_MyGuild.name);
+		this.memGuildName.text = this.m_MyGuild.name;
 		this.memFlag.ApplyFlag(this.m_MyGuild.flag);
 		this.tableMembers.repositionNow = true;
 		this.tableOpponents.repositionNow = true;
@@ -134,12 +134,12 @@ public class GuildWarHandler : MonoBehaviour
 			return;
 		}
 		// The war labels are filled with fixed numbers here.
-		this.labelWarInfo1Win.set_text(Locale.GetText(2261).Replace("&value1", "10").Replace("&value2", "10"));
-		this.labelWarInfoLose.set_text(Locale.GetText(2262).Replace("&value1", "15").Replace("&value2", "15"));
-		this.labelHealthMy.set_text("15200");
-		this.labelHeroesMy.set_text("2560");
-		this.labelHealthOpp.set_text("5");
-		this.labelHeroesOpp.set_text("3");
+		this.labelWarInfo1Win.text = Locale.GetText(2261).Replace("&value1", "10").Replace("&value2", "10");
+		this.labelWarInfoLose.text = Locale.GetText(2262).Replace("&value1", "15").Replace("&value2", "15");
+		this.labelHealthMy.text = "15200";
+		this.labelHeroesMy.text = "2560";
+		this.labelHealthOpp.text = "5";
+		this.labelHeroesOpp.text = "3";
 	}
 
 	private void OnChatClick()

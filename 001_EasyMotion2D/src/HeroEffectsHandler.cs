@@ -10,7 +10,7 @@ public class HeroEffectsHandler : MonoBehaviour
 	
 	private	void	Start()
 	{
-		List<ColumnInfo>	list	= World.GetCharacter().cis();
+		List<ColumnInfo>	list	= World.GetCharacter().GetInfoColumns();
 		
 		GameObject	container	= null;
 		// The template itself holds the first entry and a clone is made only when another entry
@@ -98,7 +98,7 @@ public class HeroEffectsHandler : MonoBehaviour
 			// Each localized line carries an &value marker that is replaced by the value in white,
 			// and [-] closes that colour.
 			fullText	+= "\n" + Locale.GetText( (int)stat).Replace("&value", "[ffffff]"
-				+ World.GetCharacter().cfy[ stat].ToString()) + "[-]";
+				+ World.GetCharacter().statistics[ stat].ToString()) + "[-]";
 		}
 		
 		text.text	= fullText + "[-]";

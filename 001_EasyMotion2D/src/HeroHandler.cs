@@ -384,7 +384,7 @@ public class HeroHandler: BaseScreenInventoryHandler
 		BoostPanelHandler.m_UpdateBoost += DiscountSmallPanelHandler_m_UpdateBoost;
 
 		World.GetCharacter().AddLevelChanged(UpdateLevelOfHero);
-		World.GetBlankTexture().BroadcastMessage("HeroScreen", SendMessageOptions.DontRequireReceiver);
+		World.GetUiRoot().BroadcastMessage("HeroScreen", SendMessageOptions.DontRequireReceiver);
 
 		World.GetCharacter().AddItemHolderEvent(OnHeroItemsChanged, InventoryChange.ContainsEquipChanged);
 

@@ -117,6 +117,6 @@ internal partial class HeroScreen : ScreenBase {
     int cost = m_Char.GetSkillLevel(id, m_Char.GetSkill(id) + 1);
     // A skill can be upgraded only when the cost of the next level is no more than the value ckt
     // returns.
-    return cost <= m_Char.ckt();
+    return cost <= m_Char.GetMoneyOne();
   }
 }

@@ -293,7 +293,7 @@ public class HudHandler : MonoBehaviour
 
 		RefreshAvatar();
 
-		SetOnline(World.get_HudState());
+		SetOnline(World.HudState);
 		//init hud to false
 		TransformTools.SetActiveRecursively(mHudBack.gameObject, false);
 	}

@@ -1,7 +1,6 @@
 using System.Collections;
 using GUIJalrizo;
 
-using LBPlatform;
 using UnityEngine;
 
 /// <summary>

@@ -31,14 +31,14 @@ internal partial class Inventory
         Dictionary<EPlaceHolder, Item> dictionary2  = new Dictionary<EPlaceHolder, Item>();
         for (int i = 0; i < m_HeroItems.Count; i++)
         {
-            if (m_HeroItems[i].get_m_CurrentHolder() == ItemHolders.none && m_HeroItems[i].get_m_StartHolder() == ItemHolders.hero)
+            if (m_HeroItems[i].m_CurrentHolder == ItemHolders.none && m_HeroItems[i].m_StartHolder == ItemHolders.hero)
             {
                 if (!dictionary.ContainsKey(m_HeroItems[i].m_item.placeHolder))
                 {
                     dictionary.Add(m_HeroItems[i].m_item.placeHolder, m_HeroItems[i]);
                 }
             }
-            if ((m_HeroItems[i].get_m_CurrentHolder() == ItemHolders.hero && m_HeroItems[i].get_m_StartHolder() == ItemHolders.none) || (!m_HeroItems[i].m_item.inUse && m_HeroItems[i].get_m_CurrentHolder() == ItemHolders.hero))
+            if ((m_HeroItems[i].m_CurrentHolder == ItemHolders.hero && m_HeroItems[i].m_StartHolder == ItemHolders.none) || (!m_HeroItems[i].m_item.inUse && m_HeroItems[i].m_CurrentHolder == ItemHolders.hero))
             {
                 // Discount items never count as a replacement, so a dropped item in the discount
                 // holder is always kept.
@@ -66,23 +66,26 @@ internal partial class Inventory
         }
     }
 
-    public Item get_AppliedDiscount()
-    {
-        return appliedDiscount;
-    }
-
     /// <summary>
     /// Prices are queued for reload only when the discount reference really changes; setting the
     /// same item again sends nothing.
     /// </summary>
-    public void set_AppliedDiscount(Item value)
+    public Item AppliedDiscount
     {
-        if (appliedDiscount != value )
+        get
         {
-            Packet packet = new DealerPricesPacket();
-            ServerHandler.QueuePacket(packet, new EventHandler(OnDealerPricesLoaded));
+            return appliedDiscount;
         }
-        appliedDiscount = value;
+
+        set
+        {
+            if (appliedDiscount != value )
+            {
+                Packet packet = new DealerPricesPacket();
+                ServerHandler.QueuePacket(packet, new EventHandler(OnDealerPricesLoaded));
+            }
+            appliedDiscount = value;
+        }
     }
 
     internal static void ShowTitledDialog(ItemRequest st)
@@ -136,7 +139,7 @@ internal partial class Inventory
             }
         }
         // The flag is set on every load, so it goes off again once a load no longer holds "g_034".
-        World.set_FartsSoundEnabled(flag);
+        World.FartsSoundEnabled = flag;
         if (ev != null)
         {
             // The callback runs even when the list was null or empty.
@@ -150,7 +153,7 @@ internal partial class Inventory
     /// </summary>
     internal ExistenceState GetDiscountState(string key)
     {
-        if (get_AppliedDiscount() != null || World.GetCharacter().GetItemBag().m_TempDiscount != null)
+        if (AppliedDiscount != null || World.GetCharacter().GetItemBag().m_TempDiscount != null)
         {
             return ExistenceState.exist;
         }
@@ -163,7 +166,7 @@ internal partial class Inventory
         bool flag = true;
         if (World.GetCurrentScreenBase() != null)
         {
-            flag = (World.GetCurrentScreenBase().get_ScreenID() == EScreenID.merchant);
+            flag = (World.GetCurrentScreenBase().ScreenID == EScreenID.merchant);
         }
         WrapWndParams wndParams = new WrapWndParams(1489);
         wndParams.NoticeId = (flag ? "ib_merch_good" : "ib_notice");
@@ -237,7 +240,7 @@ internal partial class Inventory
         SlotGroupsHandler component = trans.GetComponent<SlotGroupsHandler>();
         if (component != null)
         {
-            component.set_MaxCountGroups(Mathf.CeilToInt(items.Count / 10f));
+            component.MaxCountGroups = Mathf.CeilToInt(items.Count / 10f);
         }
     }
 
@@ -294,7 +297,7 @@ internal partial class Inventory
         {
             if (current.m_item != null)
             {
-                if (current.get_m_StartHolder() == ItemHolders.none && current.get_m_CurrentHolder() == ItemHolders.hero)
+                if (current.m_StartHolder == ItemHolders.none && current.m_CurrentHolder == ItemHolders.hero)
                 {
                     list.Add(current.m_item);
                 }
@@ -624,7 +627,7 @@ internal partial class Inventory
                         case ItemHolders.none:
                         if (idx < BagSlots.Length)
                         {
-                            if (World.get_UseDebugLog())
+                            if (World.UseDebugLog)
                             {
                                 Debug.Log("1111111 RemoveItem ITEM" + from + " " + idx);
                             }
@@ -850,7 +853,7 @@ internal partial class Inventory
                         }
                         else
                         {
-                            if (World.get_UseDebugLog())
+                            if (World.UseDebugLog)
                             {
                                 Debug.LogError("1. Error: idx == -1 ");
                             }

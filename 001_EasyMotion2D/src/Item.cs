@@ -474,28 +474,24 @@ public class Item
 			return result;
 		}
 
-		internal ItemHolders SecondaryHolders
+		internal ItemHolders SecondaryHolders()
 		{
-			get
-			{
-				return this._holder;
-			}
-			set
-			{
-				this._holder = value;
-			}
+			return this._holder;
 		}
 
-		internal ItemHolders PrimaryHolders
+		internal void SecondaryHolders(ItemHolders value)
 		{
-			get
-			{
-				return this._place_holder;
-			}
-			set
-			{
-				this._place_holder = value;
-			}
+			this._holder = value;
+		}
+
+		internal ItemHolders PrimaryHolders()
+		{
+			return this._place_holder;
+		}
+
+		internal void PrimaryHolders(ItemHolders value)
+		{
+			this._place_holder = value;
 		}
 
 		/// <summary>
@@ -982,7 +978,8 @@ public class Item
 			item.activeHours = JsonUtils.Parse<int>(tmp, "active_hours", 0);
 			item.activeTillTime = JsonUtils.Parse<int>(tmp, "active_till", 0);
 			// Both holders start out the same: supply when the item is in use, otherwise bag.
-			item.SecondaryHolders = (item.PrimaryHolders = ((!item.inUse) ? ItemHolders.bag : ItemHolders.supply));
+			item.PrimaryHolders((!item.inUse) ? ItemHolders.bag : ItemHolders.supply);
+			item.SecondaryHolders(item.PrimaryHolders());
 			item.isBlocked = JsonUtils.Parse<bool>(tmp, "blocked", false);
 			item.fromUser = JsonUtils.Parse<string>(tmp, "from_user", string.Empty);
 			item.unblockTime = JsonUtils.Parse<int>(tmp, "unblock_time", 0);

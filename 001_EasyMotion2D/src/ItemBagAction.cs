@@ -7,11 +7,11 @@ internal class ItemBagAction : ItemActionBase {
     /// </summary>
     internal override PurchaseResult ActionDo(ItemHandler itm) {
         if(itm != null && itm.item != null) {
-            int i = (World.GetCharacter().cis(ItemHolders.bag));
-            int i_2_ = (World.GetCharacter().icl().ayg(i, itm.item));
+            int i = (World.GetCharacter().GetHolderCapacity(ItemHolders.bag));
+            int i_2_ = (World.GetCharacter().GetItemBag().FindFreeSlot(i, itm.item));
             // -1 means no bag slot was found, so the item is not placed in a container.
             if(i_2_ != -1) {
-                World.GetCharacter().cio(itm.item, ItemContainer.bag, i_2_);
+                World.GetCharacter().MoveItemToHolder(itm.item, ItemContainer.bag, i_2_);
             }
 
             itm.CurrHolder = ItemHolders.bag;

@@ -60,24 +60,30 @@ public class ItemHandler : MonoBehaviour
 		scaleOverride = value;
 	}
 	
-	public ItemHolders get_StartHolder()
+	public ItemHolders StartHolder
 	{
-		return m_start;
+		get
+		{
+			return m_start;
+		}
+
+		set
+		{
+			m_start = value;
+		}
 	}
 	
-	public void set_StartHolder(ItemHolders value)
+	public ItemHolders CurrHolder
 	{
-		m_start = value;
-	}
-	
-	public ItemHolders get_CurrHolder()
-	{
-		return m_curr;
-	}
-	
-	public void set_CurrHolder(ItemHolders value)
-	{
-		m_curr = value;
+		get
+		{
+			return m_curr;
+		}
+
+		set
+		{
+			m_curr = value;
+		}
 	}
 	
 	/// <summary>
@@ -89,10 +95,10 @@ public class ItemHandler : MonoBehaviour
 	internal static Vector3 ComputeFitScale(UITexture txt, Vector2 sc_item)
 	{
 		Vector2 textureSize = Vector2.zero;
-		if (txt == null || txt.get_material() == null || txt.get_material().mainTexture == null) return textureSize;
+		if (txt == null || txt.material == null || txt.material.mainTexture == null) return textureSize;
 		
-		textureSize.x = (float)txt.get_material().mainTexture.width;
-		textureSize.y = (float)txt.get_material().mainTexture.height;
+		textureSize.x = (float)txt.material.mainTexture.width;
+		textureSize.y = (float)txt.material.mainTexture.height;
 		
 		Vector3 maxSize = (Vector3)(sc_item * 1.2f);
 		Vector2 ratio = Vector2.one;
@@ -112,18 +118,18 @@ public class ItemHandler : MonoBehaviour
 			if (sender is ServerResponse) {
 				// The bag fallback is only tried when the item's secondary holder value is 0.
 				if (DraggingItem.item != null && (int)DraggingItem.item.SecondaryHolders() == 0) {
-					int bagId = World.GetCharacter().cis(ItemHolders.bag);
-					int freeSlot = World.GetCharacter().icl().ayg(bagId, DraggingItem.item);
+					int bagId = World.GetCharacter().GetHolderCapacity(ItemHolders.bag);
+					int freeSlot = World.GetCharacter().GetItemBag().FindFreeSlot(bagId, DraggingItem.item);
 					// -1 means no free slot, so the code falls through to destroying the object.
 					if (freeSlot != -1) {
-						World.GetCharacter().icl().ayg(DraggingItem.item, ItemContainer.bag, freeSlot);
+						World.GetCharacter().GetItemBag().ayg(DraggingItem.item, ItemContainer.bag, freeSlot);
 						DraggingItem.ReturnToHomeQuick();
 						DraggingItem = null;
 						return;
 					}
 				}
 			} else if (DraggingItem.item != null && !DraggingItem.item.HasNoId()) {
-				World.GetCharacter().icl().azk(DraggingItem.item);
+				World.GetCharacter().GetItemBag().azk(DraggingItem.item);
 			}
 			UnityEngine.Object.Destroy(DraggingItem.gameObject);
 			DraggingItem = null;
@@ -260,7 +266,7 @@ public class ItemHandler : MonoBehaviour
 		RemoveDragComponents();
 		// A quick return means the move did not happen, so the item gets back its start holder on
 		// both the handler and the item.
-		set_CurrHolder(get_StartHolder());
+		CurrHolder = StartHolder;
 		if (item != null) item.PrimaryHolders(item.SecondaryHolders());
 		ItemHandler component = base.transform.GetComponent<ItemHandler>();
 		base.transform.parent.SendMessage("UpdateItemRequire", SendMessageOptions.DontRequireReceiver);
@@ -282,7 +288,7 @@ public class ItemHandler : MonoBehaviour
 		base.transform.parent.SendMessage("UpdateItemRequire", SendMessageOptions.DontRequireReceiver);
 		// The holder set while dragging decides which parent learns of the landed item; other
 		// holder values send nothing.
-		switch (component1.get_CurrHolder()) {
+		switch (component1.CurrHolder) {
 			case ItemHolders.merchant:
 			ItemScreenContext context = new ItemScreenContext();
 			context.Owner = TransferKind.invalid;
@@ -292,7 +298,7 @@ public class ItemHandler : MonoBehaviour
 			case ItemHolders.hero:
 			// Equip slots are indexed from 0 while placeHolder counts from 1, so placeHolder 1
 			// maps to slot 0.
-			World.GetCharacter().icl().ayg(component1.item, ItemContainer.equip, (int)component1.item.placeHolder - 1);
+			World.GetCharacter().GetItemBag().ayg(component1.item, ItemContainer.equip, (int)component1.item.placeHolder - 1);
 			base.gameObject.SendMessageUpwards("AddHero", component1, SendMessageOptions.DontRequireReceiver);
 			break;
 			case ItemHolders.bag:
@@ -342,13 +348,13 @@ public class ItemHandler : MonoBehaviour
 	internal void RebuildTexture(bool forDrag)
 	{
 		UITexture componentInChildren = base.transform.GetComponentInChildren<UITexture>();
-		string textureName = componentInChildren.get_TextureName();
+		string textureName = componentInChildren.TextureName;
 		Transform transform = componentInChildren.transform;
 		UnityEngine.Object.DestroyImmediate(componentInChildren);
 		UITexture uITexture = transform.gameObject.AddComponent<UITexture>();
 		uITexture.m_UseAutoPixelPerfect = forDrag;
 		uITexture.transform.localPosition = !forDrag ? new Vector3(0f, 0f, -1f) : new Vector3(0f, 0f, -10f);
-		uITexture.set_TextureName(textureName);
+		uITexture.TextureName = textureName;
 		if (!forDrag) {
 			if (transform != null) UnityEngine.Object.DestroyImmediate(transform.gameObject.GetComponent<BoxCollider>());
 			if (GetScaleOverride() != Vector3.zero) uITexture.transform.localScale = GetScaleOverride();
@@ -394,16 +400,16 @@ public class ItemHandler : MonoBehaviour
 		if (componentInChildren == null) 
 			componentInChildren = NGUITools.AddWidget<UITexture>(base.gameObject);
 		componentInChildren.transform.localScale = ItemHandler.IconScale;
-		set_StartHolder(item.SecondaryHolders());
-		set_CurrHolder(item.PrimaryHolders());
+		StartHolder = item.SecondaryHolders();
+		CurrHolder = item.PrimaryHolders();
 		// Requires a SlotHandler on the parent; without one this line throws.
 		base.transform.parent.GetComponent<SlotHandler>().shouldReturnToSlot = false;
 		base.transform.parent.GetComponent<SlotHandler>().SetItem(this);
 		componentInChildren.m_UseAutoPixelPerfect = true;
 		// Subscribe before setting the name so the load event is not missed; OnTextureLoaded then
 		// fits the icon to IconScale.
-		componentInChildren.add_m_EventTextureLoad(new EventHandler(OnTextureLoaded));
-		componentInChildren.set_TextureName(item.displayName);
+		componentInChildren.m_EventTextureLoad += new EventHandler(OnTextureLoaded);
+		componentInChildren.TextureName = item.displayName;
 		if (item.unblockTime > 0 || item.blockEndTime > 0) {
 			if (TimerLabel == null) CreateTimerLabel();
 		} else {
@@ -411,7 +417,7 @@ public class ItemHandler : MonoBehaviour
 		}
 		SlotHandler slotHandler = GetParentSlot();
 		if (slotHandler == null) return;
-		slotHandler.set_isBlocked(item.isBlocked);
+		slotHandler.isBlocked = item.isBlocked;
 	}
 	
 	private void CreateTimerLabel()
@@ -419,16 +425,16 @@ public class ItemHandler : MonoBehaviour
 		if (TimerLabel == null) TimerLabel = NGUITools.AddWidget<UILabel>(base.gameObject);
 		if (TimerBackground == null) TimerBackground = NGUITools.AddWidget<UITexture>(base.gameObject);
 		TransformTools.SetActiveRecursively(TimerBackground.gameObject, true);
-		TimerBackground.set_material(World.DefaultMaterial);
+		TimerBackground.material = World.DefaultMaterial;
 		// Background and label share the same spot below the icon; the label's z of -6, against
 		// -2, puts it in front.
 		TimerBackground.transform.localPosition = new Vector3(0f, -16f, -2f);
 		TimerBackground.transform.localScale = new Vector3(46f, 16f, 1f);
 		TimerBackground.name = PanelNames.bkj();
 		TimerLabel.transform.localScale = Vector3.one * 18f;
-		TimerLabel.set_color(new Color(0f, 0f, 0f, 1f));
+		TimerLabel.color = new Color(0f, 0f, 0f, 1f);
 		TimerLabel.transform.localPosition = new Vector3(0f, -16f, -6f);
-		TimerLabel.set_font(World.GetFontComponent());
+		TimerLabel.font = World.GetFontComponent();
 		TimerLabel.name = PanelNames.bkk();
 		MarketTimer = TimerLabel.gameObject.GetComponent<MarketItemTimer>();
 		if (MarketTimer == null) MarketTimer = TimerLabel.gameObject.AddComponent<MarketItemTimer>();
@@ -439,7 +445,7 @@ public class ItemHandler : MonoBehaviour
 	{
 		UITexture obj = (UITexture)sender;
 		// Unsubscribes so the fit runs only once for each subscription.
-		obj.remove_m_EventTextureLoad(new EventHandler(OnTextureLoaded));
+		obj.m_EventTextureLoad -= new EventHandler(OnTextureLoaded);
 		obj.m_UseAutoPixelPerfect = false;
 		((UITexture)sender).transform.localScale = ComputeFitScale((UITexture)sender, ItemHandler.IconScale);
 	}

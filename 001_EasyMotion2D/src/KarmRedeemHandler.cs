@@ -24,11 +24,11 @@ public class KarmRedeemHandler : MonoBehaviour
 	{
 		// Step values start at 0 while the request amount starts at 1; a request is only sent when
 		// the step is below clh().
-		if (m_Slider.get_currentStep() < World.GetCharacter().clh()) {
-			m_Btn.set_IsEnable(false);
-			World.Instance.m_SpinnerHandler.gjv("LOCK_WAIT_RESPONSE", true);
+		if (m_Slider.currentStep < World.GetCharacter().clh()) {
+			m_Btn.IsEnable = false;
+			World.Instance.m_SpinnerHandler.SetLock("LOCK_WAIT_RESPONSE", true);
 			// The button and spinner lock stay on until the response handler runs.
-			ServerHandler.QueuePacket(new RestoreKarmaPacket(m_Slider.get_currentStep() + 1), new EventHandler(OnRedeemResponse));
+			ServerHandler.QueuePacket(new RestoreKarmaPacket(m_Slider.currentStep + 1), new EventHandler(OnRedeemResponse));
 		} else {
 			ShowNotEnoughDialog();
 		}
@@ -36,14 +36,14 @@ public class KarmRedeemHandler : MonoBehaviour
 	
 	private void OnRedeemResponse(object sender, EventArgs e)
 	{
-		m_Btn.set_IsEnable(true);
-		World.Instance.m_SpinnerHandler.gjv("LOCK_WAIT_RESPONSE", false);
+		m_Btn.IsEnable = true;
+		World.Instance.m_SpinnerHandler.SetLock("LOCK_WAIT_RESPONSE", false);
 		if (sender != null) {
 			// A ServerResponse sender counts as a failure: the lock is lifted but no tracking or
 			// success dialog follows.
 			if (sender is ServerResponse) return;
 		}
-		GoogleAnalytics.dkt.TrackEvent("Shrooms", "Pay", "OracleRedeemKarma", m_Slider.get_currentStep() + 1);
+		GoogleAnalytics.dkt.TrackEvent("Shrooms", "Pay", "OracleRedeemKarma", m_Slider.currentStep + 1);
 		DialogManager.ShowDialogWindowNGUI(259);
 	}
 	
@@ -106,18 +106,18 @@ public class KarmRedeemHandler : MonoBehaviour
 	{
 		// With zero steps the slider always sits at step 0, so only one karma unit can be chosen.
 		int max_karm_level = 0;
-		m_Slider.set_NumberOfSteps(max_karm_level);
-		m_Slider.set_currentStep(max_karm_level);
-		m_Btn.set_IsEnable(!(m_Slider.get_currentStep() >= World.GetCharacter().clh()));
+		m_Slider.NumberOfSteps = max_karm_level;
+		m_Slider.currentStep = max_karm_level;
+		m_Btn.IsEnable = !(m_Slider.currentStep >= World.GetCharacter().clh());
 		UpdateLabel();
 	}
 	
 	private void UpdateLabel()
 	{
 		string text = Locale.GetText(2178);
-		text = text.Replace("&val1", (m_Slider.get_currentStep() + 1).ToString());
-		text = text.Replace("&val2", (m_Slider.get_currentStep() + 1).ToString());
-		m_CostDescription.set_force_text(text);
+		text = text.Replace("&val1", (m_Slider.currentStep + 1).ToString());
+		text = text.Replace("&val2", (m_Slider.currentStep + 1).ToString());
+		m_CostDescription.force_text = text;
 		m_CostDescription.MarkAsChanged();
 	}
 	

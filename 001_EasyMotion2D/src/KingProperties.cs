@@ -528,12 +528,9 @@ class AuthManager
         }
         Save();
     }
-    internal AuthProvider CurrentType
+    internal AuthProvider CurrentType()
     {
-        get
-        {
-            return (m_AuthType);
-        }
+        return (m_AuthType);
     }
     internal void Save()
     {

@@ -36,9 +36,9 @@ class LanguageHandler : MonoBehaviour
 				componentInChildren.transform.GetComponent<BoxCollider>().isTrigger = true;
 				UISprite[] componentsInChildren = componentInChildren.transform.GetComponentsInChildren<UISprite>();
 				for (int j = 0; j < componentsInChildren.Length; j++) {
-					componentInChildren.checkSprite.set_color(new Color(0f, 0f, 0f, 0f));
+					componentInChildren.checkSprite.color = new Color(0f, 0f, 0f, 0f);
 					if (componentsInChildren[j] == componentInChildren.checkSprite) continue;
-					componentsInChildren[j].set_color(Color.gray);
+					componentsInChildren[j].color = Color.gray;
 				}
 			}
 		}
@@ -64,16 +64,16 @@ class LanguageHandler : MonoBehaviour
 		// Saved before the labels refresh, so the BroadcastMessage below reads the new locale.
 		PlayerPrefs.SetInt("Locale", num2);
 		PlayerPrefs.Save();
-		Locale.set_m_Locale(num2);
+		Locale.m_Locale = num2;
 		SetSelected(selectedLocale);
 		disableEnable = gameObject.GetComponent<TestDisableEnable>();
 		LabelDescription.UpdateLabel();
 		LabelCaption.UpdateLabel();
-		LabelDescription.set_text(ComposeDescription(Application.systemLanguage));
-		LabelCaption.set_text(ComposeCaption(Application.systemLanguage));
+		LabelDescription.text = ComposeDescription(Application.systemLanguage);
+		LabelCaption.text = ComposeCaption(Application.systemLanguage);
 		LabelDescription.MarkAsChanged();
 		LabelCaption.MarkAsChanged();
-		World.GetBlankTexture().BroadcastMessage("UpdateLabel");
+		World.GetUiRoot().BroadcastMessage("UpdateLabel");
 	}
 	
 	private void Start()
@@ -150,7 +150,7 @@ class LanguageHandler : MonoBehaviour
 	private void OnCheckBoxClick(UICheckbox sender)
 	{
 		selectedLocale = sender.Index;
-		if (World.get_UseDebugLog()) {
+		if (World.UseDebugLog) {
 			Debug.LogWarning(selectedLocale);
 		}
 	}

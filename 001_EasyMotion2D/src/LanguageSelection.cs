@@ -28,14 +28,14 @@ public class LanguageSelection : MonoBehaviour
 					mList.items.Add(textAsset.name);
 				}
 			}
-			mList.set_selection(Localization.instance.get_currentLanguage());
+			mList.selection = Localization.instance.currentLanguage;
 		}
 	}
 	
 	private void OnLanguageSelection(string language)
 	{
 		if (Localization.instance != null) {
-			Localization.instance.set_currentLanguage(language);
+			Localization.instance.currentLanguage = language;
 		}
 	}
 	

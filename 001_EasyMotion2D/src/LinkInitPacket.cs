@@ -11,9 +11,9 @@ internal class LinkInitPacket: Packet
 		m_form.AddField("type",LoginHandler.authData.GetLoginType().ToString());
 		foreach ( KeyValuePair<string,string>  field in dic )          
 		{
-			// A field is added here only when the one-argument AddField returns false; empty
+			// A field is added here only when HasField returns false; empty
 			// values are skipped and a facebook_token is sent as access_token.
-			if(!m_form.AddField(field.Key)){
+			if(!m_form.HasField(field.Key)){
 				if(string.IsNullOrEmpty(field.Value)){continue;}
 				if(field.Key == "facebook_token"){m_form.AddField("access_token",field.Value);}
 				else {m_form.AddField(field.Key, field.Value);}

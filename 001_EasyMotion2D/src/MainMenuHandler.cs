@@ -164,9 +164,9 @@ public class MainMenuHandler : MonoBehaviour
 
 	private void OnArrowClick(bool isChecked)
 	{
-		if (World.GetBlankTexture() != null)
+		if (World.GetUiRoot() != null)
 		{
-			World.GetBlankTexture().BroadcastMessage("EnableArrows", isChecked);
+			World.GetUiRoot().BroadcastMessage("EnableArrows", isChecked);
 		}
 	}
 
@@ -218,7 +218,7 @@ public class MainMenuHandler : MonoBehaviour
 		if (World.Instance != null)
 		{
 			PlayerPrefs.SetInt("USER_KNOW_AUTH", 1);
-			World.GetBlankTexture().BroadcastMessage("OnPropertyChanged");
+			World.GetUiRoot().BroadcastMessage("OnPropertyChanged");
 			LoginHandler.ShowAccountAttached(false, true, true);
 		}
 	}

@@ -228,7 +228,7 @@ public partial class MerchantHandler : BaseScreenInventoryHandler
         World.GetCharacter().UpdateStatictics(null);
         base.Start();
         Merchant.AddRefreshed(new EventHandler(OnMerchantRefreshed));
-        World.GetBlankTexture().BroadcastMessage("MerchantScreen", SendMessageOptions.DontRequireReceiver);
+        World.GetUiRoot().BroadcastMessage("MerchantScreen", SendMessageOptions.DontRequireReceiver);
         // Three slots hold the running total. Most code folds the third price component into the
         // second slot, and the third slot is only ever reset to zero here.
         m_Prices = new int[3];

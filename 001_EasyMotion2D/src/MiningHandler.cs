@@ -164,9 +164,9 @@ public class MiningHandler : BaseScreenHandler
     }
     private void Update()
     {
-        float timeLeft = World.Instance.TimerService.iby(ETimer.shrooms_cave_timer);
+        float timeLeft = World.Instance.TimerService.GetTimerValue(ETimer.shrooms_cave_timer);
         m_Progress.SetValue((int)timeLeft);
-        m_Progress.CustomText = World.Instance.TimerService.icc(ETimer.shrooms_cave_timer);
+        m_Progress.CustomText = World.Instance.TimerService.GetTimerText(ETimer.shrooms_cave_timer);
         // Timer at zero or below ends the activity; this may run on each frame until the screen
         // leaves.
         if(timeLeft == 0 || timeLeft < 0)

@@ -36,7 +36,7 @@ internal partial class MiningScreen : ScreenBase
 			World.GetCharacter().esg(ViewVisibilityMode.back);
 		}
 		aji();
-		World.Instance.m_SpinnerHandler.gjv(ScreenID.ToString(), false);
+		World.Instance.m_SpinnerHandler.SetLock(ScreenID.ToString(), false);
 	}
 
 	/// <summary>

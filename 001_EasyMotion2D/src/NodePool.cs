@@ -7,11 +7,11 @@ internal class NodePool<T>
     public T[] datas;
     private int m_HashId;
 
-    public yv<T> Add(yv<T> data) {
+    public NodeHandle<T> Add(NodeHandle<T> data) {
         if(data.nodeIndex != -1) {
             // A value that already holds a pool slot (nodeIndex not -1) is refused and gets the
             // Null handle instead of a second slot.
-            return yv<T>.Null;
+            return NodeHandle<T>.Null;
         }
 
         // When full, capacity doubles and the live items are copied over, e.g. 16 -> 32 on the
@@ -26,7 +26,7 @@ internal class NodePool<T>
         datas[size] = data.value;
         // The handle carries the slot index and this pool's hash id, so Remove can reject handles
         // from another pool.
-        return new yv<T>(size++, data.value, m_HashId);
+        return new NodeHandle<T>(size++, data.value, m_HashId);
     }
 
     /// <summary>
@@ -44,7 +44,7 @@ internal class NodePool<T>
     /// <summary>
     /// Remove fills the freed slot with the last item, so item order is not kept.
     /// </summary>
-    public void Remove(yv<T> data) {
+    public void Remove(NodeHandle<T> data) {
         int cse = data.nodeIndex;
         if(cse != -1 && data.parentHashID == m_HashId) {
             int cse_2_ = size - 1;

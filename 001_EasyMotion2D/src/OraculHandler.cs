@@ -86,7 +86,7 @@ public class OraculHandler : BaseScreenHandler
 		// Index 1 of the price table is both the shown cost and the cost checked on click.
 		this.costShroomPredication = priceInfo.cost[1];
 		this.skills.SetHeroInfo(OraculHandler.opponent);
-		this.heroAvaBg.color = ColorManager.GetRaceColor(OraculHandler.opponent.get_CurrRace());
+		this.heroAvaBg.color = ColorManager.GetRaceColor(OraculHandler.opponent.CurrRace);
 		this.heroAvaTexture.TextureName = OraculHandler.opponent.GetAppearanceName();
 		this.labelName.text = OraculHandler.opponent.GetLocale();
 		this.labelLevel.text = "[i:i_level] " + OraculHandler.opponent.GetLevel().ToString();

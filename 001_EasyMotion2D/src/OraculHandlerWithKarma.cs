@@ -140,7 +140,7 @@ public class OraculHandlerWithKarma : BaseScreenHandler
         // Index 1 of the price table is both the shown cost and the cost checked on click.
         this.costShroomPredication = priceInfo.cost[1];
         this.skills.SetHeroInfo(OraculHandlerWithKarma.opponent);
-        this.heroAvaBg.color = ColorManager.GetRaceColor(OraculHandlerWithKarma.opponent.get_CurrRace());
+        this.heroAvaBg.color = ColorManager.GetRaceColor(OraculHandlerWithKarma.opponent.CurrRace);
         this.heroAvaTexture.TextureName = OraculHandlerWithKarma.opponent.GetAppearanceName();
         this.labelName.text = OraculHandlerWithKarma.opponent.GetLocale();
         this.labelLevel.text = "[i:i_level] " + OraculHandlerWithKarma.opponent.GetLevel().ToString();

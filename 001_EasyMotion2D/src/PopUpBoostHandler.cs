@@ -10,7 +10,7 @@ public class PopUpBoostHandler : MonoBehaviour
     /// </summary>
     void OnClick()
     {
-        World.GetBlankTexture().BroadcastMessage("DestroyBoostPopUp");
+        World.GetUiRoot().BroadcastMessage("DestroyBoostPopUp");
         GameObject popUp = new GameObject("popup");
         popUp.transform.parent = transform;
         popUp.transform.localPosition = transform.localPosition;

@@ -10,8 +10,8 @@ internal class PuzzlePacket : Packet
 	internal PuzzlePacket(Vector2 size) : base()
 	{
 		this.url = string.Empty;
-		this.m_form.ail("x", (int)size.x);
-		this.m_form.ail("y", (int)size.y);
+		this.m_form.AddIntField("x", (int)size.x);
+		this.m_form.AddIntField("y", (int)size.y);
 		// Overwrites the empty default set just above.
 		this.url = "gambling/puzzle/";
 	}

@@ -5,7 +5,7 @@ internal class RecipeBookPacket : Packet
 	/// </summary>
 	internal RecipeBookPacket(int lvl) : base()
 	{
-		this.m_form.ail("level", lvl);
+		this.m_form.AddIntField("level", lvl);
 	}
 
 	internal override string GetAddUrl()

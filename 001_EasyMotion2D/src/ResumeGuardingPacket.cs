@@ -2,7 +2,7 @@ internal class ResumeGuardingPacket : Packet
 {
 	internal ResumeGuardingPacket(int hours) {
 		// Hours are sent as a form field.
-		m_form.ail("hours", hours);
+		m_form.AddIntField("hours", hours);
 	}
 
 	internal override string GetAddUrl() {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GUIJalrizo;
 using UnityEngine;
-using Battle;
 
 /// <summary>
 /// Common base for game screens: owns the modal dialog list, fade-in timer, help button, tutorial

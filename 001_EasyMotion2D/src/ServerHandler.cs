@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Net;
 using UnityEngine;
-using GoogleAnalytics;
+using static GoogleAnalytics;
 using System;
 using bugreport;
 using System.IO;
@@ -83,14 +83,17 @@ internal class ServerHandler : MonoBehaviour
         return instance.UseCBOR;
     }
 
-    internal static int get_RequestMode()
+    internal static int RequestMode
     {
-        return dialog_counter;
-    }
+        get
+        {
+            return dialog_counter;
+        }
 
-    internal static void set_RequestMode(int value)
-    {
-        dialog_counter = value;
+        set
+        {
+            dialog_counter = value;
+        }
     }
 
     private static int send_timeout
@@ -403,7 +406,7 @@ internal class ServerHandler : MonoBehaviour
 
     internal static string RequestServer(string url)
     {
-        string answer = bug._0x531(ServerUrl + url, get_RequestMode());
+        string answer = bug._0x531(ServerUrl + url, RequestMode);
         return answer;
     }
 

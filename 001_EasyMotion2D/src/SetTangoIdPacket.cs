@@ -1,4 +1,3 @@
-using Tango;
 using UnityEngine;
 /// <summary>
 /// Links a Tango account by sending its access token to the server.

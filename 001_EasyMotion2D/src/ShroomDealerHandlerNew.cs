@@ -326,7 +326,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 
 	private void Awake()
 	{
-		World.Instance.m_SpinnerHandler.gjv("LOCK_WAIT_RESPONSE", true);
+		World.Instance.m_SpinnerHandler.SetLock("LOCK_WAIT_RESPONSE", true);
 		Instance = this;
 		TransformTools.SetActiveRecursively(m_ToolTip.gameObject, false);
 		// On jetton screens the web purchase panel takes the place of Windows[1]. The slider and
@@ -413,7 +413,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 	{
 		// The spinner lock set in Awake is released before validating the response, so a malformed
 		// or null reply still unlocks the screen.
-		World.Instance.m_SpinnerHandler.gjv("LOCK_WAIT_RESPONSE", false);
+		World.Instance.m_SpinnerHandler.SetLock("LOCK_WAIT_RESPONSE", false);
 		if (this == null || sender == null || !(sender is Dictionary<string, object>))
 		{
 			return;
@@ -573,11 +573,11 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 		{
 			num = dollarRatePrice.rate;
 		}
-		if (LoginHandler.authData.anu() == AuthProvider.mgates)
+		if (LoginHandler.authData.CurrentType() == AuthProvider.mgates)
 		{
 			m_armsDolarToARM = GetMgatesRate();
 		}
-		if (LoginHandler.authData.anu() == AuthProvider.ok)
+		if (LoginHandler.authData.CurrentType() == AuthProvider.ok)
 		{
 			m_armsDolarToARM = GetOkRate();
 		}
@@ -1024,7 +1024,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 			DalvaNexHandler component = World.Instance.gameObject.GetComponent<DalvaNexHandler>();
 			if (component != null)
 			{
-				component.gkb();
+				component.ShowOfferWall();
 			}
 		}
 	}
@@ -1094,7 +1094,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 	{
 		// ckm() of 3 or more offers a market choice; otherwise the in-app purchase starts
 		// directly.
-		if (World.GetCharacter().ckm() >= 3)
+		if (World.GetCharacter().GetLevel() >= 3)
 		{
 			ShowMarketSelect();
 		}
@@ -1147,7 +1147,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 
 	private void OnBuyClick()
 	{
-		if (LoginHandler.authData.anu() == AuthProvider.ok)
+		if (LoginHandler.authData.CurrentType() == AuthProvider.ok)
 		{
 			Application.ExternalCall("buy", new object[3]
 			{
@@ -1167,7 +1167,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 				ServerHandler.PendingServer
 			});
 		}
-		if (LoginHandler.authData.anu() == AuthProvider.mgates)
+		if (LoginHandler.authData.CurrentType() == AuthProvider.mgates)
 		{
 			Application.ExternalCall("buy", new object[1] { m_dollarPacks[shroomsSlider.currentStep] });
 		}
@@ -1583,7 +1583,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 
 	private void RequestMgatesBalance()
 	{
-		if (LoginHandler.authData.anu() == AuthProvider.mgates)
+		if (LoginHandler.authData.CurrentType() == AuthProvider.mgates)
 		{
 			Packet packet = new MgatesBalancePacket();
 			ServerHandler.QueuePacket(packet, OnMgatesBalance);

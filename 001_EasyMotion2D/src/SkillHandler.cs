@@ -109,7 +109,7 @@ public class SkillHandler : MonoBehaviour
 		luck.text = m_char.GetSkill(SkillID.luck).ToString();
 		Dictionary<SkillID, int> m_bonus = new Dictionary<SkillID, int>();
 		Dictionary<SkillID, string> dictionary = new Dictionary<SkillID, string>();
-		m_char.cis(ShopFilter.all, ref m_bonus);
+		m_char.CollectBoostSkills(ShopFilter.all, ref m_bonus);
 		// Covers SkillID 1 to 5. The lookups below need attack through luck in that range, or the
 		// dictionary throws.
 		for (int i = 1; i < 6; i++)

@@ -38,7 +38,7 @@ public class SkillHandlerDebriefing : MonoBehaviour
 		}
 		Dictionary<SkillID, int> m_bonus = new Dictionary<SkillID, int>();
 		Dictionary<SkillID, string> dictionary = new Dictionary<SkillID, string>();
-		m_char.cis(ShopFilter.all, ref m_bonus);
+		m_char.CollectBoostSkills(ShopFilter.all, ref m_bonus);
 		// Order must follow SkillID 1 to 5, since array[i - 1] pairs them.
 		UILabel[] array = new UILabel[5] { attack, defence, agility, health, luck };
 		for (int i = 1; i < 6; i++)

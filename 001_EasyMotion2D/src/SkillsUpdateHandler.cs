@@ -104,7 +104,7 @@ public class SkillsUpdateHandler : MonoBehaviour
 	private void OnShowExpTooltip(int idx)
 	{
 		// Shows (eqw - spent)/(max - spent). With eqw 30, max 50 and spent 10 it shows "20/40".
-		m_TooltipLabelExp.text = (World.GetCharacter().m_Skils.eqw() - World.GetCharacter().fightsSpent).ToString() + "/" + (World.GetCharacter().maxFightsValue - World.GetCharacter().fightsSpent);
+		m_TooltipLabelExp.text = (World.GetCharacter().m_Skils.GetExperience() - World.GetCharacter().fightsSpent).ToString() + "/" + (World.GetCharacter().maxFightsValue - World.GetCharacter().fightsSpent);
 	}
 
 	private void OnShowToolTip(int index)
@@ -164,7 +164,7 @@ public class SkillsUpdateHandler : MonoBehaviour
 	{
 		Dictionary<SkillID, int> m_bonus = new Dictionary<SkillID, int>();
 		Dictionary<SkillID, List<string>> dictionary = new Dictionary<SkillID, List<string>>();
-		World.GetCharacter().cis(ShopFilter.all, ref m_bonus);
+		World.GetCharacter().CollectBoostSkills(ShopFilter.all, ref m_bonus);
 		for (int i = 1; i < 6; i++)
 		{
 			List<string> list = new List<string>();
@@ -265,7 +265,7 @@ public class SkillsUpdateHandler : MonoBehaviour
 		int num = World.GetCharacter().GetSkill(id) + 1;
 		int num2 = World.GetCharacter().GetSkillLevel(id, num);
 		CharacterInfo characterInfo = World.GetCharacter();
-		characterInfo.SetMoneyOne(characterInfo.ckt() - num2);
+		characterInfo.SetMoneyOne(characterInfo.GetMoneyOne() - num2);
 		pendingCost += num2;
 		if (!pendingUpgrades.ContainsKey(id))
 		{
@@ -284,7 +284,7 @@ public class SkillsUpdateHandler : MonoBehaviour
 	private void UpdateSkillValueLabel(SkillID id, int val)
 	{
 		Dictionary<SkillID, int> m_bonus = new Dictionary<SkillID, int>();
-		World.GetCharacter().cis(ShopFilter.all, ref m_bonus);
+		World.GetCharacter().CollectBoostSkills(ShopFilter.all, ref m_bonus);
 		int num = World.GetCharacter().GetSkillFromBag(id);
 		int num2 = 0;
 		if (m_bonus.ContainsKey(id))
@@ -477,7 +477,7 @@ public class SkillsUpdateHandler : MonoBehaviour
 	{
 		// Affordable when the next level's cost is at most ckt(). A cost of 100 with 100 passes.
 		int num = World.GetCharacter().GetSkillLevel(id, World.GetCharacter().GetSkill(id) + 1);
-		return num <= World.GetCharacter().ckt();
+		return num <= World.GetCharacter().GetMoneyOne();
 	}
 
 	private void RefreshButtons()

@@ -303,7 +303,7 @@ public class SlotHandler : MonoBehaviour
         // visible while one is dragged.
         bool is_need_clone = InventoryHandler.IsConsumableItem(GetItem().item);
 
-        World.GetBlankTexture().BroadcastMessage("ShowItemDescription", GetItem(), SendMessageOptions.DontRequireReceiver);
+        World.GetUiRoot().BroadcastMessage("ShowItemDescription", GetItem(), SendMessageOptions.DontRequireReceiver);
 
         if (is_need_clone && isClone)
         {
@@ -467,7 +467,7 @@ public class SlotHandler : MonoBehaviour
 
 			BaseScreenInventoryHandler.defHandler(GetItem());
 
-			World.GetBlankTexture().BroadcastMessage("ShowItemDescription", GetItem(), SendMessageOptions.DontRequireReceiver);
+			World.GetUiRoot().BroadcastMessage("ShowItemDescription", GetItem(), SendMessageOptions.DontRequireReceiver);
 	    }
 
 	    if( GetItem() == null && !isExpanded )

@@ -1,11 +1,8 @@
 using UnityEngine;
-using Engine;
-using Engine.Serialization;
-using Peer2Peer;
 using System;
 using System.Collections.Generic;
 using System.Collections;
-using GUIJalrizo.ElementBase;
+using static GUIJalrizo.ElementBase;
 using System.Linq;
 
 /// <summary>

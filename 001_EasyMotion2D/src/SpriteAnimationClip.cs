@@ -519,7 +519,7 @@ public partial class SpriteAnimationClip : ScriptableObject
         this._length = getLength(root) * (1f / this.frameRate);
        
         //calculate clip curve
-        float length = get_length();
+        float length = this.length;
         float interval = 1f / this.frameRate;
         float frameCount = length / interval;
         frameCount += 1;
@@ -542,9 +542,12 @@ public partial class SpriteAnimationClip : ScriptableObject
     /// <summary>
     /// length in seconds
     /// </summary>
-    public float get_length()
+    public float length
     {
-        return this._length;
+        get
+        {
+            return this._length;
+        }
     }
     /// <summary>
     ///  Clone a clip. (only data not instance)

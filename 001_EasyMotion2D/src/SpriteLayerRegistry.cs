@@ -23,7 +23,7 @@ internal partial class SpriteLayerRegistry
 
     private NodeHandle<SpritePrimitive> AddPrimitive(int id, NodeHandle<SpritePrimitive> primitive)
     {
-        return this.GetLayerAt(id).glo(primitive);
+        return this.GetLayerAt(id).AddPrimitive(primitive);
     }
 
     private SpriteLayer GetLayerAt(int id)

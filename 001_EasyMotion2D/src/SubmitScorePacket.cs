@@ -9,7 +9,7 @@ internal partial class SubmitScorePacket : Packet
 	internal SubmitScorePacket(int id, List<string> score) {
 		string joined = string.Empty;
 		m_crcPrefix = string.Empty;
-		m_form.ail("id", id);
+		m_form.AddIntField("id", id);
 		score.ForEach(delegate(string s) {
 			joined += s;
 		});
@@ -17,7 +17,7 @@ internal partial class SubmitScorePacket : Packet
 			Debug.LogWarning("##### " + joined);
 		}
 
-		m_form.ail("score", joined);
+		m_form.AddField("score", joined);
 		StoreScore(joined);
 	}
 
@@ -27,7 +27,7 @@ internal partial class SubmitScorePacket : Packet
 	/// </summary>
 	protected override void AddCRC(string cw) {
 		string crc = World.ComputeMd5Text(m_crcPrefix + cw);
-		m_form.ail("crc", crc);
+		m_form.AddField("crc", crc);
 	}
 
 	internal override string GetAddUrl() {

@@ -17,7 +17,7 @@ internal class SuspiciousStrangerScreen : ScreenBase
 		World.UpdateWindowState(ViewVisibilityMode.back);
 		// An active quest timer sends the player to the quest screen with empty saved data instead
 		// of the stranger GUI.
-		if (World.Instance.TimerService.bae(ETimer.quest_timer))
+		if (World.Instance.TimerService.IsTimerRunning(ETimer.quest_timer))
 		{
 			World.ShowScreenWithData(EScreenID.quest, new ScreenSaveData());
 		}

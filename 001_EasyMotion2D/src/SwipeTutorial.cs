@@ -35,7 +35,7 @@ internal partial class SwipeTutorial : TBaseAction
 		// Must be removed in ResetLocks; otherwise the static event keeps this instance alive.
 		UIDraggablePanel.LocationChanged += new IntHandler(this.asi);
 		// The z-order is forwarded to the blank texture's collider; a missing receiver is allowed.
-		World.GetBlankTexture().BroadcastMessage("TutorialSet_ZOrderCollider", parametrs.zOrder, SendMessageOptions.DontRequireReceiver);
+		World.GetUiRoot().BroadcastMessage("TutorialSet_ZOrderCollider", parametrs.zOrder, SendMessageOptions.DontRequireReceiver);
 		this.StartDone();
 	}
 

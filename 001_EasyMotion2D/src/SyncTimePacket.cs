@@ -8,7 +8,7 @@ internal class SyncTimePacket : Packet
 	internal SyncTimePacket() : base()
 	{
 		// The "idm" field is always sent as "0".
-		this.m_form.ail("idm", "0");
+		this.m_form.AddField("idm", "0");
 	}
 
 	internal override string GetAddUrl()

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using GUIJalrizo;
-using TECore;
 
 /// <summary>
 /// Base for one tutorial step. Create picks the subclass from the step type and adds it to a game

@@ -9,7 +9,7 @@ internal class TableInitAction : Action
     /// </summary>
     internal TableInitAction(ArrayList tbl, EventHandler ev)
     {
-        World.GetCharacter().cgh.Init(tbl);
+        World.GetCharacter().cityData.Init(tbl);
         if (ev != null)
         {
             ev(tbl, null);

@@ -13,6 +13,11 @@ internal class TasksScreen : ScreenBase
         }
     }
 
+    internal override int GetStartStepTutorial(int step)
+    {
+        return -1;
+    }
+
     /// <summary>
     /// The load screen is created only once and parented to the UI anchor.
     /// </summary>

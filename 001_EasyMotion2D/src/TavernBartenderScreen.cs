@@ -11,7 +11,7 @@ internal class TavernBartenderScreen : ScreenBase
 	{
 		// While the quest timer has time left, the game switches to the quest screen and shows the
 		// timer message. No bartender GUI is loaded in that case.
-		if (World.Instance.TimerService.iby(ETimer.quest_timer) > 0f)
+		if (World.Instance.TimerService.GetTimerValue(ETimer.quest_timer) > 0f)
 		{
 			World.ShowScreen(EScreenID.quest);
 			World.ShowTimerMessage(969, ETimer.quest_timer);

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using GUIJalrizo;
-using US;
 
 /// <summary>
 /// Описывает данные событий таверны

@@ -3,8 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using GUIJalrizo;
-using TECore;
-using US;
 
 
 /// <summary>

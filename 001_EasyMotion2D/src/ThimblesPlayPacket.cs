@@ -5,7 +5,7 @@ internal class ThimblesPlayPacket : Packet
 	/// </summary>
 	internal ThimblesPlayPacket(int selectedShell) : base()
 	{
-		this.m_form.ail("position", selectedShell);
+		this.m_form.AddIntField("position", selectedShell);
 	}
 
 	internal override bool IsSendSpinner()

@@ -6,7 +6,7 @@ internal class ThimblesStartPacket : Packet
 	internal ThimblesStartPacket(int bet) : base()
 	{
 		// The bet goes out under the field name "money1".
-		this.m_form.ail("money1", bet);
+		this.m_form.AddIntField("money1", bet);
 	}
 
 	internal override bool IsSendSpinner()

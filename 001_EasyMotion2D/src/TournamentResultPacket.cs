@@ -5,7 +5,7 @@ internal class TournamentResultPacket : Packet
 {
 	internal TournamentResultPacket(int id) : base()
 	{
-		this.m_form.ail("id", id);
+		this.m_form.AddIntField("id", id);
 	}
 
 	internal override string GetAddUrl()

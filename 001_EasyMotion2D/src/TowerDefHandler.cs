@@ -454,7 +454,7 @@ public class TowerDefHandler : BaseScreenHandler
 		if (dm != 0f && this.m_DamageTemplate != null)
 		{
 			GameObject gameObject = UnityEngine.Object.Instantiate(this.m_DamageTemplate.gameObject) as GameObject;
-			gameObject.transform.parent = World.GetBlankTexture().transform;
+			gameObject.transform.parent = World.GetUiRoot().transform;
 			gameObject.transform.localScale = UnityEngine.Vector3.one * 25f;
 			DamageHandler component = gameObject.GetComponent<DamageHandler>();
 			component.isTemplate = false;
@@ -462,7 +462,7 @@ public class TowerDefHandler : BaseScreenHandler
 			component.m_Direction = this.vDirsDammage[this.currDir];
 			component.m_SpeedCoeff = 200f;
 			UnityEngine.Vector3 position = this.m_DamageTemplate.transform.TransformPoint(UnityEngine.Vector3.zero);
-			gameObject.transform.localPosition = World.GetBlankTexture().transform.InverseTransformPoint(position);
+			gameObject.transform.localPosition = World.GetUiRoot().transform.InverseTransformPoint(position);
 			gameObject.SendMessage("SetValue", dm.ToString());
 			this.currDir++;
 			if (this.currDir >= this.vDirsDammage.Length)
@@ -1099,7 +1099,7 @@ public class TowerDefHandler : BaseScreenHandler
 			if (this.m_DamageTemplate != null)
 			{
 				GameObject gameObject = UnityEngine.Object.Instantiate(this.m_DamageTemplate.gameObject) as GameObject;
-				gameObject.transform.parent = World.GetBlankTexture().transform;
+				gameObject.transform.parent = World.GetUiRoot().transform;
 				gameObject.transform.localScale = UnityEngine.Vector3.one * 15f;
 				DamageHandler component = gameObject.GetComponent<DamageHandler>();
 				component.isTemplate = false;

@@ -1,4 +1,3 @@
-using GUIMessages;
 using UnityEngine;
 
 

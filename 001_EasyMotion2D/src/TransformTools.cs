@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class TransformTools
+public static class TransformTools
 {
 	/// <summary>
 	/// Sets one Euler component and keeps the other two as they are.
@@ -40,7 +40,7 @@ public class TransformTools
 		trans.localScale = temp;
 	}
 
-	public static void LocalPositionX(Transform trans, float posX)
+	public static void LocalPositionX(this Transform trans, float posX)
 	{
 		Vector3 temp = trans.localPosition;
 		temp.x = posX;

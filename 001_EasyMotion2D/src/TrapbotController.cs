@@ -1,19 +1,5 @@
-using Assets.Scripts.Dragon.GUI.CaveScripts;
-using Assets.Scripts.UI;
-using Assets.Scripts.UI.Battle;
-using Assets.Scripts.UI.Boosters;
-using Assets.Scripts.UI.Chats;
-using Assets.Scripts.UI.Common;
-using Assets.Scripts.UI.Guild;
-using Assets.Scripts.UI.Main;
-using Assets.Scripts.UserData;
 using System;
-using UI;
-using UI.Common;
-using UI.Dragoon_System;
-using UI.Dragoon_System.Bank;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Callback shapes shared by the client's UI and game code. Each one names only the arguments

@@ -174,7 +174,7 @@ internal class TutorialHandler : MonoBehaviour
     private void DoEnd(object sender, System.EventArgs e)
     {
         ServerHandler.QueuePacket(new MerchantItemsPacket(), Merchant.OnItemListReceived);
-        World.GetBlankTexture().BroadcastMessage("TutorialIsCanceled", SendMessageOptions.DontRequireReceiver);
+        World.GetUiRoot().BroadcastMessage("TutorialIsCanceled", SendMessageOptions.DontRequireReceiver);
     }
 
     private void CreateDlg()
@@ -274,7 +274,7 @@ internal class TutorialHandler : MonoBehaviour
     /// </summary>
     internal void FinishTutorial()
     {
-        World.GetBlankTexture().BroadcastMessage("TutorialReset_Z", SendMessageOptions.DontRequireReceiver);
+        World.GetUiRoot().BroadcastMessage("TutorialReset_Z", SendMessageOptions.DontRequireReceiver);
         DialogManager.RemoveDialog(DialogId.TutorialHint);
         
         if (m_CurrentAction != null)
@@ -303,6 +303,6 @@ internal class TutorialHandler : MonoBehaviour
     {
         Packet packet = new MerchantItemsPacket();
         ServerHandler.QueuePacket(packet, Merchant.OnItemListReceived);
-        World.GetBlankTexture().BroadcastMessage("TutorialIsCanceled", SendMessageOptions.DontRequireReceiver);
+        World.GetUiRoot().BroadcastMessage("TutorialIsCanceled", SendMessageOptions.DontRequireReceiver);
     }
 }

@@ -25,7 +25,7 @@ internal partial class TutorialHighlightAction : TBaseAction
 
     private void OnBtnSkill(object sender, EventArgs e)
     {
-        SkillsUpdateHandler.gdj = null;
+        SkillsUpdateHandler.SkillsChanged = null;
         m_Stop = true;
     }
 

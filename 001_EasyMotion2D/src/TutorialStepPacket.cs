@@ -1,4 +1,3 @@
-using bugreporting;
 
 internal class TutorialStepPacket : Packet {
   internal TutorialStepPacket(ulong allstep) {

@@ -1,6 +1,4 @@
 using System;
-using Gameplay_SpaceCat;
-using GameplayEnums;
 using UnityEngine;
 
 // Sprites are used to display textures in the UI. Can be sliced (9-sliced).

@@ -1,6 +1,4 @@
 using UnityEngine;
-using EControllerEdition;
-using GameplayEnums;
 
 [AddComponentMenu("NGUI/Interaction/Button Building")]
 public class UIButtonBuilding : MonoBehaviour

@@ -73,7 +73,7 @@ public class UpdateTablHandler : MonoBehaviour
     {
         EBuildings building = bld;
         m_Headerlabel.text = World.GetBuildingName(building);
-        m_CurrentLevel = World.Instance.Character.cio(building);
+        m_CurrentLevel = World.Instance.Character.GetBuildingIndex(building);
         Transform data = CreateHeader(building);
         TableManager.TableData tableData = TableManager.GetCostData(building);
         if (tableData != null && tableData.HTMLTable != null && tableData.HTMLTable.Count > 0 &&

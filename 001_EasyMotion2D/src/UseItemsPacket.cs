@@ -62,7 +62,7 @@ class UseItemsPacket : Packet
 				ids += ",";
 		}
 		
-		if(World.get_UseDebugLog())
+		if(World.UseDebugLog)
 			Debug.LogError("1 use query======== " + ids);
 		
 		m_form.AddField ("ids", ids);

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using JsonFx.Json;
 
 public class UserProfileHandler : MonoBehaviour
 {
@@ -83,7 +82,7 @@ public class UserProfileHandler : MonoBehaviour
 		btnBack.parent.GetComponent<UIButtonsGroup>().repositionNow = true;
 		
 		if(skillHandler != null)
-		skillHandler.gda (null);
+		skillHandler.UpdateSkillLabels(null);
 		
 		this.player = _player;
 		AssignData ();
@@ -101,7 +100,7 @@ public class UserProfileHandler : MonoBehaviour
 		btnBack.parent.GetComponent<UIButtonsGroup>().repositionNow = true;
 		
 		if(skillHandler != null )
-		skillHandler.gda (null);
+		skillHandler.UpdateSkillLabels(null);
 		
 		// Data arrives asynchronously; until OnPlayerInfoResponse runs, player is unset and
 		// booster refreshes would dereference it.
@@ -150,10 +149,10 @@ public class UserProfileHandler : MonoBehaviour
 	private void AssignData ()
 	{
 		if (skillHandler != null)
-			skillHandler.gda(player);
+			skillHandler.UpdateSkillLabels(player);
 			
 		playerName.text = player.GetLocale();
-		playerLevel.text = Locale.GetText(624)+" "+player.ckm();
+		playerLevel.text = Locale.GetText(624)+" "+player.GetLevel();
 		
 		playerRace.text = World.GetRaceName(player.CurrRace);
 		playerHead.TextureName = player.GetAppearanceName();
@@ -254,7 +253,7 @@ public class UserProfileHandler : MonoBehaviour
 			return;
 		}
 		
-		if(World.GetCharacter().ckt() < 1)
+		if(World.GetCharacter().GetMoneyOne() < 1)
 		{
 			DialogManager.ShowDialogWindowNGUI(21);
 			return;

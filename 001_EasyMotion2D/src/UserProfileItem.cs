@@ -113,6 +113,6 @@ public class UserProfileItem : MonoBehaviour
 	void BindInfo()
 	{
 		SkillLevelInfo info = itemInfo.BuildTooltipDefault(false, true, false);
-		itemInfoBaloon.GetComponent<InfoBaloonHandler>().ess(info);
+		itemInfoBaloon.GetComponent<InfoBaloonHandler>().SetupDescription(info);
 	}
 }

@@ -19,7 +19,7 @@ public class WelcomeGuestHandler : MonoBehaviour
     private void OnBtnClick(int prm)
     {
         this.EnableBtns(false);
-        LoginHandler.authData.ibt(AuthProvider.guest);
+        LoginHandler.authData.SetCurrentType(AuthProvider.guest);
         LoginHandler.Login();
     }
 }

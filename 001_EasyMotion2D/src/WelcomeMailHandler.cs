@@ -154,14 +154,14 @@ public class WelcomeMailHandler : MonoBehaviour
             if ((pass != string.Empty) && (pass.Trim() != this.GetTextPass().Trim()))
             {
                 this.EnableBtns(false);
-                World.Instance.m_SpinnerHandler.gjv("REG_LOGIN_CLICK", true);
+                World.Instance.m_SpinnerHandler.SetLock("REG_LOGIN_CLICK", true);
                 string pass_hash = World.ComputeMd5Text(pass);
                 EventHandler handler = null;
                 MailAuthInfo sysInfo = new MailAuthInfo(handler);
                 sysInfo.apg(mail);
                 sysInfo.api(pass_hash);
-                LoginHandler.authData.anu(AuthProvider.mail, sysInfo);
-                LoginHandler.authData.ibt(AuthProvider.mail);
+                LoginHandler.authData.AddProvider(AuthProvider.mail, sysInfo);
+                LoginHandler.authData.SetCurrentType(AuthProvider.mail);
                 LoginHandler.Login();
             }
         }

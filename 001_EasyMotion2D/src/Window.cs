@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using LunaScriptX;
 
 /// <summary>
 /// Values start at 1, so a zero read from data or left as a default matches no case and adds no

@@ -68,6 +68,31 @@ public partial class World : MonoBehaviour
         }
     }
 
+    private sealed partial class AsyncOperationEnumerator
+    {
+        internal int State;
+
+        internal AsyncOperation Operation;
+
+        internal object CurrentValue;
+
+        object System.Collections.Generic.IEnumerator<object>.Current
+        {
+            [System.Diagnostics.DebuggerHiddenAttribute]
+            get {
+                return CurrentValue;
+            }
+        }
+
+        object System.Collections.IEnumerator.Current
+        {
+            [System.Diagnostics.DebuggerHiddenAttribute]
+            get {
+                return CurrentValue;
+            }
+        }
+    }
+
     /// <summary>
     /// Coroutine that extracts every entry of Data.Files from the arch folder into the cache,
     /// advancing the progress bar by one per file and cleaning up temporary folders at the end.

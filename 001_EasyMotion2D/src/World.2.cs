@@ -19,15 +19,17 @@ public partial class World : UnityEngine.MonoBehaviour {
         }
     }
 
-    internal static int get_HudState() {
-        return World.MainWindowId;
-    }
+    internal static int HudState {
+        get {
+            return World.MainWindowId;
+        }
 
-    internal static void set_HudState(int value) {
-        if (World.MainWindowId != value) {
-            World.MainWindowId = value;
-            if (World.Instance != null && World.Instance.Hud != null) {
-                World.Instance.Hud.SetState(World.MainWindowId);
+        set {
+            if (World.MainWindowId != value) {
+                World.MainWindowId = value;
+                if (World.Instance != null && World.Instance.Hud != null) {
+                    World.Instance.Hud.SetState(World.MainWindowId);
+                }
             }
         }
     }
@@ -58,7 +60,7 @@ public partial class World : UnityEngine.MonoBehaviour {
     }
 
     internal static void SavePasswordHash(string hash) {
-        if (get_UseDebugLog()) {
+        if (UseDebugLog) {
             UnityEngine.Debug.LogError("--------------------PASS saved");
         }
         UnityEngine.PlayerPrefs.SetString("password", hash);
@@ -409,14 +411,6 @@ public partial class World : UnityEngine.MonoBehaviour {
     }
 
     [System.Diagnostics.DebuggerHidden]
-    private System.Collections.IEnumerator LoadFileFromServer(object obj) {
-        World.LoadFileFromServerEnumerator iterator = new World.LoadFileFromServerEnumerator();
-        iterator.source = obj;
-        iterator.pendingValue = obj;
-        return iterator;
-    }
-
-    [System.Diagnostics.DebuggerHidden]
     private System.Collections.IEnumerator CheckAllResources(object obj) {
         World.CheckAllResourcesIterator iterator = new World.CheckAllResourcesIterator();
         iterator.InitialArgument = obj;
@@ -453,7 +447,7 @@ public partial class World : UnityEngine.MonoBehaviour {
     internal static UnityEngine.GameObject LoadGuiObjectWithSnap(string name_resource, string name_object, bool use_depth, bool screen_snap) {
         name_resource = name_resource.Replace("GUIInterface/", string.Empty);
         UnityEngine.GameObject gameObject = null;
-        if (ShouldUseEditorProofs() && World.get_UseDebugLog()) {
+        if (ShouldUseEditorProofs() && World.UseDebugLog) {
             string name2 = TextTable.Translate(name_resource);
             gameObject = (UnityEngine.GameObject) UnityEngine.Resources.LoadAssetAtPath(name2, typeof(UnityEngine.GameObject));
         } else  {
@@ -782,43 +776,51 @@ public partial class World : UnityEngine.MonoBehaviour {
         return GetIconResourceName(name, icon);
     }
 
-    public static bool get_UseAmazon() {
-        return ServerHandler.PackageName.Contains("amazon");
-    }
-
-    public static bool get_UseDebugLog() {
-        if (World.Instance == null) {
-            return true;
-        }
-        return World.Instance.m_UseDebugLog;
-    }
-
-    public static void set_UseDebugLog(bool value) {
-        if (World.Instance != null) {
-            World.Instance.m_UseDebugLog = value;
+    public static bool UseAmazon {
+        get {
+            return ServerHandler.PackageName.Contains("amazon");
         }
     }
 
-    public static bool get_UseTango() {
-        return World.isTangoReady;
+    public static bool UseDebugLog {
+        get {
+            if (World.Instance == null) {
+                return true;
+            }
+            return World.Instance.m_UseDebugLog;
+        }
+
+        set {
+            if (World.Instance != null) {
+                World.Instance.m_UseDebugLog = value;
+            }
+        }
     }
 
-    public static void set_UseTango(bool value) {
-        if (World.get_UseDebugLog()) {
-            UnityEngine.Debug.LogWarning("#######################   SET UseTango = " + value);
+    public static bool UseTango {
+        get {
+            return World.isTangoReady;
         }
-        World.isTangoReady = value;
+
+        set {
+            if (World.UseDebugLog) {
+                UnityEngine.Debug.LogWarning("#######################   SET UseTango = " + value);
+            }
+            World.isTangoReady = value;
+        }
     }
 
     internal void SetExitRequested(bool _bExit) {
         this.exitRequested = _bExit;
     }
 
-    public static UnityEngine.Vector2 get_ScaleCoeff() {
-        if (World.Instance != null && World.Instance.Device != null) {
-            return World.Instance.Device.scaleCoeff;
+    public static UnityEngine.Vector2 ScaleCoeff {
+        get {
+            if (World.Instance != null && World.Instance.Device != null) {
+                return World.Instance.Device.scaleCoeff;
+            }
+            return UnityEngine.Vector2.one;
         }
-        return UnityEngine.Vector2.one;
     }
 
     internal void StartResourceLoad(WrapData data) {

@@ -60,15 +60,6 @@ public partial class World : MonoBehaviour
 		return routine;
 	}
 
-	private IEnumerator LoadByLink(WrapLinkData wl)
-	{
-		var routine = new LoadByLinkEnumerator();
-		routine.link = wl;
-		routine.pendingLink = wl;
-		routine.owner = this;
-		return routine;
-	}
-
 	private void SavePackFile(WrapLinkData wl, byte[] arr)
 	{
 		try
@@ -292,7 +283,7 @@ public partial class World : MonoBehaviour
 	private static void CancelTutorialRequest(object sender, EventArgs e)
 	{
 		ServerHandler.QueuePacket(new MerchantItemsPacket(), new EventHandler(Merchant.OnItemListReceived));
-		GetBlankTexture().BroadcastMessage("TutorialIsCanceled", SendMessageOptions.DontRequireReceiver);
+		GetUiRoot().BroadcastMessage("TutorialIsCanceled", SendMessageOptions.DontRequireReceiver);
 	}
 
 	internal static void StartTutorialStep(uint step)

@@ -6,7 +6,6 @@ using System.IO;
 using Object = System.Object;
 using System.Timers;
 using UnityEngine;
-using Bug;
 
 public partial class World : MonoBehaviour
 {
@@ -18,7 +17,7 @@ public partial class World : MonoBehaviour
             NerdGPG.Instance();
         }
 
-        GetIconAtlas().set_coordinates(UIBaseAtlas.Coordinates.TexCoords);
+        GetIconAtlas().coordinates = UIBaseAtlas.Coordinates.TexCoords;
         ServerHandler.QueuePacket(new ConfigPacket());
 
         // This is a 2x2 solid white texture. Apply uploads the SetPixels data; without it, the
@@ -52,7 +51,7 @@ public partial class World : MonoBehaviour
 
         TimerService = new TimerManager();
         FillScreenReturnMap();
-        if (get_UseDebugLog())
+        if (UseDebugLog)
         {
             Debug.LogError("World Start");
         }
@@ -309,7 +308,7 @@ public partial class World : MonoBehaviour
                 // overflow. For example, 4096 * 262144 = 1073741824 bytes, which is 1024 MB.
                 long bytes = block_size * free_blocks;
                 long mb    = bytes / 1048576;
-                if (get_UseDebugLog())
+                if (UseDebugLog)
                 {
                     Debug.LogError("<<<<<<<<<<<<<<<<<<<<<<<<<<<<<   FREE SPACE =  " + mb);
                 }
@@ -465,10 +464,10 @@ public partial class World : MonoBehaviour
                         return;
                     }
                     // if its basic screen
-                    if (ScreenHandler.currentScreen.get_ScreenID() != EScreenID.village
-                        && ScreenHandler.currentScreen.get_ScreenID() != EScreenID.mansion
-                        && ScreenHandler.currentScreen.get_ScreenID() != EScreenID.init
-                        && ScreenHandler.currentScreen.get_ScreenID() != EScreenID.craft_hero)
+                    if (ScreenHandler.currentScreen.ScreenID != EScreenID.village
+                        && ScreenHandler.currentScreen.ScreenID != EScreenID.mansion
+                        && ScreenHandler.currentScreen.ScreenID != EScreenID.init
+                        && ScreenHandler.currentScreen.ScreenID != EScreenID.craft_hero)
                     {
                         GoBackScreen();
                         return;
@@ -479,13 +478,13 @@ public partial class World : MonoBehaviour
 					// the press into the exit prompt instead.
 					EScreenID go_screen = EScreenID.init;
 					screenHistory.Clear();
-					if (!ScreenReturnMap.ContainsKey(ScreenHandler.currentScreen.get_ScreenID()))
+					if (!ScreenReturnMap.ContainsKey(ScreenHandler.currentScreen.ScreenID))
 					{
 						ShowBackToCloseTooltip();
 						return;
 					}
 
-					go_screen = ScreenReturnMap[ScreenHandler.currentScreen.get_ScreenID()];
+					go_screen = ScreenReturnMap[ScreenHandler.currentScreen.ScreenID];
 					if (go_screen == EScreenID.init)
 					{
 						ShowBackToCloseTooltip();
@@ -514,7 +513,7 @@ public partial class World : MonoBehaviour
 
     internal static void Back(EScreenID m_curr)
     {
-        if (get_UseDebugLog())
+        if (UseDebugLog)
         {
             Debug.Log("TODO create---Back");
         }
@@ -563,11 +562,6 @@ public partial class World : MonoBehaviour
         Instance = null;
     }
 
-    IEnumerator NewsEx(MessageDialog nh)
-    {
-        yield return null;
-    }
-
     IEnumerator EventsEx(Object _hl)
     {
         yield return null;
@@ -601,7 +595,7 @@ public partial class World : MonoBehaviour
                 {
                     UserName = _data[4];
                 }
-                if (get_UseDebugLog())
+                if (UseDebugLog)
                 {
                     Debug.Log("------------------------ifa=" + UserName + " ios_identifier=" + UserPassword + " ios_mac=" + AuthToken);
                 }

@@ -161,7 +161,7 @@ public partial class World : MonoBehaviour
     private void ShowNewsArenaWindow(KindedData eh)
     {
         GetCharacter().ClearNotification(ENotificationType.arena);
-        if (get_UseDebugLog())
+        if (UseDebugLog)
             Debug.LogWarning(" ########   ShowNewsArenaWindow");
 
         // user_name takes precedence over name when both keys are present.
@@ -194,23 +194,23 @@ public partial class World : MonoBehaviour
             return;
         }
 
-        if (get_UseDebugLog())
+        if (UseDebugLog)
             Debug.Log(" + QuestHandle + ");
         // On the quest screen the battlefield opens at once. If the battlefield is already
         // showing, it is reassigned with the new data; anywhere else the player is asked first.
         if (GetCurrentScreen() == EScreenID.quest)
         {
-            if (get_UseDebugLog())
+            if (UseDebugLog)
                 Debug.Log(" + QuestHandle + 2");
             ShowScreenWithTag(EScreenID.battlefield_quest, null, eh.Params);
         }
         else
         {
-            if (get_UseDebugLog())
+            if (UseDebugLog)
                 Debug.Log(" + QuestHandle + 3");
             if (GetCurrentScreen() == EScreenID.battlefield_quest)
             {
-                if (get_UseDebugLog())
+                if (UseDebugLog)
                     Debug.Log(" + QuestHandle + 4");
                 AssignScreen(EScreenID.battlefield_quest, null, eh.Params, true, true);
             }
@@ -264,7 +264,7 @@ public partial class World : MonoBehaviour
         else
         {
             var cs = GetCurrentScreenBase();
-            if (cs.get_ScreenID() == EScreenID.merchant)
+            if (cs.ScreenID == EScreenID.merchant)
             {
                 cs.Close(new EventHandler(OnMerchantClosed), false);
             }
@@ -283,7 +283,7 @@ public partial class World : MonoBehaviour
         // The default of 25 is used when no screen was saved before.
         int id_int = PlayerPrefs.GetInt("LastScreen", 25);
         currentScreen = (EScreenID)id_int;
-        if (get_UseDebugLog())
+        if (UseDebugLog)
             Debug.LogWarning("Restore Screen from Prefs ######### >>>>> = " + id_int + " " + currentScreen);
 
         // The start screen is applied only after the current items reply, through OnPrefsRestored
@@ -452,7 +452,7 @@ public partial class World : MonoBehaviour
 
             if (!ScreenReturnMap.ContainsKey(screen))
             {
-                if (get_UseDebugLog())
+                if (UseDebugLog)
                     Debug.LogError("!m_TreeScreens.ContainsKey(tmp) tmp = " + screen);
             }
             else
@@ -622,7 +622,7 @@ public partial class World : MonoBehaviour
 
         if (Instance != null && CurrentServer != AuthFormMode.none)
         {
-            if (get_UseDebugLog())
+            if (UseDebugLog)
             {
                 Debug.LogError("World.ThisWorld.m_LoginHandler.m_state = " + CurrentServer);
             }
@@ -683,7 +683,7 @@ public partial class World : MonoBehaviour
 
     internal static void ApplyTooltipsSetting(bool _enable)
     {
-        set_TooltipsEnabled(_enable);
+        TooltipsEnabled = _enable;
         // Disabled tooltips are stored as 2 rather than 0, which tells a saved "off" apart from a
         // missing key.
         PlayerPrefs.SetInt("isEnableTooltips", _enable ? 1 : 2);
@@ -728,28 +728,34 @@ public partial class World : MonoBehaviour
         return intN == 1;
     }
 
-    internal static bool get_TooltipsEnabled()
+    internal static bool TooltipsEnabled
     {
-        return IsConnected;
+        get
+        {
+            return IsConnected;
+        }
+
+        set
+        {
+            IsConnected = value;
+        }
     }
 
-    internal static void set_TooltipsEnabled(bool value)
+    internal static bool FartsSoundEnabled
     {
-        IsConnected = value;
-    }
+        get
+        {
+            var intF = PlayerPrefs.GetInt("isEnableFartsSound", 0);
 
-    internal static bool get_FartsSoundEnabled()
-    {
-        var intF = PlayerPrefs.GetInt("isEnableFartsSound", 0);
+            return intF == 1;
+        }
 
-        return intF == 1;
-    }
-
-    internal static void set_FartsSoundEnabled(bool value)
-    {
-        IsDirty = value;
-        PlayerPrefs.SetInt("isEnableFartsSound", value ? 1 : 0);
-        PlayerPrefs.Save();
+        set
+        {
+            IsDirty = value;
+            PlayerPrefs.SetInt("isEnableFartsSound", value ? 1 : 0);
+            PlayerPrefs.Save();
+        }
     }
 
 #region FX_SOUNDS

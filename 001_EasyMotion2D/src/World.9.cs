@@ -289,7 +289,7 @@ public partial class World : MonoBehaviour
 		if(World.Instance.Hud == null)
 			menuObject = World.CreateHud();
 
-		World.Instance.Hud.esg(ViewVisibilityMode.hide);
+		World.Instance.Hud.ApplyHudState(ViewVisibilityMode.hide);
 
 		World.ShowScreenWithData(EScreenID.init, new ScreenSaveData(EScreenID.init));
 

@@ -748,7 +748,7 @@ public partial class World : MonoBehaviour
         // Each price slot is checked in order (0, then 1, then 2) and only the first shortfall is
         // reported; slots 0 and 1 open dialogs 46 and 47, slot 2 opens dialog 270. The item needs
         // at least three price entries.
-        if (World.Instance.Character.ckt () - it.prices [0] < 0) {
+        if (World.Instance.Character.GetMoneyOne () - it.prices [0] < 0) {
             World.ShowItemNeededDialog (it.BuildTitle (), ico_);
             return false;
         } else if (World.Instance.Character.clh () - it.prices [1] < 0) {

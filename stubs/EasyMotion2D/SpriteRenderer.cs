@@ -1,0 +1,115 @@
+// Stand-in for part of the EasyMotion2D sprite-animation library: SpriteRenderer, the component that keeps
+// the sprites attached to it with their transforms, colours, visibility and modes. It draws nothing.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class SpriteRenderer : MonoBehaviour
+{
+    public Color color = Color.white;
+    // Corner colours (left/right, bottom/top) of the attached sprites.
+    public Color _colorLB = Color.white;
+    public Color _colorLT = Color.white;
+    public Color _colorRB = Color.white;
+    public Color _colorRT = Color.white;
+    public bool visible = true;
+    public SpriteRenderMode renderMode = SpriteRenderMode.None;
+    public RenderMode updateMode = RenderMode.SpriteRenderer;
+
+    /// <summary>
+    /// Text area size asked for and the size the laid-out text takes (BitmapFontTextRenderer).
+    /// </summary>
+    public Vector2 textAreaSize;
+    public Vector2 realTextAreaSize;
+
+    /// <summary>
+    /// Press position from the screen's centre in units of 400 x 240 pixels, set with clickEvent.
+    /// </summary>
+    public Vector2 _mousePosition;
+    /// <summary>
+    /// Raised once on the next LateUpdate while the renderer is shown, then cleared. The press has
+    /// already hit the object's collider, and nothing is drawn to test it against more closely.
+    /// </summary>
+    public GUIJalrizo.ElementBase.ClickEventDelegate clickEvent;
+
+    private class Attached
+    {
+        public Sprite sprite;
+        public SpriteTransform transform = new SpriteTransform();
+        // The sprite's corners in renderer space, worked out by Apply.
+        public Vector2[] quad = new Vector2[4];
+    }
+
+    private List<Attached> m_Sprites = new List<Attached>();
+
+    internal virtual void OnEnable()
+    {
+        this.Apply();
+    }
+
+    private void LateUpdate()
+    {
+        if (this.clickEvent != null && this.visible)
+        {
+            GUIJalrizo.ElementBase.ClickEventDelegate handler = this.clickEvent;
+            this.clickEvent = null;
+            handler(this, EventArgs.Empty);
+        }
+    }
+
+    /// <summary>
+    /// Makes room for that many sprites in advance.
+    /// </summary>
+    public void Resize(int count)
+    {
+        if (this.m_Sprites.Capacity < count)
+        {
+            this.m_Sprites.Capacity = count;
+        }
+    }
+
+    public void Clear()
+    {
+        this.m_Sprites.Clear();
+    }
+
+    /// <summary>
+    /// Adds a sprite at the renderer's origin and returns its index for GetSpriteTransform.
+    /// </summary>
+    public int AttachSprite(Sprite sprite)
+    {
+        Attached a = new Attached();
+        a.sprite = sprite;
+        this.m_Sprites.Add(a);
+        return this.m_Sprites.Count - 1;
+    }
+
+    public SpriteTransform GetSpriteTransform(int index)
+    {
+        return this.m_Sprites[index].transform;
+    }
+
+    /// <summary>
+    /// Works out each attached sprite's corners from its transform, as a drawing step would need them.
+    /// </summary>
+    public void Apply()
+    {
+        foreach (Attached a in this.m_Sprites)
+        {
+            if (a.sprite == null)
+            {
+                continue;
+            }
+            SpriteTransform t = a.transform;
+            double rad = t.rotation * Math.PI / 180.0;
+            float cos = (float)Math.Cos(rad);
+            float sin = (float)Math.Sin(rad);
+            for (int i = 0; i < 4; i++)
+            {
+                float x = a.sprite.vertices[i].x * t.scale.x;
+                float y = a.sprite.vertices[i].y * t.scale.y;
+                a.quad[i] = new Vector2(t.position.x + x * cos - y * sin, t.position.y + x * sin + y * cos);
+            }
+        }
+    }
+}
