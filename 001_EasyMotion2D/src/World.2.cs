@@ -295,21 +295,6 @@ public partial class World : UnityEngine.MonoBehaviour {
         return true;
     }
 
-    [System.Diagnostics.DebuggerHidden]
-    private System.Collections.IEnumerator HudReinit() {
-        World.AvatarReinitIterator iterator = new World.AvatarReinitIterator();
-        return iterator;
-    }
-
-    [System.Diagnostics.DebuggerHidden]
-    private System.Collections.IEnumerator DragonResultHandle(KindedTable prm) {
-        World.DragonOutroIterator iterator = new World.DragonOutroIterator();
-        iterator.FightInfo = prm;
-        iterator.SpareFightInfo = prm;
-        iterator.Owner = this;
-        return iterator;
-    }
-
     internal void ShowDragonReward(System.Collections.Generic.Dictionary<string, object> tbl) {
         if (this == null) {
             return;
@@ -380,21 +365,6 @@ public partial class World : UnityEngine.MonoBehaviour {
     }
 
     [System.Diagnostics.DebuggerHidden]
-    private System.Collections.IEnumerator LoadLocaleByLink(object str) {
-        World.LoadLocaleEnumerator iterator = new World.LoadLocaleEnumerator();
-        iterator.source = str;
-        iterator.unusedValue = str;
-        iterator.owner = this;
-        return iterator;
-    }
-
-    [System.Diagnostics.DebuggerHidden]
-    private System.Collections.IEnumerator ForceSetPass() {
-        World.ForcePassDialogIterator iterator = new World.ForcePassDialogIterator();
-        return iterator;
-    }
-
-    [System.Diagnostics.DebuggerHidden]
     private System.Collections.IEnumerator WaitWhileUserInTutor(object obj) {
         World.WaitLoadRoutine iterator = new World.WaitLoadRoutine();
         iterator.Source = obj;
@@ -411,32 +381,10 @@ public partial class World : UnityEngine.MonoBehaviour {
     }
 
     [System.Diagnostics.DebuggerHidden]
-    private System.Collections.IEnumerator CheckAllResources(object obj) {
-        World.CheckAllResourcesIterator iterator = new World.CheckAllResourcesIterator();
-        iterator.InitialArgument = obj;
-        iterator.PendingValue = obj;
-        return iterator;
-    }
-
-    [System.Diagnostics.DebuggerHidden]
-    private System.Collections.IEnumerator FindElement(object val) {
-        World.DelegateCallbackIterator iterator = new World.DelegateCallbackIterator();
-        iterator.stateArg = val;
-        iterator.spareCurrent = val;
-        return iterator;
-    }
-
-    [System.Diagnostics.DebuggerHidden]
     private System.Collections.IEnumerator WaitForTime(object val) {
         World.DelayedCallbackRoutine iterator = new World.DelayedCallbackRoutine();
         iterator.Source = val;
         iterator.Extra = val;
-        return iterator;
-    }
-
-    [System.Diagnostics.DebuggerHidden]
-    private System.Collections.IEnumerator CheckBalance(object val) {
-        World.BalanceCheckIterator iterator = new World.BalanceCheckIterator();
         return iterator;
     }
 
@@ -475,14 +423,6 @@ public partial class World : UnityEngine.MonoBehaviour {
         return gameObject2;
     }
 
-    [System.Diagnostics.DebuggerHidden]
-    private System.Collections.IEnumerator MoneyChangeFunc(object obj) {
-        World.MoneyChangeIterator iterator = new World.MoneyChangeIterator();
-        iterator.source = obj;
-        iterator.unusedValue = obj;
-        return iterator;
-    }
-
     internal void EnqueueMessage(object val) {
         CurrencyPrice item = (CurrencyPrice) val;
         messageQueue.Enqueue(item);
@@ -493,14 +433,6 @@ public partial class World : UnityEngine.MonoBehaviour {
         World.WaitGameObjectRoutine iterator = new World.WaitGameObjectRoutine();
         iterator.Source = b;
         iterator.Extra = b;
-        return iterator;
-    }
-
-    [System.Diagnostics.DebuggerHidden]
-    private System.Collections.IEnumerator OnWaitTutorialObjectLoaded(object b) {
-        World.WaitForObjectEnumerator iterator = new World.WaitForObjectEnumerator();
-        iterator.source = b;
-        iterator.unusedValue = b;
         return iterator;
     }
 
@@ -825,7 +757,7 @@ public partial class World : UnityEngine.MonoBehaviour {
 
     internal void StartResourceLoad(WrapData data) {
         data.IsLocked = false;
-        base.StartCoroutine("ResourceLoadCoroutineEx", data);
+        base.StartCoroutine("UpdateData", data);
     }
 
     internal static string GetRaceName(ERace race) {

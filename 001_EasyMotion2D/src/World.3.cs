@@ -135,7 +135,7 @@ public partial class World : MonoBehaviour
 			// Coroutines here are started by method name, so renaming ResourceLoadCoroutineEx,
 			// UnPack or LoadPageProofs breaks these calls silently. Ok locks the data before the
 			// retry starts.
-			this.StartCoroutine("ResourceLoadCoroutineEx", wl.Data);
+			this.StartCoroutine("UpdateData", wl.Data);
 		}
 		return true;
 	}
@@ -181,15 +181,6 @@ public partial class World : MonoBehaviour
 		return false;
 	}
 
-	private IEnumerator ResourceLoadCoroutineEx(object obj)
-	{
-		var routine = new LoadArchivesEnumerator();
-		routine.source = obj;
-		routine.unusedValue = obj;
-		routine.owner = this;
-		return routine;
-	}
-
 	internal void ShowSizeErrorDialog(int size) 	{
        WrapWndParams param = new WrapWndParams();
        param.WindowId = 1225;
@@ -200,14 +191,6 @@ public partial class World : MonoBehaviour
        param.FlagTwo = true;
        DialogManager.ShowDialogWindowNGUI(param);
     }
-
-	private IEnumerator ObjectLoadAsync(object ob)
-	{
-		var routine = new LoadAssetBundleEnumerator();
-		routine.source = ob;
-		routine.unusedValue = ob;
-		return routine;
-	}
 
 	internal static string GetScreenLocationName(string str)
 	{
@@ -869,13 +852,6 @@ public partial class World : MonoBehaviour
 		return Instance.Device.GetScaleScreen(isWidth);
 	}
 
-	private IEnumerator LoadPageProofs()
-	{
-		var routine = new LoadPageProfileEnumerator();
-		routine.owner = this;
-		return routine;
-	}
-
 	private string GetScreenBundleName()
 	{
 		var s = EScreenTypes.screen800x480.ToString();
@@ -905,7 +881,7 @@ public partial class World : MonoBehaviour
 		}
 		Instance = this;
 		Character = new CharacterInfo(EPoliticalSide.self);
-		StartCoroutine("LoadPageProofs");
+		StartCoroutine("LoadPageProfile");
 		NotificationPlugin.ResetPluginStartWithInit();
 		AndroidBridge = new AndroidJavaClass("net.jalrizo.angryheroes.plugin.GameActivity");
 		if (!m_UseDebugLog)

@@ -562,11 +562,6 @@ public partial class World : MonoBehaviour
         Instance = null;
     }
 
-    IEnumerator EventsEx(Object _hl)
-    {
-        yield return null;
-    }
-
     void OnInitedDataFromiOSPlugin(string result)
     {
         if (!string.IsNullOrEmpty(result))
@@ -601,11 +596,6 @@ public partial class World : MonoBehaviour
                 }
             }
         }
-    }
-
-    IEnumerator InitLoginWnd()
-    {
-        yield return null;
     }
 
 }

@@ -102,7 +102,7 @@ public partial class World : MonoBehaviour
     {
         if (Instance != null)
         {
-            Instance.StartCoroutine("ObjectLoadAsync", entry);
+            Instance.StartCoroutine("LoadAssetBundle", entry);
         }
     }
 
@@ -193,7 +193,7 @@ public partial class World : MonoBehaviour
         }
     }
 
-    IEnumerator Delay20Sec()
+    IEnumerator CheckBalance()
     {
         while (true)
         {

@@ -8,7 +8,7 @@ using Object = UnityEngine.Object;
 
 public partial class World : MonoBehaviour {
 
-	IEnumerator _NotificationMessageThreadCoroutine(object eventArg) {
+	IEnumerator EventsEx(object eventArg) {
 		KindedData currentEvent = (KindedData)eventArg;
 
 		// The whole routine polls once a second. It waits for the HUD first, then for offline slot

@@ -233,7 +233,7 @@ public partial class World : MonoBehaviour
 		yield return 0;
 	}
 	
-	private IEnumerator LoadLocaleByLink2(object source)
+	private IEnumerator LoadLocaleByLink(object source)
 	{
 		string url = (string)source;
 
@@ -346,7 +346,7 @@ public partial class World : MonoBehaviour
 	/// entry name. The first request for a name downloads it, and later requests are locked and get
 	/// the result when it is handed out.
 	/// </summary>
-	private static IEnumerator LoadAssetBundle(object source)
+	private IEnumerator LoadAssetBundle(object source)
 	{
 		WWW request = null;
 		FieldWrapInfo entry = (FieldWrapInfo)source;

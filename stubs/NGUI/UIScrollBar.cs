@@ -14,7 +14,7 @@ public class UIScrollBar : MonoBehaviour
 	/// <summary>
 	/// Receives functionName when the value reaches the end (1).
 	/// </summary>
-	public GameObject eventReciever;
+	public Transform eventReciever;
 	public string functionName;
 
 	/// <summary>
