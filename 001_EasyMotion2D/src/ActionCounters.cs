@@ -23,6 +23,36 @@ internal class ActionCounters
 	{
 	}
 
+	// Local uses not yet reported to the server, under the names the two dragon games count
+	// them by: trajectory aids (attackCount), bombs of type 1 (fireCount) and of type 2
+	// (shotCount). UpdateCounters takes them off as the hits are sent.
+	internal int FlightCorrectionTot { get { return attackCount; } set { attackCount = value; } }
+
+	internal int TimesWithTrajectory { get { return attackCount; } set { attackCount = value; } }
+
+	internal int ClickBomb1Tot { get { return fireCount; } set { fireCount = value; } }
+
+	internal int UsedBomb1 { get { return fireCount; } set { fireCount = value; } }
+
+	internal int ClickBomb2Tot { get { return shotCount; } set { shotCount = value; } }
+
+	internal int UsedBomb2 { get { return shotCount; } set { shotCount = value; } }
+
+	/// <summary>
+	/// Starts a new batch once the pending hits have been sent: the hits and the damage counted for
+	/// that batch go back to zero.
+	/// </summary>
+	internal void asz()
+	{
+		hitCount = 0;
+		dodgeCount = 0;
+	}
+
+	internal void ClearDragon()
+	{
+		asz();
+	}
+
 	internal void UpdateCounters(Dictionary<int, PacketDataBase> m_ActionsProcess)
 	{
 		foreach (KeyValuePair<int, PacketDataBase> valuePair in m_ActionsProcess)

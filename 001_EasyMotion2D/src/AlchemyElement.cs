@@ -88,7 +88,7 @@ public class AlchemyElement
 		verticesLocal[3] = new Vector3(-0.5f, 0.5f);
 		Rect rect = sprite.outer;
 		// Pixel rects are converted to 0..1 texture coordinates.
-		if (atlas.coordinates == UIBaseAtlas.TexCoords.Pixels)
+		if (atlas.coordinates == UIBaseAtlas.Coordinates.Pixels)
 		{
 			rect = NGUIMath.ConvertToTexCoords(rect, atlas.spriteMaterial.mainTexture.width, atlas.spriteMaterial.mainTexture.height);
 		}
@@ -179,7 +179,7 @@ public class AlchemyElement
 		// message.
 		if (tweenScale == null || !tweenScale.loop)
 		{
-			tweenScale = AlchemyTweener.Begin(UIAlchemyDesk.cellSize, UIAlchemyDesk.cellSize * 0.8f, 0.3f);
+			tweenScale = AlchemyTweener.Begin(UIAlchemyDesk.cellSize, UIAlchemyDesk.cellSize * 0.8f, 0.3f, null);
 			tweenScale.loop = true;
 		}
 	}

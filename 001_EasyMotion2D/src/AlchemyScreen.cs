@@ -60,4 +60,17 @@ internal partial class AlchemyScreen: ScreenBase
         return true; 
     }
 	//-------------------------------------------------------------------------
+
+    /// <summary>
+    /// Leaving during a game: Yes stops the game and goes back.
+    /// </summary>
+    private bool OnCloseAlchemy(object sender, EButton bt)
+    {
+        if (bt == EButton.Yes)
+        {
+            World.Instance.TimerService.StopTimer(ETimer.alchemy_timer);
+            World.GoBackScreen();
+        }
+        return true;
+    }
 }

@@ -13,4 +13,13 @@ internal partial class ApplyTableAction : Action
 			e(null, null);
 		}
 	}
+
+	/// <summary>
+	/// The mansion block holds the upgrade tables of the mansion buildings; BuildingConfig loads
+	/// them.
+	/// </summary>
+	private void ApplyTable(Dictionary<string, object> tbl)
+	{
+		new BuildingConfig(tbl);
+	}
 }

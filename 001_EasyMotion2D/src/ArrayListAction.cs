@@ -11,4 +11,15 @@ internal partial class ArrayListAction : Action
 		callback = e;
 		Process();
 	}
+
+	/// <summary>
+	/// Hands the list (the merchant's items) to the callback as the sender.
+	/// </summary>
+	private void Process()
+	{
+		if (callback != null)
+		{
+			callback(items, null);
+		}
+	}
 }

@@ -23,6 +23,14 @@ internal partial class ArrowTutorial : TBaseAction
 		this.m_Stop = true;
 	}
 
+	/// <summary>
+	/// The step is in front: it reports itself started.
+	/// </summary>
+	private void asf(object sender, EventArgs e)
+	{
+		this.StartDone();
+	}
+
 	protected override void Init(ElementTutorial et)
 	{
 		// A release anywhere on this object sets m_Stop, which ends the step.

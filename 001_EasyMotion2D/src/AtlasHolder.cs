@@ -32,6 +32,11 @@ internal partial class AtlasHolder
 		return null;
 	}
 
+	internal void AddRef()
+	{
+		this.refCount++;
+	}
+
 	private global::System.Int32 refCount;
 
 	private global::UIBaseAtlas atlas;

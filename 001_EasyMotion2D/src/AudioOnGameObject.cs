@@ -36,6 +36,11 @@ class AudioOnGameObject : MonoBehaviour
 	public void SetCustomVolume(float val) { customPercentVolume = val; }
 
 	private bool forceMuted = false;
+
+	/// <summary>
+	/// Set once the fade-out that destroys this object has started.
+	/// </summary>
+	internal bool maybe_destroy = false;
 	
 	public void UpdateVolume()
 	{
@@ -68,6 +73,7 @@ class AudioOnGameObject : MonoBehaviour
 	/// </summary>
 	public void StartFadeOut()
 	{
+		maybe_destroy = true;
 		gameObject.tag = string.Empty;
 		AudioSource audio_ = gameObject.GetComponent<AudioSource>();
 		if(audio_ == null)

@@ -44,12 +44,12 @@ public class BallonCorner : MonoBehaviour
         transform.localPosition = new Vector3(0, deltaY, -5);
 
         m_Background = NGUITools.AddWidget<UISlicedSprite>(go);
-        m_Background.atlas = World.GetBlankTexture();
+        m_Background.atlas = World.GetWindowAtlas();
         m_Background.transform.localScale = scale;
         m_Background.spriteName = name;
         m_Background.color = tintColor;
         m_Corner = NGUITools.AddWidget<UISprite>(gameObject);
-        m_Corner.atlas = World.GetBlankTexture();
+        m_Corner.atlas = World.GetWindowAtlas();
         m_Corner.spriteName = "dragon_frame_02";
         m_Corner.transform.localScale = 8 * Vector3.one;
         m_Corner.pivot = UIWidget.Pivot.Top;

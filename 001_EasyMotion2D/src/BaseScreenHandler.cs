@@ -113,6 +113,18 @@ public class BaseScreenHandler : MonoBehaviour
         ShowDragon();
     }
 
+    /// <summary>
+    /// The screen's own Back: the current screen goes back as the HUD Back button does.
+    /// </summary>
+    protected void OnBackClick()
+    {
+        ScreenBase sc = World.GetCurrentScreenBase();
+        if (sc != null)
+            sc.OnBackClick(null, null);
+        else
+            World.GoBackScreen();
+    }
+
     internal static void RefreshMusicStatic()
     {
         currentMusicTrack = GetScreenTrack(World.GetCurrentScreen());

@@ -44,6 +44,35 @@ public class BaseScreenInventoryHandler : BaseScreenHandler {
 		}
 	}
 
+	/// <summary>
+	/// Uses an item dropped on the hero, or buys and uses it when it comes from the merchant, through
+	/// the open screen.
+	/// </summary>
+	internal static void SendUseItemRequest(ItemHandler item_handler) {
+		NotifyUseOrBuyItem(item_handler);
+	}
+
+	/// <summary>
+	/// After two items were swapped between the bag and the hero, each one is recorded on the open
+	/// screen with its new holders.
+	/// </summary>
+	internal static void SendEquipParamsRequest(ItemHandler item_handler) {
+		NotifyAddHero(item_handler);
+	}
+
+	/// <summary>
+	/// Buys and uses, in one request, an item that is not the player's yet (no id), such as a boost
+	/// dropped on a boost place that is taken; the reply is handled as for any use.
+	/// </summary>
+	internal static void SendSetCurrPowerRequest(Item itm) {
+		List<Item> items = new List<Item>();
+		items.Add(itm);
+		PendingItem = new StoredItem();
+		PendingItem.m_Item = itm;
+		PendingItem.m_ItemState = EItemState.buyanduse;
+		ServerHandler.QueuePacket(new BuyAndUseItemPacket(items), new EventHandler(OnUseOrBuyItemResult));
+	}
+
 	internal static void NotifyReturnItem(Item itm) {
 		Instance.DoReturnItem(itm);
 	}
@@ -210,7 +239,7 @@ public class BaseScreenInventoryHandler : BaseScreenHandler {
 			if (slot == null) {
 				continue;
 			}
-			Inventory.ClearSlotItems(slot.transform);
+			Inventory.ClearSlot(slot);
 		}
 	}
 
@@ -247,7 +276,7 @@ public class BaseScreenInventoryHandler : BaseScreenHandler {
 			// Potions get no effect here. For other items, only the first bag entry with a
 			// matching id is deleted.
 			if (PendingItem != null && !PendingItem.m_Item.IsPotions()) {
-				World.GetCharacter().GetItemBag().ApplyItemEffect(PendingItem.m_Item);
+				World.GetCharacter().GetItemBag().UseItem(PendingItem.m_Item);
 				List<Item> bagItems = World.GetCharacter().GetItemBag().GetAllItems(ItemContainer.bag);
 				for (int i = 0; i < bagItems.Count; i++) {
 					if (bagItems[i] != null && PendingItem.m_Item != null && bagItems[i].id == PendingItem.m_Item.id) {

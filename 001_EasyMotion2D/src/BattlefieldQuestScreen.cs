@@ -72,4 +72,31 @@ partial class BattlefieldQuestScreen : ScreenBase
 				World.CurrentQuest = new QuestInfo(table);			
 		}
 	}
+
+	/// <summary>
+	/// Asks for the log of a quest fight that ended at once (a skipped quest) to play it.
+	/// </summary>
+	internal void ProccessFightResultQuest(int log_id)
+	{
+		ServerHandler.QueuePacket (new GetFightLogPacket (log_id.ToString()), new System.EventHandler(SatisivieDealer));
+	}
+
+	/// <summary>
+	/// The quest fight log arrived: the fight plays on the quest battle view. Without a log there is
+	/// no fight to show and the player goes back.
+	/// </summary>
+	private void SatisivieDealer(object sender, EventArgs e)
+	{
+		if (m_ScreenGameObject == null)
+			return;
+		if (sender is Dictionary<string, object>)
+		{
+			AttackResultParser parser = new AttackResultParser((Dictionary<string, object>)sender, true, true);
+			m_ScreenGameObject.GetComponent<QuestBattleFieldHandler>().Init(parser.GetBattleLog());
+		}
+		else
+		{
+			World.GoBackScreen();
+		}
+	}
 }

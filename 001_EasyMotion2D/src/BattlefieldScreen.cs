@@ -54,4 +54,11 @@ internal class BattlefieldScreen : ScreenBase {
     World.UpdateWindowState(ViewVisibilityMode.hide);
     m_ScreenGameObject = World.LoadGuiObject("GUIInterface/GUIArenaBattle", PanelNames.bnp(), false);
   }
+
+  /// <summary>
+  /// Plays the fight of the log on the arena battle view.
+  /// </summary>
+  internal void SetBattleLog(BattleLog log) {
+    m_ScreenGameObject.GetComponent<ArenaBattleFieldHandler>().Init(log);
+  }
 }

@@ -17,7 +17,7 @@ internal class BoostItemAction : ItemActionBase
                 MerchantHandler.IsExistBoost_epic(existence);
                 // Refused if the character already holds this boost or an epic boost exists. In
                 // that case dialog 242 is shown and boost_type is returned.
-                if (World.GetCharacter().GetItemBag().ayi(itm.item.key) || existence.is_exist)
+                if (World.GetCharacter().GetItemBag().IsBoostActive(itm.item.key) || existence.is_exist)
                 {
                     DialogManager.ShowDialogWindowNGUI(242);
                     return PurchaseResult.boost_type;

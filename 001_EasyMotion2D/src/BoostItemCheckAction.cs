@@ -14,7 +14,7 @@ internal class BoostItemCheckAction : ItemActionBase
             {
                 ExistenceInfo existence = new ExistenceInfo();
                 MerchantHandler.IsExistBoost_epic(existence);
-                if (World.GetCharacter().GetItemBag().ayi(itm.item.key) || existence.is_exist)
+                if (World.GetCharacter().GetItemBag().IsBoostActive(itm.item.key) || existence.is_exist)
                 {
                     DialogManager.ShowDialogWindowNGUI(242);
                     return PurchaseResult.boost_type;

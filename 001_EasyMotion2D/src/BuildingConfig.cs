@@ -139,6 +139,23 @@ internal class BuildingConfig
 	}
 
 	/// <summary>
+	/// The highest level of the building's table; 0 for a building without one.
+	/// </summary>
+	internal static global::System.Int32 GetMaxLevel(EBuildings bld)
+	{
+		if (global::BuildingConfig.maxLevels.ContainsKey(bld))
+		{
+			return global::BuildingConfig.maxLevels[bld];
+		}
+		return 0;
+	}
+
+	internal static global::System.Int32 awy(EBuildings bld)
+	{
+		return global::BuildingConfig.GetMaxLevel(bld);
+	}
+
+	/// <summary>
 	/// A string entry is a full level table; any other entry must be a dictionary, from which only
 	/// min_level is read.
 	/// </summary>

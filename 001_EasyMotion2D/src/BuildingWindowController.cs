@@ -246,4 +246,110 @@ partial class BuildingWindowController
 		
 		DialogManager.ShowDialogWindowNGUI(p);
 	}
+
+	/// <summary>
+	/// The upgrade window is named after the screen of its building.
+	/// </summary>
+	int GetHeaderLocaleId ()
+	{
+		return World.GetScreenResourceId (m_ScreenID);
+	}
+
+	/// <summary>
+	/// The character's buildings were saved with new levels, so the window shows them.
+	/// </summary>
+	void OnBeforeSave (object sender, System.EventArgs e)
+	{
+		OnUpdateView (this, null);
+	}
+
+	/// <summary>
+	/// Fills the window from the building's level and its upgrade table: the level it has, the
+	/// level it goes to and the price. At the top level the upgrade is off.
+	/// </summary>
+	internal void OnUpdateView (object sender, System.EventArgs e)
+	{
+		if (m_UpWnd == null || World.GetCharacter () == null)
+			return;
+
+		int level = World.GetCharacter ().GetBuildingIndex (m_Building);
+		bool isMax = level >= BuildingConfig.awy (m_Building);
+
+		m_UpWnd.desc1Text = "[feb7b5]" + World.GetBuildingName (m_Building) + " " + Locale.GetText (624) + " " + level + "[-]";
+		m_UpWnd.desc2Text = isMax ? string.Empty : Locale.GetText (624) + " " + (level + 1);
+		m_UpWnd.costText = string.Empty;
+		if (!isMax) {
+			// The last entry of the level's values is its formatted price cell.
+			Dictionary<int, string> values = TableManager.GetTableValues (m_Building, level);
+			if (values != null && values.Count > 0)
+				m_UpWnd.costText = Locale.GetText (610) + " " + values [values.Count - 1];
+		}
+		m_UpWnd.SetUpgradeEnabled (isMax);
+		m_UpWnd.RefreshLabels ();
+	}
+
+	/// <summary>
+	/// The upgrade button: the next level is bought when the character can pay for it; otherwise a
+	/// dialog says which money is short.
+	/// </summary>
+	internal void akm ()
+	{
+		PriceHolder rez;
+		if (CheckUpgradeRequirements (out rez, -1, m_Building)) {
+			m_UpWnd.SetUpgradeEnabled (true);
+			ServerHandler.QueuePacket (new BuyBuildingPacket (m_Building.ToString ()), new System.EventHandler (OnBuildingBought));
+			return;
+		}
+		if (rez.IsFlagged)
+			return;
+		if (rez.Costs [0] > 0) {
+			WrapWndParams p = DialogManager.GetWndParams (46, new ButtonResultHandler (OnBackClick));
+			p.Extras = ScreenBase.GetUpgradeErrorParamsTable (Ecurrency.gold, m_Building, rez);
+			DialogManager.ShowDialogWindowNGUI (p);
+		} else {
+			ShowBuildingDialog (m_Building, new ButtonResultHandler (OnBackClick));
+		}
+	}
+
+	/// <summary>
+	/// The details button: the table of every level of the building.
+	/// </summary>
+	internal void akr ()
+	{
+		GameObject table = World.LoadGuiObjectWithSnap ("GUIUpTable", "up_table", true, true);
+		if (table != null)
+			table.GetComponent<UpdateTablHandler> ().PopulateTable (m_Building);
+	}
+
+	/// <summary>
+	/// The server bought the level: the mansion is read again, which refreshes this window, and
+	/// the upgrade is celebrated. An error reply gives the button back.
+	/// </summary>
+	void OnBuildingBought (object sender, System.EventArgs e)
+	{
+		if (sender != null && sender is ServerResponse) {
+			OnUpdateView (this, null);
+			return;
+		}
+		ServerHandler.QueuePacket (new MansionPacket ());
+		OnUpdateView (this, null);
+		ShowUpgradeError (World.GetCharacter ().GetBuildingIndex (m_Building), m_Building);
+	}
+
+	/// <summary>
+	/// The upgrade animation is put over the interface with the text of the upgrade.
+	/// </summary>
+	static void OnUpgradeAnimationLoaded (UnityEngine.Object assigned, WrapAssignDelegate wd)
+	{
+		if (assigned == null)
+			return;
+
+		GameObject go = (GameObject)assigned;
+		go.transform.parent = World.Instance.m_UIAnchor.transform;
+		go.transform.localScale = Vector3.one;
+		go.transform.localPosition = new Vector3 (0f, 0f, -100f);
+		GUIUpgradeAnimationHandler handler = go.GetComponent<GUIUpgradeAnimationHandler> ();
+		if (handler != null)
+			handler.upgradeText = (string)wd.m_Params;
+	}
 }

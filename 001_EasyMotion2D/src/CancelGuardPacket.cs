@@ -25,7 +25,7 @@ class CancelGuardPacket : Packet
     {
         // With false the form stays empty, the same as the parameterless constructor.
         if (confirm)
-            m_form["confirm"] = 1;
+            m_form.AddIntField("confirm", 1);
     }
 
     #endregion

@@ -19,6 +19,7 @@ public class CaveDlgHandler : MonoBehaviour
     /// Static flag. It is set when a run is requested and cleared when any instance is destroyed.
     /// </summary>
     internal static bool isRequesting;
+    internal static bool _cave_dlg_opened { get { return isRequesting; } }
     
     public CaveDlgHandler()
     {

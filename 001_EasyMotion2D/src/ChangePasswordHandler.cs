@@ -47,7 +47,7 @@ public class ChangePasswordHandler : MonoBehaviour
     {
         m_type = st;
         // An AuthProvider.fb login always gets set_email mode, whatever mode was requested.
-        if (LoginHandler.authData.GetLoginMethod() == AuthProvider.fb)
+        if (LoginHandler.authData.CurrentType() == AuthProvider.fb)
         {
             m_type = ChangePasswordHandler.ChangePasswordMode.set_email;
         }

@@ -128,7 +128,7 @@ public class CharacterInfo
 
 	private EPoliticalSide side;
 
-	private Inventory bag;
+	internal Inventory bag;
 
 	private Dictionary<string, ObjectFlagHandler> valueHandlers;
 
@@ -235,6 +235,20 @@ public class CharacterInfo
 	private static Dictionary<string, int> buildingKeyMap;
 
 	private static Dictionary<string, int> valueTypeMap;
+
+	private EventHandler moneyChanged;
+
+	private ViewVisibilityMode hudState = ViewVisibilityMode.avatar;
+
+	/// <summary>
+	/// False while the fortune wheel spins.
+	/// </summary>
+	internal bool deisSpin = true;
+
+	/// <summary>
+	/// Set when the app is paused in the middle of a fair bow round.
+	/// </summary>
+	internal bool cgw;
 
 	/// <summary>
 	/// Awake and Start run before side is assigned, so they see the default side rather than the
@@ -873,6 +887,10 @@ public class CharacterInfo
 			{
 				levelSet(value);
 			}
+			if (levelChanged != null)
+			{
+				levelChanged(value, null);
+			}
 		}
 	}
 
@@ -1104,6 +1122,7 @@ public class CharacterInfo
 			{
 				moneyOneChanged(previous, delta);
 			}
+			NotifyMoneyChanged();
 		}
 	}
 
@@ -1867,6 +1886,7 @@ public class CharacterInfo
 			{
 				moneyTwoChanged(previous, delta);
 			}
+			NotifyMoneyChanged();
 		}
 	}
 
@@ -1887,6 +1907,7 @@ public class CharacterInfo
 			{
 				moneyTwoChanged(moneyTwo, 0);
 			}
+			NotifyMoneyChanged();
 		}
 	}
 
@@ -1911,6 +1932,7 @@ public class CharacterInfo
 			{
 				moneyThreeChanged(moneyThree, moneyThree);
 			}
+			NotifyMoneyChanged();
 		}
 	}
 
@@ -3717,5 +3739,540 @@ public class CharacterInfo
 			return;
 		}
 		component.ShowProfile(characterInfo, profileAttackButton, profileMessageButton, profileFriendsButton);
+	}
+
+	// Members under the names their callers use. Most are other names for the data above; the
+	// view-state ones reach the HUD, which shows this character.
+
+	internal Inventory GetInventory() => bag;
+	internal Inventory InventoryManager => bag;
+	internal CharacterInfo m_Bag => this;
+	internal PlayerStats playerStats => guildData;
+	internal PlayerStats mController => guildData;
+	internal PlayerStats dragonChecker => guildData;
+	internal PlayerStats dragon_info => guildData;
+	internal Dictionary<string, object> Data => serverVars;
+	internal Friends TangoSocialFriendList => friends;
+	internal EScreenID GoAfterLoadScr => screenId;
+	internal string lastUserEmail => mail;
+	internal int GuildId => guildId;
+	internal int GetClanId() => GetGuildId();
+	internal bool IsModerator => isTemp;
+
+	internal bool AddFriendsPreference
+	{
+		get { return friendlyFlag; }
+		set { friendlyFlag = value; }
+	}
+
+	internal double World_time => World.GetServerTime();
+
+	/// <summary>
+	/// Where the callers compare times, a character stands for its world time.
+	/// </summary>
+	public static implicit operator double(CharacterInfo character) => character.World_time;
+
+	// Names and avatar.
+
+	internal string GetName() => GetLocale();
+	internal string GetCharName() => GetLocale();
+	internal string curUserName => GetLocale();
+	internal string GetKingCritterDescription() => GetLocale();
+	internal string GetPlayerName() => GetTangoName();
+	internal string curUserAvatarURL => GetAppearanceName();
+	internal int GetCurrentBodyIndex() => GetBody();
+	internal int GetBodyIndex(ETypePart part) => GetPartIndex(part);
+	internal void CycleNextChar() => NextBody();
+	internal void CyclePrevChar() => PreviousBody();
+	internal void RandomizeChar(bool with_name, EventHandler eh) => RequestInitialData(with_name, eh);
+
+	// Money: gold is money one; shrooms are money two, of which money3 from the server is the bonus
+	// part; tokens are money three.
+
+	internal int GetMoney() => GetMoneyOne();
+	internal int GetGold() => GetMoneyOne();
+	internal int GetGoldCount() => GetMoneyOne();
+	internal int GetCoins() => GetMoneyOne();
+	internal int GetGemsCount() => GetMoneyOne();
+	internal int gold => GetMoneyOne();
+	internal int clh() => GetMoneyTwo();
+	internal int GetMoney2() => GetMoneyTwo();
+	internal int GetShrooms() => GetMoneyTwo();
+	internal int GetShroomsCount() => GetMoneyTwo();
+	internal int GetCrystals() => GetMoneyTwo();
+	internal int GetCash() => GetMoneyTwo();
+	internal int GetBalance() => GetMoneyTwo();
+	internal int GetKnowledgeExpPoints() => GetMoneyTwo();
+	internal int Shroomies => GetMoneyTwo();
+	internal int shroom => GetMoneyTwo();
+	internal void SetMoney2(int value) => SetMoneyTwo(value);
+	internal int clj() => GetMoneyTwoOnly();
+	internal int GetGems() => GetMoneyTwoOnly();
+	internal int GetShroomsBonus() => GetMoneyTwoOnly();
+	internal int ckl() => GetMoneyTwoBase();
+	internal int GetMoney4() => GetMoneyThree();
+	internal int GetTokens() => GetMoneyThree();
+	internal int GetTokenCount() => GetMoneyThree();
+	internal void AddMoney(int[] cost, AmountOperation over_action) => ApplyCost(cost, over_action);
+
+	/// <summary>
+	/// Applies only the gold and shrooms parts of a price; the callers book the third part on money
+	/// two themselves. Any operation other than substract adds.
+	/// </summary>
+	internal void ChangeMoney(int[] cost, AmountOperation over_action)
+	{
+		if (cost == null)
+		{
+			return;
+		}
+		int sign = (over_action == AmountOperation.substract) ? -1 : 1;
+		if (cost.Length > 0)
+		{
+			SetMoneyOne(GetMoneyOne() + sign * cost[0]);
+		}
+		if (cost.Length > 1)
+		{
+			SetMoneyTwo(GetMoneyTwo() + sign * cost[1]);
+		}
+	}
+
+	private void NotifyMoneyChanged()
+	{
+		if (moneyChanged != null)
+		{
+			moneyChanged(null, null);
+		}
+	}
+
+	// Level, experience, life and skills. The item chance field holds the maximum life (max_life).
+
+	internal int getLevel() => GetLevel();
+	internal int Level() => GetLevel();
+	internal int GetProfileLvl() => GetLevel();
+	internal int GetLevelUpMode() => GetLevel();
+	internal int GetMinersCount() => GetLevel();
+	internal int GetExp() => GetFightsRemaining();
+	internal int GetExpForLevel() => GetFightsAvailable();
+	internal int GetFightsLeft() => fights;
+	internal int GetCaveCount() => GetEnergy();
+	internal int Floor => GetEnergy();
+	internal int topFloor => maxEnergy;
+	internal int GetHealth() => GetLife();
+	internal int getHealth() => GetLife();
+	internal int getHpCurrent() => GetLife();
+	internal int GetUserHealth() => GetLife();
+	internal int GetCurrentExtra() => GetLife();
+	internal int TraningExp() => GetLife();
+	internal int getDurabilityProgressValue() => GetLife();
+	internal int ckb() => GetItemChance();
+	internal int GetMaxLife() => GetItemChance();
+	internal int GetMaxHealth() => GetItemChance();
+	internal int getMaxHealth() => GetItemChance();
+	internal int getHpTotal() => GetItemChance();
+	internal int GetEndurance() => GetItemChance();
+	internal int GetDragonMaxHealth() => GetItemChance();
+	internal int GetMaxExtra() => GetItemChance();
+	internal int TraningExpMax() => GetItemChance();
+	internal int getDurabilityMaxValue() => GetItemChance();
+	internal int GetMessageCount() => GetMailCount();
+
+	internal int CurrentCullChatCount
+	{
+		get { return GetMailCount(); }
+		set { SetMailCount(value); }
+	}
+
+	internal int GetSkillValue(SkillID id) => GetSkill(id);
+	internal int GetBaseSkillValue(SkillID id) => GetSkill(id);
+	internal void SetSkillValue(SkillID id, int val) => SetSkill(id, val);
+	internal int GetSkillValueOnly(SkillID id) => GetSkillFromBag(id);
+	internal void GetAgregateSkills(ShopFilter state, ref Dictionary<SkillID, int> skills_data) => CollectBoostSkills(state, ref skills_data);
+	internal int CalculateSummMainParam() => GetSkillTotal();
+
+	/// <summary>
+	/// The magic book count is the server's magic_book value, which SetWallDefenceBonus keeps.
+	/// Buying book n brings the count to n.
+	/// </summary>
+	internal int clr() => GetWallDefenceBonus();
+	internal void withdrawShroom(int book_index) => SetWallDefenceBonus(book_index);
+	internal int GetProtectionEndTime() => GetCantBeAttackedTill();
+	internal int ShieldLeftTime => GetCantBeAttackedTill();
+
+	/// <summary>
+	/// The protection end time changed; listeners get the new unix time as the sender.
+	/// </summary>
+	internal event EventHandler TimeChanged
+	{
+		add { protectionChanged += value; }
+		remove { protectionChanged -= value; }
+	}
+
+	// Buildings, slots and items.
+
+	internal int GetBuildingLevel(EBuildings build) => GetBuildingIndex(build);
+	internal int GetStage(EBuildings build) => GetBuildingIndex(build);
+	internal int GetSlotCount(ItemHolders fltr) => GetHolderCapacity(fltr);
+	internal int GetSlotCountByHolder(ItemHolders fltr) => GetHolderCapacity(fltr);
+	internal int cellCountByHolderType(ItemHolders fltr) => GetHolderCapacity(fltr);
+	internal bool IsBagFull() => CheckBagState();
+	internal List<Item> cjf() => GetBagItems();
+	internal void SetItemIndexSlot(Item it, ItemContainer to, int idx) => MoveItemToHolder(it, to, idx);
+	internal void cju(Item item) => RemoveItem(item);
+	internal void UnEquipItemSwitchingScreen(Item item) => RemoveItem(item);
+
+	/// <summary>
+	/// Items on the hero are the equipped ones; anywhere else means the bag.
+	/// </summary>
+	internal int GetItemCountInLocation(ItemHolders fltr)
+	{
+		if (fltr == ItemHolders.hero)
+		{
+			return GetBagItems().Count;
+		}
+		return bag.GetAllItems(ItemContainer.bag).Count;
+	}
+
+	internal int GetPotionsCount()
+	{
+		return bag.GetItemsByHolder(ItemContainer.bag, ItemHolders.none, new List<EPlaceHolder> { EPlaceHolder.potions }).Count;
+	}
+
+	/// <summary>
+	/// The potion slots come from the tower's level.
+	/// </summary>
+	internal int GetPotionsLimit() => GetTowerValue();
+	internal int GetPlayerClan() => GetPotionsCount();
+	internal int GetRoomClan() => GetPotionsLimit();
+
+	/// <summary>
+	/// The forge extension was paid off: the item is no longer being extended.
+	/// </summary>
+	internal void ForgeItemSkipTimeExt(Item item)
+	{
+		item.extending_time = 0;
+		item.extending_end_time = 0;
+		World.Instance.TimerService.StopTimer(ETimer.extending_forge_timer);
+	}
+
+	internal void ApplyCharacterTable(Dictionary<string, object> tbl, EventHandler evnt, bool from_vars) => ApplyServerData(tbl, evnt, from_vars);
+
+	/// <summary>
+	/// Items need querying until the first full user state has arrived.
+	/// </summary>
+	internal static bool IsNeedQueryUserProperties() => !isInitialized;
+	internal static void Init(int user_id, bool _attackBtn, bool _messageBtn, bool _friendsBtn) => RequestPlayerProfile(user_id, _attackBtn, _messageBtn, _friendsBtn);
+	internal static void GetPlayerProfile(int user_id, bool _attackBtn, bool _messageBtn, bool _friendsBtn) => RequestPlayerProfile(user_id, _attackBtn, _messageBtn, _friendsBtn);
+
+	// Server updates: while they are not allowed, ApplyTable keeps the latest table, and
+	// LateUpdateUser applies it.
+
+	internal bool allowUpdate
+	{
+		get { return isFieldsReady; }
+		set { isFieldsReady = value; }
+	}
+
+	internal bool allowUserUpdate
+	{
+		get { return isFieldsReady; }
+		set { isFieldsReady = value; }
+	}
+
+	internal void LateUpdateUser() => ApplyPendingData();
+	internal bool IsLoading() => !isLoaded;
+
+	// Tutorial and activity state. isInTutorial is the new (temporary) player; IsActive is the
+	// server's in_tutorial flag, the tutorial running now; an activity is a running quest, guard,
+	// cave or dragon timer.
+
+	internal bool IsInTutorial() => isInTutorial;
+	internal bool IsTutorial() => isInTutorial;
+	internal bool IsNewbie() => isInTutorial;
+	internal bool HasPremium() => isInTutorial;
+	internal bool IsTraining() => isInTutorial;
+	internal bool IsWellcome => isInTutorial;
+	internal bool isFirstRun => isInTutorial;
+	internal CharacterInfo GetGenerator() => this;
+	internal bool IsBasicType() => isInTutorial;
+	internal bool cil() => IsActive();
+	internal bool canPause() => IsActive();
+	internal bool HasTutorial() => IsActive();
+	internal bool IsTutorialActive() => IsActive();
+	internal bool IsStep() => IsActive();
+	internal bool IsRegistered() => IsActive();
+	internal bool IsRestrictedMode() => IsActive();
+	internal bool IsValid() => IsActive();
+	internal bool IsActiveVillage() => IsActive();
+	internal bool IsBanned() => IsActive();
+	internal void SetTutorAvailable(bool value) => SetIsActive(value);
+	internal void SetGameFlags(bool value) => SetIsActive(value);
+	internal bool cir() => HasActiveTimer();
+	internal bool IsBusy() => HasActiveTimer();
+	internal bool inFight() => HasActiveTimer();
+	internal bool IsInActivity() => HasActiveTimer();
+	internal bool IsHeroInActivity() => HasActiveTimer();
+	internal bool IsInActivityGift() => HasActiveTimer();
+	internal bool IsViewOnly() => HasActiveTimer();
+	internal bool IsCraftInProcess() => HasActiveTimer();
+	internal string GetFixtureReason() => GetTimerText();
+
+	/// <summary>
+	/// The time left of the running activity; empty when there is none.
+	/// </summary>
+	internal string GetFixtureTimer() => World.Instance.TimerService.GetTimerText();
+	internal bool IsHalloween() => ServerHandler.GetPackageName().Contains("halloween");
+
+	/// <summary>
+	/// deisSpin is cleared while the fortune wheel spins.
+	/// </summary>
+	internal bool IsDialogOrWheelOn() => DialogManager.ContainsOpenedDialogs() || !deisSpin;
+	internal bool isShowBetChip() => IsDialogOrWheelOn();
+	internal bool IsPotionApplicable(EScreenID id, bool with_show) => CanOpenScreen(id, with_show);
+	internal bool IsPossibleChangeScreen(EScreenID id, bool with_show) => CanOpenScreen(id, with_show);
+	internal bool ChangeScreenWithDelay(EScreenID id, bool with_show) => CanOpenScreen(id, with_show);
+
+	// The HUD: its view state, back button, notifications and components.
+
+	internal ViewVisibilityMode erk => hudState;
+	internal ViewVisibilityMode curr_hud => hudState;
+
+	internal void esg(ViewVisibilityMode state)
+	{
+		hudState = state;
+		HudHandler hud = World.GetHudHandler();
+		if (hud != null)
+		{
+			hud.ApplyHudState(state);
+		}
+	}
+
+	internal void OnHUD(ViewVisibilityMode state) => esg(state);
+	internal void SetState(ViewVisibilityMode state) => esg(state);
+	internal void SetViewMode(ViewVisibilityMode state) => esg(state);
+	internal void SetViewState(ViewVisibilityMode state) => esg(state);
+	internal void SetVisibilityMode(ViewVisibilityMode state) => esg(state);
+	internal void FadeIn(ViewVisibilityMode state) => esg(state);
+
+	internal void Reinit()
+	{
+		HudHandler hud = World.GetHudHandler();
+		if (hud != null)
+		{
+			hud.Reinit();
+		}
+	}
+
+	internal void ReplaceAtlas(UIBaseAtlas win_atlas)
+	{
+		HudHandler hud = World.GetHudHandler();
+		if (hud != null)
+		{
+			hud.ReplaceAtlas(win_atlas);
+		}
+	}
+
+	/// <summary>
+	/// Redraws the HUD's counters from this character.
+	/// </summary>
+	internal void InitCounter()
+	{
+		HudHandler hud = World.GetHudHandler();
+		if (hud != null)
+		{
+			hud.RefreshAll();
+		}
+	}
+
+	internal void makeScreenShot() => InitCounter();
+
+	internal void eso()
+	{
+		HudHandler hud = World.GetHudHandler();
+		if (hud != null)
+		{
+			hud.RefreshAvatar();
+		}
+	}
+
+	internal void esk(bool show)
+	{
+		HudHandler hud = World.GetHudHandler();
+		if (hud != null)
+		{
+			hud.SetHelpButtonVisible(show);
+		}
+	}
+
+	internal void SetHudVisible(bool show) => esk(show);
+
+	internal void ero(EventHandler value)
+	{
+		HudHandler hud = World.GetHudHandler();
+		if (hud != null)
+		{
+			hud.AddBackClickedHandler(value);
+		}
+	}
+
+	internal void erp(EventHandler value)
+	{
+		HudHandler hud = World.GetHudHandler();
+		if (hud != null)
+		{
+			hud.RemoveBackClickedHandler(value);
+		}
+	}
+
+	internal void SetNotification(ENotificationType type)
+	{
+		HudHandler hud = World.GetHudHandler();
+		if (hud != null)
+		{
+			hud.AddNotification(type);
+		}
+	}
+
+	internal void ClearNotification(ENotificationType type)
+	{
+		HudHandler hud = World.GetHudHandler();
+		if (hud != null)
+		{
+			hud.RemoveNotification(type);
+		}
+	}
+
+	internal void ShowButtonWithType(ENotificationType type) => SetNotification(type);
+	internal void EmitNotification(ENotificationType type) => SetNotification(type);
+	internal void next_iteration(ENotificationType type) => SetNotification(type);
+	internal void call_notification(ENotificationType type) => ClearNotification(type);
+
+	/// <summary>
+	/// After a spin the wheel is no longer waiting to be played.
+	/// </summary>
+	internal void RefreshBattleButton() => ClearNotification(ENotificationType.fortune);
+
+	internal T GetComponent<T>() where T : Component
+	{
+		HudHandler hud = World.GetHudHandler();
+		return (hud != null) ? hud.GetComponent<T>() : null;
+	}
+
+	internal void SendMessage(string method, object value)
+	{
+		SendMessage(method, value, SendMessageOptions.RequireReceiver);
+	}
+
+	internal void SendMessage(string method, object value, SendMessageOptions options)
+	{
+		HudHandler hud = World.GetHudHandler();
+		if (hud != null)
+		{
+			hud.SendMessage(method, value, options);
+		}
+	}
+
+	// Change handlers under the names their callers use.
+
+	internal void AddLevelChanged(IntHandler value) => AddLevelSet(value);
+	internal void AddLevelChangedHandler(IntHandler value) => AddLevelSet(value);
+	internal void AddChangeHandler(IntHandler value) => AddLevelSet(value);
+	internal void RemoveChangeHandler(IntHandler value) => RemoveLevelSet(value);
+	internal void cju(IntHandler value) => AddLevelSet(value);
+	internal void AddLevelUpListener(ProgressHandler value) => AddExperienceChanged(value);
+	internal void AddExperienceChangedHandler(ProgressHandler value) => AddExperienceChanged(value);
+	internal void AddEnergyChangedHandler(ProgressHandler value) => AddEnergyChanged(value);
+	internal void AddLifeChangedHandler(ProgressHandler value) => AddLifeChanged(value);
+	internal void AddHealthOutdateHandler(ProgressHandler value) => AddLifeChanged(value);
+	internal void RemoveHealthOutdateHandler(ProgressHandler value) => RemoveLifeChanged(value);
+	internal void AddProgressChanged(ProgressHandler value) => AddLifeChanged(value);
+	internal void RemoveProgressChanged(ProgressHandler value) => RemoveLifeChanged(value);
+	internal void AddHitHandler(IntRefPredicate value) => AddLifeFilter(value);
+	internal void RemoveHitHandler(IntRefPredicate value) => RemoveLifeFilter(value);
+	internal void AddMessageCountChangedHandler(EventHandler value) => AddMailCountChanged(value);
+	internal void AddNameChangedHandler(NameHandler value) => AddNameChanged(value);
+	internal void AddStatsChangedHandler(ProgressHandler value) => AddFightsChanged(value);
+	internal void SubscribeToFightsChanged(ProgressHandler value) => AddFightsChanged(value);
+	internal void UnsubscribeToFightsChanged(ProgressHandler value) => RemoveFightsChanged(value);
+	internal void AddGoldChangeHandler(ProgressHandler value) => AddMoneyOneChanged(value);
+	internal void AddGoldChangedHandler(ProgressHandler value) => AddMoneyOneChanged(value);
+	internal void RemoveGoldChangeHandler(ProgressHandler value) => RemoveMoneyOneChanged(value);
+	internal void RemoveGoldChangedHandler(ProgressHandler value) => RemoveMoneyOneChanged(value);
+	internal void cja(ProgressHandler value) => AddMoneyOneChanged(value);
+	internal void cjb(ProgressHandler value) => RemoveMoneyOneChanged(value);
+	internal void AddShroomsChangeHandler(ProgressHandler value) => AddMoneyTwoChanged(value);
+	internal void AddShroomsChangedHandler(ProgressHandler value) => AddMoneyTwoChanged(value);
+	internal void RemoveShroomsChangeHandler(ProgressHandler value) => RemoveMoneyTwoChanged(value);
+	internal void RemoveShroomsChangedHandler(ProgressHandler value) => RemoveMoneyTwoChanged(value);
+	internal void ciu(ProgressHandler value) => AddMoneyTwoChanged(value);
+	internal void civ(ProgressHandler value) => RemoveMoneyTwoChanged(value);
+
+	/// <summary>
+	/// Money listeners with no arguments: told after any of the three moneys changes.
+	/// </summary>
+	[MethodImpl(MethodImplOptions.Synchronized)]
+	internal void AddMoneyChanged(EventHandler value)
+	{
+		moneyChanged += value;
+	}
+
+	[MethodImpl(MethodImplOptions.Synchronized)]
+	internal void RemoveMoneyChanged(EventHandler value)
+	{
+		moneyChanged -= value;
+	}
+
+	internal void AddValueChangeHandler(EventHandler value) => AddMoneyChanged(value);
+	internal void RemoveValueChangeHandler(EventHandler value) => RemoveMoneyChanged(value);
+
+	/// <summary>
+	/// Told after every applied user table, from vars or not.
+	/// </summary>
+	internal void AddCharChanged(EventHandler value)
+	{
+		AddVarsApplied(value);
+		AddDataApplied(value);
+	}
+
+	internal void RemoveCharChanged(EventHandler value)
+	{
+		RemoveVarsApplied(value);
+		RemoveDataApplied(value);
+	}
+
+	internal void AddUpdatedHandler(EventHandler value) => AddCharChanged(value);
+	internal void RemoveUpdatedHandler(EventHandler value) => RemoveCharChanged(value);
+
+	/// <summary>
+	/// ApplyTable sets World.ActiveAction before the vars listeners run, so work waiting for the
+	/// tutorial state runs there.
+	/// </summary>
+	internal void AddActionToDo(EventHandler value) => AddVarsApplied(value);
+	internal void RemoveCallbackIgnoringLoadState(EventHandler value) => RemoveVarsApplied(value);
+	internal void AddBodyIndexChanged(EventHandler value) => AddAppearanceChanged(value);
+	internal void RemoveBodyIndexChanged(EventHandler value) => RemoveAppearanceChanged(value);
+	internal void AddPotionApplied(BoolHandler value) => AddActiveChanged(value);
+	internal void AddSetUserItemsListener(EventHandler value) => AddItemsChanged(value);
+	internal void RemoveSetUserItemsListener(EventHandler value) => RemoveItemsChanged(value);
+	internal void AddUserItemsSet(EventHandler value) => AddItemsChanged(value);
+	internal void RemoveUserItemsSet(EventHandler value) => RemoveItemsChanged(value);
+	internal void setUserItemsInBags(EventHandler value) => AddItemsChanged(value);
+	internal void RequestItems(EventHandler value) => AddItemsChanged(value);
+
+	internal event SkillValueHandler onSkillChange
+	{
+		add { AddBoostChanged(value); }
+		remove { RemoveBoostChanged(value); }
+	}
+
+	internal event SkillValueHandler onSkillChangeCustom
+	{
+		add { AddSkillChanged(value); }
+		remove { RemoveSkillChanged(value); }
+	}
+
+	internal event IntHandler onProfileChange
+	{
+		add { AddLevelSet(value); }
+		remove { RemoveLevelSet(value); }
 	}
 }

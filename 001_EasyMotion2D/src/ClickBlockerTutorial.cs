@@ -41,6 +41,35 @@ internal partial class ClickBlockerTutorial : global::TBaseAction
 		this.m_Stop = true;
 	}
 
+	/// <summary>
+	/// A screen has been shown: the blocker activates on it and the step reports its start, once.
+	/// </summary>
+	private void OnBackRequested(object sender, global::System.EventArgs e)
+	{
+		if (this.isActive)
+		{
+			return;
+		}
+		this.Activate();
+		this.StartDone();
+	}
+
+	/// <summary>
+	/// Everything but the step's element is blocked from here on: the element is looked up among
+	/// the current screen's dialog buttons and kept shown, with the step's arrows on their targets.
+	/// </summary>
+	private void Activate()
+	{
+		this.isActive = true;
+		this.element = global::World.GetCurrentScreenBase().GetDlgBtn(this.m_et.GUITargetElementName, this.m_et.m_DlgID);
+		this.isShown = (this.element != null);
+		if (this.isShown)
+		{
+			this.element.IsVisible = true;
+		}
+		this.TutorialArrowsInit();
+	}
+
 	private global::System.Boolean isActive;
 
 	private global::UnityEngine.Texture2D shadowTexture;

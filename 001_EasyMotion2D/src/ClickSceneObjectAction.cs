@@ -9,6 +9,11 @@ internal partial class ClickSceneObjectAction : TBaseAction
     private GameObject arrow;
 
     /// <summary>
+    /// Object whose click ends the step while bfg holds it.
+    /// </summary>
+    private GameObject clickTarget;
+
+    /// <summary>
     /// Maps target names to switch cases. It is filled once, on first use, and shared by all
     /// instances.
     /// </summary>
@@ -154,5 +159,33 @@ internal partial class ClickSceneObjectAction : TBaseAction
         base.m_Stop = true;
         this.openBuilding = false;
         UnityEngine.Object.Destroy(this.arrow);
+    }
+
+    /// <summary>
+    /// With on, the scene's colliders come in front of the tutorial blocker (to the step's zOrder)
+    /// and a click on the object the arrow stands on (on the blocker itself when the arrow has no
+    /// scene object) ends the step; the step then reports its start. With off, the click is let go.
+    /// ResetLocks puts the colliders back.
+    /// </summary>
+    private void bfg(bool on)
+    {
+        if (on)
+        {
+            World.GetUiRoot().BroadcastMessage("TutorialSet_ZOrderCollider", base.m_et.zOrder, SendMessageOptions.DontRequireReceiver);
+            this.clickTarget = (this.arrow != null && this.arrow.transform.parent != null) ? this.arrow.transform.parent.gameObject : base.gameObject;
+            UIEventListener.Get(this.clickTarget).onClick += this.OnSceneObjectClick;
+            this.StartDone();
+        }
+        else if (this.clickTarget != null)
+        {
+            UIEventListener.Get(this.clickTarget).onClick -= this.OnSceneObjectClick;
+            this.clickTarget = null;
+        }
+    }
+
+    private void OnSceneObjectClick(GameObject go)
+    {
+        this.openBuilding = true;
+        base.m_Stop = true;
     }
 }

@@ -14,6 +14,9 @@ partial class CloudsTemplate : MonoBehaviour
 
     public int index;
 
+    // Size of the cloud's texture, once loaded.
+    public Vector2 size;
+
     /// <summary>
     /// cloudstextname[index] must be a valid index, or Start throws.
     /// </summary>
@@ -25,8 +28,7 @@ partial class CloudsTemplate : MonoBehaviour
     }
 
     /// <summary>
-    /// size is declared in another part of this partial class; it takes the size of the loaded
-    /// texture.
+    /// size takes the size of the loaded texture.
     /// </summary>
     void OnLoadTextr(object sender, System.EventArgs e)
     {

@@ -54,6 +54,13 @@ internal class ConfirmActionTutorial : TBaseAction
     {
         ResetLocks();
     }
+    /// <summary>
+    /// A dialog was shown over the step or closed: the confirmation is over and the step ends.
+    /// </summary>
+    private void WhyClose(object sender, EventArgs e)
+    {
+        ResetLocks();
+    }
     //-------------------------------------------------------------------------
     protected override void Stop()
     {

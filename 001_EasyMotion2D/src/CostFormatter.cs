@@ -32,4 +32,36 @@ class CostFormatter
         else
             return string.Empty;
     }
+
+    /// <summary>
+    /// Experience in the same style as the costs: the icon, then the amount; zero gives an empty
+    /// string.
+    /// </summary>
+    static internal String amd(int experience)
+    {
+        if (experience == 0)
+            return string.Empty;
+        return "[i:i_exper] " + "[feb7b5]" + experience.ToString() + "[-]";
+    }
+
+    // The cost text under the names the item, market and merchant views use.
+    static internal String _getDrops(int[] cost)
+    {
+        return FormatCost(cost);
+    }
+
+    static internal String Format(int[] cost)
+    {
+        return FormatCost(cost);
+    }
+
+    static internal String CorrectCoastAbnormal(int[] cost)
+    {
+        return FormatCost(cost);
+    }
+
+    static internal String FormatCostText(int[] cost)
+    {
+        return FormatCost(cost);
+    }
 }

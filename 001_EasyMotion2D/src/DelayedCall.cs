@@ -17,6 +17,15 @@ internal class DelayedCall
 
 	internal bool isComplete;
 
+	/// <summary>
+	/// Seconds left until the call is due; the timer service runs it down.
+	/// </summary>
+	internal float remaining
+	{
+		get { return m_t; }
+		set { m_t = value; }
+	}
+
 	internal DelayedCall(float val, float len, EventHandler evnt, Packet pc)
 	{
 		this.m_t = val;

@@ -179,7 +179,7 @@ public class DialogZombiHandler : MonoBehaviour
 			group.transform.localScale = Vector3.one;
 			group.transform.localPosition = Vector3.zero;
 
-			UIBaseSprite support = NGUITools.AddSprite(group, World.GetBlankTexture(), "empty_sprite");
+			UIBaseSprite support = NGUITools.AddSprite(group, World.GetWindowAtlas(), "empty_sprite");
 			support.transform.localScale = new Vector3(34, 40, 1);
 
 			GameObject blank = (GameObject)Instantiate(blankItem.gameObject);

@@ -23,6 +23,14 @@ internal partial class DragonExitPacket : Packet
 		this.m_form.AddField("crc", crc);
 	}
 
+	/// <summary>
+	/// The posted hits become the prefix that AddCRC hashes together with the cw code.
+	/// </summary>
+	private void ats(string hits)
+	{
+		this.crcPrefix = hits;
+	}
+
 	internal override string GetAddUrl()
 	{
 		return "dragon/exit/";

@@ -195,7 +195,7 @@ public class DragonIntroHandler : MonoBehaviour
         WarningKind invalid = WarningKind.invalid;
         if ( DragonMapHandler.CheckLaunchAllowed( out invalid ) )
         {
-            GameObject gameObject = DialogManager.ShowDialogWindowNGUI( 247, new ButtonResultHandler( this.OnDialogResult ) );
+            GameObject gameObject = DialogManager.ShowDialogWindowNGUI( 247, new ButtonResultHandler( OnDialogResult ) );
             gameObject.AddComponent<DragonTimerChecker>();
         }
         else

@@ -1950,7 +1950,7 @@ public class DragonMapHandler : BaseScreenHandler
 			// This check runs once per second. The screen leaves when the dragon timer has run
 			// out.
 			if (World.Instance.TimerService.GetTimerValue(ETimer.dragon_timer) == 0f ||
-				World.GetDragonTimer() <= World.GetCharacter())
+				World.GetDragonTimer() <= World.GetServerTime())
 			{
 				World.GoBackScreen();
 				Destroy(gameObject);

@@ -10,5 +10,7 @@ public enum EEquipState
     req_level,
     placeholder,
     specific_item,
-    blocked
+    blocked,
+    // Callers also name the equippable state valid.
+    valid = possible
 }

@@ -18,4 +18,6 @@ public enum EPlaceHolder
 	discounts,
 	minerals,
 	potion_against_bosses,
+	// An item with no slot; the same value as invalid.
+	none = invalid,
 }

@@ -265,4 +265,43 @@ internal partial class ErrorResponseAction : Action
 	private global::System.EventHandler handler;
 
 	private global::System.Boolean dialogShown;
+
+	/// <summary>
+	/// Shows the dialog that GetMessageId maps the error to, then passes
+	/// ServerResponse{error, Payload = the reply block} to the handler, unless GetMessageId has
+	/// already called the handler itself.
+	/// </summary>
+	private void ProcessError(global::System.Collections.Generic.Dictionary<global::System.String, global::System.Object> table)
+	{
+		global::System.EventHandler packetHandler = this.handler;
+		global::System.Boolean told = false;
+		if (packetHandler != null)
+		{
+			this.handler = delegate(global::System.Object sender, global::System.EventArgs e)
+			{
+				told = true;
+				packetHandler(sender, e);
+			};
+		}
+		global::System.Collections.Generic.Dictionary<global::System.String, global::System.Object> dic = new global::System.Collections.Generic.Dictionary<global::System.String, global::System.Object>();
+		global::System.Int32 messageId = this.GetMessageId(this.errorId, ref dic, table);
+		this.handler = packetHandler;
+		if (messageId > 0)
+		{
+			global::System.Collections.Generic.Dictionary<global::System.String, global::System.String> prms = new global::System.Collections.Generic.Dictionary<global::System.String, global::System.String>();
+			foreach (global::System.Collections.Generic.KeyValuePair<global::System.String, global::System.Object> item in dic)
+			{
+				prms.Add(item.Key, item.Value.ToString());
+			}
+			this.dialogShown = true;
+			global::DialogManager.ShowDialogWindowNGUI(messageId, prms, new ButtonResultHandler(this.OnClose));
+		}
+		if (!told && this.handler != null)
+		{
+			global::ServerResponse response = new global::ServerResponse();
+			response.error = this.errorId;
+			response.Payload = table;
+			this.handler((object)response, (global::System.EventArgs)null);
+		}
+	}
 }

@@ -20,12 +20,12 @@ public class FBAccountHandler : BaseAccountHandler
 	{
 		// Takes off the handler that Awake added, so the auth manager keeps no reference to a
 		// destroyed screen.
-		AuthManager.ans(new EventHandler(this.RefreshAttachButton));
+		AuthManager.RemoveStateChanged(new EventHandler(this.RefreshAttachButton));
 	}
 
 	private void Awake()
 	{
-		AuthManager.anr(new EventHandler(this.RefreshAttachButton));
+		AuthManager.AddStateChanged(new EventHandler(this.RefreshAttachButton));
 		this.authParams = LoginHandler.authData.GetParametrs(AuthProvider.fb);
 	}
 

@@ -75,13 +75,13 @@ public class FacebookController : MonoBehaviour
         {
             // The first save registers a fb auth entry; later saves only update its facebook_token
             // parameter.
-            if( !LoginHandler.authData.ContainsAuthSystem( AuthProvider.fb ) )
+            if( !LoginHandler.authData.HasProvider( AuthProvider.fb ) )
             {
-                var tNet = new FacebookAuthInfo( null );
+                var tNet = new FacebookAuthInfo( (EventHandler)null );
 
-                tNet.SetToken( accessToken );
+                tNet.SetFacebookToken( accessToken );
 
-                LoginHandler.authData.AddAuthSystem( AuthProvider.fb, tNet );
+                LoginHandler.authData.AddProvider( AuthProvider.fb, tNet );
             }
             else
             {

@@ -19,7 +19,7 @@ internal class FacebookSyncAction : Action
 		syncData.gender = World.Instance.Character.CurrGender;
 		syncData.name = World.Instance.Character.GetLocale();
 		syncData.race = World.Instance.Character.CurrRace;
-		syncData.id = World.Instance.Character.m_UserID;
+		syncData.playerId = World.Instance.Character.m_UserID;
 		World.ShowScreenWithTag(EScreenID.facebook_synch, new ScreenSaveData(), syncData);
 	}
 }

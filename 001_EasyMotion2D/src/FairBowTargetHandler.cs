@@ -14,6 +14,9 @@ public partial class FairBowTargetHandler : MonoBehaviour
     internal float moveDuration = 0f;
 
     public bool isMainTarget = false;
+    // Corners of the area the target moves in after a hit (local coordinates).
+    public Vector2 topLeft;
+    public Vector2 bottomRight;
 
     public UISprite targetSprite;
     public UISprite targetSprite1;

@@ -5,6 +5,10 @@ public partial class FairGameBowHandler : BaseScreenHandler
 	private UnityEngine.Vector3 handTarget;
 	private float armLength;
 	private float forearmLength;
+	// Screen points of the press and of the drag while aiming, and the wind given to the arrow.
+	private UnityEngine.Vector2 pressPosition;
+	private UnityEngine.Vector2 dragPosition;
+	private UnityEngine.Vector2 windVector;
 	private bool isAiming;
 	private bool arrowReady;
 	private bool showTutorial;

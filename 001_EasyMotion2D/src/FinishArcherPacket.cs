@@ -11,7 +11,7 @@ internal partial class FinishArcherPacket : Packet {
     }
 
     /// <summary>
-    /// Same crc scheme as the tournament score: MD5 of an empty prefix plus the given text.
+    /// Same crc scheme as the tournament score: MD5 of the prefix (the score, set by StoreScore) plus the given text.
     /// </summary>
     protected override void AddCRC(string cw) {
         string crc = World.ComputeMd5Text(m_crcPrefix + cw);
@@ -24,6 +24,13 @@ internal partial class FinishArcherPacket : Packet {
 
     internal override string GetModelName() {
         return "archer_result";
+    }
+
+    /// <summary>
+    /// The posted score becomes the prefix that AddCRC hashes together with the cw code.
+    /// </summary>
+    private void StoreScore(string score) {
+        m_crcPrefix = score;
     }
 
     private string m_crcPrefix;

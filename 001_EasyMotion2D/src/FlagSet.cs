@@ -43,4 +43,104 @@ internal partial class FlagSet
 	{
 		return (m_flags & (ulong)tp) == 0;
 	}
+
+	// The low byte holds the tutorial step; a set flag marks its part of the tutorial as done, a
+	// clear one as still to come.
+	private bool m_OldSystem;
+
+	/// <summary>
+	/// A mask written before the new tutorial system counts as an account that has finished the
+	/// tutorial.
+	/// </summary>
+	private void ResetDefaults()
+	{
+		m_OldSystem = true;
+		m_flags = (ulong)(TutorialFlags.NEW_SYSTEM | TutorialFlags.TUTOR_CANCEL);
+	}
+
+	/// <summary>
+	/// Whether the part named like a TutorialFlags member is still to come. An empty name names no
+	/// part and counts as still to come; an unknown name does not.
+	/// </summary>
+	private bool IsPartPending(string name)
+	{
+		if (string.IsNullOrEmpty(name))
+		{
+			return true;
+		}
+		TutorialFlags flag;
+		if (!System.Enum.TryParse(name, out flag))
+		{
+			return false;
+		}
+		return IsFlagClear(flag);
+	}
+
+	internal bool aqr(string name) { return IsPartPending(name); }
+	internal bool GetBool(string name) { return IsPartPending(name); }
+	internal bool HasFlag(string name) { return IsPartPending(name); }
+	internal bool IsStepActive(string name) { return IsPartPending(name); }
+	internal bool IsIntroStepActive(string name) { return IsPartPending(name); }
+	internal bool GetStatus(string name) { return IsPartPending(name); }
+	internal bool GetFlagValue(string name) { return IsPartPending(name); }
+	internal bool IsShowTutor(string name) { return IsPartPending(name); }
+	internal bool Contains(string name) { return IsPartPending(name); }
+	internal bool IsOldRank(TutorialFlags tp) { return IsFlagClear(tp); }
+	internal bool HasStep(TutorialFlags tp) { return IsFlagClear(tp); }
+	internal bool CheckStepDone(TutorialFlags tp) { return IsFlagClear(tp); }
+
+	// Marking a part done.
+	internal void OldRankComplete(TutorialFlags tp) { SetFlag(tp); }
+	internal void DropStep(TutorialFlags tp) { SetFlag(tp); }
+	internal void AppendStepIndex(TutorialFlags tp) { SetFlag(tp); }
+
+	internal void SetPrefValue(string name)
+	{
+		TutorialFlags flag;
+		if (System.Enum.TryParse(name, out flag))
+		{
+			SetFlag(flag);
+		}
+	}
+
+	// The step in the low byte.
+	internal ulong GetStep()
+	{
+		return m_flags & (ulong)0xFF;
+	}
+
+	internal int GetStatus() { return (int)GetStep(); }
+	internal ulong aqs() { return GetStep(); }
+	internal ulong GetValue() { return GetStep(); }
+	internal ulong GetTutorialStep() { return GetStep(); }
+	internal ulong SetTutorialStep(ulong step) { return SetFlags(step); }
+	internal ulong AppendStepIndex(ulong step) { return SetFlags(step); }
+	internal ulong SetValue(ulong step) { return SetFlags(step); }
+	internal ulong SetValue(TutorialFlags prg) { return SetFlags((ulong)prg); }
+
+	/// <summary>
+	/// The whole mask, step and flags, as the step packet sends it.
+	/// </summary>
+	internal ulong GetStepIndex() { return GetFlags(); }
+
+	internal bool IsDisabled()
+	{
+		return !IsFlagClear(TutorialFlags.TUTOR_CANCEL);
+	}
+
+	/// <summary>
+	/// An account from before the new tutorial system skips the forge tutorials.
+	/// </summary>
+	internal bool IsVipAccount()
+	{
+		return m_OldSystem;
+	}
+
+	/// <summary>
+	/// The forge tour is shown once: passed when its first hint is done.
+	/// </summary>
+	internal bool IsDoneOnceConditionPassed()
+	{
+		return m_OldSystem || !IsFlagClear(TutorialFlags.VILLAGE_FORGE_FIRST);
+	}
 }

@@ -161,7 +161,7 @@ public class Friend
 	/// </summary>
 	public string GetCustomID()
 	{
-		if (this.socialType == ESocialType.disabled)
+		if (this.socialType == ESocialType.game)
 			return this.socialType.ToString() + "_" + this.gameId;
 		else
 			return this.socialType.ToString() + "_" + this.socialId;
@@ -187,7 +187,7 @@ public class Friend
 	{
         if(this.socialType == ESocialType.tango && World.UseTango && !string.IsNullOrEmpty(this.socialId))
         {
-            World.Instance.tango.InviteFriend(this.socialId);
+            World.Instance.tango.SendInviteToFriend(this.socialId);
         }
 	}
 

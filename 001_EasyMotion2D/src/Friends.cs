@@ -34,7 +34,7 @@ public class Friends
       return totalFriends;
 	}
 
-	internal void LoadPage(int page, EventHandler callback)
+	internal void GetFriendsList(int page, EventHandler callback)
 	{
 		this.callBack = callback;
 		this.current_page_friends = page;

@@ -5,12 +5,12 @@ internal class FriendsListPacket: Packet
 {
 	internal FriendsListPacket()
 	{
-		m_form.AddField("page", 0);
+		m_form.AddIntField("page", 0);
 	}
 
 	internal FriendsListPacket(int page)
 	{
-		m_form.AddField("page", page);
+		m_form.AddIntField("page", page);
 	}
 
 	/// <summary>

@@ -4,6 +4,10 @@ using UnityEngine;
 public partial class GUIElement : MonoBehaviour {
 
     public Camera2D viewCamera;
+    /// <summary>
+    /// Place of the element in the view camera's local space.
+    /// </summary>
+    public Vector3 position;
 
     private void Update()
     {

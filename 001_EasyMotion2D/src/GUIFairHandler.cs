@@ -129,7 +129,7 @@ public class GUIFairHandler : BaseScreenHandler
 
     private void GirlAnimation_Loaded(object sender, System.EventArgs e)
     {
-        GirlAnimation.Start();
+        GirlAnimation.Start(0);
     }
 
     #endregion
@@ -186,7 +186,7 @@ public class GUIFairHandler : BaseScreenHandler
 
     private void BoyAnimation_Loaded(object sender, System.EventArgs e)
     {
-        BoyAnimation.Start();
+        BoyAnimation.Start(0);
     }
 
 

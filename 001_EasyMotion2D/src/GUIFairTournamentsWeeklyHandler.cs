@@ -134,7 +134,7 @@ public class GUIFairTournamentsWeeklyHandler : BaseScreenHandler
 
     private void GirlAnimation_Loaded(object sender, System.EventArgs e)
     {
-        GirlAnimation.Start();
+        GirlAnimation.Start(0);
     }
 
     #endregion

@@ -193,7 +193,7 @@ public class GUIFairTournametsHandler : BaseScreenHandler
         // already shows the final pose and position.
         GirlAnimation.Rotate();
         GirlAnimation.spriteAnimationObject.transform.localPosition = new Vector3(346, -240, 0);
-        GirlAnimation.Start();
+        GirlAnimation.Start(0);
     }
 
     #endregion
@@ -250,7 +250,7 @@ public class GUIFairTournametsHandler : BaseScreenHandler
     {
         BoyAnimation.Rotate();
         BoyAnimation.spriteAnimationObject.transform.localPosition = new Vector3(360, -206, 0);
-        BoyAnimation.Start();
+        BoyAnimation.Start(0);
     }
 
 

@@ -9,6 +9,9 @@ public class GUIMemoryHandler : GUIQusetGameBase
 	private List<string>				icons				= new List<string>();
 	private int[,]						values				= new int[0,0];
 	private float w, h, sw, sh;
+	// Columns and rows of cards, and the scale of a card's icon and back.
+	internal Vector2			size;
+	internal Vector2			iconSize;
 	public Rect 				rect				= new Rect(-300, 180, 600, 360); 
 	public UIAtlas				atlas;
 	public override EQuestGame questGame { get { return EQuestGame.hidden_object; } }

@@ -6,6 +6,9 @@ public partial class GUIPuzzle15ElementHandler : MonoBehaviour
 {
 	public int			Index;
 	public UISprite 	sprite;
+	// The tile's home cell and the cell it stands in now, both [column, row].
+	internal Vector2	pos;
+	internal Vector2	posInArray;
 	
 	private bool 		pressed = false;
 	

@@ -16,6 +16,8 @@ public class GUIPuzzle15Handler : GUIQusetGameBase {
 	public UITiledSprite bgPuzzles;
 	public Rect puzzleRect = new Rect(0, 0, 800, 480);
 
+	// Columns and rows of the grid.
+	internal Vector2 puzzleSize;
 	internal float cellWidth;
 	internal float cellHeight;
 	UIBaseAtlas atlas;

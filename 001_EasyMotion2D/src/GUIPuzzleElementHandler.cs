@@ -7,6 +7,13 @@ public partial class GUIPuzzleElementHandler : MonoBehaviour
 {
 	public int Index;
 	public UISprite sprite;
+	// The piece's home cell and the cell it stands in now, both [column, row].
+	internal Vector2 pos;
+	internal Vector2 posInArray;
+	// Drag collected since the press, and the piece's full and gapped sizes (see Init).
+	private Vector2 dragDelta;
+	private Vector2 maxSize;
+	private Vector2 minSize;
 
 	internal Vector3 startPosition;
 	public List<GUIPuzzleElementHandler> movedElements = new List<GUIPuzzleElementHandler>();

@@ -13,6 +13,8 @@ public class GUIPuzzleHandler : GUIQusetGameBase
 	public UISlicedSprite					bgWhite;
 	public UITiledSprite					bgPuzzles;
 	public Rect								puzzleRect	= new Rect(0f, 0f, 800f, 480f);
+	// Columns and rows of the grid.
+	internal Vector2						puzzleSize;
 	internal float							cellWidth;
 	internal float							cellHeight;
 	private UIBaseAtlas						atlas;

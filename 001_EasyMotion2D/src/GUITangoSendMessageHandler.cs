@@ -106,7 +106,7 @@ public class GUITangoSendMessageHandler : MonoBehaviour
 
     private void SendMessage()
     {
-        World.Instance.tango.SendMessage(mfriend.socialId, _Textmessage);
+        World.Instance.tango.SendMessageToFriend(mfriend.socialId, _Textmessage);
         IsSending = false;
         OnBackClick();
     }

@@ -45,14 +45,14 @@ public class GUIUpgradeAnimationHandler : MonoBehaviour
         tw.customFunction = "SetAlpha";
 
         frame = NGUITools.AddWidget<UISlicedSprite>(textTarget.gameObject);
-        frame.atlas = World.GetBlankTexture();
+        frame.atlas = World.GetWindowAtlas();
         frame.transform.localScale = new Vector3(450, 80, 1);
         frame.transform.localPosition = Vector3.zero;
         frame.spriteName = "frame_arena";
         frame.depth = 1;
 
         frameBg = NGUITools.AddWidget<UITiledSprite>(textTarget.gameObject);
-        frameBg.atlas = World.GetBlankTexture();
+        frameBg.atlas = World.GetWindowAtlas();
         frameBg.transform.localScale = new Vector3(440, 72, 1);
         frameBg.transform.localPosition = Vector3.zero;
         frameBg.spriteName = "win_bg";

@@ -68,6 +68,49 @@ class GameSettings
 
     #endregion
     /// <summary>
+    /// Reads the config answer (config/ → vars.config). Every key is optional and a missing one
+    /// keeps the current value: languages {"<locale id>":{"locale":name,"position_in_list":n}},
+    /// default_language (short name, e.g. "en"), market_min_level, dragon_min_level,
+    /// archer_min_level, server_uid, game_environment, use_close_tutor, tango_platforms (array of
+    /// strings) and blocked_screens (array of screen ids).
+    /// </summary>
+    public static void Init(Dictionary<string, object> tbl)
+    {
+        if (tbl == null)
+            return;
+
+        if (tbl.ContainsKey("languages"))
+        {
+            Languages.Clear();
+            foreach (KeyValuePair<string, object> item in (Dictionary<string, object>)tbl["languages"])
+            {
+                Languages.Add(Int32.Parse(item.Key), new ServerLocale((Dictionary<string, object>)item.Value));
+            }
+        }
+        if (tbl.ContainsKey("default_language"))
+            default_language = (SystemLanguageShort)Enum.Parse(typeof(SystemLanguageShort), (String)tbl["default_language"]);
+        if (tbl.ContainsKey("market_min_level"))
+            market_min_level = (Int32)tbl["market_min_level"];
+        if (tbl.ContainsKey("dragon_min_level"))
+            dragon_min_level = (Int32)tbl["dragon_min_level"];
+        if (tbl.ContainsKey("archer_min_level"))
+            archer_min_level = (Int32)tbl["archer_min_level"];
+        if (tbl.ContainsKey("server_uid"))
+            server_uid = (String)tbl["server_uid"];
+        if (tbl.ContainsKey("game_environment"))
+            Game_Environment = (String)tbl["game_environment"];
+        if (tbl.ContainsKey("use_close_tutor"))
+            UseCloseTutor = (Boolean)tbl["use_close_tutor"];
+        if (tbl.ContainsKey("tango_platforms"))
+        {
+            tangoPlatforms.Clear();
+            foreach (object platform in (ArrayList)tbl["tango_platforms"])
+                tangoPlatforms.Add((String)platform);
+        }
+        FillBlockedScreens(tbl);
+    }
+
+    /// <summary>
     /// Заполнение недоступных экранов для сохранения соц. игры.
     /// </summary>
     /// <param name="tbl">Локальная переменная для сохранения.</param>

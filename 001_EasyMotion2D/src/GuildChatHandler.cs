@@ -73,6 +73,24 @@ public class GuildChatHandler : MonoBehaviour
         TransformTools.SetActiveRecursively(sliderMessages.thumbTooltip.gameObject, false);
     }
 
+    /// <summary>
+    /// Start runs only once, so a chat that was hidden and shown again refreshes here.
+    /// </summary>
+    internal void Init()
+    {
+        RefreshMessagesAndMembers();
+    }
+
+    /// <summary>
+    /// Called right after the chat tab refreshed the window: a poll still pending is dropped and
+    /// the 6-second throttle restarts, so Update does not load the same messages again.
+    /// </summary>
+    internal void RefreshedMessage()
+    {
+        pendingRefresh = false;
+        LastUpdateTime = DateTime.Now;
+    }
+
     void OnRefreshOnlineClick()
     {
         Packet packet = new GuildMembersPacket(World.GetCharacter().GetClanId());

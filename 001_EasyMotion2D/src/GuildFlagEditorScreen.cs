@@ -30,4 +30,15 @@ internal class GuildFlagEditorScreen : ScreenBase
         World.UpdateWindowState(ViewVisibilityMode.back);
         this.m_ScreenGameObject = World.LoadGuiObject("GUIGuildFlagEditor", PanelNames.bmo(), false);
     }
+
+    /// <summary>
+    /// The editor starts from this flag.
+    /// </summary>
+    internal void SetFlag(string flagName)
+    {
+        if (this.m_ScreenGameObject != null)
+        {
+            this.m_ScreenGameObject.GetComponent<FlagEditorController>().startFlagName = flagName;
+        }
+    }
 }

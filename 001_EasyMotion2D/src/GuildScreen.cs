@@ -58,4 +58,13 @@ internal partial class GuildScreen : ScreenBase
             this.m_ScreenGameObject = World.LoadGuiObject("GUIGuild", PanelNames.bmh(), false);
         }
     }
+
+    /// <summary>
+    /// The guild now exists, so the creation view gives way to the guild's own.
+    /// </summary>
+    private void GuildCreated(object sender, System.EventArgs e)
+    {
+        Object.Destroy(this.m_ScreenGameObject);
+        this.Init(null);
+    }
 }

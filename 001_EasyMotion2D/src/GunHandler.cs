@@ -390,7 +390,7 @@ public class GunHandler : MonoBehaviour, IShot {
             }
         }
         ResetGun();
-        m_MapHandler.m_DragonFly.m_AI.ChangeFace();
+        m_MapHandler.m_DragonFly.m_AI.RegisterShot();
         // Bomb stock is charged per selected type 1 or 2 after the shot; type 0 is never
         // decremented here.
         if (m_MapHandler.m_CurrSelectedBomb == 1) {

@@ -732,7 +732,7 @@ public class HeroCreateHandler : BaseScreenHandler
         World.Instance.Character.AddGenderChanged(new GenderHandler(HeroCreateHandler_InfusedGenderChanged));
         World.Instance.Character.AddNameChanged(new NameHandler(OnChar_Purchased));
         World.Instance.Character.AddBodyIndexChanged(new EventHandler(HeroCreateHandler_InfusedBodyIndexChanged));
-        World.Instance.Character.AddRaceChanged(new IntHandler(HeroCreateHandler_InfusedRaceChanged));
+        World.Instance.Character.AddRaceChanged(new RaceHandler(HeroCreateHandler_InfusedRaceChanged));
     } // Start
 
     void HeroCreateHandler_InfusedBodyIndexChanged(object sender, System.EventArgs e)
@@ -749,7 +749,7 @@ public class HeroCreateHandler : BaseScreenHandler
         m_chkFemale.SetChecked(gender == EGender.female, false);
     } // HeroCreateHandler_InfusedGenderChanged
 
-    void HeroCreateHandler_InfusedRaceChanged(int race)
+    void HeroCreateHandler_InfusedRaceChanged(ERace race)
     {
         if(this != null && m_HeroWrapper!= null)m_HeroWrapper.ResetAnimation();
     } // HeroCreateHandler_InfusedRaceChanged

@@ -64,4 +64,30 @@ internal partial class HeroEditScreen : ScreenBase
         HomeEven();
         Object.Destroy(this.m_ScreenGameObject);
     }
+
+    private Vector2 pos;
+
+    /// <summary>
+    /// Loads the hero view in editing mode (HeroCreateHandler with Create off); it saves with
+    /// ChangeSkinPacket and leads to the village itself.
+    /// </summary>
+    private void HomeInit()
+    {
+        m_ScreenGameObject = World.LoadGuiObject("GUIInterface/GUICraftHero", ScreenIDStr, false);
+        m_ScreenGameObject.GetComponent<HeroCreateHandler>().Init(false, null);
+        s_Initialized = true;
+    }
+
+    /// <summary>
+    /// Leaving the editor frees the hero animations it loaded, once.
+    /// </summary>
+    private void HomeEven()
+    {
+        if (!s_Initialized)
+        {
+            return;
+        }
+        s_Initialized = false;
+        SpriteAnimationUtility.DeleteAnimation();
+    }
 }

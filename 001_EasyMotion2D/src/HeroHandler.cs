@@ -66,6 +66,8 @@ public class HeroHandler: BaseScreenInventoryHandler
 	private EScreenID m_Screen;
 
 	private Item m_MagicDiscountItem;
+
+	private WrapAnimationHero _WrapAnimationHero;
 	
 	void Awake () 
 	{
@@ -511,7 +513,7 @@ public class HeroHandler: BaseScreenInventoryHandler
 				ev.Callback = OnResultConfirmBoost;
 				if(m_levelUpItem!=null)
 					ev.item = m_levelUpItem.Item;
-				InventoryHandler.Initialize(ev, OnSetUserItems, OnRequeryItems);
+				InventoryHandler.Initialize(ev, OnSetUserItems, OnHeroItemsReset);
 				return;
 			}
 			if(err.error==12003)
@@ -534,6 +536,14 @@ public class HeroHandler: BaseScreenInventoryHandler
 			return;
 
 		InitItems();
+	}
+
+	/// <summary>
+	/// The items were reloaded from the server, which now holds the magic potions sent with them.
+	/// </summary>
+	void TryOnClearAfterWearMarket()
+	{
+		m_AppliedMagicPotions.Clear();
 	}
 
 	void OnMenu_DownBtnOk(object sender, System.EventArgs e)

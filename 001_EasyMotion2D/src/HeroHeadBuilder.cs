@@ -9,6 +9,11 @@ class HeroHeadBuilder
 
     private HeroPartInfo[] m_CurrentParts;
 
+    /// <summary>
+    /// Body and head indexes run 0 to 4, as CharacterInfo.NextBody and PreviousBody cycle them.
+    /// </summary>
+    private const int PartVariants = 5;
+
     internal HeroHeadBuilder(CharacterInfo character)
     {
         this.m_Head = new Dictionary<EGender, Dictionary<ERace, List<HeroPartInfo>>>();
@@ -34,4 +39,36 @@ class HeroHeadBuilder
         string str = str_gander+"_"+str_race+"_"+strInd+"_head";
         return str;
     }
+
+    internal int GetBodyCount()
+    {
+        return PartVariants;
+    }
+
+    internal int GetHeadCount()
+    {
+        return PartVariants;
+    }
+
+    internal void NextHead()
+    {
+        this.m_Character.SetHead((this.m_Character.GetHead() + 1) % GetHeadCount());
+    }
+
+    internal void PreviousHead()
+    {
+        this.m_Character.SetHead((this.m_Character.GetHead() + GetHeadCount() - 1) % GetHeadCount());
+    }
+
+    /// <summary>
+    /// The avatar texture is the head of the character's current gender, race and body.
+    /// </summary>
+    internal string GetAvatarName()
+    {
+        return BuildHeadName(this.m_Character.CurrGender, this.m_Character.CurrRace);
+    }
+
+    internal string getAvaTexturePath() => GetAvatarName();
+
+    internal string ibq() => GetAvatarName();
 }

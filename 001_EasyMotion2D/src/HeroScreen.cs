@@ -5,7 +5,7 @@ internal partial class HeroScreen : ScreenBase {
   internal static System.EventHandler HeroInited;
   internal static System.EventHandler HeroBack;
   private HeroHandler m_HeroHandler = null;
-  private ItemHolders m_ItemHolders = null;
+  private ItemHolders m_ItemHolders = ItemHolders.invalid;
   /// <summary>
   /// Creating this screen clears any pending character changes.
   /// </summary>
@@ -118,5 +118,27 @@ internal partial class HeroScreen : ScreenBase {
     // A skill can be upgraded only when the cost of the next level is no more than the value ckt
     // returns.
     return cost <= m_Char.GetMoneyOne();
+  }
+
+  // Scroll positions of the hero view.
+  private Vector2 apu;
+  private Vector2 apv;
+
+  /// <summary>
+  /// Loads the hero view; it is the inventory screen besides the merchant that leads on to the
+  /// tower, so it carries that name.
+  /// </summary>
+  private void aqb() {
+    m_ScreenGameObject = World.LoadGuiObject("GUIInterface/GUIHero", PanelNames.GetTowerScreenName(), false);
+    m_HeroHandler = m_ScreenGameObject.GetComponent<HeroHandler>();
+    World.AddCloseRequested(new ConditionCheck(apz));
+  }
+
+  /// <summary>
+  /// A close request goes through unless the hero has unsaved changes, which the handler is asked
+  /// to confirm first.
+  /// </summary>
+  private bool apz() {
+    return Close(null, true);
   }
 }

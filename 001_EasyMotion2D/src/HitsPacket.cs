@@ -6,7 +6,7 @@ internal partial class HitsPacket : Packet
 	/// </summary>
 	internal HitsPacket(global::System.Collections.Generic.Dictionary<int, global::PacketDataBase> tmpl)
 	{
-		// The CRC prefix is empty, so AddCRC hashes only the text it is given.
+		// The CRC prefix starts empty; SetPayload sets it to the payload.
 		crcPrefix = string.Empty;
 		sendSpinner = false;
 		global::System.String payload = BuildPayload(tmpl);
@@ -70,6 +70,14 @@ internal partial class HitsPacket : Packet
 	internal override global::System.String GetModelName()
 	{
 		return "dragon";
+	}
+
+	/// <summary>
+	/// The posted payload becomes the prefix that AddCRC hashes together with the cw code.
+	/// </summary>
+	private void SetPayload(global::System.String payload)
+	{
+		crcPrefix = payload;
 	}
 
 	private global::System.String crcPrefix;

@@ -74,6 +74,21 @@ public class HolidayScreenHandler : MonoBehaviour {
         }
     }
 
+    /// <summary>
+    /// Ends this holiday on screen: its prefabs are removed.
+    /// </summary>
+    internal void Finish() {
+        DestroyScreenPrefabs();
+    }
+
+    internal HolidayScreen GetTimerForScreen(EScreenID screenID) {
+        return GetScreen(screenID);
+    }
+
+    internal void ShowTimer(HolidayScreen hol, bool enable) {
+        SetScreenActive(hol, enable);
+    }
+
     internal void SetScreenActive(HolidayScreen hol, bool enable) {
         if (hol == null) {
             return;

@@ -721,6 +721,32 @@ public class HudHandler : MonoBehaviour
 		TransformTools.SetActiveRecursively(timersHandler.gameObject, false);
 	}
 
+	/// <summary>
+	/// Closes the timers dialog, which lists the potion and boost timers.
+	/// </summary>
+	internal void DestroyPotionsEndTimers()
+	{
+		DestroyTimers();
+	}
+
+	/// <summary>
+	/// The state the HUD was last switched to.
+	/// </summary>
+	internal ViewVisibilityMode VisibilityMode
+	{
+		get { return currentState; }
+	}
+
+	internal void ShowBadge(ENotificationType notif)
+	{
+		AddNotification(notif);
+	}
+
+	internal void HideBadge(ENotificationType notif)
+	{
+		RemoveNotification(notif);
+	}
+
 	internal void AddNotification(ENotificationType notif)
 	{
 		// Duplicates are ignored. The icon switches to the first queued type, not the newly added

@@ -85,6 +85,15 @@ internal partial class IntroScreen : ScreenBase
         World.GetCharacter().esg(ViewVisibilityMode.everythinghide);
     }
 
+    /// <summary>
+    /// Puts the intro cutscene (the GUIIntro view with its IntroHandler) under the UI anchor; the
+    /// handler plays it and opens hero creation at its end.
+    /// </summary>
+    private void Load()
+    {
+        m_IntroHandler = World.LoadGuiObject("GUIIntro", "Intro", false).GetComponent<IntroHandler>();
+    }
+
     protected override bool IsContainsBackBtn()
     {
         return false;

@@ -88,6 +88,28 @@ internal partial class Inventory
         }
     }
 
+    /// <summary>
+    /// The same for plain items: each item's current and start holders are its primary and secondary holders.
+    /// </summary>
+    internal void RemoveDuplicateHeroItems(List<Item> items)
+    {
+        List<ValueItem> values = new List<ValueItem>();
+        foreach (Item item in items)
+        {
+            ValueItem value = new ValueItem();
+            value.m_item = item;
+            value.m_CurrentHolder = item.PrimaryHolders();
+            value.m_StartHolder = item.SecondaryHolders();
+            values.Add(value);
+        }
+        RemoveDuplicateHeroItems(values);
+        items.Clear();
+        foreach (ValueItem value in values)
+        {
+            items.Add(value.m_item);
+        }
+    }
+
     internal static void ShowTitledDialog(ItemRequest st)
     {
         WrapWndParams wndParams = DialogManager.GetWndParams(241, new ButtonResultHandler(OnTitledDialogResult));
@@ -872,6 +894,939 @@ internal partial class Inventory
         DialogManager.ShowDialogWindowNGUI(16, dictionary, null);
     }
     
+    internal static void ShowErrorDlgUse()
+    {
+        DialogManager.ShowDialogWindowNGUI(75);
+    }
+
+    internal static void ShowItemRejectedDialog()
+    {
+        DialogManager.ShowDialogWindowNGUI(206);
+    }
+
+    internal static void ShowPotionsLimitDialog()
+    {
+        DialogManager.ShowDialogWindowNGUI(243);
+    }
+
+    internal static void ShowErrorDlgDiscountBuy()
+    {
+        DialogManager.ShowDialogWindowNGUI(154);
+    }
+
+    internal static void AddErrorSlotTaken()
+    {
+        DialogManager.ShowDialogWindowNGUI(74);
+    }
+
+    internal static void AddErrorFullHealth()
+    {
+        DialogManager.ShowDialogWindowNGUI(20);
+    }
+
+    internal static void AddErrorMagicType()
+    {
+        DialogManager.ShowDialogWindowNGUI(208);
+    }
+
+    /// <summary>
+    /// Ok sends the request again with the confirm flag, as a use or a buy-and-use by the request's
+    /// state; the reply raises Changed and the request's callback. Any other button only runs the
+    /// callback.
+    /// </summary>
+    internal static bool OnTitledDialogResult(object sender, EButton bt)
+    {
+        ItemRequest st = sender as ItemRequest;
+        if (st == null)
+        {
+            return true;
+        }
+        if (bt == EButton.Ok && st.item != null)
+        {
+            pendingRequest = st;
+            Packet packet;
+            if (st.State == EItemState.buyanduse)
+            {
+                packet = new BuyAndUseItemPacket(st.item, true);
+            }
+            else
+            {
+                packet = new UseItemsPacket(st.item.id, true);
+            }
+            ServerHandler.QueuePacket(packet, new EventHandler(OnTitledRequestDone));
+        }
+        else if (st.Callback != null)
+        {
+            st.Callback(null, null);
+        }
+        return true;
+    }
+
+    private static void OnTitledRequestDone(object sender, EventArgs e)
+    {
+        ItemRequest st = pendingRequest;
+        pendingRequest = null;
+        if (Changed != null)
+        {
+            Changed(sender, e);
+        }
+        if (st != null && st.Callback != null)
+        {
+            st.Callback(sender, e);
+        }
+    }
+
+    internal static void ResetPending()
+    {
+        pendingRequest = null;
+        pendingCounts = null;
+    }
+
+    /// <summary>
+    /// Empties every slot under the transform, inactive ones included, so slots that FillSlots does
+    /// not fill read empty.
+    /// </summary>
+    internal static void ResetSlots(Transform trans)
+    {
+        SlotHandler[] slots = trans.GetComponentsInChildren<SlotHandler>(true);
+        for (int i = 0; i < slots.Length; i++)
+        {
+            ClearSlot(slots[i]);
+            slots[i].SetItem(null);
+        }
+    }
+
+    /// <summary>
+    /// Lists the hero's items for saving: entries without an item are dropped, the holders are taken
+    /// from the item, and an item still without an id (bought on this screen) takes the id of the
+    /// matching item that the server has since given to the inventory.
+    /// </summary>
+    internal static void CorrectAllItemsIDs(List<ValueItem> items)
+    {
+        Inventory inv = World.GetCharacter() != null ? World.GetCharacter().GetItemBag() : null;
+        List<string> taken = new List<string>();
+        for (int i = items.Count - 1; i >= 0; i--)
+        {
+            if (items[i].m_item == null)
+            {
+                items.RemoveAt(i);
+                continue;
+            }
+            taken.Add(items[i].m_item.id);
+        }
+        for (int i = 0; i < items.Count; i++)
+        {
+            ValueItem vi = items[i];
+            vi.m_CurrentHolder = vi.m_item.PrimaryHolders();
+            vi.m_StartHolder = vi.m_item.SecondaryHolders();
+            if (vi.m_item.HasNoId() && inv != null)
+            {
+                foreach (Item owned in inv.AllItems())
+                {
+                    if (owned.key == vi.m_item.key && !owned.HasNoId() && !taken.Contains(owned.id))
+                    {
+                        vi.m_item.id = owned.id;
+                        taken.Add(owned.id);
+                        break;
+                    }
+                }
+            }
+            items[i] = vi;
+        }
+    }
+
+    /// <summary>
+    /// Listens for the own hero's items being loaded again from the server.
+    /// </summary>
+    internal static void AddItemsUpdated(EventHandler value)
+    {
+        if (World.GetCharacter() != null)
+        {
+            World.GetCharacter().AddItemsChanged(value);
+        }
+    }
+
+    internal static void RemoveItemsUpdated(EventHandler value)
+    {
+        if (World.GetCharacter() != null)
+        {
+            World.GetCharacter().RemoveItemsChanged(value);
+        }
+    }
+
+    internal static void ayc(EventHandler value)
+    {
+        magicAdded += value;
+    }
+
+    internal static void ayd(EventHandler value)
+    {
+        magicAdded -= value;
+    }
+
+    internal static void aye(EventHandler value)
+    {
+        AddItemsUpdated(value);
+    }
+
+    internal static void ayf(EventHandler value)
+    {
+        RemoveItemsUpdated(value);
+    }
+
+    internal void RemoveChangeListener(EventHandler e, InventoryChange tp)
+    {
+        switch (tp)
+        {
+                case InventoryChange.ContainsEquipChanged:
+                    equipChanged -= e;
+                    break;
+                case InventoryChange.ContainsBagChanged:
+                    bagChanged -= e;
+                    break;
+        }
+    }
+
+    /// <summary>
+    /// Raised when the dealer prices have been reloaded after the applied discount changed.
+    /// </summary>
+    internal void axy(EventHandler value)
+    {
+        discountChanged += value;
+    }
+
+    internal void axz(EventHandler value)
+    {
+        discountChanged -= value;
+    }
+
+    internal void onSetGift(EventHandler value)
+    {
+        giftsChanged += value;
+    }
+
+    internal void removeOnSetGift(EventHandler value)
+    {
+        giftsChanged -= value;
+    }
+
+    private void OnDealerPricesLoaded(object sender, EventArgs e)
+    {
+        if (discountChanged != null)
+        {
+            discountChanged(this, e);
+        }
+    }
+
+    /// <summary>
+    /// Tells the listeners that the bag and the equipment may have changed.
+    /// </summary>
+    internal void Refresh()
+    {
+        if (bagChanged != null)
+        {
+            bagChanged(null, null);
+        }
+        if (equipChanged != null)
+        {
+            equipChanged(null, null);
+        }
+    }
+
+    /// <summary>
+    /// Empties the bag, the equipment and the boosts, potions, magic and shields on the hero before
+    /// the server list is loaded again. Gifts come with their own request and stay. The applied
+    /// discount is dropped without a price reload; AddDiscount puts the same one back quietly.
+    /// </summary>
+    internal void Clear()
+    {
+        Array.Clear(EquipSlots, 0, EquipSlots.Length);
+        Array.Clear(BagSlots, 0, BagSlots.Length);
+        magicItems.Clear();
+        shieldItems.Clear();
+        boostItems.Clear();
+        potionItems.Clear();
+        clearedDiscountId = appliedDiscount != null ? appliedDiscount.id : null;
+        appliedDiscount = null;
+    }
+
+    private List<Item> AllItems()
+    {
+        List<Item> list = new List<Item>();
+        list.AddRange(GetAllItems(ItemContainer.equip));
+        list.AddRange(GetAllItems(ItemContainer.bag));
+        list.AddRange(boostItems);
+        list.AddRange(potionItems);
+        list.AddRange(magicItems.Values);
+        list.AddRange(shieldItems);
+        return list;
+    }
+
+    private static bool SameItem(Item a, Item b)
+    {
+        return a == b || (b.id != "0" && a.id == b.id && a.key == b.key);
+    }
+
+    private static bool IsExpired(Item it)
+    {
+        return it.activeTillTime != 0 && it.activeTillTime <= World.GetServerTime();
+    }
+
+    /// <summary>
+    /// Whether the bag holds this item: the same object, or the same key and id when the id is not
+    /// "0".
+    /// </summary>
+    internal bool HasItem(Item it)
+    {
+        if (it == null)
+        {
+            return false;
+        }
+        for (int i = 0; i < BagSlots.Length; i++)
+        {
+            if (BagSlots[i] != null && SameItem(BagSlots[i], it))
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    internal bool HasItem(string key)
+    {
+        for (int i = 0; i < BagSlots.Length; i++)
+        {
+            if (BagSlots[i] != null && BagSlots[i].key == key)
+            {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    /// <summary>
+    /// Takes the item out of every place of the inventory.
+    /// </summary>
+    internal void DeleteItem(Item it)
+    {
+        if (it == null)
+        {
+            return;
+        }
+        RemoveFromSlots(EquipSlots, it, true);
+        RemoveFromSlots(BagSlots, it, false);
+        RemoveBoosts(x => SameItem(x, it));
+        potionItems.RemoveAll(x => SameItem(x, it));
+        shieldItems.RemoveAll(x => SameItem(x, it));
+        if (magicItems.ContainsKey(it.key) && SameItem(magicItems[it.key], it))
+        {
+            magicItems.Remove(it.key);
+        }
+    }
+
+    internal void DeleteRecipe(Item it)
+    {
+        DeleteItem(it);
+    }
+
+    internal void PutItem(Item it, ItemContainer to, int idx)
+    {
+        SetItemAt(it, to, idx);
+    }
+
+    internal void ayl(Item it, ItemContainer to, int idx)
+    {
+        SetItemAt(it, to, idx);
+    }
+
+    /// <summary>
+    /// Puts an item that left its place (a drag the server refused, ingredients taken out of the
+    /// cauldron) back where it belongs: magic potions and shields to the hero, anything else into
+    /// the first free bag slot unless the bag already holds it.
+    /// </summary>
+    internal void azk(Item it)
+    {
+        if (it == null)
+        {
+            return;
+        }
+        if (it.IsMagic() || it.IsShield())
+        {
+            SetItemAt(it, ItemContainer.equip, (int)it.placeHolder - 1);
+            return;
+        }
+        if (HasItem(it))
+        {
+            return;
+        }
+        int idx = FindFreeSlot(BagCapacity(), it);
+        if (idx != -1)
+        {
+            SetItemAt(it, ItemContainer.bag, idx);
+        }
+    }
+
+    private int BagCapacity()
+    {
+        return characterInfo != null ? characterInfo.GetHolderCapacity(ItemHolders.bag) : BagSlots.Length / 2;
+    }
+
+    /// <summary>
+    /// The item has been put on the hero (used): it goes to its place there by its kind, as the
+    /// server list places the items in use.
+    /// </summary>
+    internal void UseItem(Item it)
+    {
+        if (it == null)
+        {
+            return;
+        }
+        it.PrimaryHolders(ItemHolders.hero);
+        switch (it.placeHolder)
+        {
+            case EPlaceHolder.boost:
+                AddBoost(it, true);
+                break;
+            case EPlaceHolder.potions:
+                // Healing potions are drunk at once and leave nothing on the hero.
+                if (!it.IsPotions())
+                {
+                    AddPotion(it);
+                }
+                break;
+            case EPlaceHolder.discounts:
+                AddDiscount(it);
+                break;
+            default:
+                SetItemAt(it, ItemContainer.equip, (int)it.placeHolder - 1);
+                break;
+        }
+    }
+
+    /// <summary>
+    /// A copy of an item sent by the server: an item the inventory already has (same id) takes its
+    /// new prices, block and forge state; a new one goes into the first free bag slot.
+    /// </summary>
+    internal void ayz(Item it)
+    {
+        if (it == null)
+        {
+            return;
+        }
+        foreach (Item owned in AllItems())
+        {
+            if (!it.HasNoId() && owned.id == it.id)
+            {
+                Item.Update(owned, it);
+                Refresh();
+                return;
+            }
+        }
+        int idx = FindFreeSlot(BagCapacity(), it);
+        if (idx != -1)
+        {
+            SetItemAt(it, ItemContainer.bag, idx);
+        }
+    }
+
+    internal void UseForceCraftOnStartCraft(Item it)
+    {
+        ayz(it);
+    }
+
+    /// <summary>
+    /// Asks the server for the item again; its answer (user_item) comes back through ayz.
+    /// </summary>
+    internal void UpdateItem(string id)
+    {
+        ServerHandler.QueuePacket(new GetItemPacket(id));
+    }
+
+    internal bool IsFull()
+    {
+        return CountFreeSlots(HeroBagFiltr.bag) == 0;
+    }
+
+    /// <summary>
+    /// The items in one half of the bag, within the bag capacity.
+    /// </summary>
+    internal int CountItems(HeroBagFiltr fltr)
+    {
+        int half = BagSlots.Length / 2;
+        int start = fltr == HeroBagFiltr.magic ? half : 0;
+        int end = Math.Min(start + BagCapacity(), start + half);
+        int num = 0;
+        for (int i = start; i < end; i++)
+        {
+            if (BagSlots[i] != null)
+            {
+                num++;
+            }
+        }
+        return num;
+    }
+
+    internal int GetCountItemsByFiltrID(HeroBagFiltr fltr)
+    {
+        return CountFreeSlots(fltr);
+    }
+
+    internal int GetEssenceCount()
+    {
+        int num = 0;
+        for (int i = 0; i < BagSlots.Length; i++)
+        {
+            if (BagSlots[i] != null && BagSlots[i].placeHolder == EPlaceHolder.essence)
+            {
+                num++;
+            }
+        }
+        return num;
+    }
+
+    /// <summary>
+    /// The flat bonus of the equipment to one skill; the level entry is a requirement, not a bonus.
+    /// </summary>
+    internal int GetSkillBonus(SkillID id)
+    {
+        int num = 0;
+        if (id == SkillID.level)
+        {
+            return num;
+        }
+        for (int i = 0; i < EquipSlots.Length; i++)
+        {
+            if (EquipSlots[i] != null && EquipSlots[i].skillLevels.ContainsKey(id))
+            {
+                num += EquipSlots[i].skillLevels[id];
+            }
+        }
+        return num;
+    }
+
+    /// <summary>
+    /// Items put on the hero here that the server does not know as used yet.
+    /// </summary>
+    internal List<Item> GetUsedItems()
+    {
+        List<Item> list = new List<Item>();
+        foreach (Item it in AllItems())
+        {
+            if (it.PrimaryHolders() == ItemHolders.hero && !it.inUse && !list.Contains(it))
+            {
+                list.Add(it);
+            }
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// Items the server knows as used that have been taken off the hero here.
+    /// </summary>
+    internal List<Item> GetTakenOffItems()
+    {
+        List<Item> list = new List<Item>();
+        foreach (Item it in GetAllItems(ItemContainer.bag))
+        {
+            if (it.inUse && it.PrimaryHolders() != ItemHolders.hero)
+            {
+                list.Add(it);
+            }
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// Remembers where an item was before the player moves it, so ResetChanges can put it back.
+    /// Only the first move of an item is remembered.
+    /// </summary>
+    internal void RegisterMovedItem(Item it)
+    {
+        if (it != null && !movedItems.ContainsKey(it))
+        {
+            movedItems.Add(it, new ItemHolders[] { it.PrimaryHolders(), it.SecondaryHolders() });
+        }
+    }
+
+    internal void ReserveItem(Item it)
+    {
+        RegisterMovedItem(it);
+    }
+
+    /// <summary>
+    /// Undoes the moves of the screen: each remembered item gets its holders back, and the
+    /// discount held for confirmation is dropped.
+    /// </summary>
+    internal void ResetChanges()
+    {
+        foreach (KeyValuePair<Item, ItemHolders[]> moved in movedItems)
+        {
+            moved.Key.PrimaryHolders(moved.Value[0]);
+            moved.Key.SecondaryHolders(moved.Value[1]);
+        }
+        movedItems.Clear();
+        m_TempDiscount = null;
+        Refresh();
+    }
+
+    /// <summary>
+    /// A boost with the same key replaces the one there. sort keeps the list in order at once;
+    /// loading passes false and sorts once at the end.
+    /// </summary>
+    internal void AddBoost(Item it, bool sort)
+    {
+        if (boostItems.Contains(it))
+        {
+            return;
+        }
+        RemoveBoosts(x => x.key == it.key);
+        boostItems.Add(it);
+        if (sort)
+        {
+            SortBoosts();
+        }
+        if (equipChanged != null)
+        {
+            equipChanged(it, null);
+        }
+    }
+
+    internal void SortBoosts()
+    {
+        boostItems.Sort((a, b) => string.CompareOrdinal(a.key, b.key));
+    }
+
+    internal List<Item> GetBoostItems()
+    {
+        return new List<Item>(boostItems);
+    }
+
+    internal void RemoveBoostByKey(string key)
+    {
+        RemoveBoosts(x => x.key == key);
+    }
+
+    /// <summary>
+    /// Each boost taken off is reported to the equipment listeners, which drop its bonus.
+    /// </summary>
+    private void RemoveBoosts(Predicate<Item> match)
+    {
+        List<Item> removed = boostItems.FindAll(match);
+        boostItems.RemoveAll(match);
+        foreach (Item it in removed)
+        {
+            if (equipChanged != null)
+            {
+                equipChanged(null, new ItemEventArgs(it));
+            }
+        }
+    }
+
+    internal bool HasBoost(string key)
+    {
+        return boostItems.Exists(x => x.key == key);
+    }
+
+    internal bool TestBoostIsAlreadyUsed(string key)
+    {
+        return HasBoost(key);
+    }
+
+    /// <summary>
+    /// A boost of this key that has not run out yet.
+    /// </summary>
+    internal bool IsBoostActive(string key)
+    {
+        return boostItems.Exists(x => x.key == key && !IsExpired(x));
+    }
+
+    /// <summary>
+    /// Static, for the own hero: whether a boost of this key works on the hero now.
+    /// </summary>
+    internal static bool IsItemEquipped(string key)
+    {
+        return World.GetCharacter() != null && World.GetCharacter().GetItemBag().IsBoostActive(key);
+    }
+
+    /// <summary>
+    /// Whether a boost of this key adds flat amounts (its bonus list) rather than percents of the
+    /// base skills, as the hero's or the bag's item of that key shows. An unknown key is flat.
+    /// </summary>
+    internal static bool IsFlatBonusItem(string key)
+    {
+        if (World.GetCharacter() != null)
+        {
+            foreach (Item it in World.GetCharacter().GetItemBag().AllItems())
+            {
+                if (it.key == key)
+                {
+                    return it.skillBonusPercents.Count == 0;
+                }
+            }
+        }
+        return true;
+    }
+
+    /// <summary>
+    /// What works on the hero besides the equipment: boosts, magic potions and shields.
+    /// </summary>
+    internal List<Item> GetBoosters()
+    {
+        List<Item> list = GetBoostItems();
+        list.AddRange(magicItems.Values);
+        list.AddRange(shieldItems);
+        return list;
+    }
+
+    internal List<Item> azk()
+    {
+        return GetBoosters();
+    }
+
+    /// <summary>
+    /// The boosters, the potions on the hero and the applied discount.
+    /// </summary>
+    internal List<Item> GetBoostsAndResources()
+    {
+        List<Item> list = GetBoosters();
+        list.AddRange(potionItems);
+        if (appliedDiscount != null)
+        {
+            list.Add(appliedDiscount);
+        }
+        return list;
+    }
+
+    internal List<Item> GetDressedBoosts()
+    {
+        return GetBoostItems();
+    }
+
+    /// <summary>
+    /// The boosters that run on a timer and have time left, for the timer list.
+    /// </summary>
+    internal List<Item> GetActiveItems()
+    {
+        return GetBoosters().FindAll(x => x.activeTillTime != 0 && !IsExpired(x));
+    }
+
+    /// <summary>
+    /// The applied alchemy discount (magic book) while its time runs, or null.
+    /// </summary>
+    internal Item OutdatedAli
+    {
+        get
+        {
+            if (appliedDiscount != null && appliedDiscount.activeTillTime != 0 && !IsExpired(appliedDiscount))
+            {
+                return appliedDiscount;
+            }
+            return null;
+        }
+    }
+
+    /// <summary>
+    /// Ingredients and essences of the bag that are blocked for a time.
+    /// </summary>
+    internal List<Item> GetOutdatedIngres()
+    {
+        return GetAllItems(ItemContainer.bag).FindAll(x => (x.placeHolder == EPlaceHolder.ingredient || x.placeHolder == EPlaceHolder.essence) && (x.blockEndTime != 0 || x.unblockTime != 0));
+    }
+
+    /// <summary>
+    /// Run from time to time: boosts whose time has run out leave the hero, and the discounts are
+    /// checked the same way.
+    /// </summary>
+    internal void UpdateItems()
+    {
+        RemoveBoosts(x => IsExpired(x));
+        RefreshDiscounts();
+    }
+
+    /// <summary>
+    /// A potion in use on the hero. Magic potions and shields also take their place among the
+    /// magic and shield items.
+    /// </summary>
+    internal void AddPotion(Item it)
+    {
+        if (it.IsMagic() || it.IsShield())
+        {
+            SetItemAt(it, ItemContainer.equip, (int)it.placeHolder - 1);
+        }
+        if (!it.IsMagic())
+        {
+            potionItems.Add(it);
+        }
+    }
+
+    /// <summary>
+    /// The reverse of RemovePotions: for each key, that many potions of the key go back into free
+    /// bag slots, copied from an item of that key that the inventory knows.
+    /// </summary>
+    internal void AddPotions(Dictionary<string, int> dic)
+    {
+        foreach (KeyValuePair<string, int> keyValuePair in dic)
+        {
+            Item template = LoadedItems.Find(x => x.key == keyValuePair.Key);
+            if (template == null)
+            {
+                template = AllItems().Find(x => x.key == keyValuePair.Key);
+            }
+            if (template == null)
+            {
+                continue;
+            }
+            for (int j = 0; j < keyValuePair.Value; j++)
+            {
+                int idx = FindFreeSlot(BagCapacity(), template);
+                if (idx == -1)
+                {
+                    break;
+                }
+                BagSlots[idx] = template.Clone();
+            }
+        }
+        if (bagChanged != null)
+        {
+            bagChanged(null, null);
+        }
+    }
+
+    /// <summary>
+    /// A potion of this key is already working on the hero (a magic potion, a shield or another
+    /// potion in use).
+    /// </summary>
+    internal bool HasPotion(string key)
+    {
+        return magicItems.ContainsKey(key) || potionItems.Exists(x => x.key == key) || shieldItems.Exists(x => x.key == key);
+    }
+
+    internal bool TestItemIsAlreadyUsed(string key)
+    {
+        return HasPotion(key);
+    }
+
+    private static bool IsDrinkable(string key)
+    {
+        EPlaceHolder placeHolder = Item.GetPlaceHolder(key);
+        return placeHolder == EPlaceHolder.potions || placeHolder == EPlaceHolder.potion_against_bosses;
+    }
+
+    /// <summary>
+    /// A gift with the same id replaces the one there.
+    /// </summary>
+    internal void AddGift(Item it)
+    {
+        giftItems.RemoveAll(x => SameItem(x, it));
+        giftItems.Add(it);
+    }
+
+    internal List<Item> GetGifts()
+    {
+        return new List<Item>(giftItems);
+    }
+
+    internal List<Item> ayj()
+    {
+        return GetGifts();
+    }
+
+    /// <summary>
+    /// The newest gift, the one the gift box shows, or null.
+    /// </summary>
+    internal Item GetGift()
+    {
+        Item gift = null;
+        foreach (Item it in giftItems)
+        {
+            if (gift == null || it.createdAt > gift.createdAt)
+            {
+                gift = it;
+            }
+        }
+        return gift;
+    }
+
+    /// <summary>
+    /// Replaces the gifts with the server list (each entry an item, or a map holding it under
+    /// "user_item"); a null list leaves none. The gift listeners are told, then ev is called.
+    /// </summary>
+    internal void SetGifts(System.Collections.ArrayList list, EventHandler ev)
+    {
+        giftItems.Clear();
+        if (list != null)
+        {
+            foreach (object current in list)
+            {
+                Dictionary<string, object> dictionary = current as Dictionary<string, object>;
+                if (dictionary == null)
+                {
+                    continue;
+                }
+                if (dictionary.ContainsKey("user_item"))
+                {
+                    dictionary = (Dictionary<string, object>)dictionary["user_item"];
+                }
+                Item item = Item.FromJson(dictionary);
+                if (item != null)
+                {
+                    giftItems.Add(item);
+                }
+            }
+        }
+        if (giftsChanged != null)
+        {
+            giftsChanged(this, null);
+        }
+        if (ev != null)
+        {
+            ev(this, null);
+        }
+    }
+
+    internal void UpdateGifts(System.Collections.ArrayList list, EventHandler ev)
+    {
+        SetGifts(list, ev);
+    }
+
+    /// <summary>
+    /// A discount in use from the server list. The one dropped by Clear comes back without a price
+    /// reload; any other one goes through AppliedDiscount, which reloads the prices.
+    /// </summary>
+    internal void AddDiscount(Item it)
+    {
+        if (clearedDiscountId != null && it.id == clearedDiscountId)
+        {
+            appliedDiscount = it;
+        }
+        else
+        {
+            AppliedDiscount = it;
+        }
+        clearedDiscountId = null;
+    }
+
+    internal Item GetDiscountItem()
+    {
+        return AppliedDiscount;
+    }
+
+    /// <summary>
+    /// A discount whose time has run out is dropped; dropping the applied one reloads the prices and
+    /// then tells the discount listeners.
+    /// </summary>
+    internal void RefreshDiscounts()
+    {
+        if (m_TempDiscount != null && IsExpired(m_TempDiscount))
+        {
+            m_TempDiscount = null;
+        }
+        if (AppliedDiscount != null && IsExpired(AppliedDiscount))
+        {
+            AppliedDiscount = null;
+        }
+    }
+
     internal Item[] EquipSlots;
     internal Item[] BagSlots;
     internal List<Item> LoadedItems;
@@ -892,4 +1847,11 @@ internal partial class Inventory
     private static EventHandler itemsLoaded;
     private static EventHandler magicAdded;
     private static Dictionary<string, int> pendingCounts;
+    private List<Item> boostItems = new List<Item>();
+    private List<Item> potionItems = new List<Item>();
+    private List<Item> giftItems = new List<Item>();
+    private Dictionary<Item, ItemHolders[]> movedItems = new Dictionary<Item, ItemHolders[]>();
+    private string clearedDiscountId;
+    private EventHandler discountChanged;
+    private EventHandler giftsChanged;
 }

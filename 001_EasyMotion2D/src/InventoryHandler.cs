@@ -384,13 +384,13 @@ public class InventoryHandler : MonoBehaviour
         else if (par != null && par is ItemHolder)
         {
             ItemHolder pms = (ItemHolder)par;
-            if (World.GetCharacter().GetInventory().ExistsItem(pms.Item.item) == false)
+            if (World.GetCharacter().GetInventory().HasItem(pms.Item.item) == false)
             {
                 int place_bag_id = World.GetCharacter().cellCountByHolderType(ItemHolders.bag);
                 int empty_cell = World.GetCharacter().GetInventory().FindFreeSlot(place_bag_id, pms.Item.item);
                 if (empty_cell != -1)
                 {
-                    World.GetCharacter().GetInventory().PlaceItemAt(pms.Item.item, ItemContainer.bag, empty_cell);
+                    World.GetCharacter().GetInventory().SetItemAt(pms.Item.item, ItemContainer.bag, empty_cell);
                 }
             }
         }
@@ -553,7 +553,7 @@ public class InventoryHandler : MonoBehaviour
                 {
                     // Equip indices are the placeholder value minus one. For example, placeholder
                     // value 3 maps to equip cell 2. This assumes equip placeholders start at 1.
-                    World.GetCharacter().GetInventory().PlaceItemAt(_item.item, ItemContainer.equip, (int)_item.item.placeHolder - 1);
+                    World.GetCharacter().GetInventory().SetItemAt(_item.item, ItemContainer.equip, (int)_item.item.placeHolder - 1);
                     gameObject.SendMessageUpwards("AddHero", _item);
                     DialogManager.ShowDialogWindowNGUI(48);
                     return PlacementResult.fail;
@@ -692,7 +692,7 @@ public class InventoryHandler : MonoBehaviour
                         WrapWndParams pars = DialogManager.GetWndParams(234, TempMagicSetter);
                         ItemHolder item = new ItemHolder(_item);
                         pars.Extras = new Dictionary<string, object>();
-                        Item teempory_deleted_modifier = World.GetCharacter().GetInventory().GetModifierByType();
+                        Item teempory_deleted_modifier = World.GetCharacter().GetInventory().GetDiscountItem();
                         if (teempory_deleted_modifier != null)
                         {
                             pars.Extras.Add("name", teempory_deleted_modifier.BuildTitle());
@@ -711,7 +711,7 @@ public class InventoryHandler : MonoBehaviour
 
                         // On the hero screen the discount is first placed in a free bag cell, so
                         // it stays in the bag if the player cancels.
-                        if (_item != null && _item.item != null && World.GetCurrentScreen() == EScreenID.hero && (World.GetCharacter().GetInventory().ExistsItemInBag(_item.item) == false))
+                        if (_item != null && _item.item != null && World.GetCurrentScreen() == EScreenID.hero && (World.GetCharacter().GetInventory().HasItem(_item.item) == false))
                         {
                             int place_bag_id = World.GetCharacter().cellCountByHolderType(ItemHolders.bag);
                             int empty_cell = World.GetCharacter().GetInventory().FindFreeSlot(place_bag_id, _item.item);
@@ -741,7 +741,7 @@ public class InventoryHandler : MonoBehaviour
                             return PlacementResult.fail;
                         }
 
-                        if (World.GetCharacter().GetInventory().PotionInSlotExist(_item.item.key))
+                        if (World.GetCharacter().GetInventory().HasPotion(_item.item.key))
                         {
                             Inventory.AddErrorSlotTaken();
                             return PlacementResult.fail;
@@ -787,7 +787,7 @@ public class InventoryHandler : MonoBehaviour
 
                 if (_item.item.placeHolder == EPlaceHolder.boost)
                 {
-                    if (World.GetCharacter().GetInventory().BoostInSlotExist(_item.item.key))
+                    if (World.GetCharacter().GetInventory().HasBoost(_item.item.key))
                     {
                         Inventory.AddErrorSlotTaken();
 
@@ -1507,7 +1507,7 @@ public class InventoryHandler : MonoBehaviour
                 return EReasone.success;
             }
             
-            if (World.GetCharacter().GetInventory().PotionInSlotExist(_item.item.key))
+            if (World.GetCharacter().GetInventory().HasPotion(_item.item.key))
             {
                 Inventory.AddErrorMagicType();
                 return EReasone.magic_type;
@@ -1523,7 +1523,7 @@ public class InventoryHandler : MonoBehaviour
         }
         if (_item.item.placeHolder == EPlaceHolder.boost)
         {
-            if (World.GetCharacter().GetInventory().BoostInSlotExist(_item.item.key))
+            if (World.GetCharacter().GetInventory().HasBoost(_item.item.key))
             {
                 Inventory.AddErrorSlotTaken();
                 return EReasone.boost_type;

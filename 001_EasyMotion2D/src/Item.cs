@@ -791,6 +791,14 @@ public class Item
 		/// <summary>
 		/// Produces an empty item flagged as a template, not a copy of any existing item.
 		/// </summary>
+		/// <summary>
+		/// A second item with the same data; the lists and tables are shared with this one.
+		/// </summary>
+		internal Item Clone()
+		{
+			return (Item)this.MemberwiseClone();
+		}
+
 		internal static Item CreateCopy()
 		{
 			Item item = Item.Create();
@@ -1176,6 +1184,60 @@ public class Item
 		internal bool IsGift()
 		{
 			return this.m_ItemType == EItemType.gift;
+		}
+
+		/// <summary>
+		/// Blocked items (market lots) and templates stay in their slot.
+		/// </summary>
+		internal bool CanBeGrabbed()
+		{
+			return !this.isBlocked && !this.isTemplate;
+		}
+
+		/// <summary>
+		/// Mining tools are the keys with the "m_" prefix.
+		/// </summary>
+		internal bool IsShovel()
+		{
+			return this.key.StartsWith("m_");
+		}
+
+		/// <summary>
+		/// An item belongs to the player once the server has given it an id; shop stock carries "0".
+		/// </summary>
+		internal bool m_IsOwner
+		{
+			get
+			{
+				return !this.HasNoId();
+			}
+		}
+
+		/// <summary>
+		/// Costs nothing in any of the three currencies.
+		/// </summary>
+		internal bool is_free
+		{
+			get
+			{
+				return this.prices[0] == 0 && this.prices[1] == 0 && this.prices[2] == 0;
+			}
+		}
+
+		/// <summary>
+		/// The place the item takes in the shop order.
+		/// </summary>
+		internal int GetWeight()
+		{
+			return this.shopPosition;
+		}
+
+		/// <summary>
+		/// What is lost in the first currency when the item is bought and sold again.
+		/// </summary>
+		internal int GetPriceSub()
+		{
+			return this.prices[0] - this.sellCosts[0];
 		}
 
 		internal PurchaseResult Buy(ItemHandler itemhandler, ref SlotHandler slot)

@@ -1,5 +1,5 @@
 /// <summary>
-/// Holds one action object per tile; only Buy and Use are dispatched here.
+/// Holds one action object per tile and dispatches each request to its tile.
 /// </summary>
 class ItemActionSet
 {
@@ -38,5 +38,29 @@ class ItemActionSet
         if (tile1 == null)
             return PurchaseResult.fail;
         return tile1.ActionDo(itm);
+    }
+
+    internal PurchaseResult BuyAndUse(ItemHandler itm, ref SlotHandler slot)
+    {
+        if (tile4 == null)
+            return PurchaseResult.fail;
+        return tile4.ActionDo(itm);
+    }
+
+    internal PurchaseResult Sell(ItemHandler itm, ref SlotHandler slot)
+    {
+        if (tile3 == null)
+            return PurchaseResult.fail;
+        return tile3.ActionDo(itm);
+    }
+
+    /// <summary>
+    /// tile6 holds the last action passed to the constructor, the one Item.Init builds for use.
+    /// </summary>
+    internal PurchaseResult Activate(ItemHandler itm, ref SlotHandler slot)
+    {
+        if (tile6 == null)
+            return PurchaseResult.fail;
+        return tile6.ActionDo(itm);
     }
 }

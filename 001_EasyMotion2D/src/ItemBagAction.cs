@@ -15,7 +15,7 @@ internal class ItemBagAction : ItemActionBase {
             }
 
             itm.CurrHolder = ItemHolders.bag;
-            BaseScreenInventoryHandler.cbb(itm);
+            BaseScreenInventoryHandler.NotifyAddHero(itm);
             // Returns next rather than success, so the caller continues to a further step.
             return (PurchaseResult.next);
         }

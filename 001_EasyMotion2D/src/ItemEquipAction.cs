@@ -8,7 +8,7 @@ internal class ItemEquipAction : ItemActionBase
     internal override PurchaseResult ActionDo(ItemHandler itm)
     {
         if (itm != null && itm.item != null) {
-            BaseScreenInventoryHandler.cba(itm);
+            BaseScreenInventoryHandler.NotifyUseOrBuyItem(itm);
             return PurchaseResult.success;
         }
         return PurchaseResult.fail;

@@ -122,7 +122,7 @@ public class ItemHandler : MonoBehaviour
 					int freeSlot = World.GetCharacter().GetItemBag().FindFreeSlot(bagId, DraggingItem.item);
 					// -1 means no free slot, so the code falls through to destroying the object.
 					if (freeSlot != -1) {
-						World.GetCharacter().GetItemBag().ayg(DraggingItem.item, ItemContainer.bag, freeSlot);
+						World.GetCharacter().GetItemBag().SetItemAt(DraggingItem.item, ItemContainer.bag, freeSlot);
 						DraggingItem.ReturnToHomeQuick();
 						DraggingItem = null;
 						return;
@@ -298,7 +298,7 @@ public class ItemHandler : MonoBehaviour
 			case ItemHolders.hero:
 			// Equip slots are indexed from 0 while placeHolder counts from 1, so placeHolder 1
 			// maps to slot 0.
-			World.GetCharacter().GetItemBag().ayg(component1.item, ItemContainer.equip, (int)component1.item.placeHolder - 1);
+			World.GetCharacter().GetItemBag().SetItemAt(component1.item, ItemContainer.equip, (int)component1.item.placeHolder - 1);
 			base.gameObject.SendMessageUpwards("AddHero", component1, SendMessageOptions.DontRequireReceiver);
 			break;
 			case ItemHolders.bag:

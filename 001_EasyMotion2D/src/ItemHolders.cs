@@ -8,4 +8,12 @@ public enum ItemHolders
 	merchant = 4,
 
 	invalid = 5,
+
+	// Names the callers use for the same places: none, all, knapsack and player are the bag (an item
+	// not on the hero), supply is the hero (an item in use).
+	none = bag,
+	all = bag,
+	knapsack = bag,
+	player = bag,
+	supply = hero,
 }

@@ -52,6 +52,32 @@ partial class ItemMoveTutorialAction : TBaseAction
 
     #region Method
 
+    /// <summary>
+    /// The item has been put on: the step is done.
+    /// </summary>
+    void OnEquipedItem(object sender, System.EventArgs e)
+    {
+        m_Stop = true;
+    }
+
+    /// <summary>
+    /// The player has picked an item up: the hand of the hint hides while it is carried.
+    /// </summary>
+    void SlotClick(object sender, System.EventArgs e)
+    {
+        if (itemObject != null)
+            itemObject.BroadcastMessage("EnableHand", false, SendMessageOptions.DontRequireReceiver);
+    }
+
+    /// <summary>
+    /// The item has been let go: the hand shows again until the item is put on.
+    /// </summary>
+    void ItemClick(object sender, System.EventArgs e)
+    {
+        if (itemObject != null)
+            itemObject.BroadcastMessage("EnableHand", true, SendMessageOptions.DontRequireReceiver);
+    }
+
     protected override void Stop()
     {
         if (m_et.CallFuncClose != string.Empty)

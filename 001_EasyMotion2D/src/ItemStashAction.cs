@@ -9,7 +9,7 @@ internal class ItemStashAction : ItemActionBase
     {
         if (itm != null && itm.item != null)
         {
-            BaseScreenInventoryHandler.cba(itm);
+            BaseScreenInventoryHandler.NotifyUseOrBuyItem(itm);
             return PurchaseResult.success;
         }
         return PurchaseResult.fail;

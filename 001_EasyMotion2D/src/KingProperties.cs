@@ -125,6 +125,28 @@ partial class CraftHeroScreen : ScreenBase
         m_ScreenGameObject = null;
         SpriteAnimationUtility.DeleteAnimation();
     }
+
+    private Vector2 scrollPosition;
+
+    /// <summary>
+    /// Loads the hero creation view (HeroCreateHandler with Create on).
+    /// </summary>
+    private void InitInterface()
+    {
+        m_ScreenGameObject = World.LoadGuiObject("GUIInterface/GUICraftHero", ScreenIDStr, false);
+        m_ScreenGameObject.GetComponent<HeroCreateHandler>().Init(true, new EventHandler(OnHeroCreated));
+    }
+
+    /// <summary>
+    /// The new hero is registered: the game starts as for a hero that logs in, with the prices,
+    /// the mansion and the items, and opens on the village.
+    /// </summary>
+    private void OnHeroCreated(object sender, EventArgs e)
+    {
+        Packet.ScreenToSend = EScreenID.village;
+        ServerHandler.QueuePacket(new PricesPacket(), new EventHandler(LoginHandler.SendInitRequest));
+        Packet.ScreenToSend = EScreenID.invalid;
+    }
     
 }
 class ClientErrorPacket : Packet
@@ -197,6 +219,17 @@ partial class FacebookAuthInfo : AuthSysInfo
         if (dic.ContainsKey(FACEBOOK_TOKEN))
             SetFacebookToken((String)dic[FACEBOOK_TOKEN]);
     }
+    internal String GetFacebookToken()
+    {
+        return (facebook_token);
+    }
+    /// <summary>
+    /// A null token is kept as empty, so IsEmpty and Save always see a string.
+    /// </summary>
+    internal void SetFacebookToken(String token)
+    {
+        facebook_token = (token == null) ? String.Empty : token;
+    }
     internal override AuthProvider m_AuthType
     {
         get
@@ -219,7 +252,7 @@ partial class FacebookAuthInfo : AuthSysInfo
         String prms;
         prms = "{ \"auth_type\":";
         prms += "\""+ m_AuthType.ToString()+"\"";
-
+        prms += ",";
         prms += "\"facebook_token\":\"" + (GetFacebookToken()) + "\"";
         prms += "}";
         return (prms);
@@ -428,6 +461,50 @@ partial class MansionScreen : ScreenBase
         }
         return (int)ScreenID;
     }
+    /// <summary>
+    /// The wall, road, landscape and stable are parts of the mansion scene rather than screens of
+    /// their own.
+    /// </summary>
+    internal static bool IsScenePart(EScreenID id)
+    {
+        return id == EScreenID.wall || id == EScreenID.road || id == EScreenID.landscape || id == EScreenID.stable;
+    }
+
+    /// <summary>
+    /// Opens the upgrade window of a part of the scene over the mansion; location is the panel page
+    /// to come back to (-1 for none). One window at a time.
+    /// </summary>
+    internal void ShowUpdateWnd(EScreenID id, int location)
+    {
+        if (m_UpdateWnd != null)
+        {
+            return;
+        }
+        m_UpdateWnd = new BuildingWindowController(id, new EventHandler(OnUpdateWndClosed), location, null);
+    }
+
+    private void OnUpdateWndClosed(object sender, EventArgs e)
+    {
+        if (m_UpdateWnd != null)
+        {
+            m_UpdateWnd.Delete(true);
+            m_UpdateWnd = null;
+        }
+    }
+
+    /// <summary>
+    /// The scene's buildings are in place: a saved part of the scene gets its window once.
+    /// </summary>
+    private void OnAddBuilding(object sender, EventArgs e)
+    {
+        LevelObject.AddEvent -= OnAddBuilding;
+        if (m_KR_AuthPanel != null)
+        {
+            ShowUpdateWnd(m_KR_AuthPanel.Screen, m_KR_AuthPanel.Point);
+            m_KR_AuthPanel = null;
+        }
+    }
+
     internal override void Init(object state)
     {
         LoadScene(state);
@@ -459,6 +536,9 @@ class AuthManager
     internal String userName;
     internal String userEmail;
     internal Dictionary<AuthProvider, AuthSysInfo> providers;
+    // Set by the web hand-off (InitScreen.ServerUrl / ConnectionParametr).
+    internal String m_ServerProfileUrl;
+    internal String SessionKeyParametr;
     static private EventHandler OnLoadKR; 
     public AuthManager()
     {
@@ -468,6 +548,8 @@ class AuthManager
         userName = String.Empty;
         userEmail = String.Empty;
         providers = new Dictionary<AuthProvider, AuthSysInfo>();
+        m_ServerProfileUrl = String.Empty;
+        SessionKeyParametr = String.Empty;
     }
     static AuthManager()
     {
@@ -531,6 +613,88 @@ class AuthManager
     internal AuthProvider CurrentType()
     {
         return (m_AuthType);
+    }
+    // The same current provider under the names other files ask for it by.
+    internal AuthProvider GetProvider()
+    {
+        return (CurrentType());
+    }
+    internal AuthProvider GetCurrentProvider()
+    {
+        return (CurrentType());
+    }
+    /// <summary>
+    /// The build's referer from the config (ServerHandler.Referer), sent as "ref" on hero creation
+    /// when no install referral is known; empty when the config names none.
+    /// </summary>
+    internal String ano
+    {
+        get
+        {
+            return (ServerHandler.Referer == EReferer.invalid) ? String.Empty : ServerHandler.Referer.ToString();
+        }
+    }
+    /// <summary>
+    /// Number of attached login methods other than guest; the last one can't be refused.
+    /// </summary>
+    internal int ant()
+    {
+        int count = providers.Count;
+        if (providers.ContainsKey(AuthProvider.guest))
+        {
+            count--;
+        }
+        return (count);
+    }
+    /// <summary>
+    /// Forgets every stored login method and the current one. The caller saves by setting a new
+    /// current type.
+    /// </summary>
+    internal void clearVars()
+    {
+        providers.Clear();
+        m_AuthType = AuthProvider.count;
+        userId = String.Empty;
+        userName = String.Empty;
+        userEmail = String.Empty;
+    }
+    /// <summary>
+    /// Drops the stored record of tp whatever else is attached.
+    /// </summary>
+    internal void RemoveType(AuthProvider tp)
+    {
+        RemoveProvider(tp, true);
+    }
+    /// <summary>
+    /// Replaces the record of tp with an empty one, so its parameters are cleared and a following
+    /// SetParametrs has a record to fill.
+    /// </summary>
+    internal void ResetParams(AuthProvider tp)
+    {
+        AuthSysInfo info = AuthSysInfo.Get(tp, new Dictionary<String, object>());
+        if (info != null)
+        {
+            AddProvider(tp, info);
+        }
+    }
+    /// <summary>
+    /// Listeners told whenever the stored login data or the current method changes.
+    /// </summary>
+    internal static void AddStateChanged(EventHandler value)
+    {
+        OnLoadKR += value;
+    }
+    internal static void RemoveStateChanged(EventHandler value)
+    {
+        OnLoadKR -= value;
+    }
+    internal static void AddTypeChangedHandler(EventHandler value)
+    {
+        AddStateChanged(value);
+    }
+    internal static void RemoveTypeChangedHandler(EventHandler value)
+    {
+        RemoveStateChanged(value);
     }
     internal void Save()
     {
@@ -653,9 +817,9 @@ class AuthManager
     /// <summary>
     /// Without force, guest and count are never removed. Otherwise tp is removed only while more
     /// than one non-guest provider remains. When the current provider goes away, the first
-    /// remaining key becomes current.
+    /// remaining key becomes current. Called without force, as the user table does, it is false.
     /// </summary>
-    internal void RemoveProvider(AuthProvider tp, bool force)
+    internal void RemoveProvider(AuthProvider tp, bool force = false)
     {
         if (force == false)
         {
@@ -982,6 +1146,17 @@ partial class GoldenMineScreen : ScreenBase
             World.GetCharacter().SetState(ViewVisibilityMode.back);
         }
         m_UpdateWnd = new BuildingWindowController(ScreenID, new EventHandler(OnBackClick), -1, null);
+    }
+
+    /// <summary>
+    /// The character changed, so the building window shows the mine anew.
+    /// </summary>
+    private void OnChangeChar(int vl)
+    {
+        if (m_UpdateWnd != null)
+        {
+            m_UpdateWnd.OnUpdateView(this, null);
+        }
     }
 }
 class RestoreFightsPacket : Packet

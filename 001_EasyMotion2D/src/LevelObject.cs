@@ -3,6 +3,7 @@ using UnityEngine;
 public class LevelObject : MonoBehaviour
 {
 	internal static System.EventHandler LevelLoaded;
+	internal static System.EventHandler AddEvent { get { return LevelLoaded; } set { LevelLoaded = value; } }
 
 	private int current_lvl;
 

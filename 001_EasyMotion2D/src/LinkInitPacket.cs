@@ -8,7 +8,7 @@ internal class LinkInitPacket: Packet
 	internal LinkInitPacket(Dictionary<string,string> dic)
 	{
 		AddFormType();
-		m_form.AddField("type",LoginHandler.authData.GetLoginType().ToString());
+		m_form.AddField("type",LoginHandler.authData.CurrentType().ToString());
 		foreach ( KeyValuePair<string,string>  field in dic )          
 		{
 			// A field is added here only when HasField returns false; empty

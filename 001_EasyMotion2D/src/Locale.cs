@@ -233,6 +233,42 @@ public static class Locale
 		}
 	}
 
+	/// <summary>
+	/// Texts asked for by name: each name stands for a locale id of its own (free of the numeric
+	/// ids the code uses), and the locale data carries the text under that id.
+	/// </summary>
+	private static Dictionary<string, int> m_NamedIds = new Dictionary<string, int>
+	{
+		{ "confirmation", 50701 },
+		{ "info", 50702 },
+		{ "time_skip", 50703 },
+		{ "not_enough_gold", 50704 },
+		{ "not_enough_shrooms", 50705 },
+		{ "not_enough_gold_msg_forge", 50706 },
+		{ "not_enough_shrooms_msg_forge", 50707 },
+		{ "not_enough_shrooms_msg_hire_assistants", 50708 },
+		{ "forge_cancel_crafting_msg", 50709 },
+		{ "forge_return_payment", 50710 },
+		{ "m_cost_description_for_forge", 50711 },
+		{ "m_cost_description_in_shroom_for_forge", 50712 },
+		{ "weekly_tournaments_help", 50713 },
+		{ "wheel_of_fortune_timer", 50714 },
+		{ "wheel_of_fortune_timer_0", 50715 },
+	};
+
+	/// <summary>
+	/// The text of a named entry; an unknown name gives an empty string, like an unknown id.
+	/// </summary>
+	public static string GetText(string name)
+	{
+		int id;
+		if (!Locale.m_NamedIds.TryGetValue(name, out id))
+		{
+			return string.Empty;
+		}
+		return Locale.GetText(id);
+	}
+
 	public static bool WebFileExists(string uri)
 	{
 		long result = -1L;

@@ -68,4 +68,19 @@ internal partial class LoginResultAction : Action
 		this.screenID = World.Instance.Character.screenId;
 		this.atq();
 	}
+
+	/// <summary>
+	/// Reports the finished login: a null sender means success, and the arguments say whether the
+	/// user is temporary and which screen the server stored.
+	/// </summary>
+	private void atq()
+	{
+		if (this.current != null)
+		{
+			ScreenOpenArgs args = new ScreenOpenArgs();
+			args.m_FirstLaunch = this.tmp_user;
+			args.m_Screen = this.screenID;
+			this.current(null, args);
+		}
+	}
 }

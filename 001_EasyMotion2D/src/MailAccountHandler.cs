@@ -376,7 +376,7 @@ public class MailAccountHandler : BaseAccountHandler
 
 			// The local mail parameters are cleared only after the server confirms removal, then
 			// the view returns to attach.
-			LoginHandler.authData.ResetProvider(AuthProvider.mail);
+			LoginHandler.authData.ResetParams(AuthProvider.mail);
 			currentState = ECurrState.attach;
 			NewState();
 		}

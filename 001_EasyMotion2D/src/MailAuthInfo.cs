@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 internal partial class MailAuthInfo : AuthSysInfo {
   /// <summary>
-  /// Credentials for the mail and password login method. The values are read and written through
-  /// apf, apg, aph and api.
+  /// Credentials for the mail and password login method. The values are written through SetMail and
+  /// SetPass, which tell the MailChanged and PassChanged listeners.
   /// </summary>
   internal string Mail = string.Empty;
   internal string Password = string.Empty;
@@ -14,15 +14,53 @@ internal partial class MailAuthInfo : AuthSysInfo {
 
   internal MailAuthInfo(Dictionary<string, object> dic) : base(null) {
     if (dic.ContainsKey("mail")) {
-      apg((string)dic["mail"]);
+      SetMail((string)dic["mail"]);
     }
 
     if (dic.ContainsKey("password")) {
-      api((string)dic["password"]);
+      SetPass((string)dic["password"]);
     }
   }
 
   private static EventHandler PassChanged = null;
+
+  /// <summary>
+  /// Stores the mail and tells the MailChanged listeners, with the mail as the sender.
+  /// </summary>
+  internal void SetMail(string mail) {
+    Mail = mail;
+    if (MailChanged != null) {
+      MailChanged(mail, null);
+    }
+  }
+
+  /// <summary>
+  /// Stores the password (an MD5 text) and tells the PassChanged listeners.
+  /// </summary>
+  internal void SetPass(string pass) {
+    Password = pass;
+    if (PassChanged != null) {
+      PassChanged(pass, null);
+    }
+  }
+
+  // Listeners of MailChanged: apd adds, ape removes.
+  internal static void apd(EventHandler value) {
+    MailChanged += value;
+  }
+
+  internal static void ape(EventHandler value) {
+    MailChanged -= value;
+  }
+
+  // Listeners of PassChanged: apb adds, apc removes.
+  internal static void apb(EventHandler value) {
+    PassChanged += value;
+  }
+
+  internal static void apc(EventHandler value) {
+    PassChanged -= value;
+  }
   internal override AuthProvider m_AuthType {
     get {
       return AuthProvider.mail;
@@ -42,8 +80,8 @@ internal partial class MailAuthInfo : AuthSysInfo {
     string str = "{ \"auth_type\":";
     str = str + "\"" + m_AuthType + "\"";
     str += ",";
-    str += "\"mail\":\"" + apf() + "\",";
-    str += "\"password\":\"" + aph() + "\"";
+    str += "\"mail\":\"" + Mail + "\",";
+    str += "\"password\":\"" + Password + "\"";
     str += "}";
     return str;
   }
@@ -51,27 +89,27 @@ internal partial class MailAuthInfo : AuthSysInfo {
   internal override string GetConnectionString() {
     // Unlike the tango and guest variants, these values are put into the query without URL
     // escaping.
-    return "&type=" + m_AuthType + "&mail=" + apf() + "&password=" + aph();
+    return "&type=" + m_AuthType + "&mail=" + Mail + "&password=" + Password;
   }
 
   internal override Dictionary<string, string> GetParametrs() {
     Dictionary<string, string> prms = new Dictionary<string, string>();
-    prms.Add("mail", apf());
-    prms.Add("password", aph());
+    prms.Add("mail", Mail);
+    prms.Add("password", Password);
     return prms;
   }
 
   internal override void SetParametrs(Dictionary<string, string> prms) {
     if (prms.ContainsKey("mail")) {
-      apg(prms["mail"]);
+      SetMail(prms["mail"]);
     } else {
-      apg(string.Empty);
+      SetMail(string.Empty);
     }
 
     if (prms.ContainsKey("password")) {
-      api(prms["password"]);
+      SetPass(prms["password"]);
     } else {
-      api(string.Empty);
+      SetPass(string.Empty);
     }
   }
 }

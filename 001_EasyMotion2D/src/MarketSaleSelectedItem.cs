@@ -51,7 +51,7 @@ public class MarketSaleSelectedItem : MonoBehaviour
 				{
 					val =SlotHandler.selectedSlot.GetItem().item.market_min_sell_price_money1.ToString();				}
 				dict.Add("value","[E0AB1B]"+val+"[-] ");
-				DialogManager.ShowDialogWindowNGUI(221, dict);
+				DialogManager.ShowDialogWindowNGUI(221, dict, null);
 			} else
 			{
 				Dictionary<string,string> dict = new Dictionary<string, string>();
@@ -60,7 +60,7 @@ public class MarketSaleSelectedItem : MonoBehaviour
 				{
 					val =SlotHandler.selectedSlot.GetItem().item.market_min_sell_price_money2.ToString();				}
 				dict.Add("value","[dc66c2]"+val+"[-] [i:i_shroo]");
-				DialogManager.ShowDialogWindowNGUI(222, dict);
+				DialogManager.ShowDialogWindowNGUI(222, dict, null);
 			}
 		}
 	}

@@ -134,7 +134,7 @@ public class MarketSellHandler : MonoBehaviour
 		if (this != null && slWait != null && slWait.GetItem() != null && slWait.GetItem().item != null)
 		{
 			MarketHandler.m_NeedUpdateItems=true;
-			List<Item> temp = World.GetCharacter().GetInventory().GetItems(ItemContainer.bag);
+			List<Item> temp = World.GetCharacter().GetInventory().GetAllItems(ItemContainer.bag);
 			// Swaps in the fresh item from the bag, matched by id, so the slot reflects the state
 			// after take-off.
 			for (int i = 0; i < temp.Count; i++)

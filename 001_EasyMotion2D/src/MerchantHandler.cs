@@ -834,7 +834,7 @@ public partial class MerchantHandler : BaseScreenInventoryHandler
     /// </summary>
     void SaveHeroItemsAndGo()
     {
-        Inventory.PrepareHeroItems(m_HeroItems);
+        Inventory.CorrectAllItemsIDs(m_HeroItems);
         List<ValueItem> lst = new List<ValueItem>();
         lst.AddRange(m_HeroItems);
         Inventory.SendHeroItems(lst, new EventHandler(OnFilterWep));
@@ -1184,7 +1184,7 @@ public partial class MerchantHandler : BaseScreenInventoryHandler
     void DoTransactionWithClbOnDone(EventHandler ev)
     {
         Inventory.RemoveDuplicateHeroItems(m_HeroItems);
-        Inventory.PrepareHeroItems(m_HeroItems);
+        Inventory.CorrectAllItemsIDs(m_HeroItems);
         List<ValueItem> lst = new List<ValueItem>();
         lst.AddRange(m_HeroItems);
         // The flag makes OnChangeScreen request fresh items only when hero items were actually
@@ -1530,7 +1530,7 @@ public partial class MerchantHandler : BaseScreenInventoryHandler
                     int ind_get = World.GetCharacter().GetItemBag().FindFreeSlot(ind, vi.m_item);
                     if (ind_get == -1)
                         return;
-                    World.GetCharacter().GetItemBag().AddItemAt(vi.m_item, ItemContainer.bag, ind_get);
+                    World.GetCharacter().GetItemBag().SetItemAt(vi.m_item, ItemContainer.bag, ind_get);
                 }
             }
         }
@@ -2145,7 +2145,7 @@ public partial class MerchantHandler : BaseScreenInventoryHandler
         {
             // With no sender, the boost is applied to the bag locally before the server copy
             // arrives.
-            World.GetCharacter().GetItemBag().ApplyPurchasedItem(m_BuyState.Item);
+            World.GetCharacter().GetItemBag().UseItem(m_BuyState.Item);
             m_SkillHandler.RefreshSkills();
             UpdateSum();
             World.GetCharacter().AddUserItemsSet(new EventHandler(OnChecuksetus));
@@ -2703,7 +2703,7 @@ public partial class MerchantHandler : BaseScreenInventoryHandler
         int ind_get = World.GetCharacter().GetItemBag().FindFreeSlot(ind, st.Item);
         if (ind_get != -1)
         {
-            World.GetCharacter().GetItemBag().AddItemAt(st.Item, ItemContainer.bag, ind_get);
+            World.GetCharacter().GetItemBag().SetItemAt(st.Item, ItemContainer.bag, ind_get);
             InitHeroItems();
         }
     }

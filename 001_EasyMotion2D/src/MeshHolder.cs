@@ -10,4 +10,16 @@ internal class MeshHolder
 	public MeshCollider meshCollider;
 	public Plate parentPlate;
 	public System.EventHandler evnt;
+
+	/// <summary>
+	/// The plate's texture has loaded: the plate takes it and builds its quad.
+	/// </summary>
+	public void bem(Object assign, WrapAssignDelegate wd)
+	{
+		parentPlate.Texture = assign as Texture2D;
+		if (parentPlate.Texture != null)
+		{
+			Plate.Create(this);
+		}
+	}
 }

@@ -66,6 +66,75 @@ internal partial class MessageDialog
 		}
 	}
 
+	/// <summary>
+	/// Reads the message: title, kind, short and long text, icon and buttons (EButton names). A
+	/// number stands for a locale text; "&amp;key" tokens in the texts take the table's values. A
+	/// message opened from the info board shows at once.
+	/// </summary>
+	private void Parse(global::System.Collections.Generic.Dictionary<global::System.String, global::System.Object> dic)
+	{
+		if (dic == null)
+		{
+			return;
+		}
+		this.title = global::MessageDialog.ReadText(dic, "title", this.title);
+		this.short_description = global::MessageDialog.ReadText(dic, "short_description", this.short_description);
+		this.long_description = global::MessageDialog.ReadText(dic, "long_description", this.long_description);
+		this.icon = global::MessageDialog.ReadText(dic, "icon", this.icon);
+		if (dic.ContainsKey("kind") && dic["kind"] != null)
+		{
+			global::System.Int32.TryParse(dic["kind"].ToString(), out this.kind);
+		}
+		if (dic.ContainsKey("buttons") && dic["buttons"] is global::System.Collections.IList)
+		{
+			this.buttons = new global::System.Collections.ArrayList();
+			foreach (global::System.Object button in (global::System.Collections.IList)dic["buttons"])
+			{
+				EButton value;
+				if (button != null && global::System.Enum.TryParse(button.ToString(), out value))
+				{
+					this.buttons.Add((object)value);
+				}
+			}
+		}
+		global::MessageDialog.ReplaceTokens(ref this.title, dic);
+		global::MessageDialog.ReplaceTokens(ref this.short_description, dic);
+		global::MessageDialog.ReplaceTokens(ref this.long_description, dic);
+		if (this.fromInfoBoard)
+		{
+			this.Init();
+		}
+	}
+
+	private static global::System.String ReadText(global::System.Collections.Generic.Dictionary<global::System.String, global::System.Object> dic, global::System.String key, global::System.String text)
+	{
+		if (!dic.ContainsKey(key) || dic[key] == null)
+		{
+			return text;
+		}
+		if (dic[key] is global::System.Int32)
+		{
+			return global::Locale.GetText((global::System.Int32)dic[key]);
+		}
+		return dic[key].ToString();
+	}
+
+	/// <summary>
+	/// Shows the message.
+	/// </summary>
+	internal void awh()
+	{
+		this.Init();
+	}
+
+	/// <summary>
+	/// A message opened from the info board need not wait for the HUD.
+	/// </summary>
+	internal global::System.Boolean awi()
+	{
+		return this.fromInfoBoard;
+	}
+
 	private void Init()
 	{
 		global::WrapWndParams parameters = new global::WrapWndParams();

@@ -12,7 +12,7 @@ class MiniGameMovesPacket : Packet
     internal MiniGameMovesPacket(string result)
     {
         // Same endpoint as MiniGameResultPacket.
-        m_form["moves"] = result;
+        m_form.AddField("moves", result);
     }
 
     #endregion

@@ -14,7 +14,7 @@ class MiniGameResultPacket : Packet
     internal MiniGameResultPacket(string result)
     {
         // The moves string is sent as is in the form field "moves".
-        m_form["moves"] = result;
+        m_form.AddField("moves", result);
     }
 
     #endregion

@@ -54,4 +54,14 @@ internal partial class MiningScreen : ScreenBase
 		SpriteAnimationUtility.gli();
 		UnityEngine.Object.Destroy(m_ScreenGameObject);
 	}
+
+	/// <summary>
+	/// Loads the view of the running shroom mine with its miner and shroom animations.
+	/// </summary>
+	private void aji()
+	{
+		m_ScreenGameObject = World.LoadGuiObject("GUIInterface/GUIShroomsMine", ScreenIDStr, false);
+		miningHandler = m_ScreenGameObject.GetComponent<MiningHandler>();
+		miningHandler.Init();
+	}
 }

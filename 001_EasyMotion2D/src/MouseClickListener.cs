@@ -5,6 +5,7 @@ internal partial class MouseClickListener : ListenerBase
 {
     private EventHandler m_Handler;
     private Rect m_Rect;
+    private Vector2 m_ClickPos;
 
     private MouseClickListener(EventHandler _tmp, Rect _rc)
     {

@@ -5,6 +5,8 @@ using UnityEngine;
 public partial class MyKeyFrame
 {
     public string spriteName;
+    public Vector2 pivot;
+    public Vector2 scale;
     public MyKeyFrame(string _spriteName, Vector2 _pivot, Vector2 _scale)
     {
         // This empty value is overwritten at once by the argument.

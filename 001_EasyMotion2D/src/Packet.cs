@@ -67,7 +67,7 @@ internal abstract class Packet
     // get information for adding to debugg screen
     internal string GetDbgInf()
     {
-        return m_form.ToDebugString();
+        return m_form.BuildQueryString();
     }
 
     // Заполнение строки запроса стандартными данными
@@ -95,6 +95,13 @@ internal abstract class Packet
         {
             m_form.AddIntField("is_market", 1);
         }
+    }
+
+    // Adds the standard fields of InitForm to this packet's own form, with the same last-update
+    // value that SetFacebookPacket sends.
+    protected void AddFormType()
+    {
+        InitForm(m_form, InitScreen.CurrentServerUrl);
     }
 
     internal void AddCache()

@@ -53,7 +53,7 @@ internal class Plate
         }
     }
 
-    private static void Create(MeshHolder wc)
+    internal static void Create(MeshHolder wc)
     {
         if (Plate.hotspotMaterial == null)
         {

@@ -24,7 +24,7 @@ class PlayerInfoPacket : Packet
     internal PlayerInfoPacket(object obj) 
 	{
 		// The id is sent as its string form; a null id throws here.
-		m_form["id"] = obj.ToString();
+		m_form.AddField("id", obj.ToString());
 	}
 
 	/// <summary>
@@ -34,7 +34,7 @@ class PlayerInfoPacket : Packet
 	internal PlayerInfoPacket(object obj, Boolean owner) 
 	{
         this.isOwner = owner;
-        m_form["id"] = obj.ToString();
+        m_form.AddField("id", obj.ToString());
 	}
 
     #endregion

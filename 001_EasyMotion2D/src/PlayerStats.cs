@@ -507,12 +507,153 @@ class PlayerStats
 	/// </summary>
 	Int32 m_trajectory;
 
+	/// <summary>
+	/// Fired after Update has applied a fight table from the server.
+	/// </summary>
+	static EventHandler m_StatsLoaded;
+
 	#endregion
 
 	#region Method
 
 	internal void Init()
 	{
+	}
+
+	internal static void bgu(EventHandler value)
+	{
+		m_StatsLoaded += value;
+	}
+
+	internal static void bgv(EventHandler value)
+	{
+		m_StatsLoaded -= value;
+	}
+
+	/// <summary>
+	///  Fight settings (dragon_config): the damage formula, the prizes and the kill stages. The keys are the field
+	///  names; a missing key keeps the current value.
+	/// </summary>
+	internal void AddUserData(Dictionary<string, object> tbl)
+	{
+		damage_percent_to_user = ReadSingle(tbl, "damage_percent_to_user", damage_percent_to_user);
+		fire_base_damage = ReadSingle(tbl, "fire_base_damage", fire_base_damage);
+		fire_max_damage = ReadSingle(tbl, "fire_max_damage", fire_max_damage);
+		fire_min_damage = ReadSingle(tbl, "fire_min_damage", fire_min_damage);
+		rock_base_damage = ReadSingle(tbl, "rock_base_damage", rock_base_damage);
+		rock_max_damage = ReadSingle(tbl, "rock_max_damage", rock_max_damage);
+		rock_min_damage = ReadSingle(tbl, "rock_min_damage", rock_min_damage);
+		shot_base_damage = ReadSingle(tbl, "shot_base_damage", shot_base_damage);
+		shot_max_damage = ReadSingle(tbl, "shot_max_damage", shot_max_damage);
+		shot_min_damage = ReadSingle(tbl, "shot_min_damage", shot_min_damage);
+		stage_1_hits = (Int32)ReadSingle(tbl, "stage_1_hits", stage_1_hits);
+		stage_2_hits = (Int32)ReadSingle(tbl, "stage_2_hits", stage_2_hits);
+		stage_3_hits = (Int32)ReadSingle(tbl, "stage_3_hits", stage_3_hits);
+		if (tbl.ContainsKey("money2_prizes") && tbl["money2_prizes"] is System.Collections.ArrayList)
+		{
+			System.Collections.ArrayList prizes = (System.Collections.ArrayList)tbl["money2_prizes"];
+			money2_prizes = new Int32[prizes.Count];
+			for (int i = 0; i < prizes.Count; i++)
+				money2_prizes[i] = Convert.ToInt32(prizes[i]);
+		}
+	}
+
+	/// <summary>
+	///  Prices of one unit (dragon_prices), keyed by the BuyType name: fire, shot, shield, trajectory, health.
+	/// </summary>
+	internal void RemoveUserData(Dictionary<string, object> tbl)
+	{
+		firePrice = (Int32)ReadSingle(tbl, BuyPacketData.BuyType.fire.ToString(), firePrice);
+		shotPrice = (Int32)ReadSingle(tbl, BuyPacketData.BuyType.shot.ToString(), shotPrice);
+		shieldPrice = (Int32)ReadSingle(tbl, BuyPacketData.BuyType.shield.ToString(), shieldPrice);
+		trajectoryPrice = (Int32)ReadSingle(tbl, BuyPacketData.BuyType.trajectory.ToString(), trajectoryPrice);
+		healthPrice = (Int32)ReadSingle(tbl, BuyPacketData.BuyType.health.ToString(), healthPrice);
+	}
+
+	static Single ReadSingle(Dictionary<string, object> tbl, string key, Single current)
+	{
+		if (tbl == null || !tbl.ContainsKey(key) || tbl[key] == null)
+			return current;
+		return Convert.ToSingle(tbl[key]);
+	}
+
+	/// <summary>
+	///  A bonus won in the fight has reached its button: the counts held back by Update are handed over.
+	/// </summary>
+	internal void bgw()
+	{
+		Int32 fire = m_fire, shot = m_shot, shield = m_shield, trajectory = m_trajectory;
+		m_fire = m_shot = m_shield = m_trajectory = 0;
+		if (fire > 0)
+			Bomb1 = Bomb1 + fire;
+		if (shot > 0)
+			Bomb2 = Bomb2 + shot;
+		if (shield > 0)
+			CountShell = CountShell + shield;
+		if (trajectory > 0)
+			CountTrajectory = CountTrajectory + trajectory;
+	}
+
+	/// <summary>
+	///  Damage of one hit: the weapon's base damage times a random factor between its min and max, rounded up.
+	///  A miss or an unknown weapon deals nothing.
+	/// </summary>
+	internal Int32 bgx(EHitTarget target, ProjectileKind weapon)
+	{
+		if (target == EHitTarget.miss)
+			return 0;
+		switch (weapon)
+		{
+			case ProjectileKind.rock:
+				return Mathf.CeilToInt(UnityEngine.Random.Range(rock_min_damage, rock_max_damage) * rock_base_damage);
+			case ProjectileKind.fire:
+				return Mathf.CeilToInt(UnityEngine.Random.Range(fire_min_damage, fire_max_damage) * fire_base_damage);
+			case ProjectileKind.shot:
+				return Mathf.CeilToInt(UnityEngine.Random.Range(shot_min_damage, shot_max_damage) * shot_base_damage);
+		}
+		return 0;
+	}
+
+	/// <summary>
+	///  Leaving the fight drops the bonuses still held back; the next server table counts them in.
+	/// </summary>
+	internal void bha()
+	{
+		m_fire = m_shot = m_shield = m_trajectory = 0;
+		m_bonus.Clear();
+	}
+
+	/// <summary>
+	///  Takes one shield from a shield bonus that has not reached its button yet.
+	/// </summary>
+	internal bool bhh()
+	{
+		if (m_shield <= 0)
+			return false;
+		m_shield--;
+		return true;
+	}
+
+	internal bool bhl(int bomb)
+	{
+		return IsBombReady(bomb);
+	}
+
+	/// <summary>
+	///  Bomb 0 (rock) is unlimited; bomb 1 (fire) and bomb 2 (shot) need stock.
+	/// </summary>
+	internal bool IsBombReady(int bomb)
+	{
+		switch ((ProjectileKind)bomb)
+		{
+			case ProjectileKind.rock:
+				return true;
+			case ProjectileKind.fire:
+				return Bomb1 > 0;
+			case ProjectileKind.shot:
+				return Bomb2 > 0;
+		}
+		return false;
 	}
 
 	/// <summary>
@@ -641,6 +782,8 @@ class PlayerStats
 	        Experience = (Int32) tbl["experience"];
 	    else
 	        Experience = 0;
+	    if (m_StatsLoaded != null)
+	        m_StatsLoaded(this, null);
 	}
 
 	#endregion

@@ -10,8 +10,8 @@ internal class PuzzleSwapPacket: Packet
 	internal PuzzleSwapPacket(Vector2 size)
 	{
 		m_url = string.Empty;
-		m_form.AddField("x", (int)size.x);
-		m_form.AddField("y", (int)size.y);
+		m_form.AddIntField("x", (int)size.x);
+		m_form.AddIntField("y", (int)size.y);
 		m_url = "gambling/puzzle15/";
 	}
 

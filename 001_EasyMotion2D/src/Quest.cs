@@ -18,8 +18,16 @@ public class QuestInfo
     internal int MinionReward = 0;
     internal int money4 = 0;
     internal string TrackingEventName = "track_game_quest";
+    internal int id;
         
     internal QuestMiniGame MiniGame;
+
+    /// <summary>
+    /// The hidden-object pack and the fight background are the quest's location; the music is its track.
+    /// </summary>
+    internal int fqy { get { return Location; } }
+    internal int lastCompletedQuestId { get { return Location; } }
+    internal string frd { get { return TrackingEventName; } }
 
     public QuestInfo() { }
 
@@ -29,6 +37,8 @@ public class QuestInfo
     /// </summary>
     public QuestInfo(Dictionary<string, object> dic)
     {
+        if (dic.ContainsKey("id"))
+            id = System.Convert.ToInt32(dic["id"]);
         if (dic.ContainsKey("money1"))
         {
             int _money1 = (int)dic["money1"];
@@ -140,6 +150,47 @@ public class QuestMiniGame
     public bool gameWithTimer { get { return minigame_duration == 0 ? false : true; } }
     public int minigame_duration;
     public QuestMiniGameSelector currentGame;
+
+    /// <summary>
+    /// Reads the quest's mini-game from the quest's table: "minigame" (the game chosen: puzzle_swap, puzzle_shuffle,
+    /// hidden_object or none), "minigames" (the names on the selector's slots, in slot order), "minigame_rewards"
+    /// (reward name to its table, see QuestMiniGameReward) with "minigame_reward" (the name of the reward chosen),
+    /// and the game's own "minigame_grid", "minigame_pack", "minigame_scale" and "minigame_duration" (seconds, 0 for
+    /// no timer). A quest without them has no mini-game (none).
+    /// </summary>
+    public QuestMiniGame(Dictionary<string, object> dic)
+    {
+        string name = "none";
+        if (dic.ContainsKey("minigame") && dic["minigame"] != null)
+            name = dic["minigame"].ToString();
+        currentGame = new QuestMiniGameSelector(name);
+        miniGameType = currentGame.gameType;
+
+        gameList = new Dictionary<int, QuestMiniGameSelector>();
+        if (dic.ContainsKey("minigames") && dic["minigames"] is System.Collections.ArrayList)
+        {
+            System.Collections.ArrayList names = (System.Collections.ArrayList)dic["minigames"];
+            for (int i = 0; i < names.Count; i++)
+                gameList.Add(i, new QuestMiniGameSelector(System.Convert.ToString(names[i])));
+        }
+
+        rewrdList = new Dictionary<string, QuestMiniGameReward>();
+        if (dic.ContainsKey("minigame_rewards") && dic["minigame_rewards"] is Dictionary<string, object>)
+        {
+            foreach (KeyValuePair<string, object> item in (Dictionary<string, object>)dic["minigame_rewards"])
+            {
+                if (item.Value is Dictionary<string, object>)
+                    rewrdList.Add(item.Key, new QuestMiniGameReward((Dictionary<string, object>)item.Value));
+            }
+        }
+        if (dic.ContainsKey("minigame_reward") && dic["minigame_reward"] != null && rewrdList.ContainsKey(dic["minigame_reward"].ToString()))
+            selectedReward = rewrdList[dic["minigame_reward"].ToString()];
+
+        grid = dic.ContainsKey("minigame_grid") ? System.Convert.ToString(dic["minigame_grid"]) : string.Empty;
+        pack = dic.ContainsKey("minigame_pack") ? System.Convert.ToString(dic["minigame_pack"]) : string.Empty;
+        scale = dic.ContainsKey("minigame_scale") ? System.Convert.ToSingle(dic["minigame_scale"]) : 1f;
+        minigame_duration = dic.ContainsKey("minigame_duration") ? System.Convert.ToInt32(dic["minigame_duration"]) : 0;
+    }
 
     public void Start(QuestHandler questHandler, bool restart)
     {

@@ -65,4 +65,33 @@ internal partial class QuestScreen : ScreenBase
     {
         return true;
     }
+
+    /// <summary>
+    /// Loads the view of the current quest (QuestHandler reads World.CurrentQuest).
+    /// </summary>
+    private void ShowQuest()
+    {
+        this.m_ScreenGameObject = World.LoadGuiObject("GUIInterface/GUIQuest", this.ScreenIDStr, false);
+    }
+
+    /// <summary>
+    /// The server's current quest: it becomes World.CurrentQuest and is shown. Without one there is
+    /// nothing to show and the player goes back.
+    /// </summary>
+    private void AngelLoaded(object sender, EventArgs e)
+    {
+        if (ScreenHandler.currentScreen != this)
+        {
+            return;
+        }
+        if (sender is System.Collections.Generic.Dictionary<string, object>)
+        {
+            World.CurrentQuest = new QuestInfo((System.Collections.Generic.Dictionary<string, object>)sender);
+            this.ShowQuest();
+        }
+        else
+        {
+            this.Back(null, null);
+        }
+    }
 }

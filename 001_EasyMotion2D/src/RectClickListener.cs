@@ -7,6 +7,8 @@ internal partial class RectClickListener : ListenerBase
 
     private Rect m_Rect;
 
+    private Vector2 m_ClickPos;
+
     internal RectClickListener(EventHandler _tmp, Rect _rc)
     {
         this.m_ClickPos = Vector2.zero;

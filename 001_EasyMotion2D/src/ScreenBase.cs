@@ -264,9 +264,9 @@ abstract class ScreenBase
 
     internal virtual void PostInit()
     {
-        if (World.GetUIRoot() != null)
+        if (World.GetHudHandler() != null)
         {
-            World.GetUIRoot().SetHudButtons(IsContainsHelpBtn());
+            World.GetHudHandler().SetHelpButtonVisible(IsContainsHelpBtn());
         }
     }
 

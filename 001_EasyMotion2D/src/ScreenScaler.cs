@@ -98,5 +98,65 @@ internal partial class ScreenScaler
 
 	internal global::System.Single scaleFactor;
 
+	/// <summary>
+	/// Per-axis scale from the base size to the design band on screen, set by Init.
+	/// </summary>
+	internal global::UnityEngine.Vector2 scale;
+
+	internal global::UnityEngine.Vector2 scaleCoeff
+	{
+		get { return this.scale; }
+	}
+
+	/// <summary>
+	/// The base size is the resolution the screen type is named after, e.g. 800x480.
+	/// </summary>
+	internal static global::System.Int32 GetBaseWidth()
+	{
+		global::System.String name = global::ScreenScaler.GetScreenType().ToString();
+		global::System.Int32 x = name.IndexOf('x');
+		return global::System.Int32.Parse(name.Substring("screen".Length, x - "screen".Length));
+	}
+
+	internal static global::System.Int32 GetBaseHeight()
+	{
+		global::System.String name = global::ScreenScaler.GetScreenType().ToString();
+		return global::System.Int32.Parse(name.Substring(name.IndexOf('x') + 1));
+	}
+
+	/// <summary>
+	/// A screen narrower than the design aspect (an iPad) leaves bands above and below the design.
+	/// </summary>
+	internal static global::System.Boolean avx()
+	{
+		return (global::System.Single)global::UnityEngine.Screen.width / (global::System.Single)global::UnityEngine.Screen.height < DesignAspect;
+	}
+
+	/// <summary>
+	/// A screen wider than the design aspect (an iPhone 5) leaves bands left and right of the design.
+	/// </summary>
+	internal static global::System.Boolean avy()
+	{
+		return (global::System.Single)global::UnityEngine.Screen.width / (global::System.Single)global::UnityEngine.Screen.height > DesignAspect;
+	}
+
+	internal static global::System.Boolean IsNarrowScreen() { return avx(); }
+
+	internal static global::System.Boolean IsWideScreen() { return avy(); }
+
+	internal static global::System.Boolean ActivateTexture() { return avx(); }
+
+	internal static global::System.Boolean ActivateTextureIPhone5() { return avy(); }
+
+	/// <summary>
+	/// The scene arrows are off on a narrow screen, whose lower band holds the short-key panel.
+	/// </summary>
+	internal static global::System.Boolean IsArrowDisabled() { return avx(); }
+
+	internal static global::System.Boolean IsScaled()
+	{
+		return global::World.GetScaleScreenType() != EScaleScreenType.none;
+	}
+
 	internal EScaleScreenType scaleMode;
 }

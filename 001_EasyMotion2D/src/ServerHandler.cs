@@ -40,6 +40,8 @@ internal class ServerHandler : MonoBehaviour
     internal static string PackageName = string.Empty;
     internal static string PendingServer = string.Empty;
     internal static string ServerUrl = string.Empty;
+    // The answer string of a Tango call; World.WaitTangoCallback waits while it is null and clears it.
+    internal static string StrTangoCallback = null;
     private static int dialog_counter = 0;
     private static Queue<Action> queue_evt;
 

@@ -94,7 +94,7 @@ public class ShortPanel : MonoBehaviour {
 
                 PressPrm prm = new PressPrm(pref_short);
                 // A slot whose screen parses to None is skipped, but later slots still load.
-                if (prm.m_Screen == ZoomScreen.None)
+                if (prm.m_Screen == EScreenID.invalid)
                     continue;
 
                 ShortItem itm = AddItem();
@@ -253,7 +253,7 @@ public class ShortPanel : MonoBehaviour {
 	void Save() {
 		for(int i = 0; i < count_items; i++) {
 			if(i < m_Items.Count) {
-				string str_short = m_Items[i].m_Param.Save();
+				string str_short = m_Items[i].m_Param.GetStrGUI();
 				PlayerPrefs.SetString("SHORT_KEY_" + i, str_short);
 			} else {
 				// Unused slots are written as "0" rather than deleted, so the init key stays valid

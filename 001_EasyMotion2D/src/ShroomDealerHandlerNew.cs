@@ -513,7 +513,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 		AnimationsGUI_collider.AnimationTarget = m_animationsGui;
 		RequestMgatesBalance();
 		World.GetCharacter().GetItemBag().axy(new EventHandler(OnItemBagChanged));
-		World.GetCharacter().GetItemBag().ayx();
+		World.GetCharacter().GetItemBag().RefreshDiscounts();
 	}
 
 	private void OnBuyGoldClickNew()
@@ -1202,7 +1202,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 
 	private void OnShroomsSliderChange(UISlider sender)
 	{
-		World.GetCharacter().GetItemBag().ayx();
+		World.GetCharacter().GetItemBag().RefreshDiscounts();
 	}
 
 	private void OnGoldSliderChange(UISlider sender)

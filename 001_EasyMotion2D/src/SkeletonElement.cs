@@ -9,6 +9,10 @@ public partial class SkeletonElement
 
 	public Texture2D Texture;
 
+	public Vector2 Pivot;
+
+	public Vector2 Position;
+
 	/// <summary>
 	/// Write order must match Load exactly. The stream has no field tags, so reordering breaks
 	/// existing files.

@@ -95,11 +95,11 @@ public class SkillHandler : MonoBehaviour
 		}
 		if (m_char == null)
 		{
-			TransformTools.SetActiveRecursively(attack_baloon.gameObject, bActive: false);
-			TransformTools.SetActiveRecursively(defence_baloon.gameObject, bActive: false);
-			TransformTools.SetActiveRecursively(agility_baloon.gameObject, bActive: false);
-			TransformTools.SetActiveRecursively(health_baloon.gameObject, bActive: false);
-			TransformTools.SetActiveRecursively(luck_baloon.gameObject, bActive: false);
+			TransformTools.SetActiveRecursively(attack_baloon.gameObject, false);
+			TransformTools.SetActiveRecursively(defence_baloon.gameObject, false);
+			TransformTools.SetActiveRecursively(agility_baloon.gameObject, false);
+			TransformTools.SetActiveRecursively(health_baloon.gameObject, false);
+			TransformTools.SetActiveRecursively(luck_baloon.gameObject, false);
 			return;
 		}
 		attack.text = m_char.GetSkill(SkillID.attack).ToString();

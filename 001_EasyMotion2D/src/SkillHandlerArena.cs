@@ -31,6 +31,12 @@ public class SkillHandlerArena : MonoBehaviour
 	{
 	}
 
+	internal void Init(CharacterInfo m_char) => SetSelfSkills(m_char);
+
+	internal void UpdateView(CharacterInfo m_opponent) => SetOpponentSkills(m_opponent);
+
+	internal void InitList(CharacterInfo m_opponent) => SetOpponentSkills(m_opponent);
+
 	/// <summary>
 	/// A null character leaves the previous values on screen.
 	/// </summary>

@@ -13,6 +13,10 @@ public class SkillHandlerDebriefing : MonoBehaviour
 
 	public UILabel luck;
 
+	internal void SetHeroInfo(CharacterInfo m_char) => SetSkillValues(m_char);
+
+	internal void AddData(CharacterInfo m_char, int wall_defence) => ShowSkillChanges(m_char, wall_defence);
+
 	internal void SetSkillValues(CharacterInfo m_char)
 	{
 		if (m_char == null)

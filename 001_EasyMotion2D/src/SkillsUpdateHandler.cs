@@ -118,6 +118,10 @@ public class SkillsUpdateHandler : MonoBehaviour
 		}
 	}
 
+	internal bool CheckOnChangedInfo() => HasPendingUpgrades();
+
+	internal bool ShowSaveMessage(ButtonResultHandler ev, EventHandler esc) => BeginUpgrade(ev, esc);
+
 	internal bool HasPendingUpgrades()
 	{
 		if (pendingUpgrades != null)
@@ -253,7 +257,7 @@ public class SkillsUpdateHandler : MonoBehaviour
 			if (!World.GetCharacter().cil())
 			{
 				// Dialog 17 shows the skill icon. It is skipped while cil() is true.
-				WrapWndParams wndParams = DialogManager.GetWndParams(17);
+				WrapWndParams wndParams = DialogManager.GetWndParams(17, null);
 				wndParams.Extras = new Dictionary<string, object>();
 				wndParams.Extras.Add("skillname", "  [i:" + TextureManager.GetTexture(id, ESkillsGroupIconSize.middle) + "]");
 				DialogManager.ShowDialogWindowNGUI(wndParams);

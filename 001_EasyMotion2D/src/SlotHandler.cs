@@ -465,7 +465,7 @@ public class SlotHandler : MonoBehaviour
 	    
             selectedSlot = this;
 
-			BaseScreenInventoryHandler.defHandler(GetItem());
+			BaseScreenInventoryHandler.NotifySlotSelected(GetItem());
 
 			World.GetUiRoot().BroadcastMessage("ShowItemDescription", GetItem(), SendMessageOptions.DontRequireReceiver);
 	    }

@@ -58,4 +58,15 @@ internal partial class SlotMachineScreen : ScreenBase
         }
         return false;
     }
+
+    // The tutorial's calls, passed to the slot machine view.
+    private void OnInitWin(object sender, System.EventArgs e)
+    {
+        this.SendMessage("InitWin");
+    }
+
+    private void OnResetWin(object sender, System.EventArgs e)
+    {
+        this.SendMessage("ResetWin");
+    }
 }

@@ -31,7 +31,7 @@ public class SlotMashinePopup : MonoBehaviour
 
 		BackSprite = NGUITools.AddWidget<UISlicedSprite>(gameObject);
 
-		BackSprite.atlas = World.GetBlankTexture();
+		BackSprite.atlas = World.GetWindowAtlas();
 		BackSprite.transform.localScale = new Vector3(1, 1, 1);
 		BackSprite.spriteName = "slider_baloon";
 		BackSprite.depth = 1;
@@ -66,7 +66,7 @@ public class SlotMashinePopup : MonoBehaviour
 		
 		BackSprite = NGUITools.AddWidget<UISlicedSprite>(gameObject);
 
-		BackSprite.atlas = World.GetBlankTexture();
+		BackSprite.atlas = World.GetWindowAtlas();
 		BackSprite.transform.localScale = new Vector3(1, 1, 1);
 		BackSprite.spriteName = "slider_baloon";
 		BackSprite.color = balloonColor;

@@ -52,4 +52,24 @@ internal class SpinnerHandler : MonoBehaviour {
 		// released.
 		TransformTools.SetActiveRecursively(gameObject, mapTimelocker.Count > 0);
 	}
+
+	// SetLock under the names its callers use: true takes the named lock, false releases it.
+	internal void RemoveLock (string name_lock, bool visible) { SetLock(name_lock, visible); }
+	internal void AddOrRemoveBlocker (string name_lock, bool visible) { SetLock(name_lock, visible); }
+	internal void OnSpinner (string name_lock, bool visible) { SetLock(name_lock, visible); }
+	internal void Pause (string name_lock, bool visible) { SetLock(name_lock, visible); }
+	internal void Set (string name_lock, bool visible) { SetLock(name_lock, visible); }
+	internal void SetActive (string name_lock, bool visible) { SetLock(name_lock, visible); }
+	internal void SetPlayerState (string name_lock, bool visible) { SetLock(name_lock, visible); }
+	internal void SetSpinner (string name_lock, bool visible) { SetLock(name_lock, visible); }
+	internal void SetSpinnerPanel (string name_lock, bool visible) { SetLock(name_lock, visible); }
+	internal void SetSpinnerVisible (string name_lock, bool visible) { SetLock(name_lock, visible); }
+	internal void SetState (string name_lock, bool visible) { SetLock(name_lock, visible); }
+	internal void SetVisible (string name_lock, bool visible) { SetLock(name_lock, visible); }
+	internal void Show (string name_lock, bool visible) { SetLock(name_lock, visible); }
+	internal void ShowOrHideSpinner (string name_lock, bool visible) { SetLock(name_lock, visible); }
+	internal void ShowSpinner (string name_lock, bool visible) { SetLock(name_lock, visible); }
+	internal void ShowSpinningWheel (string name_lock, bool visible) { SetLock(name_lock, visible); }
+	internal void StopSpinner (string name_lock, bool visible) { SetLock(name_lock, visible); }
+	internal void set_active_spinner (string name_lock, bool visible) { SetLock(name_lock, visible); }
 }

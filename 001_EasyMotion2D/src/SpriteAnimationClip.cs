@@ -14,6 +14,11 @@ public partial class SpriteAnimationClip : ScriptableObject
     private float _length;
     public SpriteAnimationEvent[] events = new SpriteAnimationEvent[0];
     public int frameRate = 20;
+    /// <summary>
+    /// Canvas size of the clip and the centre's offset in it.
+    /// </summary>
+    public Vector2 size;
+    public Vector2 editorCenterOffset;
 
     internal AnimationLinearCurve Curve;
 

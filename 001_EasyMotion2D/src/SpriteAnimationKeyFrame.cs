@@ -9,7 +9,10 @@ public partial class SpriteAnimationKeyFrame
 	public int frameIndex;
 	[SerializeField]
 	internal bool isSpriteValid;
+	public Vector2 position;
 	public float rotation;
+	public Vector2 scale;
+	public Vector2 shear;
 	public Sprite sprite;
 	public float time;
 

@@ -978,6 +978,26 @@ static void OnCounter( object sender, System.EventArgs e )
 		return null;
 	}
 	
+	// The screens call the sprite cache's reset under these names when they have deleted their animations.
+	internal static void gli() { ResetSpriteState(); }
+	internal static void Clear() { ResetSpriteState(); }
+	internal static void ClearAtlasHash() { ResetSpriteState(); }
+	internal static void ClearCache() { ResetSpriteState(); }
+	internal static void ClearDontDestroyOnLoad() { ResetSpriteState(); }
+	internal static void ClearSpriteAnimationCache() { ResetSpriteState(); }
+	internal static void DeleteAllClips() { ResetSpriteState(); }
+	internal static void DeleteAnimation() { ResetSpriteState(); }
+	internal static void DeleteCacheObjects() { ResetSpriteState(); }
+	internal static void FreeStrip() { ResetSpriteState(); }
+	internal static void Reset() { ResetSpriteState(); }
+	internal static void ResetCache() { ResetSpriteState(); }
+	internal static void ResetSprites() { ResetSpriteState(); }
+	internal static void Unload() { ResetSpriteState(); }
+	internal static void UnloadAllAssets() { ResetSpriteState(); }
+	internal static void UnloadAllSpriteAnimationClips() { ResetSpriteState(); }
+	internal static void UnloadUnusedAtlases() { ResetSpriteState(); }
+	internal static void UnloadUnusedClips() { ResetSpriteState(); }
+
 	internal static void ResetSpriteState()
 	{
 		NoOperation();

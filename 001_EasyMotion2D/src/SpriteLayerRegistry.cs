@@ -21,6 +21,19 @@ internal partial class SpriteLayerRegistry
         this.bfa();
     }
 
+    /// <summary>
+    /// Makes the 32 layers, each with its own index as id; the draw order is the ids' order.
+    /// </summary>
+    private void bfa()
+    {
+        for (int i = 0; i < this.layers.Length; i++)
+        {
+            this.layers[i] = new SpriteLayer();
+            this.layers[i].SetId(i);
+            this.layerIds[i] = i;
+        }
+    }
+
     private NodeHandle<SpritePrimitive> AddPrimitive(int id, NodeHandle<SpritePrimitive> primitive)
     {
         return this.GetLayerAt(id).AddPrimitive(primitive);
@@ -45,6 +58,14 @@ internal partial class SpriteLayerRegistry
     {
         // The layer is picked by the primitive's own id, not passed separately.
         return this.GetLayerAt(pri.value.id).SetVisible(pri, visible);
+    }
+
+    /// <summary>
+    /// The layer ids in the order the layers are searched and drawn.
+    /// </summary>
+    public static int[] GetLayerOrder()
+    {
+        return SpriteLayerRegistry.GetInstance().GetLayerIds();
     }
 
     public static SpriteLayer GetLayer(int id)

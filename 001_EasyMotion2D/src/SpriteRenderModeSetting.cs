@@ -58,7 +58,7 @@ public class SpriteRenderModeSetting : ScriptableObject
 	{
 		// Materials left from an earlier enable are freed before this setting registers again.
 		ClearMaterialOnDisable();
-		SpriteMaterialManager.AddSetting(this);
+		SpriteMaterialManager.RegisterSetting(this);
 	}
 	public void SetPaintParams(int index , PaintParams prms , Color color1 , Color color2)
 	{

@@ -59,4 +59,12 @@ internal partial class StableScreen : ScreenBase
             m_UpdateWnd.Delete(true);
         }
     }
+
+    /// <summary>
+    /// The stable stands in the mansion: its building window opens once the mansion is there.
+    /// </summary>
+    private void OnNavigatorReady(object sender, EventArgs e)
+    {
+        m_UpdateWnd = new BuildingWindowController(ScreenID, new EventHandler(OnBackClick), -1, null);
+    }
 }

@@ -22,8 +22,8 @@ internal partial class SubmitScorePacket : Packet
 	}
 
 	/// <summary>
-	/// The crc is the MD5 of m_crcPrefix followed by the given text. The prefix is empty here, so
-	/// only the text is hashed.
+	/// The crc is the MD5 of m_crcPrefix followed by the given text. StoreScore sets the prefix to the joined
+	/// score, so the score and the cw code are hashed together.
 	/// </summary>
 	protected override void AddCRC(string cw) {
 		string crc = World.ComputeMd5Text(m_crcPrefix + cw);
@@ -36,6 +36,13 @@ internal partial class SubmitScorePacket : Packet
 
 	internal override string GetModelName() {
 		return "score_submitted";
+	}
+
+	/// <summary>
+	/// The posted score becomes the prefix that AddCRC hashes together with the cw code.
+	/// </summary>
+	private void StoreScore(string score) {
+		m_crcPrefix = score;
 	}
 
 	private string m_crcPrefix;

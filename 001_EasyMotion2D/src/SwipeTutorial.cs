@@ -23,6 +23,17 @@ internal partial class SwipeTutorial : TBaseAction
 		UnityEngine.Object.Destroy(this.m_swipe);
 	}
 
+	/// <summary>
+	/// The panorama has settled on a location: reaching the step's target location ends the step.
+	/// </summary>
+	private void asi(int location)
+	{
+		if (location == this.pos)
+		{
+			this.m_Stop = true;
+		}
+	}
+
 	protected override void Init(ElementTutorial parametrs)
 	{
 		string str = (parametrs.SwipeLR ? "GUITutorSwipeHandLR" : "GUITutorSwipeHand");

@@ -20,6 +20,10 @@ internal abstract class TBaseAction : MonoBehaviour
     private EventHandler m_Event_BringToFront;
     private List<QuestState> m_BringToFrontEls = new List<QuestState>();
 
+    private GameObject[] m_Arrows;
+
+    private bool m_ScreenStarted;
+
 	// ------------
     
     internal const int ACTION_DEPTH = -20;
@@ -218,6 +222,62 @@ internal abstract class TBaseAction : MonoBehaviour
 
 	protected void BringToFront(ElementTutorial et, EventHandler e)
     {
+        // Nothing has to be loaded for the step here, so its done handler runs at once.
+        if (e != null)
+            e(this, null);
+    }
+
+    /// <summary>
+    /// Shows a tutorial arrow on the object of that name, pointing as the step says, in front of it
+    /// as the other steps place their arrows; null when the name is empty or no such object is
+    /// shown. The step destroys the arrow when it ends.
+    /// </summary>
+    protected GameObject ShowArrow(string target_name)
+    {
+        if (string.IsNullOrEmpty(target_name))
+            return null;
+        GameObject target = GameObject.Find(target_name);
+        if (target == null)
+            return null;
+
+        GameObject arrow = World.LoadGuiObject("GUITutorArrowMerch", "Arrow", false);
+        arrow.BroadcastMessage("UpdateDirection", m_et.m_ArrowToObject);
+        arrow.transform.parent = target.transform;
+        arrow.transform.localScale = Vector3.one;
+        arrow.transform.localPosition = new Vector3(0f, 0f, -2f);
+        return arrow;
+    }
+
+    /// <summary>
+    /// Shows the step's arrows on their targets (m_GUIArrowTarget, m_GUIArrowTarget_1); they go
+    /// when the step is destroyed.
+    /// </summary>
+    protected void TutorialArrowsInit()
+    {
+        m_Arrows = new GameObject[] { ShowArrow(m_et.m_GUIArrowTarget), ShowArrow(m_et.m_GUIArrowTarget_1) };
+    }
+
+    /// <summary>
+    /// A screen has been shown: a step that waits for one (WaitScreen) starts on it, once, with its
+    /// arrows.
+    /// </summary>
+    protected void OnScreenChanged(object sender, EventArgs e)
+    {
+        if (m_ScreenStarted)
+            return;
+        m_ScreenStarted = true;
+
+        TutorialArrowsInit();
+        StartDone();
+    }
+
+    private void OnDestroy()
+    {
+        if (m_Arrows != null)
+        {
+            for (int i = 0; i < m_Arrows.Length; i++)
+                Destroy(m_Arrows[i]);
+        }
     }
 
     void OnWaitDone(UnityEngine.Object assigned, WrapAssignDelegate wd)

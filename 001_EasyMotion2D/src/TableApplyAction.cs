@@ -15,4 +15,13 @@ internal partial class TableApplyAction : Action
 			e(null, null);
 		}
 	}
+
+	/// <summary>
+	/// The upgrade tables asked for by guild/get_upgrade_data/ are those of the guild buildings;
+	/// BuildingConfig loads them.
+	/// </summary>
+	private void asa(Dictionary<string, object> tbl)
+	{
+		new BuildingConfig(tbl, true);
+	}
 }

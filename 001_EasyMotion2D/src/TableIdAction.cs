@@ -16,4 +16,21 @@ internal partial class TableIdAction : Action
 		m_tbl = table;
 		Init();
 	}
+
+	/// <summary>
+	/// Opens the dialog whose id the server names; the other entries of the block fill the
+	/// dialog's "&key" placeholders.
+	/// </summary>
+	private void Init()
+	{
+		Dictionary<string, string> prms = new Dictionary<string, string>();
+		foreach (KeyValuePair<string, object> item in m_tbl)
+		{
+			if (item.Key != "id" && item.Value != null)
+			{
+				prms.Add(item.Key, item.Value.ToString());
+			}
+		}
+		DialogManager.ShowDialogWindowNGUI(boss_id, prms, null);
+	}
 }

@@ -16,4 +16,17 @@ internal partial class TableStartAction : Action
 		this.m_tbl = tbl;
 		this.ProcessTable();
 	}
+
+	/// <summary>
+	/// The race block holds the races' default skills, stored like the races of the init answer,
+	/// then handed to the callback.
+	/// </summary>
+	private void ProcessTable()
+	{
+		World.Instance.Character.SetItemsFromServer(m_tbl);
+		if (m_evnt != null)
+		{
+			m_evnt(m_tbl, null);
+		}
+	}
 }

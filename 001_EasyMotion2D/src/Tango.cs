@@ -21,6 +21,11 @@ public class Tango : MonoBehaviour
     
     public static bool installMode = false;
     internal static bool isTangoRequired;
+    /// <summary>
+    /// Set by LoginHandler.StartTango for a sign-in the player started. The server binding and
+    /// the friends board that follow it wait for the login result (gmv) and run once per sign-in.
+    /// </summary>
+    internal static bool needDelayHint;
     
     public bool NeedSetTangoId = false;
     
@@ -43,7 +48,7 @@ public class Tango : MonoBehaviour
 		m_OnAuthenticated = _callback;
 	}
 	
-	internal void StartWithCallback ( EventHandler _callback )
+	internal void SilenceLogin ( EventHandler _callback )
 	{
 		m_OnAuthenticated = _callback;
 		Start();
@@ -606,7 +611,7 @@ public class Tango : MonoBehaviour
     /// </summary>
     IEnumerator LoadImage()
     {
-        foreach (Friend friend in World.GetCharacter().TangoSocialFriendList.friendsList)
+        foreach (Friend friend in World.GetCharacter().TangoSocialFriendList.GetFriends())
         {
             WWW www = new WWW(friend.socialAvatarUrl);
             while (!www.isDone)
@@ -723,6 +728,19 @@ public class Tango : MonoBehaviour
                 sound = EDialogSound.ui_pop_up
             } );
         }
+    }
+
+    /// <summary>
+    /// Called on the login result of a Tango session: binds the Tango id on the server once per
+    /// sign-in, and OnTangoInitedInServer then handles the answer.
+    /// </summary>
+    internal void gmv()
+    {
+        if( !needDelayHint )
+            return;
+        needDelayHint = false;
+        Packet pkt = new SetTangoIdPacket( tangoAccessToken );
+        ServerHandler.QueuePacket( pkt, OnTangoInitedInServer );
     }
 
     /// <summary>

@@ -175,6 +175,300 @@ internal class TimerManager
         return this.timers.GetTimerInfoStrWithDays(tm);
     }
 
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    internal static void AddTimerChanged(TimerHandler2 value)
+    {
+        timerChanged += value;
+    }
+
+    [MethodImpl(MethodImplOptions.Synchronized)]
+    internal static void RemoveTimerChanged(TimerHandler2 value)
+    {
+        timerChanged -= value;
+    }
+
+    /// <summary>
+    /// Runs down every timer by the seconds passed. A timer that runs out is removed, and its
+    /// request and callback go to World.PendingDialogs, which World.Update sends on the main
+    /// thread.
+    /// </summary>
+    internal void Tick(float sc)
+    {
+        List<ETimer> finished = new List<ETimer>();
+        lock (this.timers)
+        {
+            foreach (ETimer key in this.timers.GetTimerKeys())
+            {
+                DelayedCall call = this.timers.GetCall(key);
+                call.remaining -= sc;
+                if (call.remaining <= 0f && !call.isComplete)
+                {
+                    call.remaining = 0f;
+                    call.isComplete = true;
+                    finished.Add(key);
+                }
+            }
+            foreach (ETimer key in finished)
+            {
+                DelayedCall call = this.timers.GetCall(key);
+                this.timers.Remove(key);
+                if (call.request != null || call.callback != null)
+                {
+                    lock (World.PendingDialogs)
+                    {
+                        World.PendingDialogs.Enqueue(call);
+                    }
+                }
+            }
+        }
+        foreach (ETimer key in finished)
+        {
+            if (timerFinished != null)
+            {
+                timerFinished(key);
+            }
+        }
+        if (finished.Count > 0 && this.timers.Count == 0 && allTimersStopped != null)
+        {
+            TimerManager.allTimersStopped(TimerManager.FormatTime(0f));
+        }
+    }
+
+    // Starting and stopping a timer under the names its callers use.
+    internal void StartTimer(ETimer tm, float val, float len, EventHandler evnt)
+    {
+        this.SetTimer(tm, val, len, evnt);
+    }
+
+    internal void StartBeforeStop(ETimer tm, float val, float len, EventHandler evnt)
+    {
+        this.SetTimer(tm, val, len, evnt);
+    }
+
+    internal void addTimer(ETimer tm, float val, float len, EventHandler evnt)
+    {
+        this.SetTimer(tm, val, len, evnt);
+    }
+
+    internal void StopTimer(ETimer tm)
+    {
+        this.SetTimer(tm, 0f, 0f, null);
+    }
+
+    internal void Stop(ETimer tm)
+    {
+        this.SetTimer(tm, 0f, 0f, null);
+    }
+
+    // The seconds left on a timer (0 when it is not running) under the names its callers use.
+    internal float GetTimeLeft(ETimer tm)
+    {
+        return this.GetTimerValue(tm);
+    }
+
+    internal float Get(ETimer tm)
+    {
+        return this.GetTimerValue(tm);
+    }
+
+    internal float GetRemainingTime(ETimer tm)
+    {
+        return this.GetTimerValue(tm);
+    }
+
+    internal float GetSecondsLeft(ETimer tm)
+    {
+        return this.GetTimerValue(tm);
+    }
+
+    internal float GetTimeleft(ETimer tm)
+    {
+        return this.GetTimerValue(tm);
+    }
+
+    internal float GetTimerTime(ETimer tm)
+    {
+        return this.GetTimerValue(tm);
+    }
+
+    internal float GetTimerWorld(ETimer tm)
+    {
+        return this.GetTimerValue(tm);
+    }
+
+    internal float GetLeftTime(ETimer tm)
+    {
+        return this.GetTimerValue(tm);
+    }
+
+    internal float GetCurrentSeconds(ETimer tm)
+    {
+        return this.GetTimerValue(tm);
+    }
+
+    internal float Remain(ETimer tm)
+    {
+        return this.GetTimerValue(tm);
+    }
+
+    internal float timer_skin(ETimer tm)
+    {
+        return this.GetTimerValue(tm);
+    }
+
+    // The full length a timer was started with.
+    internal float GetDuration(ETimer tm)
+    {
+        return this.timers.GetTimerLength(tm);
+    }
+
+    internal float GetTotalSeconds(ETimer tm)
+    {
+        return this.timers.GetTimerLength(tm);
+    }
+
+    internal float GetTotalTime(ETimer tm)
+    {
+        return this.timers.GetTimerLength(tm);
+    }
+
+    internal float icb(ETimer tm)
+    {
+        return this.timers.GetTimerLength(tm);
+    }
+
+    // Whether the timer is running.
+    internal bool IsRunning(ETimer tm)
+    {
+        return this.IsTimerRunning(tm);
+    }
+
+    internal bool HasTimer(ETimer tm)
+    {
+        return this.IsTimerRunning(tm);
+    }
+
+    internal bool TimerTimeout(ETimer tm)
+    {
+        return this.IsTimerRunning(tm);
+    }
+
+    internal bool Contains(ETimer tm)
+    {
+        return this.timers.ContainsKey(tm);
+    }
+
+    // Whether the activity of the timer may start: no other activity runs. Otherwise the player is
+    // led to the screen of the running one.
+    internal bool CheckTimer(ETimer tm, bool saveprev)
+    {
+        return this.CanStartTimerSaving(tm, saveprev);
+    }
+
+    internal bool FinishedTimer(ETimer tm, bool saveprev)
+    {
+        return this.CanStartTimerSaving(tm, saveprev);
+    }
+
+    internal bool Is_K_Contains_samples(ETimer tm, bool saveprev)
+    {
+        return this.CanStartTimerSaving(tm, saveprev);
+    }
+
+    internal bool Expired(ETimer tm)
+    {
+        return this.CanStartTimerSaving(tm, false);
+    }
+
+    internal bool IsTimeLeft(ETimer tm)
+    {
+        return this.CanStartTimerSaving(tm, false);
+    }
+
+    internal bool IsThisTimerActive(ETimer tm)
+    {
+        return this.CanStartTimerSaving(tm, false);
+    }
+
+    internal bool IsReady(ETimer tm)
+    {
+        return this.CanStartTimerSaving(tm, false);
+    }
+
+    internal bool IsTimerEnded(ETimer tm)
+    {
+        return this.CanStartTimerSaving(tm, false);
+    }
+
+    internal bool bai(ETimer tm)
+    {
+        return this.CanStartTimerSaving(tm, false);
+    }
+
+    // The time left as text.
+    internal string GetTimeText(ETimer tm)
+    {
+        return this.GetTimerText(tm);
+    }
+
+    internal string GetWhenExpired(ETimer tm)
+    {
+        return this.GetTimerText(tm);
+    }
+
+    internal string GetFormatingCurrentTime(ETimer tm)
+    {
+        return this.GetTimerText(tm);
+    }
+
+    internal string GetTimeString(ETimer tm)
+    {
+        return this.timers.GetTimerInfoStrShort(tm);
+    }
+
+    internal string GetStringTimeLeft(ETimer tm)
+    {
+        return this.timers.GetTimerInfoStr(tm);
+    }
+
+    /// <summary>
+    /// The activity shown on the HUD: guard first, then quest, then cave.
+    /// </summary>
+    internal bool HasActiveTimer()
+    {
+        return this.timers.GetActivityTimerInfo() != string.Empty;
+    }
+
+    internal string GetTimerText()
+    {
+        return this.timers.GetActivityTimerInfo();
+    }
+
+    internal string GetActiveTimerName()
+    {
+        if (this.IsTimerRunning(ETimer.guard_timer))
+        {
+            return ETimer.guard_timer.ToString();
+        }
+        if (this.IsTimerRunning(ETimer.quest_timer))
+        {
+            return ETimer.quest_timer.ToString();
+        }
+        if (this.IsTimerRunning(ETimer.shrooms_cave_timer))
+        {
+            return ETimer.shrooms_cave_timer.ToString();
+        }
+        return string.Empty;
+    }
+
+    internal List<ETimer> Keys
+    {
+        get
+        {
+            return this.timers.GetTimerKeys();
+        }
+    }
+
     private TimerStore timers;
     private float elapsed;
     private static TimerHandler2 timerFinished;
@@ -322,6 +616,11 @@ internal class TimerManager
             {
                 TimerManager.timerChanged(key);
             }
+        }
+
+        internal DelayedCall GetCall(ETimer key)
+        {
+            return this.entries[key];
         }
 
         internal List<ETimer> GetTimerKeys()

@@ -77,7 +77,8 @@ internal enum UiLayer
     screenbase,
     hud,
     dlgbutton,
-    invalid
+    invalid,
+    Spot
 }
 
 internal enum EndpointKind
@@ -207,7 +208,8 @@ internal enum TargetScope
 internal enum AmountOperation
 {
     substract,
-    add
+    add,
+    Add2 = add
 }
 
 internal delegate bool ButtonResultHandler(object sender, EButton result);
@@ -239,6 +241,29 @@ internal enum ReportCategory
 internal class ParameterizedAction : Action
 {
     private System.Collections.Generic.Dictionary<string, object> parameters;
+
+    /// <summary>
+    /// The top-level last_events list: each entry {"event":{"kind":..}} is shown as its own event
+    /// once the interface is free, then the list goes to the handler.
+    /// </summary>
+    internal ParameterizedAction(System.Collections.ArrayList list, System.EventHandler e)
+    {
+        for (int i = 0; i < list.Count; i++)
+        {
+            parameters = (System.Collections.Generic.Dictionary<string, object>)((System.Collections.Generic.Dictionary<string, object>)list[i])["event"];
+            if (parameters.ContainsKey("kind"))
+            {
+                KindedData data = new KindedData();
+                data.Kind = (EKind)System.Convert.ToInt32(parameters["kind"]);
+                data.Params = parameters;
+                World.Instance.StartCoroutine("EventsEx", data);
+            }
+        }
+        if (e != null)
+        {
+            e(list, null);
+        }
+    }
 }
 
 /// <summary>
@@ -476,6 +501,8 @@ internal enum TutorialStepType
 internal enum AuthFormMode
 {
     invalid,
+    // No login form pending; the same state as invalid.
+    none = invalid,
     login,
     pass,
     login_pass,
@@ -606,7 +633,8 @@ internal enum ProjectileKind
     rock,
     fire,
     shot,
-    invalid
+    invalid,
+    basehit
 }
 
 internal enum ViewVisibilityMode
@@ -670,7 +698,12 @@ internal enum ItemContainer
     invalid,
     equip,
     bag,
-    merchant
+    merchant,
+    // Names the callers use for the hero's bag.
+    hero = bag,
+    main = bag,
+    plus_value = bag,
+    potions = bag
 }
 
 internal enum DialogResponse
@@ -693,5 +726,6 @@ internal enum QualityRating
 {
     good,
     bad,
-    invalid
+    invalid,
+    Blue
 }

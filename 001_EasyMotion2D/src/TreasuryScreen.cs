@@ -37,4 +37,15 @@ internal partial class TreasuryScreen : ScreenBase
 		CharacterSaveAction.afterSaveHandler -= ait;
 		UnityEngine.Object.Destroy(m_ScreenGameObject);
 	}
+
+	/// <summary>
+	/// The treasury levels were saved, so the doors and stairs show them.
+	/// </summary>
+	private void ait(object sender, System.EventArgs e)
+	{
+		if (treasuryHandler != null)
+		{
+			treasuryHandler.RefreshTextures();
+		}
+	}
 }

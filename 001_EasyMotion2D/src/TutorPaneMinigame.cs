@@ -36,21 +36,21 @@ public class TutorPaneMinigame : MonoBehaviour
 		this.m_bUseClick = true;
 	}
 	
-	internal void Init(bool _use_set_progress, int _locID, TutorialFlags _prg, bool _reverse, EventHandler ev, bool isSwipe, Vector3 m_From, Vector3 m_To, ArrowTutorialInfo arrow, bool use_click)
+	internal void Init(bool checkSteps, int textId, TutorialFlags stepID, bool arrow, EventHandler callback, bool delegatePass, Vector3 infoPosition, Vector3 pressStartPos, ArrowTutorialInfo initParam, bool closeState)
 	{
-		this.m_bUseClick = use_click;
-		this.m_Arrow = arrow;
-		this.Init(_use_set_progress, _locID, _prg, _reverse, ev, isSwipe, m_From, m_To);
+		this.m_bUseClick = closeState;
+		this.m_Arrow = initParam;
+		this.Init(checkSteps, textId, stepID, arrow, callback, delegatePass, infoPosition, pressStartPos);
 	}
 	
 	/// <summary>
 	/// This overload leaves m_bUseClick at its current value, which is true unless an earlier Init
 	/// changed it.
 	/// </summary>
-	internal void Init(bool _use_set_progress, int _locID, TutorialFlags _prg, bool _reverse, EventHandler ev, bool isSwipe, Vector3 m_From, Vector3 m_To, ArrowTutorialInfo arrow)
+	internal void Init(bool checkSteps, int textId, TutorialFlags stepID, bool arrow, EventHandler callback, bool delegatePass, Vector3 infoPosition, Vector3 pressStartPos, ArrowTutorialInfo initParam)
 	{
-		this.m_Arrow = arrow;
-		this.Init(_use_set_progress, _locID, _prg, _reverse, ev, isSwipe, m_From, m_To);
+		this.m_Arrow = initParam;
+		this.Init(checkSteps, textId, stepID, arrow, callback, delegatePass, infoPosition, pressStartPos);
 	}
 	
 	internal void Init(bool _use_set_progress, int _locID, TutorialFlags _prg, bool _reverse, EventHandler ev, bool isSwipe, Vector3 m_From, Vector3 m_To)

@@ -147,7 +147,7 @@ internal class AlchemyResultPacket : Packet
     internal AlchemyResultPacket(string result)
     {
         // The moves go to the server as one string in the "moves" form field.
-        m_form.Add("moves", result);
+        m_form.AddField("moves", result);
     }
 
     /// <summary>
@@ -290,6 +290,16 @@ internal class EntryCollection
         EntryList=new List<DamageEntry>();
     }
 
+    // Subscriptions to the rebuilt list.
+    internal static void bbh(EventHandler value) { m_EntriesUpdated += value; }
+    internal static void bbi(EventHandler value) { m_EntriesUpdated -= value; }
+
+    // Subscriptions to the player's own entry turning up.
+    internal static void bbj(EventHandler value) { m_OwnEntryAdded += value; }
+    internal static void bbk(EventHandler value) { m_OwnEntryAdded -= value; }
+    internal static void AddBattleTimeoutHandler(EventHandler value) { m_OwnEntryAdded += value; }
+    internal static void RemoveBattleTimeoutHandler(EventHandler value) { m_OwnEntryAdded -= value; }
+
     public bool IsEmpty() {
         return this.EntriesById.Count == 0;
     }
@@ -321,7 +331,7 @@ internal class EntryCollection
             // result of 0. All three must hold.
             if( m_OwnEntryAdded != null && entry.UserId.ToString() == World.GetCharacter().m_UserID)
             {
-                int pos = World.GetCharacter().m_Bag.bag.GetByUPID(HeroBagFiltr.bag);
+                int pos = World.GetCharacter().m_Bag.bag.CountFreeSlots(HeroBagFiltr.bag);
                 if (pos == 0)
                     m_OwnEntryAdded(null, null);
             }
@@ -387,6 +397,22 @@ internal class PriceRegistry
             }
         }
     }
+
+    /// <summary>
+    /// Forgets the first-pay bonus price once the first purchase has used it up.
+    /// </summary>
+    internal static void ClearFirstPayBonus()
+    {
+        m_Prices.Remove(GameConfigKey.money2_bonus_packs_first_pay);
+    }
+
+    /// <summary>
+    /// Called by the shroom dealer when the purchase progress changes: the first-pay bonus is gone.
+    /// </summary>
+    internal static void bbn()
+    {
+        ClearFirstPayBonus();
+    }
 }
 
 /// <summary>
@@ -398,7 +424,7 @@ internal class TournamentJoinPacket : Packet
     internal TournamentJoinPacket(int id)
     {
         // The tournament id is sent as the "id" form field.
-        m_form.Add("id", id);
+        m_form.AddIntField("id", id);
     }
 
     /// <summary>
@@ -595,7 +621,7 @@ internal class TournamentRatingPacket : Packet
     /// <param name="periodType"> Type of shown rating.</param>
     internal TournamentRatingPacket(string periodType)
     {
-        m_form.Add("period", periodType);
+        m_form.AddField("period", periodType);
     }    
 
     /// <summary>
@@ -716,7 +742,7 @@ internal partial class InitScreen : ScreenBase
     /// </summary>
     protected override void OnDestroy()
 	{
-		Destroy(m_Loader);
+		GameObject.Destroy(m_Loader);
 		m_Loader = null;
 		m_LabelLoadRes = null;
 	}
@@ -822,13 +848,13 @@ internal partial class InitScreen : ScreenBase
 			}
 
 			if (t.Length > 2)
-				LoginHandler.authData.UidParametr = t[2];
+				LoginHandler.authData.userId = t[2];
 			if (t.Length > 3)
 				LoginHandler.authData.SessionKeyParametr = t[3];
 
 			// For this provider, the session key is also stored as the provider's parameters under
 			// the key "ok".
-			if (LoginHandler.authData.m_Curfriends == AuthProvider.ok)
+			if (LoginHandler.authData.CurrentType() == AuthProvider.ok)
 			{
 				System.Collections.Generic.Dictionary<string, string> v = new System.Collections.Generic.Dictionary<string, string>();
 				v.Add("ok", LoginHandler.authData.SessionKeyParametr);
@@ -848,7 +874,7 @@ internal partial class InitScreen : ScreenBase
 			{
 				if (value.Contains(((AuthProvider)i).ToString()))
 				{
-					LoginHandler.authData.m_Curfriends = (AuthProvider)i;
+					LoginHandler.authData.SetCurrentType((AuthProvider)i);
 					break;
 				}
 			}
@@ -891,7 +917,7 @@ internal partial class InitScreen : ScreenBase
 		{
             // A saved locale is used, except for the ok provider, which always uses the default
             // language.
-            if(LoginHandler.authData.m_Curfriends == AuthProvider.ok)
+            if(LoginHandler.authData.CurrentType() == AuthProvider.ok)
             {
                 Locale.m_Locale = (int)GameSettings.default_language;
             }else
@@ -912,7 +938,7 @@ internal partial class InitScreen : ScreenBase
             else
                 Locale.m_Locale = (int)SystemLanguage.English;
 
-            if (LoginHandler.authData.m_Curfriends == AuthProvider.ok)
+            if (LoginHandler.authData.CurrentType() == AuthProvider.ok)
             {
                 Locale.m_Locale = (int)SystemLanguage.Russian;
             }
@@ -933,6 +959,119 @@ internal partial class InitScreen : ScreenBase
 
 		LoginHandler.SendInitRequest(null, null);
 	}
+
+	/// <summary>
+	/// A tutorial step still waiting in the scene (its handler object exists) is told that its
+	/// action is done and leads on; true when there was one.
+	/// </summary>
+	private bool TryToGetTutorialHandler()
+	{
+		if (!TutorialHandler.isInstanceActive)
+			return false;
+
+		GameObject obj = GameObject.Find(PanelNames.GetTutorHandlerName());
+		if (obj == null)
+			return false;
+
+		TutorialHandler handler = obj.GetComponent<TutorialHandler>();
+		if (handler == null)
+			return false;
+
+		handler.ActionDone();
+		return true;
+	}
+
+	/// <summary>
+	/// The rest of the launch: the loader with a tip, the locale, then the resource check
+	/// (OnResourceDownload carries on from its answer).
+	/// </summary>
+	private void InitializeLaunchFinalization()
+	{
+		m_Loader = GameObject.Find("Loader");
+		CreateLoaderObject(LoadSource.init);
+		InitLocale();
+		m_IsStarted = true;
+		InitResourceHandler(m_ParametrsInit);
+	}
+
+	/// <summary>
+	/// Answer of get_last_bundle_version/: the reply block with update_time, link (base URL) and
+	/// names (archives, "version/file"), size (bytes) being optional. The archives are downloaded
+	/// and unpacked into the cache when the cached time stamp differs from update_time; then the
+	/// login starts.
+	/// </summary>
+	private void OnResourceDownload(System.Object sender, EventArgs e)
+	{
+		Dictionary<string, object> tbl = sender as Dictionary<string, object>;
+		if (tbl == null || !tbl.ContainsKey("update_time") || !tbl.ContainsKey("names"))
+		{
+			OnResourcesReady(null, null);
+			return;
+		}
+
+		string time = ((int)tbl["update_time"]).ToString();
+		string timePath = ResourcesProc.GetCachedDirectory() + "/" + ResourcesProc.GetTimeFileName();
+		string cachedTime = System.IO.File.Exists(timePath) ? System.IO.File.ReadAllText(timePath).Trim() : string.Empty;
+		System.Collections.ArrayList names = (System.Collections.ArrayList)tbl["names"];
+		// clean_resources empties the cache (ClearCacheAction, for the same answer), so the cached
+		// time stamp no longer counts.
+		bool clean = tbl.ContainsKey("clean_resources") && (bool)tbl["clean_resources"];
+		if (names.Count == 0 || (cachedTime == time && !clean))
+		{
+			OnResourcesReady(null, null);
+			return;
+		}
+
+		int size = tbl.ContainsKey("size") ? (int)tbl["size"] : 0;
+		// ClearCacheAction orders the archives by the version in their first path segment.
+		new ClearCacheAction(time, (string)tbl["link"], names, false, size, new EventHandler(OnStartResourceLoad));
+	}
+
+	private void OnStartResourceLoad(System.Object sender, EventArgs e)
+	{
+		ScreenOpenArgs args = (ScreenOpenArgs)e;
+		CreateLoaderObject(LoadSource.load);
+
+		WrapData data = new WrapData();
+		data.Label = args.m_BaseUrl;
+		data.TimeString = (string)sender;
+		data.Revision = args.m_Size;
+		data.Files = args.m_links;
+		data.PendingLinks = new System.Collections.ArrayList(args.m_links);
+		data.ProgressBar = m_Progress;
+		data.Completed = new EventHandler(OnResourcesReady);
+		World.Instance.StartResourceLoad(data);
+	}
+
+	/// <summary>
+	/// The cached resources are current: the bundle list and the cached locale texts are read,
+	/// then the login starts.
+	/// </summary>
+	private void OnResourcesReady(System.Object sender, EventArgs e)
+	{
+		if (System.IO.File.Exists(ResourcesProc.GetCachedDirectory() + "/list_bundles.txt"))
+			ResourceHandler.LoadBundleList();
+
+		Locale.InitLocale();
+		CreateLoaderObject(LoadSource.init);
+		LoginHandler.OnGoToTryLogin(null, null);
+	}
+
+	/// <summary>
+	/// A new password pushed by the device after a password reset (sender): the mail login is
+	/// tried again with it.
+	/// </summary>
+	internal void LoginAfterForgotPassword(System.Object sender, EventArgs e)
+	{
+		Dictionary<string, string> prms = LoginHandler.authData.GetParametrs(AuthProvider.mail);
+		if (!prms.ContainsKey("mail") || prms["mail"] == string.Empty)
+			prms["mail"] = World.GetUserMail2();
+		prms["password"] = (string)sender;
+
+		LoginHandler.authData.SetCurrentType(AuthProvider.mail);
+		LoginHandler.authData.SetParametrs(AuthProvider.mail, prms);
+		LoginHandler.Login();
+	}
 }
 
 /// <summary>
@@ -945,10 +1084,10 @@ internal class ReinitPacket : Packet
     /// </summary>
     internal ReinitPacket()
     {
-        m_form.Add("device_ID", ServerHandler.GetDeviceId());
+        m_form.AddField("device_ID", ServerHandler.GetDeviceId());
         // The "hs" field is sent only when a pending server is set.
         if(!string.IsNullOrEmpty(ServerHandler.PendingServer))
-        m_form.Add("hs", ServerHandler.PendingServer);
+        m_form.AddField("hs", ServerHandler.PendingServer);
     }
 
     /// <summary>

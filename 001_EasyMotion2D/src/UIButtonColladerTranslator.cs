@@ -9,6 +9,8 @@ partial class UIButtonColladerTranslator : MonoBehaviour{
 	bool isActive = false;
 	private UIButton buttonTarget;
 	float boundary_scroll = 0.005f;
+	// Drag gathered since the press, until it passes boundary.
+	Vector2 deltaPosition;
 	
 	public UIButtonColladerTranslator()
 	{

@@ -31,4 +31,30 @@ internal partial class UserIdAction : Action
 	internal static global::System.EventHandler sharedHandler;
 
 	private global::System.Boolean processed;
+
+	/// <summary>
+	/// Shows the dialog that the "error" block describes: optional caption, text and buttons
+	/// ("Name" or "Name:method", the method being one of World's reserved commands). A non-zero id
+	/// picks the dialog's window id and its default texts.
+	/// </summary>
+	private void HandleTable(global::System.Collections.Generic.Dictionary<global::System.String, global::System.Object> table)
+	{
+		global::System.Collections.Generic.Dictionary<global::System.String, global::System.Object> error = (global::System.Collections.Generic.Dictionary<global::System.String, global::System.Object>)table["error"];
+		global::WrapWndParams wp = (this.id != 0) ? global::DialogManager.GetWndParams(this.id, null) : new global::WrapWndParams();
+		if (error.ContainsKey("caption"))
+		{
+			wp.Caption = (global::System.String)error["caption"];
+		}
+		if (error.ContainsKey("text"))
+		{
+			wp.text = (global::System.String)error["text"];
+		}
+		if (error.ContainsKey("buttons"))
+		{
+			wp.Buttons.Clear();
+			wp.ParseButtons((global::System.Collections.ArrayList)error["buttons"]);
+		}
+		global::DialogManager.ShowDialogWindowNGUI(wp);
+		this.processed = true;
+	}
 }

@@ -222,7 +222,7 @@ public class UserProfileHandler : MonoBehaviour
             icon.transform.localPosition = Vector3.zero;
 			UISprite sprite = NGUITools.AddWidget<UISprite>(icon);
 			sprite.depth = 1;
-			sprite.atlas = World.GetBlankTexture();
+			sprite.atlas = World.GetIconAtlas();
 			sprite.spriteName = "i_"+m_item.displayName;
 			
 			sprite.gameObject.name = it.ToString().PadLeft(3,'0')+"Spr";

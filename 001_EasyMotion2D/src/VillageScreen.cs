@@ -205,4 +205,15 @@ internal partial class VillageScreen : ScreenBase {
       World.StartTutorialStep((uint)(next_step - 1));
     }
   }
+
+  /// <summary>
+  /// The village is on screen: the page it shows is kept and the HUD shows the character anew.
+  /// </summary>
+  private void aow(object sender, System.EventArgs e) {
+    m_Index = UIDraggablePanel.mCurrentScreen;
+    HudHandler hud = World.GetHudHandler();
+    if (hud != null) {
+      hud.RefreshAll();
+    }
+  }
 }

@@ -57,6 +57,28 @@ internal partial class WaitEventAction : TBaseAction
         this.m_Stop = true;
     }
 
+    /// <summary>
+    /// A screen has been shown: the step starts waiting on it, once.
+    /// </summary>
+    private void beb(object sender, EventArgs e)
+    {
+        if (this.isWaiting)
+        {
+            return;
+        }
+        this.bed();
+        this.StartDone();
+    }
+
+    /// <summary>
+    /// Starts the wait for the event, with the step's arrows on their targets.
+    /// </summary>
+    private void bed()
+    {
+        this.isWaiting = true;
+        this.TutorialArrowsInit();
+    }
+
     protected override void Stop()
     {
         this.Notify(null, null);

@@ -50,6 +50,22 @@ internal partial class WaitTutorial : TBaseAction
 		}
 	}
 
+	/// <summary>
+	/// Holds (true) or releases (false) the "tutorial" input lock, so the screen takes no press
+	/// until the wait is over.
+	/// </summary>
+	private void asl(bool locked)
+	{
+		if (locked)
+		{
+			World.AddLock("tutorial");
+		}
+		else
+		{
+			World.RemoveLock("tutorial");
+		}
+	}
+
 	private void OnWaitDone(UnityEngine.Object sender, WrapAssignDelegate e)
 	{
 		// Releases only the named lock; m_Stop is not changed here.

@@ -158,8 +158,8 @@ public class WelcomeMailHandler : MonoBehaviour
                 string pass_hash = World.ComputeMd5Text(pass);
                 EventHandler handler = null;
                 MailAuthInfo sysInfo = new MailAuthInfo(handler);
-                sysInfo.apg(mail);
-                sysInfo.api(pass_hash);
+                sysInfo.SetMail(mail);
+                sysInfo.SetPass(pass_hash);
                 LoginHandler.authData.AddProvider(AuthProvider.mail, sysInfo);
                 LoginHandler.authData.SetCurrentType(AuthProvider.mail);
                 LoginHandler.Login();

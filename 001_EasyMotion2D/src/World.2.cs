@@ -12,6 +12,20 @@ public partial class World : UnityEngine.MonoBehaviour {
         return null;
     }
 
+    // The HUD under the names its callers give it: it shows the notification badges, holds the
+    // current view mode and opens the potion timers.
+    internal static HudHandler GetNotificationCenter() {
+        return GetHudHandler();
+    }
+
+    internal static HudHandler GetCurrentView() {
+        return GetHudHandler();
+    }
+
+    internal static HudHandler GetWindow() {
+        return GetHudHandler();
+    }
+
     internal static void DestroyHudHandler() {
         if (Instance != null) {
             UnityEngine.Object.DestroyImmediate(Instance.Hud.gameObject);
@@ -28,7 +42,7 @@ public partial class World : UnityEngine.MonoBehaviour {
             if (World.MainWindowId != value) {
                 World.MainWindowId = value;
                 if (World.Instance != null && World.Instance.Hud != null) {
-                    World.Instance.Hud.SetState(World.MainWindowId);
+                    World.Instance.Hud.SetOnline(World.MainWindowId);
                 }
             }
         }
@@ -305,10 +319,7 @@ public partial class World : UnityEngine.MonoBehaviour {
 
     [System.Diagnostics.DebuggerHidden]
     private System.Collections.IEnumerator ShowDownloadResourcesDlg(WrapAssignDelegate wd) {
-        World.DownloadResourcesIterator iterator = new World.DownloadResourcesIterator();
-        iterator.assignDelegate = wd;
-        iterator.unusedDelegate = wd;
-        return iterator;
+        return CloseLoadingScreen(wd);
     }
 
     internal void StartNamedCoroutine(string name, object ob) {
@@ -598,6 +609,11 @@ public partial class World : UnityEngine.MonoBehaviour {
         }
         return result;
     }
+
+    // Lookup tables of the string switches below, filled on first use.
+    private static System.Collections.Generic.Dictionary<string, int> ItemIds;
+
+    private static System.Collections.Generic.Dictionary<string, int> RewardIds;
 
     internal static string GetIconResourceName(string name, bool icon) {
         string text = name;

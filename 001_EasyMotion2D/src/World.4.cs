@@ -82,7 +82,8 @@ public partial class World : MonoBehaviour
         {
             yield return null;
         }
-        wd(ServerHandler.StrTangoCallback);
+        wd.m_Params = ServerHandler.StrTangoCallback;
+        wd.Callback(null, wd);
         ServerHandler.StrTangoCallback = null;
     }
 
@@ -224,8 +225,12 @@ public partial class World : MonoBehaviour
         // Check the message queue
         if (PendingDialogs.Count > 0 )
         {
-            var foo = PendingDialogs.Dequeue();
-            ServerHandler.QueuePacket(foo.request, foo.callback);
+            DelayedCall foo;
+            lock (PendingDialogs) { foo = PendingDialogs.Dequeue(); }
+            if (foo.request != null)
+                ServerHandler.QueuePacket(foo.request, foo.callback);
+            else
+                foo.callback(null, null);
         }
 
         // exitRequested is set only by ShowBackToCloseTooltip inside HandleBackButton, which runs

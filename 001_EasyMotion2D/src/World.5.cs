@@ -135,7 +135,7 @@ public partial class World : MonoBehaviour
 				if (PriceRegistry.GetPrice(GameConfigKey.money2_bonus_packs_first_pay) != null)
 				{
 					PriceRegistry.ClearFirstPayBonus();
-					UIAnchor().BroadcastMessage("RemoveBonusBaloon", SendMessageOptions.DontRequireReceiver);
+					m_UIAnchor.BroadcastMessage("RemoveBonusBaloon", SendMessageOptions.DontRequireReceiver);
 				}
 				
 				// The purchase already arrived, so the balance polling coroutine started by name

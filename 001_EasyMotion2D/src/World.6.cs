@@ -178,7 +178,7 @@ public partial class World : MonoBehaviour
 
         Dictionary<string, string> textParams = new Dictionary<string, string>();
         textParams.Add("name", name);
-        DialogManager.ShowDialogWindowNGUI(123, textParams);
+        DialogManager.ShowDialogWindowNGUI(123, textParams, null);
     }
 
     private void OnQuestAssigned(UnityEngine.Object assigned, WrapAssignDelegate wd)
@@ -229,7 +229,7 @@ public partial class World : MonoBehaviour
                 // decline the quest.
                 if (GetCharacter().IsInTutorial())
                 {
-                    DialogManager.ShowDialogWindowNGUI(213, p);
+                    DialogManager.ShowDialogWindowNGUI(213, p, null);
                 }
                 else
                 {
@@ -562,7 +562,7 @@ public partial class World : MonoBehaviour
             GetCharacter() != null &&
             !GetCharacter().IsInTutorial())
         {
-            var currentDateTime = Utility.GetDateTimeFromUnixTime((uint)GetCharacter());
+            var currentDateTime = Utility.GetDateTimeFromUnixTime((uint)GetServerTime());
             var dataTime_wheel_last_play_time = Utility.GetDateTimeFromUnixTime((uint)GetCharacter().wheel_last_play_time);
             // The wheel is offered once 24 or more hours have passed since the last play, with the
             // dragon timer at zero and the dragon game not open.
@@ -636,11 +636,11 @@ public partial class World : MonoBehaviour
 
         m_UIAnchor.SendMessage("SetOffsetIPone");
 
-        // ShowChuruka runs only when no short_panel object exists in the scene.
+        // The short-key panel is loaded only when no short_panel object exists in the scene.
         var q = GameObject.Find("short_panel");
         if (q == null)
         {
-            ShowChuruka();
+            LoadShortKeyPanel();
         }
     }
 

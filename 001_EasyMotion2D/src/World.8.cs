@@ -439,7 +439,7 @@ public partial class World : MonoBehaviour {
 		// The one-second delay is taken before reinitialising, and the character is checked again
 		// afterwards because it may be gone by then.
 		yield return new WaitForSeconds(1.0f);
-		if (World.GetCharacter()) {
+		if (World.GetCharacter() != null) {
 			World.GetCharacter().Reinit();
 			World.GetCharacter().SetViewMode(ViewVisibilityMode.avatar);
 		}

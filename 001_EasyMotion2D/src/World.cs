@@ -857,6 +857,32 @@ public partial class World : MonoBehaviour
         return (System.DateTime.Now - epochStart).TotalSeconds + ServerTimeOffset;
     }
 
+    // The server time in epoch seconds under the names its callers use.
+    internal static double ServerTime
+    {
+        get { return GetServerTime(); }
+    }
+
+    internal static double GetServerTimeUnix()
+    {
+        return GetServerTime();
+    }
+
+    internal static double getUnixTime()
+    {
+        return GetServerTime();
+    }
+
+    internal static double TimeNow()
+    {
+        return GetServerTime();
+    }
+
+    internal static int utm()
+    {
+        return (int)GetServerTime();
+    }
+
     internal static void SetServerTime(double value)
     {
         System.DateTime epochStart = new System.DateTime(1970, 1, 1, 0, 0, 0, 0);
@@ -883,7 +909,17 @@ public partial class World : MonoBehaviour
         return Instance.m_Font;
     }
 
-    
+
+    internal static UIFont GetDefaultFont()
+    {
+        return GetFont();
+    }
+
+    internal static UIFont fonte3
+    {
+        get { return GetFont(); }
+    }
+
     internal static UIBaseAtlas GetWindowAtlas()
     {
         return Instance.m_WinAtlas;
@@ -916,6 +952,35 @@ public partial class World : MonoBehaviour
             return null;
         else
             return Instance.m_UIRoot;
+    }
+
+    internal static GameObject GetUIRootObject()
+    {
+        return GetUiRoot();
+    }
+
+    /// <summary>
+    /// The guild arena fight has many opponents, so its debriefing offers no revenge or message.
+    /// </summary>
+    internal static bool IsMultyMode
+    {
+        get { return GetCurrentScreen() == EScreenID.guild_arena_battle; }
+    }
+
+    internal static World GetScreenManager()
+    {
+        return Instance;
+    }
+
+    /// <summary>
+    /// A screen is unlocked when the character may open it; with_show lets the character explain a
+    /// locked one in a dialog.
+    /// </summary>
+    internal bool CheckScreenIsUnlocked(EScreenID id, bool with_show)
+    {
+        if (GetCharacter() == null)
+            return true;
+        return GetCharacter().CanOpenScreen(id, with_show);
     }
 
     internal static CharacterInfo GetCharacter()

@@ -53,7 +53,7 @@ public class SpriteRenderer : MonoBehaviour
         {
             GUIJalrizo.ElementBase.ClickEventDelegate handler = this.clickEvent;
             this.clickEvent = null;
-            handler(this, EventArgs.Empty);
+            handler(this, null);
         }
     }
 

@@ -47,6 +47,11 @@ public class UIDraggablePanel : MonoBehaviour
 	/// </summary>
 	public bool SetScrollToCenter = false;
 
+	/// <summary>
+	/// Asks the panel to stand again, at once, on the saved screen (mCurrentScreen) in the next LateUpdate.
+	/// </summary>
+	public bool forceStart = false;
+
 	int mScreen = 0;
 	bool mPressed = false;
 	bool mIgnoreCallbacks = false;
@@ -244,6 +249,11 @@ public class UIDraggablePanel : MonoBehaviour
 		{
 			SetScrollToCenter = false;
 			CenterContents();
+		}
+		if (forceStart)
+		{
+			forceStart = false;
+			SetCurrentScreen(mCurrentScreen, true);
 		}
 	}
 

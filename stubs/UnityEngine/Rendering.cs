@@ -511,6 +511,10 @@ namespace UnityEngine
 		public static void DrawTexture(Rect screenRect, Texture texture)
 		{
 		}
+
+		public static void DrawTexture(Rect screenRect, Texture texture, int leftBorder, int rightBorder, int topBorder, int bottomBorder)
+		{
+		}
 	}
 
 	public sealed class Gizmos

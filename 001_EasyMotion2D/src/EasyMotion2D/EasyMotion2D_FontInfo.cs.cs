@@ -23,6 +23,8 @@ namespace EasyMotion2D
 
         public bool smooth;
 
+        public Vector2 spacing;
+
         public int stretchHeight;
 
         public int superSampling;
