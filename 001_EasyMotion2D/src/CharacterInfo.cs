@@ -3767,11 +3767,6 @@ public class CharacterInfo
 
 	internal double World_time => World.GetServerTime();
 
-	/// <summary>
-	/// Where the callers compare times, a character stands for its world time.
-	/// </summary>
-	public static implicit operator double(CharacterInfo character) => character.World_time;
-
 	// Names and avatar.
 
 	internal string GetName() => GetLocale();

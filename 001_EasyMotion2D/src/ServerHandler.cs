@@ -7,7 +7,7 @@ using System;
 using bugreport;
 using System.IO;
 
-internal class ServerHandler : MonoBehaviour
+public class ServerHandler : MonoBehaviour
 {
     private const string server_url_rel = "http://iphone.game-api.example/api/";
 
