@@ -798,6 +798,9 @@ public class ResourceHandler
                 }
                 World.LoadTextAssetAsync(name, url, out use_rez, wrapAssignDelegate);
                 break;
+            default:
+                // A type the bundle list does not name: the caller falls back to the local path list.
+                return null;
         }
         // Reached for the specific-resource and text cases. The caller's callback runs right away,
         // possibly with null.

@@ -22,6 +22,23 @@ internal class SpinnerHandler : MonoBehaviour {
 		TransformTools.SetActiveRecursively(gameObject, false);
 	}
 
+	/// <summary>
+	/// Runs while the spinner shows: a lock held longer than spinner_waittime is released, so a
+	/// lock that no answer releases doesn't keep the spinner up.
+	/// </summary>
+	void Update ()
+	{
+		List<string> expired = new List<string>();
+		foreach (KeyValuePair<string, float> locker in mapTimelocker) {
+			if (Time.time - locker.Value > spinner_waittime) {
+				expired.Add(locker.Key);
+			}
+		}
+		foreach (string name_lock in expired) {
+			SetLock(name_lock, false);
+		}
+	}
+
 	internal bool IsVisible() {
 		return mapTimelocker.Count > 0;
 	}

@@ -10,7 +10,7 @@ using System.Text.RegularExpressions;
 
 namespace GameServer
 {
-	internal class Handlers
+	internal partial class Handlers
 	{
 		// Tutorial flags of the client's FlagSet (TutorialFlags in TrapbotController.cs).
 		private const ulong TUTOR_CANCEL = 0x40000000;
@@ -64,6 +64,14 @@ namespace GameServer
 				{ "player/reset_password", ResetPassword },
 				{ "player/set_locale", SetLocale }
 			};
+			// The commands of the other jobs are added by the Register* methods of this class's other files.
+			foreach (System.Reflection.MethodInfo register in typeof(Handlers).GetMethods(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
+			{
+				if (register.Name.StartsWith("Register", StringComparison.Ordinal) && register.GetParameters().Length == 0)
+				{
+					register.Invoke(this, null);
+				}
+			}
 		}
 
 		internal Dictionary<string, object> Handle(Request request)

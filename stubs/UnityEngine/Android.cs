@@ -1,5 +1,6 @@
 // Part of the stand-in for the Unity engine (UnityEngine.dll): the Android bridge. This is a desktop player: there is
-// no Java side, so objects hold their class name and every call gives the default value.
+// no Java side, so objects hold their class name and every call gives the default value (an empty text for a string:
+// the Java side has nothing to tell).
 using System;
 
 namespace UnityEngine
@@ -19,7 +20,7 @@ namespace UnityEngine
 
 		public ReturnType Call<ReturnType>(string methodName, params object[] args)
 		{
-			return default(ReturnType);
+			return Nothing<ReturnType>();
 		}
 
 		public void CallStatic(string methodName, params object[] args)
@@ -28,7 +29,12 @@ namespace UnityEngine
 
 		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
 		{
-			return default(ReturnType);
+			return Nothing<ReturnType>();
+		}
+
+		static ReturnType Nothing<ReturnType>()
+		{
+			return typeof(ReturnType) == typeof(string) ? (ReturnType)(object)string.Empty : default(ReturnType);
 		}
 
 		public FieldType GetStatic<FieldType>(string fieldName)

@@ -1207,10 +1207,10 @@ namespace UnityEngine
 				result = t != typeof(IntPtr) && t != typeof(UIntPtr);
 			else if (typeof(Object).IsAssignableFrom(t))
 				result = true;
-			else if (t.Assembly == s_EngineAssembly)
-				result = t.IsValueType || t == typeof(AnimationCurve) || t == typeof(RectOffset) || t == typeof(GUIStyle);
 			else if (t.IsArray)
 				result = t.GetArrayRank() == 1 && !IsCollection(t.GetElementType()) && IsSerializableType(t.GetElementType());
+			else if (t.Assembly == s_EngineAssembly)
+				result = t.IsValueType || t == typeof(AnimationCurve) || t == typeof(RectOffset) || t == typeof(GUIStyle);
 			else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 				result = !IsCollection(t.GetGenericArguments()[0]) && IsSerializableType(t.GetGenericArguments()[0]);
 			else

@@ -466,33 +466,37 @@ namespace UnityEngine
 		public float length { get { return m_Length; } }
 	}
 
-	/// <summary>Holds its clips and a playing flag; no clip moves anything.</summary>
+	/// <summary>Holds its clip and plays it for the clip's length (a looped clip until stopped), as Unity does; a name
+	/// it holds no clip for doesn't play. No clip moves anything.</summary>
 	public sealed class Animation : Behaviour
 	{
 		AnimationClip m_Clip;
 		WrapMode m_WrapMode;
 		string m_Playing;
+		float m_End;
 
 		public AnimationClip clip { get { return m_Clip; } set { m_Clip = value; } }
 		public WrapMode wrapMode { get { return m_WrapMode; } set { m_WrapMode = value; } }
-		public bool isPlaying { get { return m_Playing != null; } }
+		public bool isPlaying { get { return m_Playing != null && (m_WrapMode == WrapMode.Loop || Time.time < m_End); } }
 
 		public bool IsPlaying(string name)
 		{
-			return m_Playing == name;
+			return isPlaying && m_Playing == name;
 		}
 
 		public bool Play()
 		{
 			if (IsNull(m_Clip))
 				return false;
-			m_Playing = m_Clip.name;
-			return true;
+			return Play(m_Clip.name);
 		}
 
 		public bool Play(string animation)
 		{
+			if (IsNull(m_Clip) || m_Clip.name != animation)
+				return false;
 			m_Playing = animation;
+			m_End = Time.time + m_Clip.length;
 			return true;
 		}
 
