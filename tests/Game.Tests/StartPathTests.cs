@@ -1,186 +1,33 @@
 // The start path, driven through the Player's own scene and commands against the server stand-in: a new guest
 // reaches hero creation, and a created hero reaches the village.
-using System;
-using System.Diagnostics;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Runtime.CompilerServices;
-using System.Text;
-using System.Threading;
 using Player;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-	public class StartPathTests : IDisposable
+	public class StartPathTests
 	{
-		private readonly string m_Root;
-		private readonly Process m_Server;
-		private readonly StringWriter m_Output = new StringWriter();
-		private readonly StringBuilder m_ServerLog = new StringBuilder();
-
-		public StartPathTests()
-		{
-			// The data folder and the player's saved data go to a temporary folder of their own.
-			m_Root = Path.Combine(Path.GetTempPath(), "startpath-" + Guid.NewGuid().ToString("N"));
-			string data = Path.Combine(m_Root, "data");
-			CopyFolder(Path.Combine(DataFolder(), "Resources"), Path.Combine(data, "Resources"));
-			CopyFolder(Path.Combine(DataFolder(), "StreamingAssets"), Path.Combine(data, "StreamingAssets"));
-			Environment.SetEnvironmentVariable("UNITY_DATA_PATH", data);
-			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_ROOT", Path.Combine(m_Root, "player"));
-
-			int port = FreePort();
-			m_Server = StartServer(port);
-
-			// The copy's config names the server's port, written by the game's own config writer.
-			Host.Reset();
-			GameConfig config = GameConfig.Read();
-			config.Hosts[config.ActiveHost] = "http://127.0.0.1:" + port + "/api/";
-			config.SaveForGame();
-			Host.Reset();
-		}
-
-		public void Dispose()
-		{
-			Host.Reset();
-			if (!m_Server.HasExited)
-			{
-				m_Server.Kill();
-			}
-			m_Server.Dispose();
-			Environment.SetEnvironmentVariable("UNITY_DATA_PATH", null);
-			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_ROOT", null);
-			try
-			{
-				Directory.Delete(m_Root, true);
-			}
-			catch (IOException)
-			{
-			}
-		}
-
 		[Fact]
 		public void NewGuestCreatesAHeroAndReachesTheVillage()
 		{
-			PlayerScene.Build();
-
-			// The loader, then the welcome dialog with its guest button.
-			WaitFor("the welcome dialog", () => PlayerScene.Find("Login/Guest/BtnGuest") != null);
-			Run("click Login/Guest/BtnGuest");
-
-			// The new guest goes to hero creation; a generated name, then the hero is created.
-			WaitFor("hero creation", () => PlayerScene.Find("craft_hero/InputName") != null);
-			Run("click craft_hero/BTN_Random");
-			WaitFor("a generated name", () => PlayerScene.Find("craft_hero/InputName").GetComponent<UIInput>().text.Length > 0);
-			Run("click craft_hero/Buttons/BtnDone");
-			WaitFor("the name check", () => PlayerScene.Find("GUIDlgNameConfirm/Buttons/BtnOk") != null);
-			Run("click GUIDlgNameConfirm/Buttons/BtnOk");
-
-			// The created hero is in the village, with the HUD showing its gold.
-			WaitFor("the village", () => PlayerScene.Find("GetHomeSceneName/VillagePanorama") != null);
-			WaitFor("the HUD", () => PlayerScene.Find("HudObjectName/Hud/Gold/Label") != null);
-			Run("show Anchor");
-			Assert.Contains("VillagePanorama", m_Output.ToString());
-			Assert.NotEqual(string.Empty, PlayerScene.Find("HudObjectName/Hud/Gold/Label").GetComponent<UILabel>().text);
-
-			Run("quit");
-			Assert.True(Host.QuitRequested);
-
-			// What went to the server: the guest's login, the name, the new hero.
-			string log = ServerLog();
-			Assert.Contains("POST init/", log);
-			Assert.Contains("type=guest", log);
-			Assert.Contains("POST player/generate_name/", log);
-			Assert.Contains("POST player/set_skin/", log);
-		}
-
-		private void Run(string command)
-		{
-			Assert.True(PlayerScene.Run(command, m_Output), command);
-		}
-
-		/// <summary>
-		/// Runs frames until the condition holds (at most 30 seconds of the game).
-		/// </summary>
-		private void WaitFor(string what, Func<bool> condition)
-		{
-			for (int i = 0; i < 30 * PlayerScene.FramesPerSecond; i++)
+			using (GameSession game = new GameSession())
 			{
-				if (condition())
-				{
-					return;
-				}
-				PlayerScene.Frame();
+				game.EnterVillageAsNewGuest();
+				game.Run("show Anchor");
+				Assert.Contains("VillagePanorama", game.Output.ToString());
+				Assert.NotEqual(string.Empty, PlayerScene.Find("HudObjectName/Hud/Gold/Label").GetComponent<UILabel>().text);
+
+				game.Run("quit");
+				Assert.True(Host.QuitRequested);
+
+				// What went to the server: the guest's login, the name, the new hero.
+				string log = game.ServerLog();
+				Assert.Contains("POST init/", log);
+				Assert.Contains("type=guest", log);
+				Assert.Contains("POST player/generate_name/", log);
+				Assert.Contains("POST player/set_skin/", log);
 			}
-			Assert.Fail("not reached: " + what + "\n" + m_Output + "\n" + string.Join("\n", Host.Errors) + "\nserver:\n" + ServerLog());
-		}
-
-		private string ServerLog()
-		{
-			lock (m_ServerLog)
-			{
-				return m_ServerLog.ToString();
-			}
-		}
-
-		private static string DataFolder([CallerFilePath] string thisFile = "")
-		{
-			return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(thisFile), "..", "..", "001_EasyMotion2D"));
-		}
-
-		private static void CopyFolder(string from, string to)
-		{
-			Directory.CreateDirectory(to);
-			foreach (string file in Directory.GetFiles(from))
-			{
-				File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
-			}
-			foreach (string dir in Directory.GetDirectories(from))
-			{
-				CopyFolder(dir, Path.Combine(to, Path.GetFileName(dir)));
-			}
-		}
-
-		private static int FreePort()
-		{
-			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
-			return port;
-		}
-
-		/// <summary>
-		/// The server stand-in's built program (copied beside the tests), listening on the port.
-		/// </summary>
-		private Process StartServer(int port)
-		{
-			ProcessStartInfo start = new ProcessStartInfo("dotnet");
-			start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "GameServer.dll"));
-			start.ArgumentList.Add("--port");
-			start.ArgumentList.Add(port.ToString());
-			start.RedirectStandardOutput = true;
-			start.UseShellExecute = false;
-			Process server = Process.Start(start);
-			// It is ready once it has said where it listens; then its log (each request and answer) is kept.
-			string line = server.StandardOutput.ReadLine();
-			Assert.True(line != null && line.Contains("listening"), "the server stand-in did not start: " + line);
-			Thread reader = new Thread(() =>
-			{
-				string logLine;
-				while ((logLine = server.StandardOutput.ReadLine()) != null)
-				{
-					lock (m_ServerLog)
-					{
-						m_ServerLog.AppendLine(logLine);
-					}
-				}
-			});
-			reader.IsBackground = true;
-			reader.Start();
-			return server;
 		}
 	}
 }
