@@ -8,7 +8,7 @@ namespace GameServer
 	/// <summary>
 	/// Error codes the client knows (enum ServerErrorCode in the client, TrapbotController.cs), sent as vars.errorID.
 	/// </summary>
-	internal static class ServerError
+	internal static partial class ServerError
 	{
 		internal const int INVALID_PARAMETRS_FOR_LOGIN = 1;
 		internal const int GLOBAL_SERVER_ERROR = 666;
@@ -32,7 +32,7 @@ namespace GameServer
 	/// A player's account: a guest is known by its auth_key, a mail account by its address and password hash
 	/// (the lowercase MD5 hex the client sends). One account can hold both.
 	/// </summary>
-	internal class Account
+	internal partial class Account
 	{
 		internal int Id;
 		internal string AuthKey;
@@ -45,7 +45,7 @@ namespace GameServer
 	/// <summary>
 	/// The account's hero. Until player/set_skin creates it, the account is temporary (is_temp).
 	/// </summary>
-	internal class Character
+	internal partial class Character
 	{
 		internal bool Created;
 		internal string Name = string.Empty;
@@ -84,7 +84,7 @@ namespace GameServer
 		internal List<Dictionary<string, object>> Gifts = new List<Dictionary<string, object>>();
 	}
 
-	internal class GameState
+	internal partial class GameState
 	{
 		private readonly List<Account> m_Accounts = new List<Account>();
 		private readonly Dictionary<string, Account> m_Sessions = new Dictionary<string, Account>();
