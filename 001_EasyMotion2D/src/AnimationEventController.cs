@@ -41,7 +41,10 @@ public class AnimationEventController : MonoBehaviour
 			return;
 		}
 		Follow(hero, m_Hero, barOpponent);
-		Follow(opponent, m_Opponent, barHero);
+		if (opponent != null)
+		{
+			Follow(opponent, m_Opponent, barHero);
+		}
 	}
 
 	private void Follow(GUIJalrizo.AnimationsGUI fighter, Fighter state, UIProgressBarColored targetBar)

@@ -21,5 +21,10 @@ internal partial class ApplyTableAction : Action
 	private void ApplyTable(Dictionary<string, object> tbl)
 	{
 		new BuildingConfig(tbl);
+		// The tower's table gives the bag and potion slots.
+		if (World.Instance.Character != null)
+		{
+			World.Instance.Character.LoadTowerTable();
+		}
 	}
 }

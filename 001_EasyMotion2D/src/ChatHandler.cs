@@ -282,6 +282,7 @@ public class ChatHandler : BaseScreenHandler
 		// Only the public chat window (1) uses the template that can carry the moderator button.
 		// Private and support rows use the own-message template.
 		GameObject row = (GameObject)GameObject.Instantiate(wndId == 1 ? m_MessageBlank.gameObject : m_MyMessageBlank.gameObject);
+		TransformTools.SetActiveRecursively(row, true);
 		row.GetComponent<UIDragPanelContents>().draggablePanel = this.m_DraggablePanels[wndId];
 		row.name = key;
 		m_MessagesCache.Add(key);

@@ -2030,6 +2030,28 @@ internal static class DialogManager
 				EButton.No
 			};
 			break;
+		case "50201":
+			wrapWndParams.Caption = Locale.GetText(688);
+			wrapWndParams.sound = EDialogSound.ui_pop_up;
+			wrapWndParams.text = Locale.GetText(50201);
+			wrapWndParams.NoticeId = "ib_confirm";
+			wrapWndParams.Buttons = new ArrayList
+			{
+				EButton.Yes,
+				EButton.No
+			};
+			break;
+		case "50401":
+			wrapWndParams.Caption = Locale.GetText(688);
+			wrapWndParams.sound = EDialogSound.ui_pop_up;
+			wrapWndParams.text = Locale.GetText(50401);
+			wrapWndParams.NoticeId = "ib_confirm";
+			wrapWndParams.Buttons = new ArrayList
+			{
+				EButton.Yes,
+				EButton.No
+			};
+			break;
 		case "100500":
 			break;
 		}

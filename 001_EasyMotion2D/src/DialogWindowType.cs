@@ -1,9 +1,9 @@
 /// <summary>
-/// Dialog window ids of the quest dialogs. The values are free of the numeric ids the code uses
-/// elsewhere.
+/// Dialog window ids of the quest dialogs: the Yes/No confirmation and the shroom shortage dialog
+/// of DialogManager.GetWndParams.
 /// </summary>
 internal static class DialogWindowType
 {
-	internal const int DialogTwoButtons = 50501;
-	internal const int NotEnoughShrooms = 50502;
+	internal const int DialogTwoButtons = 152;
+	internal const int NotEnoughShrooms = 22;
 }

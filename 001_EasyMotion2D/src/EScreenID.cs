@@ -94,10 +94,4 @@ public enum EScreenID
 	none = 405,
 	unknown = 410,
 	games = 415,
-	forge_mansion_3x3_1 = 420,
-	forge_mansion_3x3_2 = 425,
-	forge_mansion_4x4_1 = 430,
-	forge_mansion_4x4_2 = 435,
-	forge_mansion_craft_1 = 440,
-	forge_mansion_craft_2 = 445,
 }

@@ -1,23 +1,24 @@
 /// <summary>
 /// Locale text ids of the arena and oracle texts; an id shown as a dialog is also its window id
 /// (DialogManager.ShowDialogWindowNGUI). The values are free of the numeric ids the code uses
-/// elsewhere; the locale data carries their texts.
+/// elsewhere, but for the arena's dialogs, which are the dialogs the oracle and ErrorResponseAction
+/// show for the same cases; the locale data carries their texts.
 /// </summary>
 internal static class EText
 {
-	internal const int Alert_No_Shrooms_Where_To_Buy = 50101;
-	internal const int Alert_NotEnoughGold = 50102;
+	internal const int Alert_No_Shrooms_Where_To_Buy = 22;
+	internal const int Alert_NotEnoughGold = 17;
 	internal const int Alert_NotEnoughShrooms = 50103;
-	internal const int Arena_Attack_Lose_Protection = 50104;
-	internal const int Arena_Fight_Timer_Active = 50105;
+	internal const int Arena_Attack_Lose_Protection = 271;
+	internal const int Arena_Fight_Timer_Active = 64;
 	internal const int Arena_Fights_AvaliableTime = 50106;
-	internal const int Arena_Low_Health = 50107;
-	internal const int Arena_No_Fights = 50108;
-	internal const int Arena_No_Fights_Restore = 50109;
-	internal const int Arena_Opponent_Low_Health = 50110;
-	internal const int Arena_Opponent_Too_Strong = 50111;
-	internal const int Arena_Opponent_Too_Weak = 50112;
-	internal const int Arena_Opponent_Unavailable = 50113;
+	internal const int Arena_Low_Health = 89;
+	internal const int Arena_No_Fights = 238;
+	internal const int Arena_No_Fights_Restore = 237;
+	internal const int Arena_Opponent_Low_Health = 92;
+	internal const int Arena_Opponent_Too_Strong = 120;
+	internal const int Arena_Opponent_Too_Weak = 119;
+	internal const int Arena_Opponent_Unavailable = 128;
 	internal const int Arena_SearchOpponent_EnterName = 50114;
 	internal const int Arena_Search_By_Skill = 50115;
 	internal const int Arena_Search_Chance_Drop = 50116;

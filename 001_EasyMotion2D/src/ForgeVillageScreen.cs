@@ -24,6 +24,6 @@ class ForgeVillageScreen : ScreenBase
 	{
 		World.UpdateWindowState (ViewVisibilityMode.back);
 		// The screen object is loaded into the panel named by PanelNames.bop.
-		m_ScreenGameObject = World.LoadGuiObject ("GUIForgeVillageForger", PanelNames.bop (), false);
+		m_ScreenGameObject = World.LoadGuiObject ("GUIForgeVillage", PanelNames.bop (), false);
 	}
 }

@@ -70,17 +70,17 @@ public class GUIForgeVillageRentHandler : BaseScreenHandler {
 	private void OnGame3x3Click ()
 	{
 		// Your own forge and a rented one open different variants of each minigame screen.
-		World.ShowScreenWithData ( isMyForge ? EScreenID.forge_mansion_3x3_2 : EScreenID.forge_mansion_3x3_1, new ScreenSaveData());
+		World.ShowScreenWithData ( isMyForge ? EScreenID.game_forge_ore_man : EScreenID.game_forge_ore, new ScreenSaveData());
 	}
 	
 	private void OnGame4x4Click ()
 	{
-		World.ShowScreenWithData ( isMyForge ? EScreenID.forge_mansion_4x4_2 : EScreenID.forge_mansion_4x4_1, new ScreenSaveData());
+		World.ShowScreenWithData ( isMyForge ? EScreenID.game_forge_metal_man : EScreenID.game_forge_metal, new ScreenSaveData());
 	}
 
 	private void OnStithyClick ()
 	{
-		World.ShowScreenWithData ( isMyForge ? EScreenID.forge_mansion_craft_2 : EScreenID.forge_mansion_craft_1, new ScreenSaveData() );
+		World.ShowScreenWithData ( isMyForge ? EScreenID.forge_mansion_stithy : EScreenID.forge_village_stithy, new ScreenSaveData() );
 	}
 
 	private void OnTableClick ()

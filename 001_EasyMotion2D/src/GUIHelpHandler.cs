@@ -324,12 +324,12 @@ public class GUIHelpHandler : MonoBehaviour {
 		
 		switch (step) {
 			case 0:
-				TransformTools.SetActiveRecursively(allHelpWnd.gameObject, true);
-				TransformTools.SetActiveRecursively(custHelpWnd.gameObject, false);
-				TransformTools.SetActiveRecursively(credHelpWnd.gameObject, false);
 				if (!builded) {
 					BuildHelpItems();
 				}
+				TransformTools.SetActiveRecursively(allHelpWnd.gameObject, true);
+				TransformTools.SetActiveRecursively(custHelpWnd.gameObject, false);
+				TransformTools.SetActiveRecursively(credHelpWnd.gameObject, false);
 			break;
 			case 1:
 				AddHelpListItem("ib_place", 1404);

@@ -98,7 +98,11 @@ class GameSettings
         if (tbl.ContainsKey("server_uid"))
             server_uid = (String)tbl["server_uid"];
         if (tbl.ContainsKey("game_environment"))
+        {
             Game_Environment = (String)tbl["game_environment"];
+            if (World.Instance != null)
+                World.Instance.ShowEnvironmentLabel(Game_Environment);
+        }
         if (tbl.ContainsKey("use_close_tutor"))
             UseCloseTutor = (Boolean)tbl["use_close_tutor"];
         if (tbl.ContainsKey("tango_platforms"))

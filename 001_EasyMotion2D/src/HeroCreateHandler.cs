@@ -892,8 +892,7 @@ public class HeroCreateHandler : BaseScreenHandler
     bool OnLogoutClickEventHandler(object sender, EButton e) {
         
         if(e == EButton.Ok) {
-            ServerHandler.QueuePacket(new DeletePlayerPacket(), null);
-            World.LogoutAndQuit();
+            ServerHandler.QueuePacket(new DeletePlayerPacket(), delegate { World.LogoutAndQuit(); });
         }
         
         return true;

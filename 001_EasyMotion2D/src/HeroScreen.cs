@@ -131,6 +131,7 @@ internal partial class HeroScreen : ScreenBase {
   private void aqb() {
     m_ScreenGameObject = World.LoadGuiObject("GUIInterface/GUIHero", PanelNames.GetTowerScreenName(), false);
     m_HeroHandler = m_ScreenGameObject.GetComponent<HeroHandler>();
+    m_HeroHandler.Init();
     World.AddCloseRequested(new ConditionCheck(apz));
   }
 

@@ -1203,6 +1203,7 @@ public class InfoBoardTools
 			return true;
 		
 		GameObject labelIcoLine = (GameObject)GameObject.Instantiate(form.gameObject);
+		TransformTools.SetActiveRecursively(labelIcoLine, true);
 		
 		if (labelIcoLine == null)
 			return true;
@@ -1939,6 +1940,7 @@ public class InfoBoardTools
 		// From loaded table we create one cell
 		
 		GameObject labelIcoLine = (GameObject)GameObject.Instantiate(form.gameObject);
+		TransformTools.SetActiveRecursively(labelIcoLine, true);
 		
 		labelIcoLine.transform.parent = table.transform;
 		labelIcoLine.transform.localScale = Vector3.one;
@@ -2140,6 +2142,7 @@ public class InfoBoardTools
         String sPoints = ratingLine["points"].ToString();
 
         GameObject ratingLineObj = (GameObject)GameObject.Instantiate(form.gameObject);
+        TransformTools.SetActiveRecursively(ratingLineObj, true);
 
         ratingLineObj.transform.parent = table.transform;
         ratingLineObj.transform.localScale = Vector3.one;

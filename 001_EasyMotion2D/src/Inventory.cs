@@ -1297,6 +1297,10 @@ internal partial class Inventory
             case EPlaceHolder.discounts:
                 AddDiscount(it);
                 break;
+            // An essence is spent by the alchemy game that uses it.
+            case EPlaceHolder.essence:
+                DeleteItem(it);
+                break;
             default:
                 SetItemAt(it, ItemContainer.equip, (int)it.placeHolder - 1);
                 break;
@@ -1749,10 +1753,12 @@ internal partial class Inventory
 
     /// <summary>
     /// Replaces the gifts with the server list (each entry an item, or a map holding it under
-    /// "user_item"); a null list leaves none. The gift listeners are told, then ev is called.
+    /// "user_item"); a null list leaves none. The gift listeners are told whether the number of gifts
+    /// changed (a bool), then ev is called.
     /// </summary>
     internal void SetGifts(System.Collections.ArrayList list, EventHandler ev)
     {
+        int before = giftItems.Count;
         giftItems.Clear();
         if (list != null)
         {
@@ -1776,7 +1782,7 @@ internal partial class Inventory
         }
         if (giftsChanged != null)
         {
-            giftsChanged(this, null);
+            giftsChanged(giftItems.Count != before, null);
         }
         if (ev != null)
         {

@@ -104,6 +104,7 @@ public class MainMenuHandler : MonoBehaviour
 		
 		go.transform.localScale = Vector3.one;
 		go.transform.localPosition = Vector3.zero;
+		TransformTools.SetActiveRecursively(go, true);
 		
 		UICheckbox check = go.GetComponentInChildren<UICheckbox>();
 		check.GetComponentInChildren<UILabel>().text = sloc.locale;

@@ -187,6 +187,7 @@ public class ServerHandler : MonoBehaviour
             {
                 if (item.Request is BlankPacket)
                 {
+                    item.Request.onSuccess += pw.Request.onSuccess;
                     return;
                 }
             }

@@ -45,6 +45,7 @@ public class TasksHandler : BaseScreenHandler
 			
 			// create new grid item
 			GameObject item = (GameObject)GameObject.Instantiate(itemBlank.gameObject);
+			TransformTools.SetActiveRecursively(item, true);
 			item.transform.parent = tasksGrid.transform;
 			item.transform.localScale = Vector3.one;
 			

@@ -172,10 +172,11 @@ public class UIAlchemyDesk : UIBaseSprite {
            float realElTime = Tick();
            canTouch = true;
 
-           list.ForEach(delegate(AlchemyElement obj) {
-               if(obj.Update(realElTime,Vertices,ref canTouch))
+           // A finished tween can clear matched elements from the list while it is walked, so it goes by index.
+           for (int i = 0; i < list.Count; i++) {
+               if(list[i].Update(realElTime,Vertices,ref canTouch))
                   flag = true;
-           });
+           }
 
 
            if ( flag ){

@@ -11,6 +11,30 @@ public class UITableChat : UITable
 {
 	public EventHandler onEndReposition;
 
+	private readonly System.Collections.Generic.List<Transform> m_Rows = new System.Collections.Generic.List<Transform>();
+
+	/// <summary>
+	/// The rows are clones of templates that their owners hide and keep outside the table: a row put under the
+	/// table is shown once, when the table first finds it, and the table is laid out again whenever its rows
+	/// change (a list that is built again has new rows, even when as many as before).
+	/// </summary>
+	void Update()
+	{
+		bool changed = m_Rows.RemoveAll(row => row == null || row.parent != transform) > 0;
+		for (int i = 0; i < transform.childCount; i++)
+		{
+			Transform row = transform.GetChild(i);
+			if (m_Rows.Contains(row))
+				continue;
+			m_Rows.Add(row);
+			changed = true;
+			if (!row.gameObject.active)
+				TransformTools.SetActiveRecursively(row.gameObject, true);
+		}
+		if (changed)
+			repositionNow = true;
+	}
+
 	public override void Reposition()
 	{
 		base.Reposition();

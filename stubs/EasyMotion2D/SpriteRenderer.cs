@@ -1,10 +1,11 @@
 // Stand-in for part of the EasyMotion2D sprite-animation library: SpriteRenderer, the component that keeps
-// the sprites attached to it with their transforms, colours, visibility and modes. It draws nothing.
+// the sprites attached to it with their transforms, colours, visibility and modes. It draws nothing, but puts
+// the sprites' quads on the sprite layers, where picking (EasyMotion2DUtility.PickupObject) finds them.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class SpriteRenderer : MonoBehaviour
+public class SpriteRenderer : MonoBehaviour, SpriteRenderable
 {
     public Color color = Color.white;
     // Corner colours (left/right, bottom/top) of the attached sprites.
@@ -41,10 +42,27 @@ public class SpriteRenderer : MonoBehaviour
     }
 
     private List<Attached> m_Sprites = new List<Attached>();
+    // The quads put on the sprite layer by the last Apply.
+    private List<SpritePrimitive> m_Primitives = new List<SpritePrimitive>();
 
     internal virtual void OnEnable()
     {
         this.Apply();
+    }
+
+    private void OnDisable()
+    {
+        this.RemovePrimitives();
+    }
+
+    private void OnDestroy()
+    {
+        this.RemovePrimitives();
+    }
+
+    public void SetVisible(bool visible)
+    {
+        this.visible = visible;
     }
 
     private void LateUpdate()
@@ -111,5 +129,45 @@ public class SpriteRenderer : MonoBehaviour
                 a.quad[i] = new Vector2(t.position.x + x * cos - y * sin, t.position.y + x * sin + y * cos);
             }
         }
+        this.PlacePrimitives();
+    }
+
+    /// <summary>
+    /// Puts each shown sprite's quad, in world space, on sprite layer 0 as a primitive owned by this renderer.
+    /// </summary>
+    private void PlacePrimitives()
+    {
+        this.RemovePrimitives();
+        if (!this.visible || !this.enabled || !this.gameObject.activeInHierarchy)
+        {
+            return;
+        }
+        SpriteLayer layer = SpriteLayerRegistry.GetLayer(0);
+        foreach (Attached a in this.m_Sprites)
+        {
+            if (a.sprite == null)
+            {
+                continue;
+            }
+            SpritePrimitive p = new SpritePrimitive();
+            p.ownerID = this.GetInstanceID();
+            p.renderable = this;
+            p.visible = true;
+            for (int i = 0; i < 4; i++)
+            {
+                p.position[i] = this.transform.TransformPoint(new Vector3(a.quad[i].x, a.quad[i].y, 0f));
+            }
+            p.node = layer.AddPrimitive(new NodeHandle<SpritePrimitive>(p));
+            this.m_Primitives.Add(p);
+        }
+    }
+
+    private void RemovePrimitives()
+    {
+        foreach (SpritePrimitive p in this.m_Primitives)
+        {
+            SpriteLayerRegistry.GetLayer(p.id).Remove(p.node);
+        }
+        this.m_Primitives.Clear();
     }
 }

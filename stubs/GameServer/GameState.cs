@@ -40,6 +40,8 @@ namespace GameServer
 		internal string PasswordHash;
 		internal bool MailConfirmed;
 		internal Character Hero = new Character();
+		// Events not yet told to the client, each {"kind": EKind, ...}; the next answer carries them.
+		internal List<Dictionary<string, object>> Events = new List<Dictionary<string, object>>();
 	}
 
 	/// <summary>
@@ -63,9 +65,11 @@ namespace GameServer
 		internal int Agility;
 		internal int Health;
 		internal int Luck;
-		// money1 is gold, money2 the shrooms.
+		// money1 is gold, money2 the shrooms; money3 the shrooms bought with real money (the client shows money2 +
+		// money3); money4, the tokens, is in GameState.Social.cs.
 		internal int Money1;
 		internal int Money2;
+		internal int Money3;
 		internal int Energy;
 		internal int Life;
 		internal int MaxLife;
@@ -93,6 +97,19 @@ namespace GameServer
 		internal Random Random
 		{
 			get { return m_Random; }
+		}
+
+		/// <summary>
+		/// The level a new hero starts at: 1, or the number in the environment variable GAMESERVER_START_LEVEL (a
+		/// tester's setting, to reach what the game opens only at a higher level).
+		/// </summary>
+		internal int StartLevel
+		{
+			get
+			{
+				int level;
+				return int.TryParse(Environment.GetEnvironmentVariable("GAMESERVER_START_LEVEL"), out level) && level > 1 ? level : 1;
+			}
 		}
 
 		internal Account CreateAccount()

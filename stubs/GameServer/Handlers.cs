@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -78,13 +79,37 @@ namespace GameServer
 		{
 			request.Account = m_State.GetSession(request.Hs);
 			NoteScreen(request);
+			SettleEconomy(request.Account);
+			SettleTreasuries(request.Account);
+			SettleFight(request.Account);
 			Func<Request, Dictionary<string, object>> handler;
 			if (!m_Table.TryGetValue(request.Path.TrimEnd('/'), out handler))
 			{
 				Console.WriteLine("  unknown path '" + request.Path + "'");
 				return Vars(new List<object>());
 			}
-			return handler(request);
+			Dictionary<string, object> answer = handler(request);
+			AddLastEvents(request.Account, answer);
+			return answer;
+		}
+
+		/// <summary>
+		/// What befell the account since its last request (Account.Events) goes once, at the top level, as
+		/// last_events: [{"event": {"kind": EKind, ...}}] (ParameterizedAction shows each).
+		/// </summary>
+		private static void AddLastEvents(Account account, Dictionary<string, object> answer)
+		{
+			if (account == null || account.Events.Count == 0 || answer.ContainsKey("last_events"))
+			{
+				return;
+			}
+			List<object> events = new List<object>();
+			foreach (Dictionary<string, object> item in account.Events)
+			{
+				events.Add(new Dictionary<string, object> { { "event", item } });
+			}
+			account.Events.Clear();
+			answer.Add("last_events", events);
 		}
 
 		#region Envelope
@@ -142,6 +167,8 @@ namespace GameServer
 				{ "luck", hero.Luck },
 				{ "money1", hero.Money1 },
 				{ "money2", hero.Money2 },
+				{ "money3", hero.Money3 },
+				{ "money4", hero.Money4 },
 				{ "energy", hero.Energy },
 				{ "life", hero.Life },
 				{ "max_life", hero.MaxLife },
@@ -154,10 +181,15 @@ namespace GameServer
 			{
 				user.Add(building.Key + "_level", building.Value);
 			}
+			AddEconomyKeys(account, user);
+			AddSocialKeys(account, user);
+			AddFightKeys(hero, user);
+			AddGuildSettingsKeys(hero, user);
 			if (account.AuthKey != null)
 			{
 				user.Add("auth_key", account.AuthKey);
 			}
+			AddLoginKeys(account, user);
 			if (account.Mail != null)
 			{
 				user.Add("mail", account.Mail);
@@ -213,6 +245,8 @@ namespace GameServer
 		/// <summary>
 		/// config/: the settings GameSettings holds (SessionInitAction -> GameSettings.Init). The stand-in gates no
 		/// feature by level and blocks no screen; languages are keyed by the client's SystemLanguageShort number.
+		/// game_environment is "local", or the environment variable GAMESERVER_ENVIRONMENT (a tester's setting: "test" is
+		/// the label under which the client lifts its screen restrictions, the guild among them).
 		/// </summary>
 		private Dictionary<string, object> Config(Request request)
 		{
@@ -229,7 +263,7 @@ namespace GameServer
 				{ "dragon_min_level", 1 },
 				{ "archer_min_level", 1 },
 				{ "server_uid", "local" },
-				{ "game_environment", "local" },
+				{ "game_environment", Environment.GetEnvironmentVariable("GAMESERVER_ENVIRONMENT") ?? "local" },
 				{ "use_close_tutor", false },
 				{ "tango_platforms", new List<object>() },
 				{ "blocked_screens", new List<object>() }
@@ -326,8 +360,12 @@ namespace GameServer
 			}
 			else
 			{
-				// The stand-in keeps only guest and mail accounts: no user exists for another provider.
-				return Error(ServerError.AUTHORIZATION_USER_NOT_EXISTS);
+				// The sign-in services and the web portals (Handlers.Account.cs).
+				Dictionary<string, object> error = ProviderLogin(request, type, out account);
+				if (error != null)
+				{
+					return error;
+				}
 			}
 
 			Dictionary<string, object> races = new Dictionary<string, object>();
@@ -347,6 +385,8 @@ namespace GameServer
 				{ "hs", m_State.OpenSession(account) },
 				{ "time", Now() }
 			};
+			AddLoginNotices(request, account, init);
+			AddInitEvents(account, init);
 			return Vars(new Dictionary<string, object> { { "init", init } });
 		}
 
@@ -471,8 +511,8 @@ namespace GameServer
 			hero.Agility = m_RaceSkills[race][2];
 			hero.Health = m_RaceSkills[race][3];
 			hero.Luck = m_RaceSkills[race][4];
-			hero.Level = 1;
-			hero.Experience = 0;
+			hero.Level = m_State.StartLevel;
+			hero.Experience = LevelExperience(hero.Level) + m_State.StartExperience;
 			hero.Money1 = 100;
 			hero.Money2 = 10;
 			hero.Energy = 120;
@@ -488,6 +528,7 @@ namespace GameServer
 			hero.Buildings["landscape"] = 1;
 			hero.Buildings["tower"] = 1;
 			hero.Buildings["golden_mine"] = 0;
+			GiveStartItems(hero);
 			if (request.Get("is_mail_confirmed") == "1" && account.Mail != null)
 			{
 				account.MailConfirmed = true;
@@ -561,8 +602,10 @@ namespace GameServer
 				{ "guard_resume_price", Price("money2", 2) },
 				{ "restore_fights_price", Price("money2", 3) },
 				{ "shop_new_items_price", Price("money2", 2) },
-				{ "guild_create_price", Price("money1", 1000) }
+				{ "guild_create_price", Price("money2", GUILD_CREATE_PRICE) }
 			};
+			AddEconomyPrices(prices);
+			AddFightPrices(prices);
 			return Vars(new Dictionary<string, object> { { "prices", prices } });
 		}
 
@@ -573,7 +616,8 @@ namespace GameServer
 
 		/// <summary>
 		/// mansion/index/ and player/mansion/: the buildings of the account named by id, or of the session's own,
-		/// as userbuildings: {key: {"level": int}} (CharacterSaveAction -> CharacterInfo.SetBuildingsInfo).
+		/// as userbuildings: {key: {"level": int}} (CharacterSaveAction -> CharacterInfo.SetBuildingsInfo), and the
+		/// buildings' upgrade tables as mansion (Handlers.HeroVillage.cs).
 		/// </summary>
 		private Dictionary<string, object> Mansion(Request request)
 		{
@@ -586,9 +630,13 @@ namespace GameServer
 			Dictionary<string, object> buildings = new Dictionary<string, object>();
 			foreach (KeyValuePair<string, int> building in account.Hero.Buildings)
 			{
-				buildings.Add(building.Key, new Dictionary<string, object> { { "level", building.Value } });
+				// A treasury is listed with its active_till while it is held (Handlers.HeroVillage.cs).
+				if (!building.Key.EndsWith("_treasury", StringComparison.Ordinal) || account.Hero.ActiveTill.ContainsKey(building.Key))
+				{
+					buildings.Add(building.Key, BuildingTable(account.Hero, building.Key));
+				}
 			}
-			return Vars(new Dictionary<string, object> { { "userbuildings", buildings } });
+			return Vars(new Dictionary<string, object> { { "userbuildings", buildings }, { "mansion", BuildingTables() } });
 		}
 
 		/// <summary>
@@ -651,14 +699,14 @@ namespace GameServer
 		{
 			string cat = request.Get("cat");
 			List<object> groups = new List<object>();
-			foreach (string category in new string[] { "weapon", "outfit", "potions" })
+			foreach (string category in new string[] { "weapon", "outfit", "potions", "gifts" })
 			{
 				if (!string.IsNullOrEmpty(cat) && cat != category)
 				{
 					continue;
 				}
 				List<object> items = new List<object>();
-				foreach (KeyValuePair<string, Dictionary<string, object>> entry in ShopStock())
+				foreach (KeyValuePair<string, Dictionary<string, object>> entry in ShopStock(request.Account).Concat(GiftStock()))
 				{
 					if (entry.Key == category)
 					{
@@ -691,7 +739,7 @@ namespace GameServer
 		{
 			Dictionary<string, object> item = new Dictionary<string, object>
 			{
-				{ "id", id },
+				{ "shop_position", id },
 				{ "key", key },
 				{ "required_level", requiredLevel },
 				{ skill, bonus },

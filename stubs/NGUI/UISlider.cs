@@ -77,8 +77,8 @@ public class UISlider : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Index of the step the slider is on, 0 to NumberOfSteps - 1; always 0 without steps. Setting it sends no
-	/// message.
+	/// Index of the step the slider is on, 0 to NumberOfSteps - 1; always 0 without steps. Setting it moves the
+	/// value as sliderValue does: functionName is sent when the value changed (the game's page buttons rely on it).
 	/// </summary>
 	public int currentStep
 	{
@@ -89,7 +89,7 @@ public class UISlider : MonoBehaviour
 		}
 		set
 		{
-			SetCurrentStep(value);
+			Set(StepToValue(value), false, true);
 		}
 	}
 

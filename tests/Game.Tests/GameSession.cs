@@ -1,13 +1,17 @@
 // The game as a player starts it, for the tests: the Player's own scene and commands, a copy of the data folder and
 // the player's saved data in a temporary folder, and the server stand-in's built program on a free port (the copy's
 // config names that port, written by the game's own config writer). The engine's state is global, so the tests run
-// one at a time.
+// one at a time; the game keeps its state in static fields, so each test plays in a fresh load of the game's
+// assemblies, as a new start of the program would have it (InFreshGame).
 using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Loader;
 using System.Text;
 using System.Threading;
 using Player;
@@ -28,6 +32,55 @@ namespace Game.Tests
 		/// What the commands printed.
 		/// </summary>
 		public readonly StringWriter Output = new StringWriter();
+
+		/// <summary>
+		/// Runs the calling test method again in a fresh load of the game's assemblies and returns true, so that the
+		/// caller returns; in that fresh load it returns false and the test goes on.
+		/// </summary>
+		public static bool InFreshGame(object test, [CallerMemberName] string method = "")
+		{
+			if (AssemblyLoadContext.GetLoadContext(typeof(GameSession).Assembly) != AssemblyLoadContext.Default)
+			{
+				return false;
+			}
+			FreshGame fresh = new FreshGame();
+			try
+			{
+				Type type = fresh.LoadFromAssemblyPath(typeof(GameSession).Assembly.Location).GetType(test.GetType().FullName);
+				object instance = Activator.CreateInstance(type);
+				try
+				{
+					type.GetMethod(method).Invoke(instance, null);
+				}
+				catch (TargetInvocationException e)
+				{
+					ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+				}
+			}
+			finally
+			{
+				fresh.Unload();
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// The game's own assemblies, loaded anew; the framework and xunit are shared.
+		/// </summary>
+		private sealed class FreshGame : AssemblyLoadContext
+		{
+			private static readonly string[] m_Own = { "EasyMotion2D", "UnityEngine", "DalvaNex", "Player", "Game.Tests" };
+
+			public FreshGame() : base(true)
+			{
+			}
+
+			protected override Assembly Load(AssemblyName name)
+			{
+				string path = Path.Combine(AppContext.BaseDirectory, name.Name + ".dll");
+				return Array.IndexOf(m_Own, name.Name) >= 0 && File.Exists(path) ? LoadFromAssemblyPath(path) : null;
+			}
+		}
 
 		public GameSession()
 		{

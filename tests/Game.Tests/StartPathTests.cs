@@ -11,6 +11,10 @@ namespace Game.Tests
 		[Fact]
 		public void NewGuestCreatesAHeroAndReachesTheVillage()
 		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
 			using (GameSession game = new GameSession())
 			{
 				game.EnterVillageAsNewGuest();
