@@ -82,6 +82,7 @@ public class GiftsMainUserHandler : MonoBehaviour {
 	private void AddItem( Item it , int index )
 	{
 		GameObject item =  (GameObject)GameObject.Instantiate(item_template.gameObject) ;
+		TransformTools.SetActiveRecursively(item, true);
 		// The zero-padded index keeps the UITable's name order equal to list order, for example 3
 		// becomes 003Item.
 		item.name = index.ToString().PadLeft(3, '0')+"Item";

@@ -1,0 +1,618 @@
+// The economy jobs (shroom cave, alchemy, merchant, market, shrooms dealer, storage, forge), each played from the
+// village through the Player's own commands against the server stand-in.
+using System;
+using Player;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class EconomyTests
+	{
+		/// <summary>
+		/// A session whose new hero starts at the level (the server stand-in's GAMESERVER_START_LEVEL), in the village.
+		/// </summary>
+		private static GameSession EnterVillage(int level)
+		{
+			Environment.SetEnvironmentVariable("GAMESERVER_START_LEVEL", level.ToString());
+			GameSession game;
+			try
+			{
+				game = new GameSession();
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("GAMESERVER_START_LEVEL", null);
+			}
+			game.EnterVillageAsNewGuest();
+			return game;
+		}
+
+		private static string Text(string path)
+		{
+			return PlayerScene.Find(path).GetComponent<UILabel>().text;
+		}
+
+		/// <summary>
+		/// Closes the wheel of fortune's daily offer, which holds back the event dialogs while it is open.
+		/// </summary>
+		private static void CloseWheelOffer(GameSession game)
+		{
+			if (PlayerScene.Find("dlg_147/Buttons/Button1") != null)
+			{
+				game.Run("click dlg_147/Buttons/Button1");
+			}
+		}
+
+		/// <summary>
+		/// Leaves the tutorial as a player does (its close button, then Yes): the shop's goods are then one's own to
+		/// handle.
+		/// </summary>
+		private static void LeaveTutorial(GameSession game)
+		{
+			game.WaitFor("the tutorial", () => PlayerScene.Find("GetTutorGuiName/BtnClose") != null);
+			game.Run("click GetTutorGuiName/BtnClose");
+			game.WaitFor("the tutorial's question", () => PlayerScene.Find("dlg_50401/Buttons/Button0") != null);
+			game.Run("click dlg_50401/Buttons/Button0");
+			// Its answer is applied before the merchant's goods are asked for again.
+			game.WaitFor("the tutorial left", () =>
+			{
+				string log = game.ServerLog();
+				int end = log.IndexOf("POST player/end_tutorial/", StringComparison.Ordinal);
+				return end >= 0 && log.IndexOf("POST v2/shop/items/", end, StringComparison.Ordinal) > 0;
+			});
+			game.Run("wait 1");
+		}
+
+		/// <summary>
+		/// Two clicks in a row on a slot: the inventory's double click.
+		/// </summary>
+		private static void DoubleClick(GameSession game, string path)
+		{
+			game.Run("click " + path);
+			game.Run("click " + path);
+		}
+
+		[Fact]
+		public void ShroomCaveRunBringsShrooms()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = EnterVillage(5))
+			{
+				game.Run("click Cave");
+				game.WaitFor("the cave", () => PlayerScene.Find("BtnMining") != null);
+				game.Run("click BtnMining");
+				game.WaitFor("the runs", () => PlayerScene.Find("dlg/Runs/Btn3") != null);
+				Assert.Equal("Deep run: 60 gold", Text("dlg/Runs/Btn3/Label"));
+				game.Run("click dlg/Runs/Btn3");
+				game.WaitFor("the mine", () => PlayerScene.Find("shroomsmine/Progress") != null);
+				Assert.Equal("40", Text("HudObjectName/Hud/Gold/Label"));
+
+				// The run lasts 15 seconds; at its end the timer's request brings the find.
+				game.WaitFor("the run's end", () => PlayerScene.Find("shroomsmine") == null);
+				CloseWheelOffer(game);
+				game.WaitFor("the find", () => PlayerScene.Find("dlg_25/Description") != null && Text("dlg_25/Description").Length > 0);
+				Assert.Equal("Your miners are back with shrooms.", Text("dlg_25/Description"));
+				Assert.Equal("18", Text("HudObjectName/Hud/Shrooms/Label"));
+				Assert.Contains("POST shrooms_cave/start/", game.ServerLog());
+			}
+		}
+
+		[Fact]
+		public void CaveActivitiesNeedLevels()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = EnterVillage(1))
+			{
+				game.Run("click Cave");
+				game.WaitFor("the cave", () => PlayerScene.Find("BtnMining") != null);
+				game.Run("click BtnMining");
+				game.WaitFor("the miners' notice", () => PlayerScene.Find("dlg_132/Buttons/Button0") != null);
+				Assert.Null(PlayerScene.Find("dlg/Runs"));
+				game.Run("click dlg_132/Buttons/Button0");
+				game.Run("click BtnAlchemy");
+				game.WaitFor("the alchemy notice", () => PlayerScene.Find("dlg_202") != null);
+				Assert.Null(PlayerScene.Find("GetAlchemyRoom"));
+			}
+		}
+
+		/// <summary>
+		/// From the village to the alchemy room (level 7), through the cave.
+		/// </summary>
+		private static void EnterAlchemyRoom(GameSession game)
+		{
+			game.Run("click Cave");
+			game.WaitFor("the cave", () => PlayerScene.Find("BtnAlchemy") != null);
+			game.Run("click BtnAlchemy");
+			game.WaitFor("the alchemy room", () => PlayerScene.Find("GetAlchemyRoom/BtnCauldron") != null);
+		}
+
+		[Fact]
+		public void AlchemyRoomLeadsToTheDesksAndBack()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = EnterVillage(7))
+			{
+				EnterAlchemyRoom(game);
+				// The room asks for the hero's items (its essences and ingredients).
+				game.WaitFor("the items", () => game.ServerLog().LastIndexOf("POST v1/player/items/", StringComparison.Ordinal) > game.ServerLog().IndexOf("sc_id=230", StringComparison.Ordinal));
+				game.Run("click GetAlchemyRoom/BtnDoor");
+				game.WaitFor("the cave again", () => PlayerScene.Find("BtnMining") != null && PlayerScene.Find("GetAlchemyRoom") == null);
+				game.Run("click BtnAlchemy");
+				game.WaitFor("the alchemy room again", () => PlayerScene.Find("GetAlchemyRoom/BtnAlchemy") != null);
+				game.Run("click GetAlchemyRoom/BtnAlchemy");
+				game.WaitFor("the alchemy desk", () => PlayerScene.Find("GetAlchemyParent/BtnStart") != null);
+				Assert.Equal("0 [i:i_essence]", Text("GetAlchemyParent/Essence"));
+			}
+		}
+
+		[Fact]
+		public void CauldronTeachesRecipesFromBooks()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = EnterVillage(7))
+			{
+				EnterAlchemyRoom(game);
+				game.Run("click GetAlchemyRoom/BtnCauldron");
+				game.WaitFor("the known recipes", () => PlayerScene.Find("GetCauldronParent/Recipes/Panel/Recipe1/Out") != null
+					&& PlayerScene.Find("GetCauldronParent/Recipes/Panel/Recipe1/Out").GetComponent<UISprite>().spriteName == "i_006");
+				Assert.Equal("alch_sl_ques", PlayerScene.Find("GetCauldronParent/Recipes/Panel/Recipe2/Out").GetComponent<UISprite>().spriteName);
+
+				// Nothing in the cauldron, nothing to brew.
+				game.Run("click GetCauldronParent/Cauldron/BtnBoil");
+				game.WaitFor("the empty cauldron", () => PlayerScene.Find("dlg_1637/Buttons/Button0") != null);
+				game.Run("click dlg_1637/Buttons/Button0");
+
+				game.Run("click GetCauldronParent/Tabs/Books");
+				game.WaitFor("the books", () => PlayerScene.Find("GetCauldronParent/Books/Book1/BtnBuy") != null);
+				game.Run("click GetCauldronParent/Books/Book1/BtnBuy");
+				game.WaitFor("the purchase question", () => PlayerScene.Find("dlg_878/Buttons/Button0") != null);
+				game.Run("click dlg_878/Buttons/Button0");
+				game.WaitFor("the first book", () => PlayerScene.Find("dlg_203") != null);
+				Assert.Equal("5", Text("HudObjectName/Hud/Shrooms/Label"));
+				game.Run("click dlg_203/Buttons/Button0");
+				game.Run("click GetCauldronParent/Tabs/Recipes");
+				game.WaitFor("the book's recipes", () => PlayerScene.Find("GetCauldronParent/Recipes/Panel/Recipe2/Out") != null
+					&& PlayerScene.Find("GetCauldronParent/Recipes/Panel/Recipe2/Out").GetComponent<UISprite>().spriteName == "i_007");
+			}
+		}
+
+		[Fact]
+		public void AlchemyBrewsEssenceIntoShrooms()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = EnterVillage(7))
+			{
+				// An essence from a cave run.
+				game.Run("click Cave");
+				game.WaitFor("the cave", () => PlayerScene.Find("BtnMining") != null);
+				game.Run("click BtnMining");
+				game.WaitFor("the runs", () => PlayerScene.Find("dlg/Runs/Btn3") != null);
+				game.Run("click dlg/Runs/Btn3");
+				game.WaitFor("the mine", () => PlayerScene.Find("shroomsmine") != null);
+				game.WaitFor("the run's end", () => PlayerScene.Find("shroomsmine") == null);
+				CloseWheelOffer(game);
+				game.WaitFor("the find", () => PlayerScene.Find("dlg_25/Buttons/Button0") != null);
+				game.Run("click dlg_25/Buttons/Button0");
+				Assert.Equal("18", Text("HudObjectName/Hud/Shrooms/Label"));
+
+				int asked = game.ServerLog().Length;
+				game.Run("click BtnAlchemy");
+				game.WaitFor("the alchemy room", () => PlayerScene.Find("GetAlchemyRoom/BtnAlchemy") != null);
+				game.WaitFor("the items", () => game.ServerLog().IndexOf("POST v1/player/items/", asked, StringComparison.Ordinal) > 0);
+				game.Run("wait 1");
+				game.Run("click GetAlchemyRoom/BtnAlchemy");
+				game.WaitFor("the essence", () => PlayerScene.Find("GetAlchemyParent/Essence") != null && Text("GetAlchemyParent/Essence") == "1 [i:i_essence]");
+				game.Run("click GetAlchemyParent/BtnStart");
+				game.WaitFor("the game", () => Text("GetAlchemyParent/Essence") == "0 [i:i_essence]");
+
+				// The game lasts a minute; its first column opens with three alike, so it always finds something.
+				game.Run("wait 50");
+				game.WaitFor("the brew", () => PlayerScene.Find("dlg_1658/Description") != null && Text("dlg_1658/Description").Length > 0);
+				string result = game.ServerLog();
+				int won = int.Parse(System.Text.RegularExpressions.Regex.Match(result, "\"won_money2\":\\{\"money2\":(\\d+)\\}").Groups[1].Value);
+				Assert.True(won > 0);
+				Assert.Equal("You brewed " + won + " shrooms!", Text("dlg_1658/Description"));
+				Assert.Equal((18 + won).ToString(), Text("HudObjectName/Hud/Shrooms/Label"));
+			}
+		}
+	
+
+		[Fact]
+		public void MerchantSellsAWeaponToWear()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = EnterVillage(1))
+			{
+				LeaveTutorial(game);
+				game.Run("click VillagePanorama/Panel/Merchant");
+				game.WaitFor("the merchant", () => PlayerScene.Find("GetShopScreenName/Shop/Weapon/Slot00/item") != null);
+				DoubleClick(game, "GetShopScreenName/Shop/Weapon/Slot00");
+				game.WaitFor("the weapon on the hero", () => PlayerScene.Find("GetShopScreenName/HeroSlots/Weapon/Slot00/item") != null);
+				Assert.Equal("60", Text("HudObjectName/Hud/Gold/Label"));
+
+				// Leaving asks to settle the deal; Yes buys the weapon and puts it on.
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the deal", () => PlayerScene.Find("ConfirmDialog/Buttons/BtnYes") != null);
+				game.Run("click ConfirmDialog/Buttons/BtnYes");
+				game.WaitFor("the village", () => PlayerScene.Find("GetHomeSceneName/VillagePanorama") != null);
+				Assert.Contains("POST shop/buy_and_use/", game.ServerLog());
+				Assert.Contains("\"key\":\"w_001\"", game.ServerLog());
+				Assert.Equal("60", Text("HudObjectName/Hud/Gold/Label"));
+			}
+		}
+
+		[Fact]
+		public void MerchantRules()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = EnterVillage(1))
+			{
+				LeaveTutorial(game);
+				game.Run("click VillagePanorama/Panel/Merchant");
+				game.WaitFor("the merchant", () => PlayerScene.Find("GetShopScreenName/Shop/Weapon/Slot01/item") != null);
+
+				// The second sword needs level 3.
+				DoubleClick(game, "GetShopScreenName/Shop/Weapon/Slot01");
+				game.WaitFor("the level notice", () => PlayerScene.Find("dlg_16") != null);
+				Assert.Null(PlayerScene.Find("GetShopScreenName/HeroSlots/Weapon/Slot00/item"));
+				game.Run("click dlg_16/Buttons/Button0");
+
+				// Trying a helmet on and leaving without the deal gives the gold back.
+				game.Run("click GetShopScreenName/ShopTabs/Outfit");
+				game.WaitFor("the outfits", () => PlayerScene.Find("GetShopScreenName/Shop/Outfit/Slot01/item") != null);
+				DoubleClick(game, "GetShopScreenName/Shop/Outfit/Slot01");
+				game.WaitFor("the helmet on the hero", () => PlayerScene.Find("GetShopScreenName/HeroSlots/Helmet/Slot00/item") != null);
+				Assert.Equal("70", Text("HudObjectName/Hud/Gold/Label"));
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the deal", () => PlayerScene.Find("ConfirmDialog/Buttons/BtnNo") != null);
+				game.Run("click ConfirmDialog/Buttons/BtnNo");
+				game.WaitFor("the village", () => PlayerScene.Find("GetHomeSceneName/VillagePanorama") != null);
+				Assert.Equal("100", Text("HudObjectName/Hud/Gold/Label"));
+				Assert.DoesNotContain("POST shop/buy", game.ServerLog());
+			}
+		}
+
+		[Fact]
+		public void MerchantBringsNewGoods()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = EnterVillage(1))
+			{
+				LeaveTutorial(game);
+				game.Run("click VillagePanorama/Panel/Merchant");
+				game.WaitFor("the merchant", () => PlayerScene.Find("GetShopScreenName/BtnNewItems") != null);
+				game.Run("click GetShopScreenName/BtnNewItems");
+				game.WaitFor("the price of new goods", () => PlayerScene.Find("dlg_70/Buttons/Button0") != null);
+				game.Run("click dlg_70/Buttons/Button0");
+				game.WaitFor("the shrooms paid", () => Text("HudObjectName/Hud/Shrooms/Label") == "8");
+				Assert.Contains("POST shop/regenerate/", game.ServerLog());
+			}
+		}
+	
+
+		private const string Dealer = "VillagePanorama/Panel/Shrooms";
+
+		/// <summary>
+		/// Into the shrooms dealer's, once his rates are in.
+		/// </summary>
+		private static void EnterDealer(GameSession game)
+		{
+			game.Run("click " + Dealer);
+			game.WaitFor("the dealer's rates", () => game.ServerLog().Contains("\"rate_for_one_dollar\""));
+			game.WaitFor("the dealer", () => PlayerScene.Find("bme/Windows/Main/BtnEarn") != null);
+			game.Run("wait 1");
+		}
+
+		[Fact]
+		public void ShroomsBoughtForMoneyStayUnpaid()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = EnterVillage(3))
+			{
+				EnterDealer(game);
+				game.Run("click bme/Windows/Main/BtnBuyShrooms");
+				game.WaitFor("the packs", () => PlayerScene.Find("bme/Windows/Buy/Table/Pack3/Check") != null);
+				game.Run("click bme/Windows/Buy/Table/Pack3/Check");
+				Assert.Equal("500  +", Text("bme/Windows/Buy/Table/Pack3/Price/Count1"));
+
+				// The store: the purchase goes to the device's billing, which reports nothing bought.
+				game.Run("click bme/Windows/Buy/BtnGoogle");
+				game.WaitFor("the way to pay", () => PlayerScene.Find("bmw/BtnMarket") != null);
+				game.Run("click bmw/BtnMarket");
+				game.Run("wait 2");
+				Assert.Equal("10", Text("HudObjectName/Hud/Shrooms/Label"));
+
+				// A web payment: the portal's page is opened, and nothing is credited until it is paid.
+				game.Run("click bme/Windows/Buy/BtnGoogle");
+				game.WaitFor("the way to pay", () => PlayerScene.Find("bmw/BtnOther") != null);
+				game.Run("click bmw/BtnOther");
+				game.WaitFor("the payment page", () => game.ServerLog().Contains("POST dealer/mgates_url/"));
+
+				// The store's own report of a purchase, as the device sends it to the game: the server finds no valid
+				// payment in it.
+				GameObject.Find("world").SendMessage("checkPurchaseInApp3", "{\"purchaseToken\":\"t1\"}\nsignature");
+				game.WaitFor("the check", () => game.ServerLog().Contains("\"result\":false"));
+				game.Run("wait 1");
+				Assert.Equal("10", Text("HudObjectName/Hud/Shrooms/Label"));
+				Assert.Contains("POST dealer/buy_shrooms_market_v3/", game.ServerLog());
+			}
+		}
+
+		[Fact]
+		public void DealerExchangesShroomsForGold()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = EnterVillage(1))
+			{
+				EnterDealer(game);
+				game.Run("click bme/Windows/Main/BtnBuyGold");
+				game.WaitFor("the exchange", () => PlayerScene.Find("bme/Windows/Exchange/BtnGold") != null);
+				game.Run("click bme/Windows/Exchange/BtnGold");
+				game.WaitFor("the offer", () => PlayerScene.Find("dlg_256/Buttons/Button0") != null);
+				Assert.Contains("5 [i:i_gold]", Text("dlg_256/Description"));
+				game.Run("click dlg_256/Buttons/Button0");
+				game.WaitFor("the gold", () => PlayerScene.Find("dlg_99") != null);
+				Assert.Equal("105", Text("HudObjectName/Hud/Gold/Label"));
+				Assert.Equal("9", Text("HudObjectName/Hud/Shrooms/Label"));
+				game.Run("click dlg_99/Buttons/Button0");
+
+				// Tokens are paid only with bought shrooms, and this player has bought none.
+				game.Run("click bme/Windows/Exchange/BtnTokens");
+				game.WaitFor("the tokens' rule", () => PlayerScene.Find("dlg_260") != null);
+				Assert.DoesNotContain("POST dealer/buy_jettons/", game.ServerLog());
+			}
+		}
+
+		[Fact]
+		public void DealerShowsWaysToEarnShrooms()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = EnterVillage(1))
+			{
+				EnterDealer(game);
+				game.Run("click bme/Windows/Main/BtnEarn");
+				game.WaitFor("the invite window", () => PlayerScene.Find("bme/Windows/Earn/Invite/Code") != null);
+				Assert.Contains("INV1", Text("bme/Windows/Earn/Invite/Code"));
+
+				// This desktop has no mail program for the invite.
+				game.Run("click bme/Windows/Earn/Invite/BtnByEmail");
+				game.WaitFor("the mail notice", () => PlayerScene.Find("dlg_1310/Buttons/Button0") != null);
+				game.Run("click dlg_1310/Buttons/Button0");
+
+				// One's own code names no one who invited him.
+				game.Run("click bme/Windows/Earn/Invite/BtnEnterCode");
+				game.WaitFor("the code dialog", () => PlayerScene.Find("bnr/Input") != null);
+				game.Run("type bnr/Input INV1");
+				game.Run("click bnr/Buttons/BtnOk");
+				game.WaitFor("the answer", () => PlayerScene.Find("dlg_215") != null);
+				Assert.Contains("POST player/set_referal/ ?hs=", game.ServerLog());
+			}
+		}
+	
+
+		/// <summary>
+		/// The open slots of the merchant's view of the hero's bag (a locked one carries the tower's notice).
+		/// </summary>
+		private static int OpenBagSlots()
+		{
+			int open = 0;
+			for (int i = 0; i < 10; i++)
+			{
+				if (PlayerScene.Find("GetShopScreenName/Hero/Bag/Items/Slot" + i.ToString("00") + "/Label") == null)
+				{
+					open++;
+				}
+			}
+			return open;
+		}
+
+		[Fact]
+		public void ExpandLeadsToTheTowerForMoreStorage()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = EnterVillage(1))
+			{
+				LeaveTutorial(game);
+				game.Run("click VillagePanorama/Panel/Merchant");
+				game.WaitFor("the merchant", () => PlayerScene.Find("GetShopScreenName/BtnExpand") != null);
+				int before = OpenBagSlots();
+				game.Run("click GetShopScreenName/BtnExpand");
+				game.WaitFor("the tower", () => PlayerScene.Find("blf/BtnUpgrade") != null);
+				game.Run("click blf/BtnUpgrade");
+				game.WaitFor("the tower's next level", () => Text("blf/Desc1") == "[feb7b5]Tower Level 2[-]");
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the merchant again", () => PlayerScene.Find("GetShopScreenName/Hero/Bag/Items") != null);
+				game.Run("wait 1");
+				Assert.True(OpenBagSlots() > before, "open bag slots: " + before + " -> " + OpenBagSlots());
+				Assert.Contains("POST mansion/buy/ ?hs=", game.ServerLog());
+			}
+		}
+	
+
+		/// <summary>
+		/// From the village into a rented forge (the first rent, 30 gold).
+		/// </summary>
+		private static void RentForge(GameSession game)
+		{
+			CloseWheelOffer(game);
+			game.Run("click VillagePanorama/Panel/Forge");
+			game.WaitFor("the forge", () => PlayerScene.Find("bop/BtnForge") != null);
+			game.Run("click bop/BtnForge");
+			game.WaitFor("the rent", () => PlayerScene.Find("GetPopupPanel/Rent1/BtnRent") != null);
+		}
+
+		[Fact]
+		public void ForgeIsRentedForGold()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = EnterVillage(1))
+			{
+				RentForge(game);
+				Assert.Equal("Rent for 30 [i:i_gold]", Text("GetPopupPanel/Rent1/Cost"));
+				// 200 gold and 300 shrooms are more than a new hero has: those rents are closed.
+				Assert.True(PlayerScene.Find("GetPopupPanel/Rent2/BtnRent").GetComponent<BoxCollider>().isTrigger);
+				Assert.True(PlayerScene.Find("GetPopupPanel/Rent3/BtnRent").GetComponent<BoxCollider>().isTrigger);
+				game.Run("click GetPopupPanel/Rent1/BtnRent");
+				game.WaitFor("the rented forge", () => PlayerScene.Find("ForgeRentPanel/BtnOre") != null);
+				Assert.Null(PlayerScene.Find("GetPopupPanel"));
+			}
+		}
+
+		[Fact]
+		public void ForgeOreGameTakesPieces()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = EnterVillage(1))
+			{
+				RentForge(game);
+				game.Run("click GetPopupPanel/Rent1/BtnRent");
+				game.WaitFor("the rented forge", () => PlayerScene.Find("ForgeRentPanel/BtnOre") != null);
+				game.Run("click ForgeRentPanel/BtnOre");
+				game.WaitFor("the ore game", () => PlayerScene.Find("Forge3x3Panel/Windows/Start/BtnStart") != null);
+				game.Run("click Forge3x3Panel/Windows/Start/BtnStart");
+				game.WaitFor("the grid", () => PlayerScene.Find("Forge3x3Panel/Windows/Play/Grid/element") != null);
+				Assert.Equal(1, Pieces());
+
+				// A piece put on the grid: the next one comes.
+				game.Run("click Forge3x3Panel/Windows/Play/Grid/element");
+				game.WaitFor("the next piece", () => Pieces() == 2);
+
+				// Leaving in the middle of a game asks first.
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the question", () => PlayerScene.Find("dlg_2057/Buttons/Button0") != null);
+				game.Run("click dlg_2057/Buttons/Button0");
+				game.WaitFor("the rented forge again", () => PlayerScene.Find("ForgeRentPanel/BtnOre") != null);
+			}
+		}
+
+		/// <summary>
+		/// The ore game's pieces: the one to place and those placed.
+		/// </summary>
+		private static int Pieces()
+		{
+			int count = 0;
+			foreach (Transform child in PlayerScene.Find("Forge3x3Panel/Windows/Play/Grid").transform)
+			{
+				if (child.name == "resource")
+				{
+					count++;
+				}
+			}
+			return count;
+		}
+
+		[Fact]
+		public void ForgerImprovesAWeapon()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = EnterVillage(1))
+			{
+				LeaveTutorial(game);
+				game.Run("click VillagePanorama/Panel/Merchant");
+				game.WaitFor("the merchant", () => PlayerScene.Find("GetShopScreenName/Shop/Weapon/Slot00/item") != null);
+				DoubleClick(game, "GetShopScreenName/Shop/Weapon/Slot00");
+				game.WaitFor("the weapon on the hero", () => PlayerScene.Find("GetShopScreenName/HeroSlots/Weapon/Slot00/item") != null);
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the deal", () => PlayerScene.Find("ConfirmDialog/Buttons/BtnYes") != null);
+				game.Run("click ConfirmDialog/Buttons/BtnYes");
+				game.WaitFor("the village", () => PlayerScene.Find("GetHomeSceneName/VillagePanorama") != null);
+
+				CloseWheelOffer(game);
+				game.Run("click VillagePanorama/Panel/Forge");
+				game.WaitFor("the forge", () => PlayerScene.Find("bop/BtnForger") != null);
+				game.Run("click bop/BtnForger");
+				game.WaitFor("the forger's offer", () => PlayerScene.Find("ForgerPanel/Window/BtnUpgrade") != null);
+				game.Run("click ForgerPanel/Window/BtnUpgrade");
+				game.WaitFor("the work", () => PlayerScene.Find("ForgerPanel/Window/Progress/BtnCancel") != null);
+				Assert.Contains("POST forge/start_extend/ ?hs=", game.ServerLog());
+
+				// Ten seconds at the forge; the next visit of the forger's list brings the news.
+				game.WaitFor("the weapon improved", () => PlayerScene.Find("dlg_2033/Description") != null && Text("dlg_2033/Description").Length > 0);
+				Assert.Contains("level [fea388]1[-]", Text("dlg_2033/Description"));
+				Assert.Contains("\"level_item\":1", game.ServerLog());
+			}
+		}
+	
+
+		[Fact]
+		public void MarketBuysAndSellsIngredients()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = EnterVillage(1))
+			{
+				CloseWheelOffer(game);
+				game.Run("click VillagePanorama/Panel/Market");
+				game.WaitFor("the market", () => PlayerScene.Find("bko/Trader") != null);
+				game.Run("click bko/Trader");
+				game.WaitFor("the trader's stall", () => PlayerScene.Find("GetMarketPath/TabButtons/Buy") != null);
+				game.Run("click GetMarketPath/TabButtons/Buy");
+				game.WaitFor("the cheapest goods", () => PlayerScene.Find("GetMarketPath/Tabs/Buy/Price") != null && Text("GetMarketPath/Tabs/Buy/Price").Contains("Fire root"));
+				game.Run("click GetMarketPath/Tabs/Buy/BtnBuy");
+				game.WaitFor("the question", () => PlayerScene.Find("dlg_231/Buttons/Button0") != null);
+				game.Run("click dlg_231/Buttons/Button0");
+				game.WaitFor("the goods", () => PlayerScene.Find("dlg_246/Description") != null && Text("dlg_246/Description").Length > 0);
+				Assert.Equal("[feb7b5]Fire root[-] is yours.", Text("dlg_246/Description"));
+				game.WaitFor("the gold paid", () => Text("HudObjectName/Hud/Gold/Label") == "90");
+				game.Run("click dlg_246/Buttons/Button0");
+
+				// What was bought is sold again, dearer.
+				game.Run("click GetMarketPath/TabButtons/Sell");
+				game.WaitFor("the goods to sell", () => PlayerScene.Find("GetMarketPath/Tabs/Sell/Selected/Cost") != null);
+				game.Run("wait 1");
+				game.Run("type GetMarketPath/Tabs/Sell/Selected/Cost 30");
+				game.Run("click GetMarketPath/Tabs/Sell/Selected/BtnSell");
+				game.WaitFor("the goods on sale", () => game.ServerLog().Contains("\"blocked\":true,\"price\":{\"money1\":30}"));
+				Assert.Contains("POST market/put_for_sale/ ?hs=", game.ServerLog());
+			}
+		}
+	}
+}

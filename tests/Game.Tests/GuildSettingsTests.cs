@@ -1,0 +1,515 @@
+// The guild, settings, tutorial and shortcut-bar jobs, driven through the Player's own scene and commands against
+// the server stand-in. The guild's screens open only where the server's environment label is "test" (the stand-in's
+// start setting GAMESERVER_ENVIRONMENT); founding a guild takes level 10 (GAMESERVER_START_LEVEL). Other players are
+// made with the requests a client sends.
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Reflection;
+using System.Text.Json;
+using Player;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class GuildSettingsTests
+	{
+		[Fact]
+		public void GuildIsClosedUnlessTheServerSaysTest()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = Enter())
+			{
+				Assert.Equal("local", Text("Environment/Label"));
+				game.Run("click VillagePanorama/Panel/Guild");
+				game.WaitFor("the closed guild's dialog", () => Text("dlg_76/Description").Length > 0);
+				Assert.Equal("The guilds are closed for now.", Text("dlg_76/Description"));
+				Assert.Null(PlayerScene.Find("bmn"));
+				Assert.DoesNotContain("POST guild/", game.ServerLog());
+			}
+		}
+
+		[Fact]
+		public void FindsAGuildAsksToJoinAndFoundsOneWithAFlagOfItsOwn()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = Enter("GAMESERVER_ENVIRONMENT", "test", "GAMESERVER_START_LEVEL", "10"))
+			{
+				string keeper = OtherHero("Keeper");
+				Post("guild/create/", keeper, "name", "Keepers", "desc", "Old friends", "flag", "1211010f");
+				Assert.Equal("test", Text("Environment/Label"));
+
+				game.Run("click VillagePanorama/Panel/Guild");
+				string row = "bmn/Windows/List/Scroll/Table/Line(Clone)";
+				game.WaitFor("the guild list", () => Text(row + "/Name") == "Keepers");
+				Assert.Equal("1/5", Text(row + "/Members"));
+				game.Run("click " + row + "/BtnRequest");
+				game.WaitFor("the pending request", () => Sprite(row + "/BtnRequest") == "guild_ic_exit");
+				Assert.Contains("guild_id=1", LastRequest(game, "guild/send_guild_request/"));
+
+				game.Run("click bmn/Windows/List/BtnCreate");
+				game.WaitFor("the form", () => PlayerScene.Find("bmn/Windows/Create/BtnCreate") != null);
+				game.Run("click bmn/Windows/Create/Flag");
+				game.WaitFor("the flag editor", () => PlayerScene.Find("bmo/Forms/Grid/03") != null);
+				game.Run("click bmo/Forms/Grid/03");
+				game.Run("click bmo/BtnOk");
+				game.WaitFor("the form again", () => Sprite("bmn/Windows/Create/Flag/Layer1") == "fled_fform_3");
+				game.Run("type bmn/Windows/Create/InputName Wolves");
+				game.Run("click bmn/Windows/Create/BtnCreate");
+				game.WaitFor("the guild's hall", () => PlayerScene.Find("bmh/BtnBarracks") != null && Text("dlg_212/Description").Length > 0);
+				Assert.Equal("Your guild Wolves is founded!", Text("dlg_212/Description"));
+				string create = LastRequest(game, "guild/create/");
+				Assert.Contains("name=Wolves", create);
+				Assert.Contains("flag=3", create);
+				// The price (10 shrooms) is paid.
+				Assert.Equal("0", Text("HudObjectName/Hud/Shrooms/Label"));
+			}
+		}
+
+		[Fact]
+		public void LeaderTakesInAPlayerWhoAskedToJoin()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = Enter("GAMESERVER_ENVIRONMENT", "test", "GAMESERVER_START_LEVEL", "10"))
+			{
+				FoundGuild(game, "Wolves");
+				Post("guild/send_guild_request/", OtherHero("Rover"), "guild_id", "1");
+
+				game.Run("click bmh/BtnBarracks");
+				game.WaitFor("the barracks", () => Text("bmj/Windows/Members/Count") == "1/5");
+				game.Run("click bmj/Windows/Members/Tabs/Requests");
+				string row = "bmj/Windows/Members/Requests/Scroll/Table/Request(Clone)";
+				game.WaitFor("the request", () => Text(row + "/Name") == "Rover");
+				game.Run("click " + row + "/BtnAccept");
+				game.WaitFor("the question", () => Text("dlg_1879/Description") == "Take Rover into the guild?");
+				game.Run("click dlg_1879/Buttons/Button0");
+				game.WaitFor("the new member", () => Text("bmj/Windows/Members/Count") == "2/5");
+				Assert.Contains("user_id=2", LastRequest(game, "guild/accept_guild_request/"));
+
+				game.Run("click bmj/Windows/Members/Tabs/Members");
+				game.WaitFor("the members", () => CountRows("bmj/Windows/Members/List/Scroll/Table") == 2);
+			}
+		}
+
+		[Fact]
+		public void WallsAreRaisedWithTheTreasurysGoldAndTheHqRenamesTheGuild()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = Enter("GAMESERVER_ENVIRONMENT", "test", "GAMESERVER_START_LEVEL", "10"))
+			{
+				FoundGuild(game, "Wolves");
+
+				// An empty treasury can't pay the walls' next level: the client says so and sends nothing.
+				game.Run("click bmh/BtnWalls");
+				game.WaitFor("the walls", () => Text("bmm/Info") == "Walls level 0: defence 0");
+				game.Run("click bmm/BtnUpgrade");
+				game.WaitFor("the short treasury", () => Text("dlg_227/Description").Length > 0);
+				Assert.Equal("The treasury has too little gold to raise the Wall to level 1.", Text("dlg_227/Description"));
+				Assert.Equal(string.Empty, LastRequest(game, "guild/upgrade/"));
+				game.Run("click dlg_227/Buttons/Button0");
+
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the hall", () => PlayerScene.Find("bmh/BtnTreasury") != null);
+				Contribute(game, 1f);
+				game.WaitFor("the gold paid", () => Text("HudObjectName/Hud/Gold/Label") == "0");
+				Assert.Contains("money1=100", LastRequest(game, "guild/put_money/"));
+
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the hall", () => PlayerScene.Find("bmh/BtnWalls") != null);
+				game.Run("click bmh/BtnWalls");
+				game.WaitFor("the walls", () => PlayerScene.Find("bmm/BtnUpgrade") != null);
+				game.Run("click bmm/BtnUpgrade");
+				game.WaitFor("the raised walls", () => Text("bmm/Info") == "Walls level 1: defence 5");
+				Assert.Contains("building=guild_wall", LastRequest(game, "guild/upgrade/"));
+
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the hall", () => PlayerScene.Find("bmh/BtnHq") != null);
+				game.Run("click bmh/BtnHq");
+				game.WaitFor("the headquarters", () => PlayerScene.Find("bmp/Tabs/Edit") != null);
+				game.Run("click bmp/Tabs/Edit");
+				game.WaitFor("the guild's form", () => PlayerScene.Find("bmp/Windows/Edit/BtnSave") != null);
+				game.Run("type bmp/Windows/Edit/InputName Den");
+				game.Run("click bmp/Windows/Edit/BtnSave");
+				game.WaitFor("the new name", () => LastAnswerOf(game, "guild/update/").Contains("\"name\":\"WolvesDen\""));
+				game.Run("click bmp/Tabs/Guilds");
+				game.WaitFor("the guild list", () => Text("bmp/Windows/Guilds/Scroll/Table/Line(Clone)/Name") == "WolvesDen");
+			}
+		}
+
+		[Fact]
+		public void TreasuryGuildChatAndInfoBoardShowWhatTheMembersDid()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = Enter("GAMESERVER_ENVIRONMENT", "test", "GAMESERVER_START_LEVEL", "10"))
+			{
+				string name = FoundGuild(game, "Wolves");
+
+				Contribute(game, 0.73f);
+				game.WaitFor("the gold paid", () => Text("HudObjectName/Hud/Gold/Label") == "70");
+				game.WaitFor("the treasury", () => Text("bml/Windows/Contribute/Treasury").Contains(" 30[-] [i:i_gold]"));
+				game.Run("click bml/Tabs/Log");
+				string row = "bml/Windows/Log/Scroll/Table/Line(Clone)";
+				game.WaitFor("the contributions", () => Text(row + "/Name") == name);
+				Assert.Contains("30", Text(row + "/Gold"));
+
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the hall", () => PlayerScene.Find("bmh/BtnHq") != null);
+				game.Run("click bmh/BtnHq");
+				game.WaitFor("the headquarters", () => PlayerScene.Find("bmp/Tabs/War") != null);
+				game.Run("click bmp/Tabs/War");
+				game.WaitFor("the war tab", () => PlayerScene.Find("bmp/Windows/War/BtnChat") != null);
+				game.Run("click bmp/Windows/War/BtnChat");
+				game.WaitFor("the guild chat", () => PlayerScene.Find("GetCurrentScreen/Chat/Online/Scroll/Table/0_" + name) != null);
+				game.Run("type GetCurrentScreen/Chat/Input Hello guild");
+				game.Run("click GetCurrentScreen/Chat/BtnSend");
+				game.WaitFor("the message sent", () => LastRequest(game, "guild_chat/post_message/").Contains("message=Hello guild"));
+				game.Run("click bmp/Windows/War/BtnChat");
+				game.WaitFor("the message", () => Text("GetCurrentScreen/Chat/Messages/Scroll/Table/0000000001/Label").EndsWith(name + "[-] Hello guild", StringComparison.Ordinal));
+
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the hall", () => PlayerScene.Find("bmh/BtnInfoBoard") != null);
+				game.Run("click bmh/BtnInfoBoard");
+				// Each event's row is named by its time.
+				game.WaitFor("the info board", () => CountRows("bmk/Windows/Events/Scroll/Table") == 1);
+				string text = PlayerScene.Find("bmk/Windows/Events/Scroll/Table").transform.GetChild(0).Find("Long").GetComponent<UILabel>().text;
+				Assert.Contains("into the treasury", text);
+				Assert.Contains("30", text);
+			}
+		}
+
+		[Fact]
+		public void SettingsAreSentToTheServerOrKeptOnTheDevice()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = Enter())
+			{
+				game.Run("click HudObjectName/Hud/BtnSettings");
+				game.WaitFor("the settings", () => PlayerScene.Find("GetMenuPanelName/CheckBoxFriends") != null);
+				Assert.True(Checked("GetMenuPanelName/CheckBoxFriends"));
+				Assert.Equal("English", Text("GetMenuPanelName/Languages/Grid/00MenuLocale/Check/Label"));
+
+				game.Run("click GetMenuPanelName/CheckBoxFriends");
+				game.WaitFor("the friends setting sent", () => LastRequest(game, "player/change_is_friendly/").Contains("opt=0"));
+				game.Run("click GetMenuPanelName/CheckBoxMusic");
+				TouchSlider(game, "GetMenuPanelName/SliderSounds", 0.25f);
+				Assert.Equal(0, PlayerPrefs.GetInt("isEnableMusic"));
+				Assert.Equal(25f, PlayerPrefs.GetFloat("FXVolume"), 2);
+				game.Run("click GetMenuPanelName/BtnClose");
+				game.WaitFor("the settings closed", () => PlayerScene.Find("GetMenuPanelName") == null);
+
+				// Opened again, the menu shows what was chosen; the friends setting comes back from the server.
+				game.Run("click HudObjectName/Hud/BtnSettings");
+				game.WaitFor("the settings", () => PlayerScene.Find("GetMenuPanelName/CheckBoxFriends") != null);
+				game.Run("wait 0.5");
+				Assert.False(Checked("GetMenuPanelName/CheckBoxFriends"));
+				Assert.False(Checked("GetMenuPanelName/CheckBoxMusic"));
+				Assert.True(Checked("GetMenuPanelName/CheckBoxSound"));
+			}
+		}
+
+		[Fact]
+		public void TutorialLeadsANewHeroThroughTheVillageToTheMerchant()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = Enter())
+			{
+				string[] texts =
+				{
+					"Welcome to your village! Tap to go on.",
+					"Your hero lives here. Fight, trade and build to grow strong.",
+					"Good gear wins fights, and the merchant sells it.",
+					"Tap the merchant."
+				};
+				for (int i = 0; i < texts.Length - 1; i++)
+				{
+					game.WaitFor("step " + i, () => Text("GetTutorGuiName/Panel/Text") == texts[i]);
+					game.Run("wait 1");
+					game.Run("click GetTutorialPanel");
+				}
+				game.WaitFor("the merchant's step", () => Text("GetTutorGuiName/Panel/Text") == texts[3]);
+				Assert.NotNull(PlayerScene.Find("VillagePanorama/Panel/Merchant/tutor_merch/Arrow"));
+				game.Run("click VillagePanorama/Panel/Merchant/tutor_merch");
+				game.WaitFor("the merchant", () => PlayerScene.Find("GetShopScreenName") != null);
+				game.WaitFor("the merchant's steps", () => Text("GetTutorGuiName/Panel/Text") == "Here you buy weapons, armour and potions.");
+				for (int i = 4; i < 7; i++)
+				{
+					game.Run("wait 1");
+					game.Run("click GetTutorialPanel");
+				}
+				game.WaitFor("the end of the tutorial", () => PlayerScene.Find("GetTutorialPanel") == null && game.ServerLog().Contains("POST player/end_tutorial/"));
+				Assert.Equal(7, Count(game.ServerLog(), "POST player/set_tutorial_step/"));
+				Assert.Contains("\"in_tutorial\":false", LastAnswerOf(game, "player/end_tutorial/"));
+			}
+		}
+
+		[Fact]
+		public void TutorialCanBeLeftAtAnyStep()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = Enter())
+			{
+				game.WaitFor("the tutorial", () => Text("GetTutorGuiName/Panel/Text").Length > 0);
+				game.Run("click GetTutorGuiName/BtnClose");
+				game.WaitFor("the question", () => Text("dlg_50401/Description").Length > 0);
+				game.Run("click dlg_50401/Buttons/Button0");
+				game.WaitFor("the end of the tutorial", () => PlayerScene.Find("GetTutorialPanel") == null && game.ServerLog().Contains("POST player/end_tutorial/"));
+				Assert.Null(PlayerScene.Find("GetTutorGuiName"));
+			}
+		}
+
+		[Fact]
+		public void ShortcutBarOfAnIPadJumpsToItsScreens()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = Enter())
+			{
+				Assert.Null(PlayerScene.Find("short_panel"));
+
+				// The player comes back on an iPad: a screen narrower than the game's 5:3 gets the bar below.
+				game.Run("quit");
+				PlayerScene.Shutdown();
+				Host.Reset();
+				typeof(GameConfig).Assembly.GetType("ScreenHandler").GetField("currentScreen", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+				PlayerScene.Build();
+				Host.SetScreenSize(1024, 768);
+				game.WaitFor("the shortcut bar", () => PlayerScene.Find("short_panel/Bar/4_Item") != null && PlayerScene.Find("VillagePanorama") != null);
+				Assert.Equal("arena", Sprite("short_panel/Bar/0_Item/View/Icon"));
+				Assert.Equal("merchant", Sprite("short_panel/Bar/4_Item/View/Icon"));
+				game.Run("click short_panel/Bar/4_Item");
+				game.WaitFor("the merchant", () => PlayerScene.Find("GetShopScreenName") != null);
+			}
+		}
+
+		#region Helpers
+
+		/// <summary>
+		/// A new guest in the village, the server stand-in started with the settings given (name, value, ...), the
+		/// wheel of fortune's daily offer closed when it comes. The game's guild and its running tutorial outlive the engine's
+		/// reset between the tests of one run (in a player, each start is a new process), so they are cleared first.
+		/// </summary>
+		private static GameSession Enter(params string[] environment)
+		{
+			Assembly gameAssembly = typeof(GameConfig).Assembly;
+			gameAssembly.GetType("World").GetField("CurrentGuild", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			gameAssembly.GetType("TutorialHandler").GetField("isInstanceActive", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+			for (int i = 0; i < environment.Length; i += 2)
+			{
+				Environment.SetEnvironmentVariable(environment[i], environment[i + 1]);
+			}
+			GameSession game;
+			try
+			{
+				game = new GameSession();
+			}
+			finally
+			{
+				for (int i = 0; i < environment.Length; i += 2)
+				{
+					Environment.SetEnvironmentVariable(environment[i], null);
+				}
+			}
+			game.EnterVillageAsNewGuest();
+			game.Run("wait 2");
+			if (PlayerScene.Find("dlg_147/Buttons/Button1") != null)
+			{
+				game.Run("click dlg_147/Buttons/Button1");
+				game.WaitFor("the offer closed", () => PlayerScene.Find("dlg_147") == null);
+			}
+			return game;
+		}
+
+		/// <summary>
+		/// Founds a guild from the village as the hero; the hero's name. Ends in the guild's hall.
+		/// </summary>
+		private static string FoundGuild(GameSession game, string guild)
+		{
+			game.Run("click VillagePanorama/Panel/Guild");
+			game.WaitFor("the guild list", () => PlayerScene.Find("bmn/Windows/List/BtnCreate") != null);
+			game.Run("click bmn/Windows/List/BtnCreate");
+			game.WaitFor("the form", () => PlayerScene.Find("bmn/Windows/Create/BtnCreate") != null);
+			game.Run("type bmn/Windows/Create/InputName " + guild);
+			game.Run("click bmn/Windows/Create/BtnCreate");
+			game.WaitFor("the guild's hall", () => PlayerScene.Find("bmh/BtnBarracks") != null && Text("dlg_212/Description").Length > 0);
+			game.Run("click dlg_212/Buttons/Button0");
+			game.WaitFor("the dialog closed", () => PlayerScene.Find("dlg_212") == null);
+			game.WaitFor("the upgrade tables", () => game.ServerLog().Contains("POST guild/get_upgrade_data/"));
+			game.Run("wait 0.5");
+			using (JsonDocument answer = JsonDocument.Parse(LastAnswerOf(game, "guild/create/").Substring(5)))
+			{
+				return answer.RootElement.GetProperty("vars")[0].GetProperty("guild").GetProperty("creator_name").GetString();
+			}
+		}
+
+		/// <summary>
+		/// From the hall, pays gold into the treasury: the gold slider touched at that part of its length.
+		/// </summary>
+		private static void Contribute(GameSession game, float part)
+		{
+			game.Run("click bmh/BtnTreasury");
+			game.WaitFor("the treasury", () => PlayerScene.Find("bml/Windows/Contribute/SliderGold") != null);
+			TouchSlider(game, "bml/Windows/Contribute/SliderGold", part);
+			game.Run("click bml/Windows/Contribute/BtnContribute");
+		}
+
+		/// <summary>
+		/// A touch on the slider at that part of its length: the host's pointer goes there (the Player's click has
+		/// no place of its own), then the click. The slider meets the touch's ray in front of the camera's near plane,
+		/// so the interface camera is first stood back from the interface as NGUI's camera is (the Player's scene
+		/// puts it in the interface's plane; an orthographic camera's distance changes nothing else).
+		/// </summary>
+		private static void TouchSlider(GameSession game, string path, float part)
+		{
+			Camera.main.transform.localPosition = new Vector3(0f, 0f, -1000f);
+			Transform slider = PlayerScene.Find(path).transform;
+			float width = slider.GetComponent<BoxCollider>().size.x;
+			Vector3 point = Camera.main.WorldToScreenPoint(slider.TransformPoint(new Vector3(width * (part - 0.5f), 0f, 0f)));
+			Host.SetMousePosition(point);
+			game.Run("wait 0.1");
+			game.Run("click " + path);
+		}
+
+		private static string Text(string path)
+		{
+			GameObject label = PlayerScene.Find(path);
+			return label == null ? string.Empty : label.GetComponent<UILabel>().text;
+		}
+
+		private static string Sprite(string path)
+		{
+			GameObject sprite = PlayerScene.Find(path);
+			return sprite == null ? string.Empty : sprite.GetComponent<UISprite>().spriteName;
+		}
+
+		private static bool Checked(string path)
+		{
+			return PlayerScene.Find(path).GetComponent<UICheckbox>().isChecked;
+		}
+
+		private static int CountRows(string path)
+		{
+			GameObject table = PlayerScene.Find(path);
+			int rows = 0;
+			if (table != null)
+			{
+				foreach (Transform row in table.transform)
+				{
+					if (row.gameObject.activeSelf)
+					{
+						rows++;
+					}
+				}
+			}
+			return rows;
+		}
+
+		private static int Count(string text, string part)
+		{
+			int count = 0;
+			for (int i = text.IndexOf(part, StringComparison.Ordinal); i >= 0; i = text.IndexOf(part, i + part.Length, StringComparison.Ordinal))
+			{
+				count++;
+			}
+			return count;
+		}
+
+		/// <summary>
+		/// The server log's line of the last request to the path; empty when there is none.
+		/// </summary>
+		private static string LastRequest(GameSession game, string path)
+		{
+			string[] lines = game.ServerLog().Split('\n');
+			for (int i = lines.Length - 1; i >= 0; i--)
+			{
+				if (lines[i].Contains(" POST " + path))
+				{
+					return lines[i];
+				}
+			}
+			return string.Empty;
+		}
+
+		/// <summary>
+		/// The server log's answer ("  -> {...}") to the last request to the path; empty when there is none.
+		/// </summary>
+		private static string LastAnswerOf(GameSession game, string path)
+		{
+			string[] lines = game.ServerLog().Split('\n');
+			for (int i = lines.Length - 1; i >= 0; i--)
+			{
+				if (lines[i].Contains(" POST " + path))
+				{
+					for (int j = i + 1; j < lines.Length; j++)
+					{
+						if (lines[j].StartsWith("  -> ", StringComparison.Ordinal))
+						{
+							return lines[j].TrimEnd('\r');
+						}
+					}
+				}
+			}
+			return string.Empty;
+		}
+
+		/// <summary>
+		/// Another player: a guest whose hero is made as the game makes one (init/, then set_skin/); its session id.
+		/// </summary>
+		private static string OtherHero(string name)
+		{
+			string hs = Post("init/", null, "type", "guest").GetProperty("init").GetProperty("hs").GetString();
+			Post("player/set_skin/", hs, "name", name, "race", "1", "gender", "m");
+			return hs;
+		}
+
+		/// <summary>
+		/// A request to the server stand-in as a client sends it (form fields, ?hs=); the answer's vars.
+		/// </summary>
+		private static JsonElement Post(string path, string hs, params string[] fields)
+		{
+			List<KeyValuePair<string, string>> form = new List<KeyValuePair<string, string>>();
+			for (int i = 0; i + 1 < fields.Length; i += 2)
+			{
+				form.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
+			}
+			GameConfig config = GameConfig.Read();
+			using (HttpClient http = new HttpClient())
+			{
+				string url = config.Hosts[config.ActiveHost] + path + (hs == null ? string.Empty : "?hs=" + hs);
+				HttpResponseMessage response = http.PostAsync(url, new FormUrlEncodedContent(form)).Result;
+				using (JsonDocument document = JsonDocument.Parse(response.Content.ReadAsStringAsync().Result))
+				{
+					return document.RootElement.GetProperty("vars").Clone();
+				}
+			}
+		}
+
+		#endregion
+	}
+}

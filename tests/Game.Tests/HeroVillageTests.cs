@@ -1,0 +1,548 @@
+// The hero and village jobs (the village and the mansion, the buildings, the treasuries, the hero's screen, skills,
+// look and profile, the HUD's timers and help), each played from the village through the Player's own commands
+// against the server stand-in.
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Reflection;
+using System.Text.Json;
+using System.Threading;
+using Player;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class HeroVillageTests
+	{
+		private static string Text(string path)
+		{
+			return PlayerScene.Find(path).GetComponent<UILabel>().text;
+		}
+
+		/// <summary>
+		/// Closes the wheel of fortune's daily offer, which holds back the event dialogs while it is open.
+		/// </summary>
+		private static void CloseWheelOffer(GameSession game)
+		{
+			game.WaitFor("the wheel's offer", () => PlayerScene.Find("dlg_147/Buttons/Button1") != null);
+			game.Run("click dlg_147/Buttons/Button1");
+		}
+
+		private static void EnterMansion(GameSession game)
+		{
+			game.Run("click GetHomeSceneName/VillagePanorama/Panel/BtnMansion");
+			game.WaitFor("the mansion", () => PlayerScene.Find("GetMansion/Panel/BtnTower") != null);
+		}
+
+		/// <summary>
+		/// A session whose new hero starts with the shop's items of these keys in the bag (the server stand-in's
+		/// GAMESERVER_START_ITEMS), in the village.
+		/// </summary>
+		private static GameSession EnterVillageWithItems(string keys)
+		{
+			Environment.SetEnvironmentVariable("GAMESERVER_START_ITEMS", keys);
+			GameSession game;
+			try
+			{
+				game = new GameSession();
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("GAMESERVER_START_ITEMS", null);
+			}
+			game.EnterVillageAsNewGuest();
+			return game;
+		}
+
+		/// <summary>
+		/// The number a label shows after its colour tag, e.g. 6 of "[feb7b5]6".
+		/// </summary>
+		private static int Number(string text)
+		{
+			return int.Parse(text.Substring(text.LastIndexOf(']') + 1));
+		}
+
+		/// <summary>
+		/// Back to the village. The hero screen is left before the session ends: its handler hooks static events
+		/// that only leaving the screen unhooks (in a player each start is a new process).
+		/// </summary>
+		private static void LeaveHero(GameSession game)
+		{
+			game.Run("click HudObjectName/Back/BtnBack");
+			game.WaitFor("the village", () => PlayerScene.Find("GetHomeSceneName/VillagePanorama") != null && PlayerScene.Find("GetTowerScreenName") == null);
+		}
+
+		private static void OpenHeroTab(GameSession game, string tab)
+		{
+			game.Run("click HudObjectName/Avatar");
+			game.WaitFor("the hero", () => PlayerScene.Find("GetTowerScreenName/Name") != null && Text("GetTowerScreenName/Name").Length > 0);
+			game.Run("click GetTowerScreenName/Tabs/" + tab);
+		}
+
+		[Fact]
+		public void GearIsPutOnAndKept()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = EnterVillageWithItems("w_001"))
+			{
+				OpenHeroTab(game, "Equip");
+				game.WaitFor("the bag", () => PlayerScene.Find("GetTowerScreenName/Panels/Equip/Bag/Items/Slot00/item") != null);
+				game.Run("click GetTowerScreenName/Panels/Equip/Bag/Items/Slot00");
+				game.WaitFor("the item picked", () => Text("GetTowerScreenName/Panels/Equip/BtnEquip/Label") == "Put on");
+				game.Run("click GetTowerScreenName/Panels/Equip/BtnEquip");
+				Assert.NotNull(PlayerScene.Find("GetTowerScreenName/HeroSlots/Weapon/Slot00/item"));
+				Assert.Equal("[ffffff]2[-]", Text("GetTowerScreenName/Stats/Attack/Bonus/Label"));
+
+				// Leaving the screen saves what was put on; the items come back from the server with it on the hero.
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the village", () => PlayerScene.Find("GetHomeSceneName/VillagePanorama") != null);
+				Assert.Contains("POST shop/use/", game.ServerLog());
+				Assert.Contains("ids=100001", game.ServerLog());
+				OpenHeroTab(game, "Equip");
+				game.WaitFor("the weapon on the hero", () => PlayerScene.Find("GetTowerScreenName/HeroSlots/Weapon/Slot00/item") != null);
+				Assert.Null(PlayerScene.Find("GetTowerScreenName/Panels/Equip/Bag/Items/Slot00/item"));
+				LeaveHero(game);
+			}
+		}
+
+		[Fact]
+		public void PotionIsRefusedWhileHealthIsFull()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = EnterVillageWithItems("p_001"))
+			{
+				OpenHeroTab(game, "Equip");
+				game.Run("click GetTowerScreenName/Panels/Equip/BagTabs/Boosts");
+				game.WaitFor("the potion", () => PlayerScene.Find("GetTowerScreenName/Panels/Equip/Bag/Boosts/Slot00/item") != null);
+				game.Run("click GetTowerScreenName/Panels/Equip/Bag/Boosts/Slot00");
+				game.WaitFor("the potion picked", () => Text("GetTowerScreenName/Panels/Equip/BtnEquip/Label") == "Use");
+				game.Run("click GetTowerScreenName/Panels/Equip/BtnEquip");
+				game.WaitFor("the dialog", () => PlayerScene.Find("dlg_20/Buttons/Button0") != null);
+				Assert.NotNull(PlayerScene.Find("GetTowerScreenName/Panels/Equip/Bag/Boosts/Slot00/item"));
+				game.Run("click dlg_20/Buttons/Button0");
+				LeaveHero(game);
+				Assert.DoesNotContain("POST shop/use/", game.ServerLog());
+			}
+		}
+
+		[Fact]
+		public void SkillPointIsBoughtForGold()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = new GameSession())
+			{
+				game.EnterVillageAsNewGuest();
+				OpenHeroTab(game, "Skills");
+				game.WaitFor("the skills", () => PlayerScene.Find("GetTowerScreenName/Panels/Skills/Panel/Attack/BtnUp") != null);
+				string cost = Text("GetTowerScreenName/Panels/Skills/Panel/Attack/Cost");
+				int price = int.Parse(cost.Substring(cost.IndexOf("[dea613]") + 8).Split('[')[0]);
+				int attack = Number(Text("GetTowerScreenName/Panels/Skills/Panel/Attack/Value"));
+				game.Run("click GetTowerScreenName/Panels/Skills/Panel/Attack/BtnUp");
+				Assert.Equal(attack + 1, Number(Text("GetTowerScreenName/Panels/Skills/Panel/Attack/Value")));
+
+				// Leaving asks to confirm what was bought; Ok sends it.
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the confirmation", () => PlayerScene.Find("bkw/BtnOk") != null);
+				Assert.Equal("[FF1100]1[-]", Text("bkw/Rows/Attack/C2"));
+				game.Run("click bkw/BtnOk");
+				game.WaitFor("the answer", () => game.ServerLog().Contains("POST player/update_skill/"));
+				Assert.Contains("skills=[{\"attack\":1}]", game.ServerLog());
+				game.WaitFor("the village", () => PlayerScene.Find("GetHomeSceneName/VillagePanorama") != null);
+				game.WaitFor("the gold paid", () => Text("HudObjectName/Hud/Gold/Label") == (100 - price).ToString());
+				OpenHeroTab(game, "Skills");
+				game.WaitFor("the skills", () => PlayerScene.Find("GetTowerScreenName/Panels/Skills/Panel/Attack/Value") != null);
+				Assert.Equal(attack + 1, Number(Text("GetTowerScreenName/Panels/Skills/Panel/Attack/Value")));
+				LeaveHero(game);
+			}
+		}
+
+		[Fact]
+		public void VillageMansionAndBuildingsAreWalkedThrough()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = new GameSession())
+			{
+				game.EnterVillageAsNewGuest();
+				EnterMansion(game);
+				Assert.Null(PlayerScene.Find("GetHomeSceneName"));
+
+				// The wall is a part of the mansion's scene: its window opens over it, and the HUD's back closes it.
+				game.Run("click GetMansion/Panel/BtnWall");
+				game.WaitFor("the wall's window", () => PlayerScene.Find("blf/Desc1") != null);
+				Assert.Equal("[feb7b5]Wall Level 1[-]", Text("blf/Desc1"));
+				Assert.NotNull(PlayerScene.Find("GetMansion"));
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the window closed", () => PlayerScene.Find("blf") == null);
+
+				// The tower is a screen of its own; back leads to the mansion again.
+				game.Run("click GetMansion/Panel/BtnTower");
+				game.WaitFor("the tower", () => PlayerScene.Find("blf/Desc1") != null && PlayerScene.Find("GetMansion") == null);
+				Assert.Equal("Tower", Text("blf/Header"));
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the mansion again", () => PlayerScene.Find("GetMansion/Panel/BtnVillage") != null);
+
+				game.Run("click GetMansion/Panel/BtnVillage");
+				game.WaitFor("the village", () => PlayerScene.Find("GetHomeSceneName/VillagePanorama") != null);
+				Assert.Contains("sc_id=" + (int)EScreenID.mansion, game.ServerLog());
+			}
+		}
+
+		[Fact]
+		public void TowerUpgradeIsBoughtAndShown()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = new GameSession())
+			{
+				game.EnterVillageAsNewGuest();
+				EnterMansion(game);
+				game.Run("click GetMansion/Panel/BtnTower");
+				game.WaitFor("the tower's window", () => PlayerScene.Find("blf/BtnUpgrade") != null);
+				Assert.Equal("[feb7b5]Tower Level 1[-]", Text("blf/Desc1"));
+				Assert.Contains("80", Text("blf/Cost"));
+
+				game.Run("click blf/BtnUpgrade");
+				game.WaitFor("level 2", () => Text("blf/Desc1") == "[feb7b5]Tower Level 2[-]");
+				Assert.Contains("300", Text("blf/Cost"));
+				Assert.Contains("POST mansion/buy/", game.ServerLog());
+				Assert.Contains("building=tower", game.ServerLog());
+
+				// Back in the mansion the keep-alive brings the gold that is left.
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the gold paid", () => Text("HudObjectName/Hud/Gold/Label") == "20");
+			}
+		}
+
+		[Fact]
+		public void UpgradeWithoutEnoughGoldShowsTheDialog()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = new GameSession())
+			{
+				game.EnterVillageAsNewGuest();
+				EnterMansion(game);
+				game.Run("click GetMansion/Panel/BtnGoldenMine");
+				game.WaitFor("the mine's window", () => PlayerScene.Find("blf/BtnUpgrade") != null);
+				Assert.Contains("150", Text("blf/Cost"));
+				game.Run("click blf/BtnUpgrade");
+				game.WaitFor("the dialog", () => PlayerScene.Find("dlg_46") != null);
+				Assert.DoesNotContain("POST mansion/buy/", game.ServerLog());
+				Assert.Equal("[feb7b5]Golden mine Level 0[-]", Text("blf/Desc1"));
+			}
+		}
+
+		[Fact]
+		public void TreasuryIsBoughtAndOfferedAgainWhenItRunsOut()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			// An hour of the treasuries' durations lasts a second: the gold treasury's 24 hours run out in the test.
+			Environment.SetEnvironmentVariable("GAMESERVER_HOUR_SECONDS", "1");
+			GameSession session;
+			try
+			{
+				session = new GameSession();
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("GAMESERVER_HOUR_SECONDS", null);
+			}
+			using (GameSession game = session)
+			{
+				game.EnterVillageAsNewGuest();
+				CloseWheelOffer(game);
+				EnterMansion(game);
+				game.Run("click GetMansion/Panel/BtnTreasury");
+				game.WaitFor("the treasury", () => PlayerScene.Find("Treasury/Gold") != null);
+				game.Run("click Treasury/Gold");
+				game.WaitFor("the gold treasury", () => PlayerScene.Find("blf/BtnUpgrade") != null);
+				game.Run("click blf/BtnUpgrade");
+				game.WaitFor("the treasury bought", () => Text("blf/Desc1") == "[feb7b5]Gold treasury Level 1[-]");
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the treasury again", () => PlayerScene.Find("Treasury/Exit") != null);
+
+				// It runs out; the next request brings the news, and the dialog leads to the treasury to buy again.
+				game.Run("wait 25");
+				game.Run("click Treasury/Exit");
+				game.WaitFor("the dialog", () => PlayerScene.Find("dlg_148/Description") != null && Text("dlg_148/Description").Length > 0);
+				Assert.Contains("Gold treasury", Text("dlg_148/Description"));
+				game.Run("click dlg_148/Buttons/Button0");
+				game.WaitFor("the gold treasury", () => PlayerScene.Find("blf/Desc1") != null);
+				Assert.Equal("[feb7b5]Gold treasury Level 0[-]", Text("blf/Desc1"));
+			}
+		}
+	
+		[Fact]
+		public void TreasuryThatRanOutWhileAwayIsToldAtLogin()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			Environment.SetEnvironmentVariable("GAMESERVER_HOUR_SECONDS", "1");
+			GameSession session;
+			try
+			{
+				session = new GameSession();
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("GAMESERVER_HOUR_SECONDS", null);
+			}
+			using (GameSession game = session)
+			{
+				game.EnterVillageAsNewGuest();
+				EnterMansion(game);
+				game.Run("click GetMansion/Panel/BtnTreasury");
+				game.WaitFor("the treasury", () => PlayerScene.Find("Treasury/Gold") != null);
+				game.Run("click Treasury/Gold");
+				game.WaitFor("the gold treasury", () => PlayerScene.Find("blf/BtnUpgrade") != null);
+				game.Run("click blf/BtnUpgrade");
+				game.WaitFor("the treasury bought", () => Text("blf/Desc1") == "[feb7b5]Gold treasury Level 1[-]");
+
+				// The player leaves; the treasury's 24 "hours" pass; the next start logs in with a summary.
+				game.Run("quit");
+				PlayerScene.Shutdown();
+				Thread.Sleep(25000);
+				Host.Reset();
+				typeof(GameConfig).Assembly.GetType("ScreenHandler").GetField("currentScreen", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+				PlayerScene.Build();
+				CloseWheelOffer(game);
+				game.WaitFor("the summary", () => PlayerScene.Find("GetTopPanel/Panel/Table/Text") != null && Text("GetTopPanel/Panel/Table/Text").Length > 0);
+				Assert.Contains("treasury has run out", Text("GetTopPanel/Panel/Table/Text"));
+				Assert.Contains("init_events", game.ServerLog());
+				game.Run("click GetTopPanel/Buttons/BtnOk");
+				game.WaitFor("the summary closed", () => PlayerScene.Find("GetTopPanel") == null);
+			}
+		}
+	
+		[Fact]
+		public void TimersPanelListsTheRunningTimers()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			// The shroom cave opens at level 5; a run there starts a timer.
+			Environment.SetEnvironmentVariable("GAMESERVER_START_LEVEL", "5");
+			GameSession session;
+			try
+			{
+				session = new GameSession();
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("GAMESERVER_START_LEVEL", null);
+			}
+			using (GameSession game = session)
+			{
+				game.EnterVillageAsNewGuest();
+				game.Run("click HudObjectName/Hud/BtnTimers");
+				game.WaitFor("the timers", () => PlayerScene.Find("HudObjectName/Hud/Timers/Row") != null);
+				Assert.Null(PlayerScene.Find("HudObjectName/Hud/Timers/Panel/Table/Row(Clone)"));
+				game.Run("click HudObjectName/Hud/BtnTimers");
+				Assert.Null(PlayerScene.Find("HudObjectName/Hud/Timers"));
+
+				game.Run("click Cave");
+				game.WaitFor("the cave", () => PlayerScene.Find("BtnMining") != null);
+				game.Run("click BtnMining");
+				game.WaitFor("the runs", () => PlayerScene.Find("dlg/Runs/Btn3") != null);
+				game.Run("click dlg/Runs/Btn3");
+				game.WaitFor("the mine", () => PlayerScene.Find("shroomsmine") != null);
+				game.Run("click HudObjectName/Hud/BtnTimers");
+				game.WaitFor("the cave's timer", () => PlayerScene.Find("HudObjectName/Hud/Timers/Panel/Table/Row(Clone)/Label") != null);
+				Assert.Equal("notif_mining", PlayerScene.Find("HudObjectName/Hud/Timers/Panel/Table/Row(Clone)/Icon").GetComponent<UISprite>().spriteName);
+				Assert.Matches("^00:[01][0-9]$", Text("HudObjectName/Hud/Timers/Panel/Table/Row(Clone)/Label"));
+			}
+		}
+
+		[Fact]
+		public void HelpOpensOnTheScreensPage()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			// A tutorial running when an earlier session ended outlives the engine's reset (in a player, each start is a
+			// new process).
+			typeof(GameConfig).Assembly.GetType("TutorialHandler").GetField("isInstanceActive", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+			using (GameSession game = new GameSession())
+			{
+				game.EnterVillageAsNewGuest();
+				// The HUD's help is there once the tutorial is left.
+				game.WaitFor("the tutorial", () => PlayerScene.Find("GetTutorGuiName/BtnClose") != null);
+				game.Run("click GetTutorGuiName/BtnClose");
+				game.WaitFor("the question", () => PlayerScene.Find("dlg_50401/Buttons/Button0") != null);
+				game.Run("click dlg_50401/Buttons/Button0");
+				EnterMansion(game);
+				game.Run("click GetMansion/Panel/BtnTower");
+				game.WaitFor("the help button", () => PlayerScene.Find("HudObjectName/Hud/BtnHelp") != null && PlayerScene.Find("blf") != null);
+				game.Run("click HudObjectName/Hud/BtnHelp");
+				game.WaitFor("the tower's help", () => PlayerScene.Find("GetHelpPanelName/Page/Title") != null && Text("GetHelpPanelName/Page/Title").Length > 0);
+				Assert.Equal("Tower", Text("GetHelpPanelName/Page/Title"));
+				Assert.Contains("bag", Text("GetHelpPanelName/Page/Panel/Table/Text"));
+
+				// More help lists every page; one of them opens.
+				game.Run("click GetHelpPanelName/Buttons/MoreBack");
+				game.WaitFor("the list", () => PlayerScene.Find("GetHelpPanelName/All/Panel/Grid/hlp00025/Button") != null);
+				Assert.Equal("Mansion", Text("GetHelpPanelName/All/Panel/Grid/hlp00025/Label"));
+				game.Run("click GetHelpPanelName/All/Panel/Grid/hlp00025/Button");
+				game.WaitFor("the mansion's help", () => PlayerScene.Find("GetHelpPanelName/Page/Title") != null && Text("GetHelpPanelName/Page/Title") == "Mansion");
+				game.Run("click GetHelpPanelName/BtnClose");
+				game.WaitFor("the help closed", () => PlayerScene.Find("GetHelpPanelName") == null);
+			}
+		}
+	
+		/// <summary>
+		/// Into the shrooms dealer's and on to the hero's editor.
+		/// </summary>
+		private static void EnterHeroEditor(GameSession game)
+		{
+			game.Run("click VillagePanorama/Panel/Shrooms");
+			game.WaitFor("the dealer", () => PlayerScene.Find("bme/Windows/Main/BtnEditHero") != null);
+			game.Run("click bme/Windows/Main/BtnEditHero");
+			game.WaitFor("the editor", () => PlayerScene.Find("hero_edit/InputName") != null && PlayerScene.Find("hero_edit/InputName").GetComponent<UIInput>().text.Length > 0);
+		}
+
+		[Fact]
+		public void HeroIsRenamedForShrooms()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = new GameSession())
+			{
+				game.EnterVillageAsNewGuest();
+				EnterHeroEditor(game);
+				Assert.Equal("Costs 5 knowledge points", Text("hero_edit/Cost/Label"));
+				string name = PlayerScene.Find("hero_edit/InputName").GetComponent<UIInput>().text;
+				game.Run("type hero_edit/InputName Q");
+				game.Run("click hero_edit/Buttons/BtnDone");
+				game.WaitFor("the edit done", () => PlayerScene.Find("dlg_73/Buttons/Button0") != null);
+				Assert.Contains("POST player/change_skin/", game.ServerLog());
+				Assert.Contains("name=" + (name + "Q").ToLowerInvariant(), game.ServerLog());
+				Assert.Equal("5", Text("HudObjectName/Hud/Shrooms/Label"));
+				game.Run("click dlg_73/Buttons/Button0");
+				game.WaitFor("the dealer again", () => PlayerScene.Find("bme/Windows/Main/BtnEditHero") != null);
+
+				// A second edit spends the last shrooms; a third asks for more.
+				game.Run("click bme/Windows/Main/BtnEditHero");
+				game.WaitFor("the editor", () => PlayerScene.Find("hero_edit/InputName") != null);
+				game.Run("type hero_edit/InputName R");
+				game.Run("click hero_edit/Buttons/BtnDone");
+				game.WaitFor("the edit done", () => PlayerScene.Find("dlg_73/Buttons/Button0") != null);
+				Assert.Equal("0", Text("HudObjectName/Hud/Shrooms/Label"));
+				game.Run("click dlg_73/Buttons/Button0");
+				game.WaitFor("the dealer again", () => PlayerScene.Find("bme/Windows/Main/BtnEditHero") != null);
+				game.Run("click bme/Windows/Main/BtnEditHero");
+				game.WaitFor("the editor", () => PlayerScene.Find("hero_edit/InputName") != null);
+				game.Run("type hero_edit/InputName S");
+				game.Run("click hero_edit/Buttons/BtnDone");
+				game.WaitFor("the dialog", () => PlayerScene.Find("dlg_57") != null);
+				Assert.Equal(2, CountOf(game.ServerLog(), "POST player/change_skin/"));
+			}
+		}
+
+		private static int CountOf(string text, string part)
+		{
+			int count = 0;
+			for (int i = text.IndexOf(part); i >= 0; i = text.IndexOf(part, i + 1))
+			{
+				count++;
+			}
+			return count;
+		}
+
+		/// <summary>
+		/// Another player comes online: a guest of his own makes his hero on the same server.
+		/// </summary>
+		private static void AnotherPlayerLogsIn(string name)
+		{
+			GameConfig config = GameConfig.Read();
+			string api = config.Hosts[config.ActiveHost];
+			using (HttpClient http = new HttpClient())
+			{
+				HttpResponseMessage init = http.PostAsync(api + "init/", new FormUrlEncodedContent(new Dictionary<string, string> { { "type", "guest" } })).Result;
+				string hs;
+				using (JsonDocument answer = JsonDocument.Parse(init.Content.ReadAsStringAsync().Result))
+				{
+					hs = answer.RootElement.GetProperty("vars").GetProperty("init").GetProperty("hs").GetString();
+				}
+				Dictionary<string, string> hero = new Dictionary<string, string> { { "name", name }, { "race", "2" }, { "gender", "m" } };
+				http.PostAsync(api + "player/set_skin/?hs=" + hs, new FormUrlEncodedContent(hero)).Result.EnsureSuccessStatusCode();
+			}
+		}
+
+		[Fact]
+		public void AnotherPlayersProfileOpensFromTheOnlineList()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = new GameSession())
+			{
+				game.EnterVillageAsNewGuest();
+				AnotherPlayerLogsIn("Othmar");
+				game.Run("click HudObjectName/Hud/BtnOnline");
+				game.WaitFor("the online list", () => RowOf("Othmar") != null && PlayerScene.Find("bnm/Scroll/Table/" + RowOf("Othmar") + "/BtnInfo") != null);
+				game.Run("click bnm/Scroll/Table/" + RowOf("Othmar") + "/BtnInfo");
+				game.WaitFor("the profile", () => PlayerScene.Find("PlayerProfile/Name") != null && Text("PlayerProfile/Name") == "Othmar");
+				Assert.Equal("Level 1", Text("PlayerProfile/Level"));
+				Assert.Equal("7", Text("PlayerProfile/Skills/attack/Value"));
+				Assert.Equal("green_point", PlayerScene.Find("PlayerProfile/Online/Status").GetComponent<UISprite>().spriteName);
+				Assert.Contains("POST v1/player/info/", game.ServerLog());
+				Assert.Contains("id=2", game.ServerLog());
+				// Another player's logins stay on the server.
+				string log = game.ServerLog();
+				string answer = log.Substring(log.IndexOf("POST v1/player/info/"));
+				answer = answer.Substring(answer.IndexOf("->"));
+				Assert.DoesNotContain("auth_key", answer.Substring(0, answer.IndexOf('\n')));
+				game.Run("click PlayerProfile/Buttons/BtnBack");
+				game.WaitFor("the profile closed", () => PlayerScene.Find("PlayerProfile") == null);
+			}
+		}
+
+		/// <summary>
+		/// The online list's row of the player, or null.
+		/// </summary>
+		private static string RowOf(string name)
+		{
+			GameObject table = PlayerScene.Find("bnm/Scroll/Table");
+			if (table == null)
+			{
+				return null;
+			}
+			foreach (Transform row in table.transform)
+			{
+				Transform label = row.Find("Name");
+				if (label != null && label.GetComponent<UILabel>().text == name)
+				{
+					return row.name;
+				}
+			}
+			return null;
+		}
+	}
+}
