@@ -256,7 +256,11 @@ internal class ParameterizedAction : Action
                 KindedData data = new KindedData();
                 data.Kind = (EKind)System.Convert.ToInt32(parameters["kind"]);
                 data.Params = parameters;
-                World.Instance.StartCoroutine("EventsEx", data);
+                // A dragon's end plays its outro, then its reward or its loss (World.ShowDragonOutro).
+                if (data.Kind == EKind.DRAGON_WIN || data.Kind == EKind.DRAGON_LOSE)
+                    World.Instance.StartCoroutine("ShowDragonOutro", new KindedTable(parameters, data.Kind));
+                else
+                    World.Instance.StartCoroutine("EventsEx", data);
             }
         }
         if (e != null)

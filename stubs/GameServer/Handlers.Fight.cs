@@ -40,6 +40,16 @@ namespace GameServer
 			new object[] { "Bones in the crypt", "Something walks in the old crypt at night. Find out what.", 120, 3, 3, 4, 70, 9, 2, "hidden_object", "Skeleton" }
 		};
 		private static readonly string[] m_MiniGames = { "puzzle_swap", "puzzle_shuffle", "hidden_object", "none" };
+		// Hidden objects: the seconds to find them in, the shrooms the help costs, and the pack of the quests' locations
+		// (the client's resource ho_LL_P): each object's id (also its name's text id) and its rectangle (x, y, width,
+		// height; from the top left of the 800x480 picture).
+		private const int HO_SECONDS = 30;
+		private const int HO_HELP_PRICE = 1;
+		private const string HO_PACK = "1";
+		private static readonly int[][] m_HiddenObjects =
+		{
+			new[] { 2100, 90, 140, 64, 64 }, new[] { 2101, 300, 330, 48, 72 }, new[] { 2102, 520, 180, 56, 40 }, new[] { 2103, 660, 300, 72, 48 }
+		};
 
 		// Slot machine: the reels' symbols are 1..8 (artifact, shroom, coin, clover, horseshoe, eye, minion, shovel);
 		// comb_01..comb_11 pay their coefficient times the bet; a jackpot needs at least the least bet.
@@ -74,6 +84,7 @@ namespace GameServer
 			m_Table.Add("tavern/cancel_quest", TavernCancelQuest);
 			m_Table.Add("tavern/skip_quest", TavernSkipQuest);
 			m_Table.Add("tavern/play_mini_game", TavernPlayMiniGame);
+			m_Table.Add("tavern/pay_for_ho_help", TavernPayForHoHelp);
 			m_Table.Add("gambling/slot_machine_index", SlotMachineIndex);
 			m_Table.Add("gambling/start_slot_machine", SlotMachineStart);
 			m_Table.Add("gambling/slot_machine_finish", SlotMachineFinish);
@@ -878,7 +889,8 @@ namespace GameServer
 		/// <summary>
 		/// A quest of the list as QuestUtils.ParseQuest reads it: quest_name, quest_description, quest_duration
 		/// (seconds), energy_cost, location, skip_price (shrooms for the whole quest), the awards, and its mini-game
-		/// (minigame, minigames on the selector's slots, minigame_rewards with the minigame_reward it offers).
+		/// (minigame, minigames on the selector's slots, minigame_rewards with the minigame_reward it offers; for hidden
+		/// objects their pack, the objects to find as minigame_grid and the seconds to find them in).
 		/// </summary>
 		private static Dictionary<string, object> TavernQuest(Character hero, int index)
 		{
@@ -906,8 +918,56 @@ namespace GameServer
 				{ "minigame", q[9] },
 				{ "minigames", new List<object>(m_MiniGames) },
 				{ "minigame_rewards", rewards },
-				{ "minigame_reward", rewardKeys[index % rewardKeys.Length] }
+				{ "minigame_reward", rewardKeys[index % rewardKeys.Length] },
+				{ "minigame_pack", HO_PACK },
+				{ "minigame_grid", (string)q[9] == "hidden_object" ? HiddenObjectTargets(level) : string.Empty },
+				{ "minigame_duration", (string)q[9] == "hidden_object" ? HO_SECONDS : 0 }
 			};
+		}
+
+		/// <summary>
+		/// The objects to find (minigame_grid: their ids, comma-separated): all of the pack but one, which one left out
+		/// going by the hero's level.
+		/// </summary>
+		private static string HiddenObjectTargets(int level)
+		{
+			List<string> ids = new List<string>();
+			for (int i = 0; i < m_HiddenObjects.Length; i++)
+			{
+				if (i != level % m_HiddenObjects.Length)
+				{
+					ids.Add(m_HiddenObjects[i][0].ToString(CultureInfo.InvariantCulture));
+				}
+			}
+			return string.Join(",", ids);
+		}
+
+		/// <summary>
+		/// Whether the taps (moves: "x,y" points of the picture, ';'-separated) hit every object of the targets.
+		/// </summary>
+		private static bool HiddenObjectsFound(string targets, string moves)
+		{
+			List<float[]> taps = new List<float[]>();
+			foreach (string move in moves.Split(';'))
+			{
+				string[] xy = move.Split(',');
+				float x;
+				float y;
+				if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+					&& float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out y))
+				{
+					taps.Add(new[] { x, y });
+				}
+			}
+			foreach (int[] o in m_HiddenObjects)
+			{
+				if (Array.IndexOf(targets.Split(','), o[0].ToString(CultureInfo.InvariantCulture)) >= 0
+					&& !taps.Exists(t => t[0] >= o[1] && t[0] <= o[1] + o[3] && t[1] >= o[2] && t[1] <= o[2] + o[4]))
+				{
+					return false;
+				}
+			}
+			return true;
 		}
 
 		/// <summary>
@@ -1118,7 +1178,8 @@ namespace GameServer
 		/// <summary>
 		/// tavern/play_mini_game/: the moves of the quest's mini-game (the game was played through); the first
 		/// result of a quest wins the mini-game's reward for it: gold_percent more gold, quest_acceleration_percent
-		/// of the time left taken off, money2 shrooms at once. minigame_result (BoolResultAction).
+		/// of the time left taken off, money2 shrooms at once. Hidden objects are won only when the taps hit every
+		/// object to find. minigame_result (BoolResultAction).
 		/// </summary>
 		private Dictionary<string, object> TavernPlayMiniGame(Request request)
 		{
@@ -1129,11 +1190,12 @@ namespace GameServer
 			}
 			Character hero = request.Account.Hero;
 			string moves = request.Get("moves") ?? string.Empty;
-			bool won = hero.Quest != 0 && !hero.QuestMiniGamePlayed && moves.Trim().Length > 0;
+			Dictionary<string, object> quest = hero.Quest == 0 ? null : TavernQuest(hero, hero.Quest - 1);
+			bool won = quest != null && !hero.QuestMiniGamePlayed && moves.Trim().Length > 0
+				&& ((string)quest["minigame"] != "hidden_object" || HiddenObjectsFound((string)quest["minigame_grid"], moves));
 			if (won)
 			{
 				hero.QuestMiniGamePlayed = true;
-				Dictionary<string, object> quest = TavernQuest(hero, hero.Quest - 1);
 				Dictionary<string, object> rewards = (Dictionary<string, object>)quest["minigame_rewards"];
 				foreach (KeyValuePair<string, object> reward in (Dictionary<string, object>)rewards[(string)quest["minigame_reward"]])
 				{
@@ -1150,6 +1212,26 @@ namespace GameServer
 				}
 			}
 			return Vars(new Dictionary<string, object> { { "minigame_result", won } });
+		}
+
+		/// <summary>
+		/// tavern/pay_for_ho_help/: the hidden objects' help (one object shown) for a shroom; answered with the user
+		/// table.
+		/// </summary>
+		private Dictionary<string, object> TavernPayForHoHelp(Request request)
+		{
+			Dictionary<string, object> error;
+			if (!NeedAccount(request, out error))
+			{
+				return error;
+			}
+			Character hero = request.Account.Hero;
+			if (hero.Money2 < HO_HELP_PRICE)
+			{
+				return Error(FightError.GLOBAL_NOT_ENOUGH_MONEY2);
+			}
+			hero.Money2 -= HO_HELP_PRICE;
+			return CurrentUser(request.Account);
 		}
 
 		#endregion

@@ -89,6 +89,7 @@ namespace GameServer
 				return Vars(new List<object>());
 			}
 			Dictionary<string, object> answer = handler(request);
+			AddDragonArrived(request.Account, answer);
 			AddLastEvents(request.Account, answer);
 			return answer;
 		}

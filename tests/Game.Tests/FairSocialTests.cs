@@ -702,5 +702,84 @@ namespace Game.Tests
 				Assert.Equal("[feb7b5]" + bob.Name + "[-]  gave you [feb7b5]Cake[-]", Text("GiftsPanel/Scroll/Table/003Item/LabelDesc"));
 			}
 		}
+
+		/// <summary>
+		/// The thimbles from the fair's games (a hero of level 6, the game's rule), ready for a bet.
+		/// </summary>
+		private static GameSession EnterThimbles()
+		{
+			GameSession game = EnterVillage("GAMESERVER_START_LEVEL", "6");
+			CloseWheelOffer(game);
+			game.Run("click VillagePanorama/Panel/Fair");
+			game.WaitFor("the fair", () => Find("blr/BtnGames") != null);
+			game.Run("click blr/BtnGames");
+			game.WaitFor("the fair's games", () => Find("bls/Games/Grid/Shell") != null);
+			game.Run("click bls/Games/Grid/Shell");
+			game.WaitFor("the thimbles", () => Find("GetShell/Buttons/BtnGo") != null && !Find("GetShell/Buttons/BtnGo").GetComponent<BoxCollider>().isTrigger);
+			return game;
+		}
+
+		/// <summary>
+		/// Go, the shuffle, and the pick: the shell the ball lies under when the shells stop (as the game shows it),
+		/// or one it does not.
+		/// </summary>
+		private static void PlayRound(GameSession game, bool underBall)
+		{
+			game.Run("click GetShell/Buttons/BtnGo");
+			game.WaitFor("the pick", () => Find("GetShell/Shells/Ball") != null && !Find("GetShell/Shells/Shell1").GetComponent<BoxCollider>().isTrigger);
+			float ball = Find("GetShell/Shells/Ball").transform.localPosition.x;
+			for (int i = 1; i <= 4; i++)
+			{
+				if ((Find("GetShell/Shells/Shell" + i).transform.localPosition.x == ball) == underBall)
+				{
+					game.Run("click GetShell/Shells/Shell" + i);
+					break;
+				}
+			}
+			game.WaitFor("the result", () => Text("GetShell/Info/Win").StartsWith("You won:"));
+		}
+
+		[Fact]
+		public void ThimblesRoundWinsTwiceTheBet()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = EnterThimbles())
+			{
+				Assert.Equal("100", Text("HudObjectName/Hud/Gold/Label"));
+				GuildSettingsTests.TouchSlider(game, "GetShell/Buttons/Bet", 0.9f);
+				Assert.Equal("Bet: [ebb31b]50[-] [i:i_gold]", Text("GetShell/Info/Bet"));
+				PlayRound(game, true);
+				Assert.Contains("money1=50", game.ServerLog());
+				Assert.Contains("\"result\":true", game.ServerLog());
+				Assert.Equal("You won: [ebb31b]100[-][i:i_gold]", Text("GetShell/Info/Win"));
+				game.WaitFor("the gold won", () => Text("HudObjectName/Hud/Gold/Label") == "150");
+				Assert.Equal("[ebb31b]29[-] [i:i_token]", Text("GetShell/Info/Tokens"));
+			}
+		}
+
+		[Fact]
+		public void ThimblesNeedGoldToBet()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = EnterThimbles())
+			{
+				// All the gold on a wrong shell.
+				Assert.Equal("Bet: [ebb31b]100[-] [i:i_gold]", Text("GetShell/Info/Bet"));
+				PlayRound(game, false);
+				Assert.Equal("You won: [ebb31b]0[-][i:i_gold]", Text("GetShell/Info/Win"));
+				game.WaitFor("the gold lost", () => Text("HudObjectName/Hud/Gold/Label") == "0");
+				game.WaitFor("the next round", () => !Find("GetShell/Buttons/BtnGo").GetComponent<BoxCollider>().isTrigger);
+				game.Run("click GetShell/Buttons/BtnGo");
+				game.WaitFor("the notice", () => Find("dlg_233") != null);
+				Assert.Equal("You have no gold to bet.", Text("dlg_233/Description"));
+				Assert.Single(Regex.Matches(game.ServerLog(), "POST fair/start_thimbles"));
+			}
+		}
 	}
 }

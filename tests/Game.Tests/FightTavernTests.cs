@@ -337,5 +337,106 @@ namespace Game.Tests
 				Assert.Contains("POST fight/eat_shroom/", game.ServerLog());
 			}
 		}
+		[Fact]
+		public void HiddenObjectsFoundWinTheQuestsBonus()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			// The crypt's quest (hidden objects, a shroom for the bonus) opens at level 3.
+			Environment.SetEnvironmentVariable("GAMESERVER_START_LEVEL", "3");
+			try
+			{
+				using (GameSession game = new GameSession())
+				{
+					int shrooms = StartHiddenObjects(game);
+					game.Run("click GetHiddenObjects/ho_2100");
+					game.Run("click GetHiddenObjects/ho_2101");
+					game.Run("click GetHiddenObjects/ho_2102");
+					game.WaitFor("the win", () => PlayerScene.Find("dlg_2039/Buttons/Button0") != null);
+					Assert.Equal("You won +1 shrooms!", Text("dlg_2039/Description"));
+					game.Run("click dlg_2039/Buttons/Button0");
+					game.WaitFor("the quest screen", () => PlayerScene.Find("quest/Window/BtnCancel") != null);
+
+					// The shroom was paid at once; the user table of the quest given up shows it.
+					game.Run("click quest/Window/BtnCancel");
+					game.WaitFor("the confirmation", () => PlayerScene.Find("dlg_152/Buttons/Button0") != null);
+					game.Run("click dlg_152/Buttons/Button0");
+					game.WaitFor("the bonus", () => Text("HudObjectName/Hud/Shrooms/Label") == (shrooms + 1).ToString());
+					Assert.Contains("\"minigame_result\":true", game.ServerLog());
+				}
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("GAMESERVER_START_LEVEL", null);
+			}
+		}
+
+		/// <summary>
+		/// A new level 3 hero takes the crypt's quest (hidden objects, a shroom for the bonus) and comes to its
+		/// mini-game; returns the shrooms the hero had.
+		/// </summary>
+		private static int StartHiddenObjects(GameSession game)
+		{
+			game.EnterVillageAsNewGuest();
+			EnterTavern(game);
+			int shrooms = int.Parse(Text("HudObjectName/Hud/Shrooms/Label"));
+			game.Run("click blv/Stranger");
+			game.WaitFor("the stranger's quest", () => !string.IsNullOrEmpty(Text("bly/Info/Name")));
+			game.Run("click bly/BtnNext");
+			game.Run("click bly/BtnNext");
+			Assert.Equal("Bones in the crypt", Text("bly/Info/Name"));
+			game.Run("click bly/BtnStart");
+			game.WaitFor("the mini-game selector", () => PlayerScene.Find("GetPopUpHolder/Tutor") != null);
+			game.Run("click GetPopUpHolder/Tutor");
+			game.WaitFor("the game picked", () => PlayerScene.Find("GetPopUpHolder/Tutor") != null);
+			game.Run("click GetPopUpHolder/Tutor");
+			game.WaitFor("the hidden objects", () => PlayerScene.Find("GetHiddenObjects/ho_2100") != null);
+			Assert.Equal("Skull   Candle   Key", Text("GetHiddenObjects/Words"));
+			return shrooms;
+		}
+
+		[Fact]
+		public void HiddenObjectsNotFoundInTimeWinNoBonus()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			Environment.SetEnvironmentVariable("GAMESERVER_START_LEVEL", "3");
+			try
+			{
+				using (GameSession game = new GameSession())
+				{
+					int shrooms = StartHiddenObjects(game);
+					// The help shows an object for a shroom.
+					game.Run("click GetHiddenObjects/BtnHelp");
+					game.WaitFor("the help paid", () => Text("HudObjectName/Hud/Shrooms/Label") == (shrooms - 1).ToString());
+					Assert.Contains("POST tavern/pay_for_ho_help/", game.ServerLog());
+
+					// Two of the three found, then the time runs out.
+					game.Run("click GetHiddenObjects/ho_2100");
+					game.Run("click GetHiddenObjects/ho_2101");
+					game.Run("wait 20");
+					game.WaitFor("time up", () => PlayerScene.Find("dlg_2039/Buttons/Button0") != null);
+					Assert.Equal("You did not find them all in time.", Text("dlg_2039/Description"));
+					game.Run("click dlg_2039/Buttons/Button0");
+					game.WaitFor("the result sent", () => game.ServerLog().Contains("\"minigame_result\":false"));
+					game.WaitFor("the quest screen", () => PlayerScene.Find("quest/Window/BtnCancel") != null);
+
+					game.Run("click quest/Window/BtnCancel");
+					game.WaitFor("the confirmation", () => PlayerScene.Find("dlg_152/Buttons/Button0") != null);
+					game.Run("click dlg_152/Buttons/Button0");
+					game.WaitFor("the tavern", () => PlayerScene.Find("blv/SpriteAnimations2D(Clone)tavern_s_bartender_clip") != null);
+					Assert.Contains("POST tavern/cancel_quest/", game.ServerLog());
+					Assert.Equal((shrooms - 1).ToString(), Text("HudObjectName/Hud/Shrooms/Label"));
+				}
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("GAMESERVER_START_LEVEL", null);
+			}
+		}
 	}
 }

@@ -385,7 +385,7 @@ namespace Game.Tests
 		/// so the interface camera is first stood back from the interface as NGUI's camera is (the Player's scene
 		/// puts it in the interface's plane; an orthographic camera's distance changes nothing else).
 		/// </summary>
-		private static void TouchSlider(GameSession game, string path, float part)
+		internal static void TouchSlider(GameSession game, string path, float part)
 		{
 			Camera.main.transform.localPosition = new Vector3(0f, 0f, -1000f);
 			Transform slider = PlayerScene.Find(path).transform;
