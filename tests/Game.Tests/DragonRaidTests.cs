@@ -25,16 +25,7 @@ namespace Game.Tests
 		/// </summary>
 		private static GameSession EnterVillage(string dragonSeconds)
 		{
-			Environment.SetEnvironmentVariable("GAMESERVER_DRAGON_SECONDS", dragonSeconds);
-			GameSession game;
-			try
-			{
-				game = new GameSession();
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("GAMESERVER_DRAGON_SECONDS", null);
-			}
+			GameSession game = new GameSession("GAMESERVER_DRAGON_SECONDS", dragonSeconds);
 			game.EnterVillageAsNewGuest();
 			game.WaitFor("the tutorial", () => PlayerScene.Find("GetTutorGuiName/BtnClose") != null);
 			game.Run("click GetTutorGuiName/BtnClose");

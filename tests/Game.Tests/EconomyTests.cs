@@ -14,16 +14,7 @@ namespace Game.Tests
 		/// </summary>
 		private static GameSession EnterVillage(int level)
 		{
-			Environment.SetEnvironmentVariable("GAMESERVER_START_LEVEL", level.ToString());
-			GameSession game;
-			try
-			{
-				game = new GameSession();
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("GAMESERVER_START_LEVEL", null);
-			}
+			GameSession game = new GameSession("GAMESERVER_START_LEVEL", level.ToString());
 			game.EnterVillageAsNewGuest();
 			return game;
 		}

@@ -19,22 +19,7 @@ namespace Game.Tests
 		/// </summary>
 		private static GameSession EnterVillage(params string[] environment)
 		{
-			for (int i = 0; i < environment.Length; i += 2)
-			{
-				Environment.SetEnvironmentVariable(environment[i], environment[i + 1]);
-			}
-			GameSession game;
-			try
-			{
-				game = new GameSession();
-			}
-			finally
-			{
-				for (int i = 0; i < environment.Length; i += 2)
-				{
-					Environment.SetEnvironmentVariable(environment[i], null);
-				}
-			}
+			GameSession game = new GameSession(environment);
 			game.EnterVillageAsNewGuest();
 			return game;
 		}

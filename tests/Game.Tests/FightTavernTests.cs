@@ -234,50 +234,42 @@ namespace Game.Tests
 			{
 				return;
 			}
-			Environment.SetEnvironmentVariable("GAMESERVER_START_LEVEL", "2");
-			try
+			using (GameSession game = new GameSession("GAMESERVER_START_LEVEL", "2"))
 			{
-				using (GameSession game = new GameSession())
+				game.EnterVillageAsNewGuest();
+				EnterTavern(game);
+				// A quest's mini-game pane ends the tutorial, whose slot machine spins are not the server's.
+				TakeQuest(game);
+				game.Run("click quest/Window/BtnCancel");
+				game.WaitFor("the confirmation", () => PlayerScene.Find("dlg_152/Buttons/Button0") != null);
+				game.Run("click dlg_152/Buttons/Button0");
+				game.WaitFor("the tavern", () => PlayerScene.Find("blv/SpriteAnimations2D(Clone)tavern_slotmachine") != null);
+				int gold = int.Parse(Text("HudObjectName/Hud/Gold/Label"));
+
+				game.Run("click blv/SlotMachine");
+				game.WaitFor("the slot machine", () => Text("bny/WinCombinations/comb_01/Sum") == "100");
+				int spins = 0;
+				while (!Text("bny/Win").StartsWith("You won:"))
 				{
-					game.EnterVillageAsNewGuest();
-					EnterTavern(game);
-					// A quest's mini-game pane ends the tutorial, whose slot machine spins are not the server's.
-					TakeQuest(game);
-					game.Run("click quest/Window/BtnCancel");
-					game.WaitFor("the confirmation", () => PlayerScene.Find("dlg_152/Buttons/Button0") != null);
-					game.Run("click dlg_152/Buttons/Button0");
-					game.WaitFor("the tavern", () => PlayerScene.Find("blv/SpriteAnimations2D(Clone)tavern_slotmachine") != null);
-					int gold = int.Parse(Text("HudObjectName/Hud/Gold/Label"));
-
-					game.Run("click blv/SlotMachine");
-					game.WaitFor("the slot machine", () => Text("bny/WinCombinations/comb_01/Sum") == "100");
-					int spins = 0;
-					while (!Text("bny/Win").StartsWith("You won:"))
-					{
-						Assert.True(spins < 25, "no win in 25 spins");
-						game.Run("click bny/BtnSpin");
-						spins++;
-						int sent = spins;
-						game.WaitFor("the reels stopped", () => Regex.Matches(game.ServerLog(), "POST gambling/start_slot_machine/").Count == sent
-							&& !PlayerScene.Find("bny/BtnSpin").GetComponent<Collider>().isTrigger);
-					}
-					int win = int.Parse(Regex.Match(Text("bny/Win"), "\\](\\d+)\\[").Groups[1].Value);
-
-					// Double or nothing: tails.
-					game.Run("click bny/Gambling/Tail");
-					game.WaitFor("the toss", () => game.ServerLog().Contains("\"slot_machine_mini_game\":{\"won\""));
-					bool won = game.ServerLog().Contains("\"won\":true");
-					game.WaitFor("the win shown", () => Regex.Match(Text("bny/Win"), "\\](\\d+)\\[").Groups[1].Value == (won ? 2 * win : 0).ToString());
-
-					// Leaving takes the win.
-					game.Run("click HudObjectName/Back/BtnBack");
-					int expected = gold - spins + (won ? 2 * win : 0);
-					game.WaitFor("the gold settled", () => Text("HudObjectName/Hud/Gold/Label") == expected.ToString());
+					Assert.True(spins < 25, "no win in 25 spins");
+					game.Run("click bny/BtnSpin");
+					spins++;
+					int sent = spins;
+					game.WaitFor("the reels stopped", () => Regex.Matches(game.ServerLog(), "POST gambling/start_slot_machine/").Count == sent
+						&& !PlayerScene.Find("bny/BtnSpin").GetComponent<Collider>().isTrigger);
 				}
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("GAMESERVER_START_LEVEL", null);
+				int win = int.Parse(Regex.Match(Text("bny/Win"), "\\](\\d+)\\[").Groups[1].Value);
+
+				// Double or nothing: tails.
+				game.Run("click bny/Gambling/Tail");
+				game.WaitFor("the toss", () => game.ServerLog().Contains("\"slot_machine_mini_game\":{\"won\""));
+				bool won = game.ServerLog().Contains("\"won\":true");
+				game.WaitFor("the win shown", () => Regex.Match(Text("bny/Win"), "\\](\\d+)\\[").Groups[1].Value == (won ? 2 * win : 0).ToString());
+
+				// Leaving takes the win.
+				game.Run("click HudObjectName/Back/BtnBack");
+				int expected = gold - spins + (won ? 2 * win : 0);
+				game.WaitFor("the gold settled", () => Text("HudObjectName/Hud/Gold/Label") == expected.ToString());
 			}
 		}
 		[Fact]
@@ -345,31 +337,23 @@ namespace Game.Tests
 				return;
 			}
 			// The crypt's quest (hidden objects, a shroom for the bonus) opens at level 3.
-			Environment.SetEnvironmentVariable("GAMESERVER_START_LEVEL", "3");
-			try
+			using (GameSession game = new GameSession("GAMESERVER_START_LEVEL", "3"))
 			{
-				using (GameSession game = new GameSession())
-				{
-					int shrooms = StartHiddenObjects(game);
-					game.Run("click GetHiddenObjects/ho_2100");
-					game.Run("click GetHiddenObjects/ho_2101");
-					game.Run("click GetHiddenObjects/ho_2102");
-					game.WaitFor("the win", () => PlayerScene.Find("dlg_2039/Buttons/Button0") != null);
-					Assert.Equal("You won +1 shrooms!", Text("dlg_2039/Description"));
-					game.Run("click dlg_2039/Buttons/Button0");
-					game.WaitFor("the quest screen", () => PlayerScene.Find("quest/Window/BtnCancel") != null);
+				int shrooms = StartHiddenObjects(game);
+				game.Run("click GetHiddenObjects/ho_2100");
+				game.Run("click GetHiddenObjects/ho_2101");
+				game.Run("click GetHiddenObjects/ho_2102");
+				game.WaitFor("the win", () => PlayerScene.Find("dlg_2039/Buttons/Button0") != null);
+				Assert.Equal("You won +1 shrooms!", Text("dlg_2039/Description"));
+				game.Run("click dlg_2039/Buttons/Button0");
+				game.WaitFor("the quest screen", () => PlayerScene.Find("quest/Window/BtnCancel") != null);
 
-					// The shroom was paid at once; the user table of the quest given up shows it.
-					game.Run("click quest/Window/BtnCancel");
-					game.WaitFor("the confirmation", () => PlayerScene.Find("dlg_152/Buttons/Button0") != null);
-					game.Run("click dlg_152/Buttons/Button0");
-					game.WaitFor("the bonus", () => Text("HudObjectName/Hud/Shrooms/Label") == (shrooms + 1).ToString());
-					Assert.Contains("\"minigame_result\":true", game.ServerLog());
-				}
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("GAMESERVER_START_LEVEL", null);
+				// The shroom was paid at once; the user table of the quest given up shows it.
+				game.Run("click quest/Window/BtnCancel");
+				game.WaitFor("the confirmation", () => PlayerScene.Find("dlg_152/Buttons/Button0") != null);
+				game.Run("click dlg_152/Buttons/Button0");
+				game.WaitFor("the bonus", () => Text("HudObjectName/Hud/Shrooms/Label") == (shrooms + 1).ToString());
+				Assert.Contains("\"minigame_result\":true", game.ServerLog());
 			}
 		}
 
@@ -404,38 +388,30 @@ namespace Game.Tests
 			{
 				return;
 			}
-			Environment.SetEnvironmentVariable("GAMESERVER_START_LEVEL", "3");
-			try
+			using (GameSession game = new GameSession("GAMESERVER_START_LEVEL", "3"))
 			{
-				using (GameSession game = new GameSession())
-				{
-					int shrooms = StartHiddenObjects(game);
-					// The help shows an object for a shroom.
-					game.Run("click GetHiddenObjects/BtnHelp");
-					game.WaitFor("the help paid", () => Text("HudObjectName/Hud/Shrooms/Label") == (shrooms - 1).ToString());
-					Assert.Contains("POST tavern/pay_for_ho_help/", game.ServerLog());
+				int shrooms = StartHiddenObjects(game);
+				// The help shows an object for a shroom.
+				game.Run("click GetHiddenObjects/BtnHelp");
+				game.WaitFor("the help paid", () => Text("HudObjectName/Hud/Shrooms/Label") == (shrooms - 1).ToString());
+				Assert.Contains("POST tavern/pay_for_ho_help/", game.ServerLog());
 
-					// Two of the three found, then the time runs out.
-					game.Run("click GetHiddenObjects/ho_2100");
-					game.Run("click GetHiddenObjects/ho_2101");
-					game.Run("wait 20");
-					game.WaitFor("time up", () => PlayerScene.Find("dlg_2039/Buttons/Button0") != null);
-					Assert.Equal("You did not find them all in time.", Text("dlg_2039/Description"));
-					game.Run("click dlg_2039/Buttons/Button0");
-					game.WaitFor("the result sent", () => game.ServerLog().Contains("\"minigame_result\":false"));
-					game.WaitFor("the quest screen", () => PlayerScene.Find("quest/Window/BtnCancel") != null);
+				// Two of the three found, then the time runs out.
+				game.Run("click GetHiddenObjects/ho_2100");
+				game.Run("click GetHiddenObjects/ho_2101");
+				game.Run("wait 20");
+				game.WaitFor("time up", () => PlayerScene.Find("dlg_2039/Buttons/Button0") != null);
+				Assert.Equal("You did not find them all in time.", Text("dlg_2039/Description"));
+				game.Run("click dlg_2039/Buttons/Button0");
+				game.WaitFor("the result sent", () => game.ServerLog().Contains("\"minigame_result\":false"));
+				game.WaitFor("the quest screen", () => PlayerScene.Find("quest/Window/BtnCancel") != null);
 
-					game.Run("click quest/Window/BtnCancel");
-					game.WaitFor("the confirmation", () => PlayerScene.Find("dlg_152/Buttons/Button0") != null);
-					game.Run("click dlg_152/Buttons/Button0");
-					game.WaitFor("the tavern", () => PlayerScene.Find("blv/SpriteAnimations2D(Clone)tavern_s_bartender_clip") != null);
-					Assert.Contains("POST tavern/cancel_quest/", game.ServerLog());
-					Assert.Equal((shrooms - 1).ToString(), Text("HudObjectName/Hud/Shrooms/Label"));
-				}
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("GAMESERVER_START_LEVEL", null);
+				game.Run("click quest/Window/BtnCancel");
+				game.WaitFor("the confirmation", () => PlayerScene.Find("dlg_152/Buttons/Button0") != null);
+				game.Run("click dlg_152/Buttons/Button0");
+				game.WaitFor("the tavern", () => PlayerScene.Find("blv/SpriteAnimations2D(Clone)tavern_s_bartender_clip") != null);
+				Assert.Contains("POST tavern/cancel_quest/", game.ServerLog());
+				Assert.Equal((shrooms - 1).ToString(), Text("HudObjectName/Hud/Shrooms/Label"));
 			}
 		}
 	}

@@ -82,7 +82,10 @@ namespace Game.Tests
 			}
 		}
 
-		public GameSession()
+		/// <summary>
+		/// A data copy, and the server stand-in started with the settings given (name, value, ...; see the README).
+		/// </summary>
+		public GameSession(params string[] serverSettings)
 		{
 			m_Root = Path.Combine(Path.GetTempPath(), "game-" + Guid.NewGuid().ToString("N"));
 			string data = Path.Combine(m_Root, "data");
@@ -92,7 +95,7 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_ROOT", Path.Combine(m_Root, "player"));
 
 			int port = FreePort();
-			m_Server = StartServer(port);
+			m_Server = StartServer(port, serverSettings);
 
 			Host.Reset();
 			GameConfig config = GameConfig.Read();
@@ -204,12 +207,16 @@ namespace Game.Tests
 		/// <summary>
 		/// The server stand-in's built program (copied beside the tests), listening on the port.
 		/// </summary>
-		private Process StartServer(int port)
+		private Process StartServer(int port, string[] settings)
 		{
 			ProcessStartInfo start = new ProcessStartInfo("dotnet");
 			start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "GameServer.dll"));
 			start.ArgumentList.Add("--port");
 			start.ArgumentList.Add(port.ToString());
+			for (int i = 0; i < settings.Length; i += 2)
+			{
+				start.Environment[settings[i]] = settings[i + 1];
+			}
 			start.RedirectStandardOutput = true;
 			start.UseShellExecute = false;
 			Process server = Process.Start(start);

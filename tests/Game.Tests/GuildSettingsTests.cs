@@ -312,30 +312,11 @@ namespace Game.Tests
 
 		/// <summary>
 		/// A new guest in the village, the server stand-in started with the settings given (name, value, ...), the
-		/// wheel of fortune's daily offer closed when it comes. The game's guild and its running tutorial outlive the engine's
-		/// reset between the tests of one run (in a player, each start is a new process), so they are cleared first.
+		/// wheel of fortune's daily offer closed when it comes.
 		/// </summary>
 		private static GameSession Enter(params string[] environment)
 		{
-			Assembly gameAssembly = typeof(GameConfig).Assembly;
-			gameAssembly.GetType("World").GetField("CurrentGuild", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-			gameAssembly.GetType("TutorialHandler").GetField("isInstanceActive", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-			for (int i = 0; i < environment.Length; i += 2)
-			{
-				Environment.SetEnvironmentVariable(environment[i], environment[i + 1]);
-			}
-			GameSession game;
-			try
-			{
-				game = new GameSession();
-			}
-			finally
-			{
-				for (int i = 0; i < environment.Length; i += 2)
-				{
-					Environment.SetEnvironmentVariable(environment[i], null);
-				}
-			}
+			GameSession game = new GameSession(environment);
 			game.EnterVillageAsNewGuest();
 			game.Run("wait 2");
 			if (PlayerScene.Find("dlg_147/Buttons/Button1") != null)

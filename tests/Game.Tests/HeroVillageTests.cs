@@ -41,16 +41,7 @@ namespace Game.Tests
 		/// </summary>
 		private static GameSession EnterVillageWithItems(string keys)
 		{
-			Environment.SetEnvironmentVariable("GAMESERVER_START_ITEMS", keys);
-			GameSession game;
-			try
-			{
-				game = new GameSession();
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("GAMESERVER_START_ITEMS", null);
-			}
+			GameSession game = new GameSession("GAMESERVER_START_ITEMS", keys);
 			game.EnterVillageAsNewGuest();
 			return game;
 		}
@@ -257,17 +248,7 @@ namespace Game.Tests
 				return;
 			}
 			// An hour of the treasuries' durations lasts a second: the gold treasury's 24 hours run out in the test.
-			Environment.SetEnvironmentVariable("GAMESERVER_HOUR_SECONDS", "1");
-			GameSession session;
-			try
-			{
-				session = new GameSession();
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("GAMESERVER_HOUR_SECONDS", null);
-			}
-			using (GameSession game = session)
+			using (GameSession game = new GameSession("GAMESERVER_HOUR_SECONDS", "1"))
 			{
 				game.EnterVillageAsNewGuest();
 				CloseWheelOffer(game);
@@ -299,17 +280,7 @@ namespace Game.Tests
 			{
 				return;
 			}
-			Environment.SetEnvironmentVariable("GAMESERVER_HOUR_SECONDS", "1");
-			GameSession session;
-			try
-			{
-				session = new GameSession();
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("GAMESERVER_HOUR_SECONDS", null);
-			}
-			using (GameSession game = session)
+			using (GameSession game = new GameSession("GAMESERVER_HOUR_SECONDS", "1"))
 			{
 				game.EnterVillageAsNewGuest();
 				EnterMansion(game);
@@ -344,17 +315,7 @@ namespace Game.Tests
 				return;
 			}
 			// The shroom cave opens at level 5; a run there starts a timer.
-			Environment.SetEnvironmentVariable("GAMESERVER_START_LEVEL", "5");
-			GameSession session;
-			try
-			{
-				session = new GameSession();
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("GAMESERVER_START_LEVEL", null);
-			}
-			using (GameSession game = session)
+			using (GameSession game = new GameSession("GAMESERVER_START_LEVEL", "5"))
 			{
 				game.EnterVillageAsNewGuest();
 				game.Run("click HudObjectName/Hud/BtnTimers");
@@ -383,9 +344,6 @@ namespace Game.Tests
 			{
 				return;
 			}
-			// A tutorial running when an earlier session ended outlives the engine's reset (in a player, each start is a
-			// new process).
-			typeof(GameConfig).Assembly.GetType("TutorialHandler").GetField("isInstanceActive", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 			using (GameSession game = new GameSession())
 			{
 				game.EnterVillageAsNewGuest();
