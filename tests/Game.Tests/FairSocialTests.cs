@@ -120,7 +120,7 @@ namespace Game.Tests
 				int gold = int.Parse(Text("HudObjectName/Hud/Gold/Label"));
 				int shrooms = int.Parse(Text("HudObjectName/Hud/Shrooms/Label"));
 				game.Run("click FortunePanel/Wheel");
-				game.WaitFor("the prize", () => PlayerScene.Find("GetFreePanel/BtnOk") != null || PlayerScene.Find("dlg_1904") != null);
+				game.WaitFor("the prize", () => PlayerScene.Find("GetFreePanel/BtnOk") != null || PlayerScene.Find("dlg_1904/Buttons/Button0") != null);
 
 				// The slot the wheel stopped on (key 1..8) is the prize that went to the hero.
 				Match stop = Regex.Match(game.ServerLog(), "\"key\":(\\d)");
