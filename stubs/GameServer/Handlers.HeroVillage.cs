@@ -339,30 +339,11 @@ namespace GameServer
 			Account account = request.Account;
 			Character hero = account.Hero;
 			string name = (request.Get("name") ?? string.Empty).Trim();
-			if (name.Length == 0)
-			{
-				return Error(ServerError.AUTHORIZATION_LOGIN_CANT_BE_BLANK);
-			}
-			if (name.Length < 3)
-			{
-				return Error(ServerError.AUTHORIZATION_LOGIN_IS_TOO_SHORT);
-			}
-			if (name.Length > 15)
-			{
-				return Error(ServerError.AUTHORIZATION_LOGIN_IS_TOO_LONG);
-			}
-			if (!System.Text.RegularExpressions.Regex.IsMatch(name, "^[a-zA-Z0-9]+$"))
-			{
-				return Error(ServerError.AUTHORIZATION_LOGIN_CONTAINS_SPECIAL_SYMBOLS);
-			}
-			if (m_State.IsNameTaken(name, account))
-			{
-				return Error(ServerError.AUTHORIZATION_LOGIN_IS_BUSY);
-			}
 			int race = IntField(request, "race");
-			if (race < 1 || race >= m_RaceSkills.Length)
+			Dictionary<string, object> refusal = SkinError(account, name, race);
+			if (refusal != null)
 			{
-				return Error(ServerError.AUTHORIZATION_WRONG_RACE_ID);
+				return refusal;
 			}
 			Dictionary<string, object> prices = (Dictionary<string, object>)((Dictionary<string, object>)Prices(request)["vars"])["prices"];
 			Dictionary<string, object> price = (Dictionary<string, object>)((Dictionary<string, object>)prices["change_skin_price"])["price"];

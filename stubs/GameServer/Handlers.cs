@@ -449,25 +449,11 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// player/set_skin/: creates the hero of a temporary account from the form (name, race, gender, head, body,
-		/// nose, eyes, mouth, locale, is_mail_confirmed) and answers the new user table. A hero that already exists
-		/// is answered as it is, so a re-sent request does no harm.
+		/// The rules of a hero's name and race, for a new hero (player/set_skin/) and a changed one
+		/// (player/change_skin/): the error answer, or null when both are right.
 		/// </summary>
-		private Dictionary<string, object> SetSkin(Request request)
+		private Dictionary<string, object> SkinError(Account account, string name, int race)
 		{
-			Dictionary<string, object> error;
-			if (!NeedAccount(request, out error))
-			{
-				return error;
-			}
-			Account account = request.Account;
-			Character hero = account.Hero;
-			if (hero.Created)
-			{
-				return CurrentUser(account);
-			}
-
-			string name = (request.Get("name") ?? string.Empty).Trim();
 			if (name.Length == 0)
 			{
 				return Error(ServerError.AUTHORIZATION_LOGIN_CANT_BE_BLANK);
@@ -488,10 +474,38 @@ namespace GameServer
 			{
 				return Error(ServerError.AUTHORIZATION_LOGIN_IS_BUSY);
 			}
-			int race = IntField(request, "race");
 			if (race < 1 || race >= m_RaceSkills.Length)
 			{
 				return Error(ServerError.AUTHORIZATION_WRONG_RACE_ID);
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// player/set_skin/: creates the hero of a temporary account from the form (name, race, gender, head, body,
+		/// nose, eyes, mouth, locale, is_mail_confirmed) and answers the new user table. A hero that already exists
+		/// is answered as it is, so a re-sent request does no harm.
+		/// </summary>
+		private Dictionary<string, object> SetSkin(Request request)
+		{
+			Dictionary<string, object> error;
+			if (!NeedAccount(request, out error))
+			{
+				return error;
+			}
+			Account account = request.Account;
+			Character hero = account.Hero;
+			if (hero.Created)
+			{
+				return CurrentUser(account);
+			}
+
+			string name = (request.Get("name") ?? string.Empty).Trim();
+			int race = IntField(request, "race");
+			Dictionary<string, object> refusal = SkinError(account, name, race);
+			if (refusal != null)
+			{
+				return refusal;
 			}
 
 			hero.Created = true;

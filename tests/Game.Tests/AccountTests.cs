@@ -2,12 +2,10 @@
 // mail login (a wrong password, the forgotten password), the sign-in services, the web portal's hand-off, linking
 // and unlinking logins, the password, the mail confirmation, log out and the session's resync.
 using System;
-using System.Collections.Generic;
 using System.Net.Http;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
-using System.Text.Json;
 using System.Text.RegularExpressions;
 using Player;
 using UnityEngine;
@@ -48,7 +46,7 @@ namespace Game.Tests
 				game.WaitFor("the village", () => PlayerScene.Find("GetHomeSceneName/VillagePanorama") != null);
 				Assert.Null(PlayerScene.Find("craft_hero"));
 				// The login answered the hero made before.
-				Assert.Contains("\"name\":\"Bobhero\"", LastAnswer(game, "init/"));
+				Assert.Contains("\"name\":\"Bobhero\"", game.LastAnswer("init/"));
 			}
 		}
 
@@ -77,7 +75,7 @@ namespace Game.Tests
 				game.Run("type Login/Mail/InputPass " + password);
 				game.Run("click Login/Mail/BtnDone");
 				game.WaitFor("the village", () => PlayerScene.Find("GetHomeSceneName/VillagePanorama") != null);
-				Assert.Contains("\"name\":\"Annhero\"", LastAnswer(game, "init/"));
+				Assert.Contains("\"name\":\"Annhero\"", game.LastAnswer("init/"));
 			}
 		}
 
@@ -109,8 +107,8 @@ namespace Game.Tests
 				Restart(game);
 				game.WaitFor("the village", () => PlayerScene.Find("GetHomeSceneName/VillagePanorama") != null);
 				Assert.Null(PlayerScene.Find("Login"));
-				Assert.Contains("type=fb access_token=" + token, LastRequest(game, "init/"));
-				Assert.Contains("\"name\":\"" + name + "\"", LastAnswer(game, "init/"));
+				Assert.Contains("type=fb access_token=" + token, game.LastRequest("init/"));
+				Assert.Contains("\"name\":\"" + name + "\"", game.LastAnswer("init/"));
 			}
 		}
 
@@ -130,11 +128,11 @@ namespace Game.Tests
 				Assert.DoesNotContain("set_tango_id", game.ServerLog());
 				game.Run("click dlg_2201/Buttons/Button0");
 				// The stand-in signs in now; its token is checked, then logs in, and the Tango friends board opens.
-				game.WaitFor("the login", () => LastAnswer(game, "init/").Contains("\"hs\":") && PlayerScene.Find("Login") == null);
+				game.WaitFor("the login", () => game.LastAnswer("init/").Contains("\"hs\":") && PlayerScene.Find("Login") == null);
 				string token = Regex.Match(game.ServerLog(), "POST player/set_tango_id/ .*?tango_access_token=(\\w+)").Groups[1].Value;
 				Assert.NotEqual(string.Empty, token);
-				Assert.Contains("\"tango_success\":true", LastAnswer(game, "player/set_tango_id/"));
-				Assert.Contains("type=tango tango=" + token, LastRequest(game, "init/"));
+				Assert.Contains("\"tango_success\":true", game.LastAnswer("player/set_tango_id/"));
+				Assert.Contains("type=tango tango=" + token, game.LastRequest("init/"));
 			}
 		}
 
@@ -156,7 +154,7 @@ namespace Game.Tests
 				game.Run("click Login/Scroll/Table/Mail/BtnAttach");
 				game.WaitFor("the notice", () => Text("dlg_666/Description") == "Your e-mail is now linked to your hero.");
 				// The guest is a mail player now: the game logs in again with the mail.
-				game.WaitFor("the mail login", () => LastRequest(game, "init/").Contains("type=mail mail=carl@example.com"));
+				game.WaitFor("the mail login", () => game.LastRequest("init/").Contains("type=mail mail=carl@example.com"));
 				game.Run("click dlg_666/Buttons/Button0");
 				game.WaitFor("the village", () => PlayerScene.Find("GetHomeSceneName/VillagePanorama") != null && PlayerScene.Find("Login") == null);
 
@@ -172,8 +170,8 @@ namespace Game.Tests
 				game.Run("click Login/Scroll/Table/Mail/BtnAttach");
 				game.WaitFor("the unlink notice", () => Text("dlg_269/Description") == "The login has been unlinked from your hero.");
 				Assert.Equal("Link", Text("Login/Scroll/Table/Mail/BtnAttach/Label"));
-				Assert.DoesNotContain("\"mail\":", LastAnswer(game, "player/delete_mail/"));
-				Assert.Contains("\"facebook_token\":", LastAnswer(game, "player/delete_mail/"));
+				Assert.DoesNotContain("\"mail\":", game.LastAnswer("player/delete_mail/"));
+				Assert.Contains("\"facebook_token\":", game.LastAnswer("player/delete_mail/"));
 			}
 		}
 
@@ -194,12 +192,12 @@ namespace Game.Tests
 				game.Run("click Login/Scroll/Table/Mail/BtnSetPass");
 				game.WaitFor("the notice", () => Text("dlg_188/Description") == "Your password has been changed.");
 				string hash = Md5("newpass4");
-				Assert.Contains("password=" + hash, LastRequest(game, "player/login_or_register_mail/"));
+				Assert.Contains("password=" + hash, game.LastRequest("player/login_or_register_mail/"));
 
 				Restart(game);
 				game.WaitFor("the village", () => PlayerScene.Find("GetHomeSceneName/VillagePanorama") != null);
-				Assert.Contains("type=mail mail=dora@example.com password=" + hash, LastRequest(game, "init/"));
-				Assert.Contains("\"name\":\"Dorahero\"", LastAnswer(game, "init/"));
+				Assert.Contains("type=mail mail=dora@example.com password=" + hash, game.LastRequest("init/"));
+				Assert.Contains("\"name\":\"Dorahero\"", game.LastAnswer("init/"));
 			}
 		}
 
@@ -214,7 +212,7 @@ namespace Game.Tests
 			{
 				string hs = CreateMailHero("ed@example.com", "secret5", "Edhero");
 				// The reminder waits for the end of the tutorial.
-				Post("player/end_tutorial/", hs, "step", "3");
+				GameSession.Post("player/end_tutorial/", hs, "step", "3");
 				LogInWithMail(game, "ed@example.com", "secret5");
 				game.WaitFor("the reminder", () => Text("dlg_147/Description").StartsWith("Please confirm your e-mail") || CloseWheel(game));
 				Assert.Contains("ed@example.com", Text("dlg_147/Description"));
@@ -231,8 +229,8 @@ namespace Game.Tests
 				}
 				Restart(game);
 				game.WaitFor("the village", () => PlayerScene.Find("GetHomeSceneName/VillagePanorama") != null);
-				Assert.Contains("\"is_mail_confirmed\":true", LastAnswer(game, "init/"));
-				Assert.DoesNotContain("reg_notification", LastAnswer(game, "init/"));
+				Assert.Contains("\"is_mail_confirmed\":true", game.LastAnswer("init/"));
+				Assert.DoesNotContain("reg_notification", game.LastAnswer("init/"));
 			}
 		}
 
@@ -247,7 +245,7 @@ namespace Game.Tests
 			{
 				ClearScreen();
 				game.EnterVillageAsNewGuest();
-				string authKey = Regex.Match(LastAnswer(game, "init/"), "\"auth_key\":\"(\\w+)\"").Groups[1].Value;
+				string authKey = Regex.Match(game.LastAnswer("init/"), "\"auth_key\":\"(\\w+)\"").Groups[1].Value;
 				game.Run("click GetHomeSceneName/VillagePanorama/Panel/Shrooms");
 				game.WaitFor("the shrooms dealer", () => PlayerScene.Find("bme/Windows/Main/BtnEditHero") != null);
 				game.Run("click bme/Windows/Main/BtnEditHero");
@@ -259,7 +257,7 @@ namespace Game.Tests
 				game.WaitFor("the quit", () => Host.QuitRequested);
 				Assert.Contains("POST player/delete/", game.ServerLog());
 				Assert.Equal(string.Empty, PlayerPrefs.GetString("AUTH_DATA", string.Empty));
-				Assert.Equal(11016, Post("init/", null, "type", "guest", "auth_key", authKey).GetProperty("errorID").GetInt32());
+				Assert.Equal(11016, GameSession.Post("init/", null, "type", "guest", "auth_key", authKey).GetProperty("errorID").GetInt32());
 
 				Restart(game);
 				game.WaitFor("the welcome dialog", () => PlayerScene.Find("Login/Guest/BtnGuest") != null);
@@ -278,13 +276,13 @@ namespace Game.Tests
 				ClearScreen();
 				game.EnterVillageAsNewGuest();
 				// On another device the same guest links a mail.
-				string authKey = Regex.Match(LastAnswer(game, "init/"), "\"auth_key\":\"(\\w+)\"").Groups[1].Value;
-				string hs = Post("init/", null, "type", "guest", "auth_key", authKey).GetProperty("init").GetProperty("hs").GetString();
-				Post("player/set_mail/", hs, "mail", "fay@example.com", "password", "secret6");
+				string authKey = Regex.Match(game.LastAnswer("init/"), "\"auth_key\":\"(\\w+)\"").Groups[1].Value;
+				string hs = GameSession.Post("init/", null, "type", "guest", "auth_key", authKey).GetProperty("init").GetProperty("hs").GetString();
+				GameSession.Post("player/set_mail/", hs, "mail", "fay@example.com", "password", "secret6");
 
 				// A move to another screen sends the keep-alive, whose user table the game takes in.
 				game.Run("click GetHomeSceneName/VillagePanorama/Panel/BtnMansion");
-				game.WaitFor("the keep-alive", () => LastAnswer(game, "blank/").Contains("fay@example.com"));
+				game.WaitFor("the keep-alive", () => game.LastAnswer("blank/").Contains("fay@example.com"));
 				game.WaitFor("the mail login kept", () => PlayerPrefs.GetString("AUTH_DATA", string.Empty).Contains("fay@example.com"));
 			}
 		}
@@ -301,11 +299,11 @@ namespace Game.Tests
 				Start();
 				// The portal's page hands the game "server#provider#user id#session key" (its host's call to
 				// InitScreen.ConnectionParametr), before the game logs in.
-				typeof(GameConfig).Assembly.GetType("InitScreen").GetProperty("ConnectionParametr").SetValue(null, ServerUrl() + "#ok#1001#portal-session-1");
+				typeof(GameConfig).Assembly.GetType("InitScreen").GetProperty("ConnectionParametr").SetValue(null, GameSession.ServerUrl() + "#ok#1001#portal-session-1");
 				game.WaitFor("hero creation", () => PlayerScene.Find("craft_hero/InputName") != null);
 				Assert.Null(PlayerScene.Find("Login"));
-				Assert.Contains("type=ok ok=portal-session-1", LastRequest(game, "init/"));
-				Assert.Contains("\"hs\":", LastAnswer(game, "init/"));
+				Assert.Contains("type=ok ok=portal-session-1", game.LastRequest("init/"));
+				Assert.Contains("\"hs\":", game.LastAnswer("init/"));
 			}
 		}
 
@@ -404,82 +402,14 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// The server stand-in's address, as the game's config names it.
-		/// </summary>
-		private static string ServerUrl()
-		{
-			GameConfig config = GameConfig.Read();
-			return config.Hosts[config.ActiveHost];
-		}
-
-		/// <summary>
-		/// A request to the server stand-in as a client sends it (form fields, ?hs=); the answer's vars.
-		/// </summary>
-		private static JsonElement Post(string path, string hs, params string[] fields)
-		{
-			List<KeyValuePair<string, string>> form = new List<KeyValuePair<string, string>>();
-			for (int i = 0; i + 1 < fields.Length; i += 2)
-			{
-				form.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
-			}
-			using (HttpClient http = new HttpClient())
-			{
-				string url = ServerUrl() + path + (hs == null ? string.Empty : "?hs=" + hs);
-				HttpResponseMessage response = http.PostAsync(url, new FormUrlEncodedContent(form)).Result;
-				using (JsonDocument document = JsonDocument.Parse(response.Content.ReadAsStringAsync().Result))
-				{
-					return document.RootElement.GetProperty("vars").Clone();
-				}
-			}
-		}
-
-		/// <summary>
 		/// A mail account with a hero, made as the game makes one (init/ with the password's MD5, then set_skin/);
 		/// its session id.
 		/// </summary>
 		private static string CreateMailHero(string mail, string password, string name)
 		{
-			string hs = Post("init/", null, "type", "mail", "mail", mail, "password", Md5(password)).GetProperty("init").GetProperty("hs").GetString();
-			Post("player/set_skin/", hs, "name", name, "race", "1", "gender", "m");
+			string hs = GameSession.Post("init/", null, "type", "mail", "mail", mail, "password", Md5(password)).GetProperty("init").GetProperty("hs").GetString();
+			GameSession.Post("player/set_skin/", hs, "name", name, "race", "1", "gender", "m");
 			return hs;
-		}
-
-		/// <summary>
-		/// The server log's line of the last request to the path.
-		/// </summary>
-		private static string LastRequest(GameSession game, string path)
-		{
-			string[] lines = game.ServerLog().Split('\n');
-			for (int i = lines.Length - 1; i >= 0; i--)
-			{
-				if (lines[i].Contains(" POST " + path))
-				{
-					return lines[i];
-				}
-			}
-			return string.Empty;
-		}
-
-		/// <summary>
-		/// The server log's answer to the last request to the path.
-		/// </summary>
-		private static string LastAnswer(GameSession game, string path)
-		{
-			string[] lines = game.ServerLog().Split('\n');
-			for (int i = lines.Length - 1; i >= 0; i--)
-			{
-				if (lines[i].Contains(" POST " + path))
-				{
-					for (int j = i + 1; j < lines.Length; j++)
-					{
-						if (lines[j].StartsWith("  -> ", StringComparison.Ordinal))
-						{
-							return lines[j];
-						}
-					}
-				}
-			}
-			return string.Empty;
 		}
 
 		#endregion

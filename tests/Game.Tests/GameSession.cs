@@ -4,15 +4,18 @@
 // one at a time; the game keeps its state in static fields, so each test plays in a fresh load of the game's
 // assemblies, as a new start of the program would have it (InFreshGame).
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using System.Runtime.Loader;
 using System.Text;
+using System.Text.Json;
 using System.Threading;
 using Player;
 using UnityEngine;
@@ -174,6 +177,88 @@ namespace Game.Tests
 			lock (m_ServerLog)
 			{
 				return m_ServerLog.ToString();
+			}
+		}
+
+		/// <summary>
+		/// The server log's line of the last request to the path; empty when there is none.
+		/// </summary>
+		public string LastRequest(string path)
+		{
+			string[] lines = ServerLog().Split('\n');
+			for (int i = lines.Length - 1; i >= 0; i--)
+			{
+				if (lines[i].Contains(" POST " + path))
+				{
+					return lines[i];
+				}
+			}
+			return string.Empty;
+		}
+
+		/// <summary>
+		/// The server log's answer ("  -> {...}") to the last request to the path; empty when there is none.
+		/// </summary>
+		public string LastAnswer(string path)
+		{
+			string[] lines = ServerLog().Split('\n');
+			for (int i = lines.Length - 1; i >= 0; i--)
+			{
+				if (lines[i].Contains(" POST " + path))
+				{
+					for (int j = i + 1; j < lines.Length; j++)
+					{
+						if (lines[j].StartsWith("  -> ", StringComparison.Ordinal))
+						{
+							return lines[j].TrimEnd('\r');
+						}
+					}
+				}
+			}
+			return string.Empty;
+		}
+
+		/// <summary>
+		/// How many times the part stands in the server log.
+		/// </summary>
+		public int CountOf(string part)
+		{
+			string log = ServerLog();
+			int count = 0;
+			for (int i = log.IndexOf(part, StringComparison.Ordinal); i >= 0; i = log.IndexOf(part, i + part.Length, StringComparison.Ordinal))
+			{
+				count++;
+			}
+			return count;
+		}
+
+		/// <summary>
+		/// The server stand-in's address, as the game's config names it.
+		/// </summary>
+		public static string ServerUrl()
+		{
+			GameConfig config = GameConfig.Read();
+			return config.Hosts[config.ActiveHost];
+		}
+
+		/// <summary>
+		/// A request to the server stand-in as a client sends it (form fields, ?hs=); the answer's vars.
+		/// </summary>
+		public static JsonElement Post(string path, string hs, params string[] fields)
+		{
+			List<KeyValuePair<string, string>> form = new List<KeyValuePair<string, string>>();
+			for (int i = 0; i + 1 < fields.Length; i += 2)
+			{
+				form.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
+			}
+			using (HttpClient http = new HttpClient())
+			{
+				string url = ServerUrl() + path + (hs == null ? string.Empty : "?hs=" + hs);
+				HttpResponseMessage response = http.PostAsync(url, new FormUrlEncodedContent(form)).Result;
+				using (JsonDocument document = JsonDocument.Parse(response.Content.ReadAsStringAsync().Result))
+				{
+					return document.RootElement.GetProperty("vars").Clone();
+				}
 			}
 		}
 

@@ -3,8 +3,6 @@
 // start setting GAMESERVER_ENVIRONMENT); founding a guild takes level 10 (GAMESERVER_START_LEVEL). Other players are
 // made with the requests a client sends.
 using System;
-using System.Collections.Generic;
-using System.Net.Http;
 using System.Reflection;
 using System.Text.Json;
 using Player;
@@ -43,7 +41,7 @@ namespace Game.Tests
 			using (GameSession game = Enter("GAMESERVER_ENVIRONMENT", "test", "GAMESERVER_START_LEVEL", "10"))
 			{
 				string keeper = OtherHero("Keeper");
-				Post("guild/create/", keeper, "name", "Keepers", "desc", "Old friends", "flag", "1211010f");
+				GameSession.Post("guild/create/", keeper, "name", "Keepers", "desc", "Old friends", "flag", "1211010f");
 				Assert.Equal("test", Text("Environment/Label"));
 
 				game.Run("click VillagePanorama/Panel/Guild");
@@ -52,7 +50,7 @@ namespace Game.Tests
 				Assert.Equal("1/5", Text(row + "/Members"));
 				game.Run("click " + row + "/BtnRequest");
 				game.WaitFor("the pending request", () => Sprite(row + "/BtnRequest") == "guild_ic_exit");
-				Assert.Contains("guild_id=1", LastRequest(game, "guild/send_guild_request/"));
+				Assert.Contains("guild_id=1", game.LastRequest("guild/send_guild_request/"));
 
 				game.Run("click bmn/Windows/List/BtnCreate");
 				game.WaitFor("the form", () => PlayerScene.Find("bmn/Windows/Create/BtnCreate") != null);
@@ -65,7 +63,7 @@ namespace Game.Tests
 				game.Run("click bmn/Windows/Create/BtnCreate");
 				game.WaitFor("the guild's hall", () => PlayerScene.Find("bmh/BtnBarracks") != null && Text("dlg_212/Description").Length > 0);
 				Assert.Equal("Your guild Wolves is founded!", Text("dlg_212/Description"));
-				string create = LastRequest(game, "guild/create/");
+				string create = game.LastRequest("guild/create/");
 				Assert.Contains("name=Wolves", create);
 				Assert.Contains("flag=3", create);
 				// The price (10 shrooms) is paid.
@@ -83,7 +81,7 @@ namespace Game.Tests
 			using (GameSession game = Enter("GAMESERVER_ENVIRONMENT", "test", "GAMESERVER_START_LEVEL", "10"))
 			{
 				FoundGuild(game, "Wolves");
-				Post("guild/send_guild_request/", OtherHero("Rover"), "guild_id", "1");
+				GameSession.Post("guild/send_guild_request/", OtherHero("Rover"), "guild_id", "1");
 
 				game.Run("click bmh/BtnBarracks");
 				game.WaitFor("the barracks", () => Text("bmj/Windows/Members/Count") == "1/5");
@@ -94,7 +92,7 @@ namespace Game.Tests
 				game.WaitFor("the question", () => Text("dlg_1879/Description") == "Take Rover into the guild?");
 				game.Run("click dlg_1879/Buttons/Button0");
 				game.WaitFor("the new member", () => Text("bmj/Windows/Members/Count") == "2/5");
-				Assert.Contains("user_id=2", LastRequest(game, "guild/accept_guild_request/"));
+				Assert.Contains("user_id=2", game.LastRequest("guild/accept_guild_request/"));
 
 				game.Run("click bmj/Windows/Members/Tabs/Members");
 				game.WaitFor("the members", () => CountRows("bmj/Windows/Members/List/Scroll/Table") == 2);
@@ -118,14 +116,14 @@ namespace Game.Tests
 				game.Run("click bmm/BtnUpgrade");
 				game.WaitFor("the short treasury", () => Text("dlg_227/Description").Length > 0);
 				Assert.Equal("The treasury has too little gold to raise the Wall to level 1.", Text("dlg_227/Description"));
-				Assert.Equal(string.Empty, LastRequest(game, "guild/upgrade/"));
+				Assert.Equal(string.Empty, game.LastRequest("guild/upgrade/"));
 				game.Run("click dlg_227/Buttons/Button0");
 
 				game.Run("click HudObjectName/Back/BtnBack");
 				game.WaitFor("the hall", () => PlayerScene.Find("bmh/BtnTreasury") != null);
 				Contribute(game, 1f);
 				game.WaitFor("the gold paid", () => Text("HudObjectName/Hud/Gold/Label") == "0");
-				Assert.Contains("money1=100", LastRequest(game, "guild/put_money/"));
+				Assert.Contains("money1=100", game.LastRequest("guild/put_money/"));
 
 				game.Run("click HudObjectName/Back/BtnBack");
 				game.WaitFor("the hall", () => PlayerScene.Find("bmh/BtnWalls") != null);
@@ -133,7 +131,7 @@ namespace Game.Tests
 				game.WaitFor("the walls", () => PlayerScene.Find("bmm/BtnUpgrade") != null);
 				game.Run("click bmm/BtnUpgrade");
 				game.WaitFor("the raised walls", () => Text("bmm/Info") == "Walls level 1: defence 5");
-				Assert.Contains("building=guild_wall", LastRequest(game, "guild/upgrade/"));
+				Assert.Contains("building=guild_wall", game.LastRequest("guild/upgrade/"));
 
 				game.Run("click HudObjectName/Back/BtnBack");
 				game.WaitFor("the hall", () => PlayerScene.Find("bmh/BtnHq") != null);
@@ -143,7 +141,7 @@ namespace Game.Tests
 				game.WaitFor("the guild's form", () => PlayerScene.Find("bmp/Windows/Edit/BtnSave") != null);
 				game.Run("type bmp/Windows/Edit/InputName Den");
 				game.Run("click bmp/Windows/Edit/BtnSave");
-				game.WaitFor("the new name", () => LastAnswerOf(game, "guild/update/").Contains("\"name\":\"WolvesDen\""));
+				game.WaitFor("the new name", () => game.LastAnswer("guild/update/").Contains("\"name\":\"WolvesDen\""));
 				game.Run("click bmp/Tabs/Guilds");
 				game.WaitFor("the guild list", () => Text("bmp/Windows/Guilds/Scroll/Table/Line(Clone)/Name") == "WolvesDen");
 			}
@@ -178,7 +176,7 @@ namespace Game.Tests
 				game.WaitFor("the guild chat", () => PlayerScene.Find("GetCurrentScreen/Chat/Online/Scroll/Table/0_" + name) != null);
 				game.Run("type GetCurrentScreen/Chat/Input Hello guild");
 				game.Run("click GetCurrentScreen/Chat/BtnSend");
-				game.WaitFor("the message sent", () => LastRequest(game, "guild_chat/post_message/").Contains("message=Hello guild"));
+				game.WaitFor("the message sent", () => game.LastRequest("guild_chat/post_message/").Contains("message=Hello guild"));
 				game.Run("click bmp/Windows/War/BtnChat");
 				game.WaitFor("the message", () => Text("GetCurrentScreen/Chat/Messages/Scroll/Table/0000000001/Label").EndsWith(name + "[-] Hello guild", StringComparison.Ordinal));
 
@@ -208,7 +206,7 @@ namespace Game.Tests
 				Assert.Equal("English", Text("GetMenuPanelName/Languages/Grid/00MenuLocale/Check/Label"));
 
 				game.Run("click GetMenuPanelName/CheckBoxFriends");
-				game.WaitFor("the friends setting sent", () => LastRequest(game, "player/change_is_friendly/").Contains("opt=0"));
+				game.WaitFor("the friends setting sent", () => game.LastRequest("player/change_is_friendly/").Contains("opt=0"));
 				game.Run("click GetMenuPanelName/CheckBoxMusic");
 				TouchSlider(game, "GetMenuPanelName/SliderSounds", 0.25f);
 				Assert.Equal(0, PlayerPrefs.GetInt("isEnableMusic"));
@@ -259,8 +257,8 @@ namespace Game.Tests
 					game.Run("click GetTutorialPanel");
 				}
 				game.WaitFor("the end of the tutorial", () => PlayerScene.Find("GetTutorialPanel") == null && game.ServerLog().Contains("POST player/end_tutorial/"));
-				Assert.Equal(7, Count(game.ServerLog(), "POST player/set_tutorial_step/"));
-				Assert.Contains("\"in_tutorial\":false", LastAnswerOf(game, "player/end_tutorial/"));
+				Assert.Equal(7, game.CountOf("POST player/set_tutorial_step/"));
+				Assert.Contains("\"in_tutorial\":false", game.LastAnswer("player/end_tutorial/"));
 			}
 		}
 
@@ -343,7 +341,7 @@ namespace Game.Tests
 			game.WaitFor("the dialog closed", () => PlayerScene.Find("dlg_212") == null);
 			game.WaitFor("the upgrade tables", () => game.ServerLog().Contains("POST guild/get_upgrade_data/"));
 			game.Run("wait 0.5");
-			using (JsonDocument answer = JsonDocument.Parse(LastAnswerOf(game, "guild/create/").Substring(5)))
+			using (JsonDocument answer = JsonDocument.Parse(game.LastAnswer("guild/create/").Substring(5)))
 			{
 				return answer.RootElement.GetProperty("vars")[0].GetProperty("guild").GetProperty("creator_name").GetString();
 			}
@@ -411,84 +409,14 @@ namespace Game.Tests
 			return rows;
 		}
 
-		private static int Count(string text, string part)
-		{
-			int count = 0;
-			for (int i = text.IndexOf(part, StringComparison.Ordinal); i >= 0; i = text.IndexOf(part, i + part.Length, StringComparison.Ordinal))
-			{
-				count++;
-			}
-			return count;
-		}
-
-		/// <summary>
-		/// The server log's line of the last request to the path; empty when there is none.
-		/// </summary>
-		private static string LastRequest(GameSession game, string path)
-		{
-			string[] lines = game.ServerLog().Split('\n');
-			for (int i = lines.Length - 1; i >= 0; i--)
-			{
-				if (lines[i].Contains(" POST " + path))
-				{
-					return lines[i];
-				}
-			}
-			return string.Empty;
-		}
-
-		/// <summary>
-		/// The server log's answer ("  -> {...}") to the last request to the path; empty when there is none.
-		/// </summary>
-		private static string LastAnswerOf(GameSession game, string path)
-		{
-			string[] lines = game.ServerLog().Split('\n');
-			for (int i = lines.Length - 1; i >= 0; i--)
-			{
-				if (lines[i].Contains(" POST " + path))
-				{
-					for (int j = i + 1; j < lines.Length; j++)
-					{
-						if (lines[j].StartsWith("  -> ", StringComparison.Ordinal))
-						{
-							return lines[j].TrimEnd('\r');
-						}
-					}
-				}
-			}
-			return string.Empty;
-		}
-
 		/// <summary>
 		/// Another player: a guest whose hero is made as the game makes one (init/, then set_skin/); its session id.
 		/// </summary>
 		private static string OtherHero(string name)
 		{
-			string hs = Post("init/", null, "type", "guest").GetProperty("init").GetProperty("hs").GetString();
-			Post("player/set_skin/", hs, "name", name, "race", "1", "gender", "m");
+			string hs = GameSession.Post("init/", null, "type", "guest").GetProperty("init").GetProperty("hs").GetString();
+			GameSession.Post("player/set_skin/", hs, "name", name, "race", "1", "gender", "m");
 			return hs;
-		}
-
-		/// <summary>
-		/// A request to the server stand-in as a client sends it (form fields, ?hs=); the answer's vars.
-		/// </summary>
-		private static JsonElement Post(string path, string hs, params string[] fields)
-		{
-			List<KeyValuePair<string, string>> form = new List<KeyValuePair<string, string>>();
-			for (int i = 0; i + 1 < fields.Length; i += 2)
-			{
-				form.Add(new KeyValuePair<string, string>(fields[i], fields[i + 1]));
-			}
-			GameConfig config = GameConfig.Read();
-			using (HttpClient http = new HttpClient())
-			{
-				string url = config.Hosts[config.ActiveHost] + path + (hs == null ? string.Empty : "?hs=" + hs);
-				HttpResponseMessage response = http.PostAsync(url, new FormUrlEncodedContent(form)).Result;
-				using (JsonDocument document = JsonDocument.Parse(response.Content.ReadAsStringAsync().Result))
-				{
-					return document.RootElement.GetProperty("vars").Clone();
-				}
-			}
 		}
 
 		#endregion

@@ -2,10 +2,7 @@
 // look and profile, the HUD's timers and help), each played from the village through the Player's own commands
 // against the server stand-in.
 using System;
-using System.Collections.Generic;
-using System.Net.Http;
 using System.Reflection;
-using System.Text.Json;
 using System.Threading;
 using Player;
 using UnityEngine;
@@ -418,18 +415,8 @@ namespace Game.Tests
 				game.Run("type hero_edit/InputName S");
 				game.Run("click hero_edit/Buttons/BtnDone");
 				game.WaitFor("the dialog", () => PlayerScene.Find("dlg_57") != null);
-				Assert.Equal(2, CountOf(game.ServerLog(), "POST player/change_skin/"));
+				Assert.Equal(2, game.CountOf("POST player/change_skin/"));
 			}
-		}
-
-		private static int CountOf(string text, string part)
-		{
-			int count = 0;
-			for (int i = text.IndexOf(part); i >= 0; i = text.IndexOf(part, i + 1))
-			{
-				count++;
-			}
-			return count;
 		}
 
 		/// <summary>
@@ -437,19 +424,8 @@ namespace Game.Tests
 		/// </summary>
 		private static void AnotherPlayerLogsIn(string name)
 		{
-			GameConfig config = GameConfig.Read();
-			string api = config.Hosts[config.ActiveHost];
-			using (HttpClient http = new HttpClient())
-			{
-				HttpResponseMessage init = http.PostAsync(api + "init/", new FormUrlEncodedContent(new Dictionary<string, string> { { "type", "guest" } })).Result;
-				string hs;
-				using (JsonDocument answer = JsonDocument.Parse(init.Content.ReadAsStringAsync().Result))
-				{
-					hs = answer.RootElement.GetProperty("vars").GetProperty("init").GetProperty("hs").GetString();
-				}
-				Dictionary<string, string> hero = new Dictionary<string, string> { { "name", name }, { "race", "2" }, { "gender", "m" } };
-				http.PostAsync(api + "player/set_skin/?hs=" + hs, new FormUrlEncodedContent(hero)).Result.EnsureSuccessStatusCode();
-			}
+			string hs = GameSession.Post("init/", null, "type", "guest").GetProperty("init").GetProperty("hs").GetString();
+			GameSession.Post("player/set_skin/", hs, "name", name, "race", "2", "gender", "m");
 		}
 
 		[Fact]
