@@ -128,8 +128,8 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>Game time, advanced by Host.RunFrame. time and deltaTime are scaled by timeScale;
-	/// realtimeSinceStartup is the host's clock (the sum of the unscaled frame times it gave).</summary>
+	/// <summary>Game time, advanced by Host.RunFrame; realtimeSinceStartup is the host's clock (the sum of the
+	/// frame times it gave).</summary>
 	public sealed class Time
 	{
 		internal const float kFixedDeltaTime = 0.02f;
@@ -137,26 +137,19 @@ namespace UnityEngine
 		internal static float s_DeltaTime;
 		internal static float s_Realtime;
 		internal static int s_FrameCount;
-		static float s_TimeScale = 1f;
 
 		public static float time { get { return s_Time; } }
 		public static float deltaTime { get { return s_DeltaTime; } }
 		public static float realtimeSinceStartup { get { return s_Realtime; } }
 		public static int frameCount { get { return s_FrameCount; } }
 
-		public static float timeScale
+		internal static void Advance(float seconds)
 		{
-			get { return s_TimeScale; }
-			set { s_TimeScale = Math.Max(0f, value); }
-		}
-
-		internal static void Advance(float unscaled)
-		{
-			if (unscaled < 0f)
-				unscaled = 0f;
+			if (seconds < 0f)
+				seconds = 0f;
 			s_FrameCount++;
-			s_Realtime += unscaled;
-			s_DeltaTime = unscaled * s_TimeScale;
+			s_Realtime += seconds;
+			s_DeltaTime = seconds;
 			s_Time += s_DeltaTime;
 		}
 
@@ -166,7 +159,6 @@ namespace UnityEngine
 			s_DeltaTime = 0f;
 			s_Realtime = 0f;
 			s_FrameCount = 0;
-			s_TimeScale = 1f;
 		}
 	}
 
@@ -217,7 +209,7 @@ namespace UnityEngine
 		public const int NeverSleep = -1;
 	}
 
-	/// <summary>Input as the host feeds it (Host.KeyDown/KeyUp, SetMousePosition, SetAcceleration); a key's "up" lasts one
+	/// <summary>Input as the host feeds it (Host.KeyDown/KeyUp, SetMousePosition); a key's "up" lasts one
 	/// frame.</summary>
 	public sealed class Input
 	{

@@ -88,13 +88,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static AssetBundle CreateFromFile(string path)
-		{
-			if (string.IsNullOrEmpty(path) || !File.Exists(path))
-				return null;
-			return FromBytes(File.ReadAllBytes(path), path);
-		}
-
 		/// <summary>The first asset of the file.</summary>
 		public Object mainAsset
 		{
@@ -117,18 +110,6 @@ namespace UnityEngine
 			return Fit(asset, type ?? typeof(Object));
 		}
 
-		public Object[] LoadAll()
-		{
-			List<Object> list = new List<Object>();
-			if (!m_Unloaded)
-				foreach (string n in m_Names.ToArray())
-				{
-					Object o = Build(n);
-					if (!IsNull(o))
-						list.Add(o);
-				}
-			return list.ToArray();
-		}
 
 		/// <summary>Unload(false) frees the bundle (what was loaded stays); Unload(true) also destroys what was
 		/// loaded from it.</summary>

@@ -35,7 +35,6 @@ namespace UnityEngine
 			public MonoBehaviour Owner;
 			public string Name;
 			public float Time;
-			public float Rate;
 			public bool Cancelled;
 		}
 
@@ -788,13 +787,12 @@ namespace UnityEngine
 		// ----------------------------------------------------------------------------------------------------
 		// Invoke
 
-		internal static void AddInvoke(MonoBehaviour mb, string methodName, float time, float repeatRate)
+		internal static void AddInvoke(MonoBehaviour mb, string methodName, float time)
 		{
 			InvokeEntry e = new InvokeEntry();
 			e.Owner = mb;
 			e.Name = methodName;
 			e.Time = Time.s_Time + time;
-			e.Rate = repeatRate;
 			s_Invokes.Add(e);
 		}
 
@@ -828,15 +826,8 @@ namespace UnityEngine
 				}
 				if (Time.s_Time < e.Time)
 					continue;
-				if (e.Rate < 0f)
-				{
-					e.Cancelled = true;
-					s_ListsDirty = true;
-				}
-				else
-				{
-					e.Time = e.Rate > 0f ? Math.Max(e.Time + e.Rate, Time.s_Time - e.Rate) : Time.s_Time + 1E-06f;
-				}
+				e.Cancelled = true;
+				s_ListsDirty = true;
 				MethodInfo m = FindMethod(e.Owner.GetType(), e.Name, 0);
 				if (m == null)
 				{

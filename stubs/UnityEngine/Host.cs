@@ -8,7 +8,7 @@ namespace UnityEngine
 	/// tells whether the game asked to quit.</summary>
 	public static class Host
 	{
-		/// <summary>One frame of deltaTime seconds (unscaled): Time advances (scaled by Time.timeScale), then
+		/// <summary>One frame of deltaTime seconds: Time advances, then
 		/// FixedUpdate (0.02 s steps), Start for behaviours not started yet, Update, due Invokes, coroutines,
 		/// LateUpdate, coroutines waiting for the end of the frame, and the objects destroyed meanwhile (or whose
 		/// Destroy delay is over) are destroyed. A key's "up" (Host.KeyUp) lasts for this frame only.</summary>
@@ -50,11 +50,6 @@ namespace UnityEngine
 		public static void SetMousePosition(Vector3 position)
 		{
 			Input.s_MousePosition = position;
-		}
-
-		public static void SetAcceleration(Vector3 acceleration)
-		{
-			Input.s_Acceleration = acceleration;
 		}
 
 		/// <summary>The errors and exceptions logged (Debug.LogError, Debug.LogException, exceptions thrown by the
