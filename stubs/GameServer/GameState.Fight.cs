@@ -52,6 +52,8 @@ namespace GameServer
 		internal string QuestBonus;
 		internal int QuestBonusValue;
 		internal bool QuestMiniGamePlayed;
+		// The shuffled layout of each quest's puzzle (by its number in the list), kept until that quest ends.
+		internal Dictionary<int, string> PuzzleGrids = new Dictionary<int, string>();
 		// The slot machine's win not yet taken (gold or shrooms, as bet), which double-or-nothing can double.
 		internal int SlotWin;
 		internal bool SlotWinShrooms;

@@ -36,6 +36,19 @@ namespace GameServer
 		}
 
 		/// <summary>
+		/// A new hero's life, of the most 100: 100, or the number in the environment variable GAMESERVER_START_LIFE (a
+		/// tester's setting, to have a hurt hero to heal).
+		/// </summary>
+		internal int StartLife
+		{
+			get
+			{
+				int life;
+				return int.TryParse(Environment.GetEnvironmentVariable("GAMESERVER_START_LIFE"), out life) && life > 0 && life < 100 ? life : 100;
+			}
+		}
+
+		/// <summary>
 		/// The seconds of an hour in the buildings' durations: 3600, or the number in the environment variable
 		/// GAMESERVER_HOUR_SECONDS (a tester's setting, to see a treasury run out).
 		/// </summary>

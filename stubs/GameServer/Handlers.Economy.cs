@@ -29,6 +29,7 @@ namespace GameServer
 			m_Table.Add("shrooms_cave/start", CaveStart);
 			m_Table.Add("shrooms_cave/cancel", CaveCancel);
 			m_Table.Add("dealer/prices", DealerPrices);
+			m_Table.Add("dealer/in_app_revenue_systems", RevenueSystems);
 			m_Table.Add("dealer/buy_gold", BuyGold);
 			m_Table.Add("dealer/buy_jettons", BuyTokens);
 			m_Table.Add("dealer/mgates_url", PaymentUrl);
@@ -649,7 +650,7 @@ namespace GameServer
 			int level = item.ContainsKey("level_item") ? (int)item["level_item"] : 0;
 			shown["level_item"] = level;
 			shown["extending_time"] = EXTEND_SECONDS * (level + 1);
-			shown["skip_extend_time_price"] = new Dictionary<string, object> { { "money2", EXTEND_SKIP_SHROOMS * (level + 1) } };
+			shown["skip_extend_time_price"] = Price("money2", EXTEND_SKIP_SHROOMS * (level + 1));
 			if (item == hero.ExtendingItem)
 			{
 				shown["extending_end_time"] = hero.ExtendEnd;
@@ -1093,12 +1094,12 @@ namespace GameServer
 					item.Remove("shop_position");
 					item.Remove("price");
 					item["id"] = NewItemId(hero);
-					item["in_use"] = inUse;
+					item["in_use"] = false;
+					hero.Items.Add(item);
 					if (inUse)
 					{
-						TakeOffPlace(hero, (string)item["key"]);
+						PutToUse(hero, item);
 					}
-					hero.Items.Add(item);
 				}
 			}
 			return CurrentUser(request.Account);
@@ -1113,7 +1114,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// shop/buy_and_use/: goods put on the hero at once (what he wore in that place goes to the bag).
+		/// shop/buy_and_use/: goods put to use at once (PutToUse: gear is worn, a potion drunk, a box opened).
 		/// </summary>
 		private Dictionary<string, object> ShopBuyAndUse(Request request)
 		{
@@ -1247,6 +1248,15 @@ namespace GameServer
 		// The invited friend's bonus to the one who invited him (IVITE_BONUS).
 		private const int KIND_IVITE_BONUS = 99;
 		private const int INVITE_BONUS_SHROOMS = 5;
+
+		/// <summary>
+		/// dealer/in_app_revenue_systems/: the offer walls the dealer may offer, of those the client knows
+		/// (ShroomDealerHandlerNew: dalvanex), revenue_systems (ArrayListNotifyAction).
+		/// </summary>
+		private Dictionary<string, object> RevenueSystems(Request request)
+		{
+			return Vars(new Dictionary<string, object> { { "revenue_systems", new List<object> { "dalvanex" } } });
+		}
 
 		/// <summary>
 		/// dealer/prices/: the dealer's rates (InitTableAction -> PriceRegistry, and the dealer's own reader): shrooms

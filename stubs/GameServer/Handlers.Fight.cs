@@ -181,7 +181,7 @@ namespace GameServer
 		/// v1/fight/find/: type (strong, equal, weak, random, zombie, name with name, id with name) finds an
 		/// opponent: state (its strength against the seeker: weak, equal, strong), opponent.user (its user table),
 		/// opponent_items.user_items, karma_cost (OpponentInfoAction). A search by strength or name costs a gold
-		/// piece, a zombie its shrooms. None found: GLOBAL_CANT_FIND_OPPONENT.
+		/// piece, a zombie its shrooms, so the player goes with it (WithPlayer). None found: GLOBAL_CANT_FIND_OPPONENT.
 		/// </summary>
 		private Dictionary<string, object> FightFind(Request request)
 		{
@@ -202,7 +202,7 @@ namespace GameServer
 				hero.Money2 -= ZOMBIE_SHROOMS;
 				hero.FoundOpponent = 0;
 				hero.FoundZombie = ZombieTable(hero);
-				return OpponentAnswer(hero, hero.FoundZombie, new List<Dictionary<string, object>>(), hero.Level);
+				return WithPlayer(request.Account, OpponentAnswer(hero, hero.FoundZombie, new List<Dictionary<string, object>>(), hero.Level));
 			}
 			if (type != "random")
 			{
@@ -247,7 +247,7 @@ namespace GameServer
 			}
 			hero.FoundOpponent = found.Id;
 			hero.FoundZombie = null;
-			return OpponentAnswer(hero, OpponentTable(found.Hero, found.Id), found.Hero.Items, found.Hero.Level);
+			return WithPlayer(request.Account, OpponentAnswer(hero, OpponentTable(found.Hero, found.Id), found.Hero.Items, found.Hero.Level));
 		}
 
 		private static Dictionary<string, object> OpponentAnswer(Character hero, Dictionary<string, object> table, List<Dictionary<string, object>> items, int level)
@@ -920,7 +920,7 @@ namespace GameServer
 				{ "minigame_rewards", rewards },
 				{ "minigame_reward", rewardKeys[index % rewardKeys.Length] },
 				{ "minigame_pack", HO_PACK },
-				{ "minigame_grid", (string)q[9] == "hidden_object" ? HiddenObjectTargets(level) : string.Empty },
+				{ "minigame_grid", (string)q[9] == "hidden_object" ? HiddenObjectTargets(level) : PuzzleGrid(hero, index) },
 				{ "minigame_duration", (string)q[9] == "hidden_object" ? HO_SECONDS : 0 }
 			};
 		}
@@ -940,6 +940,118 @@ namespace GameServer
 				}
 			}
 			return string.Join(",", ids);
+		}
+
+		/// <summary>
+		/// The quest's puzzle as GUIQusetGameBase.GetPuzzleArray reads it (minigame_grid: rows joined by ';', a row's
+		/// piece numbers by ','; a piece's number is its place, counted from 1 along the rows, in the solved picture):
+		/// the swap puzzle's 5 x 4 pieces in a random order, the fifteen puzzle's 4 x 4 with the gap (0) moved at
+		/// random from the solved picture, so that it can be solved. Empty for a quest without a puzzle.
+		/// </summary>
+		private static string PuzzleGrid(Character hero, int index)
+		{
+			string game = (string)m_Quests[index][9];
+			string grid;
+			if ((game == "puzzle_swap" || game == "puzzle_shuffle") && !hero.PuzzleGrids.TryGetValue(index, out grid))
+			{
+				int width = game == "puzzle_swap" ? 5 : 4;
+				int[] cells = new int[width * 4];
+				for (int i = 0; i < cells.Length; i++)
+				{
+					cells[i] = game == "puzzle_shuffle" && i == cells.Length - 1 ? 0 : i + 1;
+				}
+				while (IsSolved(cells, game))
+				{
+					if (game == "puzzle_swap")
+					{
+						Random.Shared.Shuffle(cells);
+						continue;
+					}
+					string moves = string.Empty;
+					for (int i = 0; i < 200; i++)
+					{
+						moves += "udlr"[Random.Shared.Next(4)];
+					}
+					MoveGap(cells, width, moves);
+				}
+				string[] rows = new string[4];
+				for (int r = 0; r < rows.Length; r++)
+				{
+					rows[r] = string.Join(",", new ArraySegment<int>(cells, r * width, width));
+				}
+				hero.PuzzleGrids[index] = string.Join(";", rows);
+			}
+			return hero.PuzzleGrids.TryGetValue(index, out grid) ? grid : string.Empty;
+		}
+
+		/// <summary>
+		/// The fifteen puzzle's moves as the client writes them, a letter for each piece moved, the way the gap goes
+		/// (u, d, l, r); a letter that would take the gap off the board is not followed. False when one is.
+		/// </summary>
+		private static bool MoveGap(int[] cells, int width, string moves)
+		{
+			bool all = true;
+			int gap = Array.IndexOf(cells, 0);
+			foreach (char move in moves)
+			{
+				int next = move == 'u' ? gap - width : move == 'd' ? gap + width
+					: move == 'l' && gap % width > 0 ? gap - 1 : move == 'r' && gap % width < width - 1 ? gap + 1 : -1;
+				if (next < 0 || next >= cells.Length)
+				{
+					all = false;
+					continue;
+				}
+				cells[gap] = cells[next];
+				cells[next] = 0;
+				gap = next;
+			}
+			return all;
+		}
+
+		/// <summary>
+		/// Every piece in its place (the fifteen puzzle's gap last).
+		/// </summary>
+		private static bool IsSolved(int[] cells, string game)
+		{
+			for (int i = 0; i < cells.Length; i++)
+			{
+				if (cells[i] != (game == "puzzle_shuffle" && i == cells.Length - 1 ? 0 : i + 1))
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Whether the moves, replayed on the layout, solve the puzzle: the swap puzzle's "x1,y1:x2,y2" (';'-separated)
+		/// swap two places, the fifteen puzzle's letters move its gap (MoveGap).
+		/// </summary>
+		private static bool PuzzleSolved(string game, string grid, string moves)
+		{
+			if (grid.Length == 0)
+			{
+				return false;
+			}
+			int width = grid.Split(';')[0].Split(',').Length;
+			int[] cells = Array.ConvertAll(grid.Replace(';', ',').Split(','), int.Parse);
+			if (game == "puzzle_shuffle")
+			{
+				return MoveGap(cells, width, moves) && IsSolved(cells, game);
+			}
+			int height = cells.Length / width;
+			foreach (string move in moves.Split(';', StringSplitOptions.RemoveEmptyEntries))
+			{
+				int[] xy = Array.ConvertAll(move.Split(':', ','), part => int.TryParse(part, out int n) ? n : -1);
+				if (xy.Length != 4 || xy[0] < 0 || xy[0] >= width || xy[2] < 0 || xy[2] >= width || xy[1] < 0 || xy[1] >= height || xy[3] < 0 || xy[3] >= height)
+				{
+					return false;
+				}
+				int a = xy[1] * width + xy[0];
+				int b = xy[3] * width + xy[2];
+				(cells[a], cells[b]) = (cells[b], cells[a]);
+			}
+			return IsSolved(cells, game);
 		}
 
 		/// <summary>
@@ -1113,6 +1225,7 @@ namespace GameServer
 			int index = hero.Quest - 1;
 			Dictionary<string, object> quest = TavernQuest(hero, index);
 			hero.Quest = 0;
+			hero.PuzzleGrids.Remove(index);
 			int level = hero.Level;
 			int boss = (int)m_Quests[index][5];
 			int bossLife = 50 + 10 * level + 20 * index;
@@ -1179,7 +1292,7 @@ namespace GameServer
 		/// tavern/play_mini_game/: the moves of the quest's mini-game (the game was played through); the first
 		/// result of a quest wins the mini-game's reward for it: gold_percent more gold, quest_acceleration_percent
 		/// of the time left taken off, money2 shrooms at once. Hidden objects are won only when the taps hit every
-		/// object to find. minigame_result (BoolResultAction).
+		/// object to find, a puzzle only when its moves solve its layout (PuzzleSolved). minigame_result (BoolResultAction), with the player (WithPlayer).
 		/// </summary>
 		private Dictionary<string, object> TavernPlayMiniGame(Request request)
 		{
@@ -1192,7 +1305,8 @@ namespace GameServer
 			string moves = request.Get("moves") ?? string.Empty;
 			Dictionary<string, object> quest = hero.Quest == 0 ? null : TavernQuest(hero, hero.Quest - 1);
 			bool won = quest != null && !hero.QuestMiniGamePlayed && moves.Trim().Length > 0
-				&& ((string)quest["minigame"] != "hidden_object" || HiddenObjectsFound((string)quest["minigame_grid"], moves));
+				&& ((string)quest["minigame"] == "hidden_object" ? HiddenObjectsFound((string)quest["minigame_grid"], moves)
+					: PuzzleSolved((string)quest["minigame"], (string)quest["minigame_grid"], moves));
 			if (won)
 			{
 				hero.QuestMiniGamePlayed = true;
@@ -1211,7 +1325,7 @@ namespace GameServer
 					hero.Money2 += hero.QuestBonusValue;
 				}
 			}
-			return Vars(new Dictionary<string, object> { { "minigame_result", won } });
+			return WithPlayer(request.Account, Vars(new Dictionary<string, object> { { "minigame_result", won } }));
 		}
 
 		/// <summary>

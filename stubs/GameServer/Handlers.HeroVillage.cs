@@ -97,7 +97,7 @@ namespace GameServer
 		/// <summary>
 		/// mansion/buy/: buys the next level of the building named by the form's "building", at the price in its
 		/// current level's row, and answers userbuilding {key, level, active_till} (CharacterUpdateAction ->
-		/// CharacterInfo.SetBuildingByKey). A treasury's new level lasts its row's duration.
+		/// CharacterInfo.SetBuildingByKey), with the player who paid (WithPlayer). A treasury's new level lasts its row's duration.
 		/// </summary>
 		private Dictionary<string, object> BuyBuilding(Request request)
 		{
@@ -137,7 +137,7 @@ namespace GameServer
 			{
 				hero.ActiveTill[building] = Now() + PriceCell(next["duration"]) * m_State.HourSeconds;
 			}
-			return Vars(new Dictionary<string, object> { { "userbuilding", BuildingTable(hero, building) } });
+			return WithPlayer(request.Account, Vars(new Dictionary<string, object> { { "userbuilding", BuildingTable(hero, building) } }));
 		}
 
 		/// <summary>
@@ -415,8 +415,7 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// shop/use/: puts the hero's items named by ids (comma-separated) to use: a piece of gear takes its place on
-		/// the hero (what was there goes back to the bag), a potion or a boost is used as well. Answered like
+		/// shop/use/: puts the hero's items named by ids (comma-separated) to use (PutToUse). Answered like
 		/// v1/player/items/: the user table and the items.
 		/// </summary>
 		private Dictionary<string, object> UseItems(Request request)
@@ -427,32 +426,62 @@ namespace GameServer
 				return error;
 			}
 			Character hero = request.Account.Hero;
-			List<Dictionary<string, object>> used = new List<Dictionary<string, object>>();
-			foreach (string id in (request.Get("ids") ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries))
+			List<Dictionary<string, object>> used = ItemsOf(hero, request);
+			if (used == null)
 			{
-				Dictionary<string, object> item = hero.Items.Find(i => Convert.ToString(i["id"], CultureInfo.InvariantCulture) == id.Trim());
-				if (item == null)
-				{
-					return Error(VILLAGE_DONT_HAVE_ITEM);
-				}
-				used.Add(item);
+				return Error(VILLAGE_DONT_HAVE_ITEM);
 			}
 			foreach (Dictionary<string, object> item in used)
 			{
-				string place = ItemPlace((string)item["key"]);
-				if (place != "potions" && place != "boost")
-				{
-					foreach (Dictionary<string, object> other in hero.Items)
-					{
-						if (other != item && ItemPlace((string)other["key"]) == place)
-						{
-							other["in_use"] = false;
-						}
-					}
-				}
-				item["in_use"] = true;
+				PutToUse(hero, item);
 			}
 			return CurrentItems(request);
+		}
+
+		/// <summary>
+		/// What using an item does, as its fields name it: a piece of gear takes its place on the hero (what was
+		/// there goes back to the bag); a potion restores life (reduce_health, reduce_percent_health of the most) up
+		/// to the most and is used up; a gift box (the client's b_016, b_017) gives the money it holds and is used up;
+		/// a boost is worn for its active_hours (SettleBoosts takes it off then).
+		/// </summary>
+		private void PutToUse(Character hero, Dictionary<string, object> item)
+		{
+			string key = (string)item["key"];
+			string place = ItemPlace(key);
+			if (place == "potions")
+			{
+				int life = (item.ContainsKey("reduce_health") ? (int)item["reduce_health"] : 0)
+					+ hero.MaxLife * (item.ContainsKey("reduce_percent_health") ? (int)item["reduce_percent_health"] : 0) / 100;
+				hero.Life = Math.Min(hero.MaxLife, hero.Life + life);
+				hero.Items.Remove(item);
+				return;
+			}
+			if (key == "b_016" || key == "b_017")
+			{
+				foreach (string money in new string[] { "money1", "money2", "money4" })
+				{
+					Pay(hero, money, item.ContainsKey(money) ? (int)item[money] : 0);
+				}
+				hero.Items.Remove(item);
+				return;
+			}
+			if (place == "boost")
+			{
+				item["active_till"] = Now() + (item.ContainsKey("active_hours") ? (int)item["active_hours"] : 0) * m_State.HourSeconds;
+			}
+			TakeOffPlace(hero, key);
+			item["in_use"] = true;
+		}
+
+		/// <summary>
+		/// A boost whose hours are over is taken off the hero and gone.
+		/// </summary>
+		private static void SettleBoosts(Account account)
+		{
+			if (account != null)
+			{
+				account.Hero.Items.RemoveAll(i => i.ContainsKey("active_till") && ItemPlace((string)i["key"]) == "boost" && (int)i["active_till"] <= Now());
+			}
 		}
 
 		#endregion

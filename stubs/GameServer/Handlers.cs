@@ -81,6 +81,7 @@ namespace GameServer
 			NoteScreen(request);
 			SettleEconomy(request.Account);
 			SettleTreasuries(request.Account);
+			SettleBoosts(request.Account);
 			SettleFight(request.Account);
 			Func<Request, Dictionary<string, object>> handler;
 			if (!m_Table.TryGetValue(request.Path.TrimEnd('/'), out handler))
@@ -137,6 +138,17 @@ namespace GameServer
 		{
 			Dictionary<string, object> currentUser = new Dictionary<string, object> { { "user", UserTable(account) } };
 			return Vars(new Dictionary<string, object> { { "current_user", currentUser } });
+		}
+
+		/// <summary>
+		/// The answer with the user table beside vars, at the top level (ServerHandler reads a current_user there
+		/// on its own), for an answer whose own keys the client would not read beside a current_user in vars and
+		/// that changed the player's money.
+		/// </summary>
+		private static Dictionary<string, object> WithPlayer(Account account, Dictionary<string, object> answer)
+		{
+			answer.Add("current_user", new Dictionary<string, object> { { "user", UserTable(account) } });
+			return answer;
 		}
 
 		/// <summary>
@@ -281,18 +293,26 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// get_last_bundle_version/: the stand-in has no resource bundles to hand out, so the list is empty. The
-		/// siblings update_time (int), link (string) and names (array) are what ClearCacheAction reads.
+		/// get_last_bundle_version/: what the start downloads (TutorialData.OnResourceDownload, ClearCacheAction):
+		/// names, the archives ("version/file") under link, their size in bytes, and update_time, the last change
+		/// of the locale files (a client whose cache has that time downloads nothing). list_bundles (the model key)
+		/// lists no interface bundles. No locale files: no names.
 		/// </summary>
 		private Dictionary<string, object> LastBundleVersion(Request request)
 		{
-			string resolution = request.Get("resolution") ?? string.Empty;
+			string[] files = LocaleFiles();
+			int updated = 0;
+			foreach (string file in files)
+			{
+				updated = Math.Max(updated, (int)new DateTimeOffset(System.IO.File.GetLastWriteTimeUtc(file)).ToUnixTimeSeconds());
+			}
 			Dictionary<string, object> vars = new Dictionary<string, object>
 			{
 				{ "list_bundles", new List<object>() },
-				{ "update_time", 0 },
-				{ "link", request.BaseUrl + "res/" + resolution + "/" },
-				{ "names", new List<object>() }
+				{ "update_time", updated },
+				{ "link", request.BaseUrl + "res/" },
+				{ "names", files.Length == 0 ? new List<object>() : new List<object> { BUNDLE_VERSION + "/" + LOCALES_PACK } },
+				{ "size", files.Length == 0 ? 0 : LocalesPack().Length }
 			};
 			return Vars(vars);
 		}
@@ -531,8 +551,8 @@ namespace GameServer
 			hero.Money1 = 100;
 			hero.Money2 = 10;
 			hero.Energy = 120;
-			hero.Life = 100;
 			hero.MaxLife = 100;
+			hero.Life = m_State.StartLife;
 			hero.Fights = 5;
 			hero.MaxFights = 5;
 			hero.InTutorial = true;
@@ -714,7 +734,7 @@ namespace GameServer
 		{
 			string cat = request.Get("cat");
 			List<object> groups = new List<object>();
-			foreach (string category in new string[] { "weapon", "outfit", "potions", "gifts" })
+			foreach (string category in new string[] { "weapon", "outfit", "potions", "boost", "gifts" })
 			{
 				if (!string.IsNullOrEmpty(cat) && cat != category)
 				{
@@ -735,29 +755,38 @@ namespace GameServer
 
 		/// <summary>
 		/// The merchant's stock: category -> item as Item.FromJson reads it (key prefix gives the slot and
-		/// category: w_ weapon, a_/h_/s_ armour, helmet and shield, p_ potion).
+		/// category: w_ weapon, a_/h_/s_ armour, helmet and shield, p_ potion, b_ boost; b_016 is the client's gift
+		/// box), with its name's locale id (title). What an item does is named by its fields: a skill bonus, the life
+		/// a potion restores (reduce_health), a boost's hours (active_hours), what a gift box holds (money2, shown
+		/// by its description).
 		/// </summary>
 		private static List<KeyValuePair<string, Dictionary<string, object>>> ShopStock()
 		{
-			return new List<KeyValuePair<string, Dictionary<string, object>>>
+			List<KeyValuePair<string, Dictionary<string, object>>> stock = new List<KeyValuePair<string, Dictionary<string, object>>>
 			{
-				ShopItem("weapon", 1, "w_001", 1, "attack", 2, 40),
-				ShopItem("weapon", 2, "w_002", 3, "attack", 4, 120),
-				ShopItem("outfit", 3, "a_001", 1, "defence", 2, 40),
-				ShopItem("outfit", 4, "h_001", 1, "health", 2, 30),
-				ShopItem("outfit", 5, "s_001", 2, "defence", 3, 60),
-				ShopItem("potions", 6, "p_001", 1, "health", 1, 10)
+				ShopItem("weapon", 1, "w_001", 1, "attack", 2, 40, 50730),
+				ShopItem("weapon", 2, "w_002", 3, "attack", 4, 120, 50731),
+				ShopItem("outfit", 3, "a_001", 1, "defence", 2, 40, 50732),
+				ShopItem("outfit", 4, "h_001", 1, "health", 2, 30, 50733),
+				ShopItem("outfit", 5, "s_001", 2, "defence", 3, 60, 50734),
+				ShopItem("potions", 6, "p_001", 1, "reduce_health", 50, 10, 50735),
+				ShopItem("boost", 7, "b_001", 1, "attack", 3, 20, 50736),
+				ShopItem("boost", 8, "b_016", 1, "money2", 2, 50, 50737)
 			};
+			stock[6].Value.Add("active_hours", 1);
+			stock[7].Value.Add("description", 50738);
+			return stock;
 		}
 
-		private static KeyValuePair<string, Dictionary<string, object>> ShopItem(string category, int id, string key, int requiredLevel, string skill, int bonus, int gold)
+		private static KeyValuePair<string, Dictionary<string, object>> ShopItem(string category, int id, string key, int requiredLevel, string effect, int value, int gold, int title)
 		{
 			Dictionary<string, object> item = new Dictionary<string, object>
 			{
 				{ "shop_position", id },
 				{ "key", key },
+				{ "title", title },
 				{ "required_level", requiredLevel },
-				{ skill, bonus },
+				{ effect, value },
 				{ "price", new Dictionary<string, object> { { "money1", gold } } },
 				{ "sell_cost_money1", gold / 2 }
 			};
@@ -834,7 +863,8 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// player/set_locale/: stores the hero's locale and answers the user table (model current_user;...).
+		/// player/set_locale/: stores the hero's locale and answers the user table (model current_user;...), with
+		/// resources_url, the link to the locale's file, when there is one (CharacterInfo.ApplyTable loads it).
 		/// </summary>
 		private Dictionary<string, object> SetLocale(Request request)
 		{
@@ -848,7 +878,12 @@ namespace GameServer
 			{
 				request.Account.Hero.Locale = locale;
 			}
-			return CurrentUser(request.Account);
+			Dictionary<string, object> user = UserTable(request.Account);
+			if (ResourceFile(request.Account.Hero.Locale + ".txt") != null)
+			{
+				user.Add("resources_url", request.BaseUrl + "res/" + BUNDLE_VERSION + "/" + request.Account.Hero.Locale + ".txt");
+			}
+			return Vars(new Dictionary<string, object> { { "current_user", new Dictionary<string, object> { { "user", user } } } });
 		}
 
 		#endregion

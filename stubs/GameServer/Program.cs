@@ -3,6 +3,7 @@
 // http://127.0.0.1:PORT/api/<path>. Requests are form posts (application/x-www-form-urlencoded, as the client's
 // WebClientEx.UploadValuesAsync and WWWForm send them) with an optional ?hs=<session>; every answer is HTTP 200
 // with the JSON envelope the client's ServerHandler.ServerParseData reads ({"vars":...}, "time").
+// Under http://127.0.0.1:PORT/res/ it serves the files a client downloads (Handlers.Resources.cs).
 // Every request's path and fields are logged to standard output. The answers live in Handlers.cs, one handler
 // per path; the accounts and characters are kept in memory (GameState.cs).
 using System;
@@ -89,6 +90,20 @@ namespace GameServer
 		{
 			HttpListenerRequest http = context.Request;
 			string urlPath = http.Url.AbsolutePath;
+			if (urlPath.StartsWith("/res/", StringComparison.Ordinal))
+			{
+				// The files a client downloads (Handlers.Resources.cs).
+				byte[] file = Handlers.ResourceFile(urlPath.Substring(5));
+				Console.WriteLine(http.HttpMethod + " " + urlPath + (file == null ? " (no such file)" : " -> " + file.Length + " bytes"));
+				context.Response.StatusCode = file == null ? 404 : 200;
+				if (file != null)
+				{
+					context.Response.ContentLength64 = file.Length;
+					context.Response.OutputStream.Write(file, 0, file.Length);
+				}
+				context.Response.Close();
+				return;
+			}
 			if (urlPath != "/api" && !urlPath.StartsWith("/api/", StringComparison.Ordinal))
 			{
 				Console.WriteLine(http.HttpMethod + " " + urlPath + " (not under /api/)");
