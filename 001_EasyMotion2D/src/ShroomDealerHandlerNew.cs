@@ -140,6 +140,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 
 	private int m_pendingWindow = -1;
 
+	[SerializeField]
 	private bool enableAD;
 
 	internal static EventHandler DealerChanged;

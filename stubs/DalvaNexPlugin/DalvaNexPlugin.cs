@@ -38,6 +38,10 @@ public class DalvaNexPlugin : IDalvaNexPlugin
 
 	public void LaunchOfferWall(string currencyName)
 	{
+		if (IsStarted())
+		{
+			Debug.Log("DalvaNex: the offer wall opens, with no offers");
+		}
 		if (IsStarted() && OnOfferWallResultReceived != null)
 		{
 			OnOfferWallResultReceived("CLOSED: no offers for " + currencyName);

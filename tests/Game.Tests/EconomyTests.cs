@@ -396,6 +396,8 @@ namespace Game.Tests
 			{
 				EnterDealer(game);
 				game.Run("click bme/Windows/Main/BtnEarn");
+				game.WaitFor("the sponsor's window", () => PlayerScene.Find("bme/Windows/Earn/Sponsor/BtnInvite") != null);
+				game.Run("click bme/Windows/Earn/Sponsor/BtnInvite");
 				game.WaitFor("the invite window", () => PlayerScene.Find("bme/Windows/Earn/Invite/Code") != null);
 				Assert.Contains("INV1", Text("bme/Windows/Earn/Invite/Code"));
 
