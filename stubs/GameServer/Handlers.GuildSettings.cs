@@ -33,11 +33,12 @@ namespace GameServer
 
 		// The upgrade tables of the guild buildings (the client's DefenceTable, PointsPerHourTable and UnitTable read
 		// them): one row per level from 0, with what the level gives and the treasury's price of the next one ("-" at
-		// the top level).
+		// the top level). The headquarters' second column, points_per_hour by the client's table, is read as hours by
+		// its screen (GUIguildHqHandler): the hours the headquarters take to gather their max_points war points.
 		private static readonly Dictionary<string, string> m_GuildTables = new Dictionary<string, string>
 		{
 			{ "guild_wall", "level;defence;money1;money2\n0;0;100;0\n1;5;300;5\n2;10;600;10\n3;15;1000;20\n4;20;-;-" },
-			{ "guild_hq", "level;points_per_hour;max_points;money1;money2\n0;1;24;150;0\n1;2;48;400;5\n2;3;72;800;10\n3;4;96;1500;20\n4;5;120;-;-" },
+			{ "guild_hq", "level;points_per_hour;max_points;money1;money2\n0;24;24;150;0\n1;20;48;400;5\n2;16;72;800;10\n3;12;96;1500;20\n4;8;120;-;-" },
 			{ "guild_barrack", "level;units;money1;money2\n0;5;200;0\n1;10;500;5\n2;15;1000;10\n3;20;2000;20\n4;25;-;-" }
 		};
 
@@ -108,7 +109,7 @@ namespace GameServer
 				{ "fame", guild.Fame },
 				{ "active_war", false },
 				{ "war_points", 0 },
-				{ "war_points_per_our", int.Parse(GuildTableCell("guild_hq", guild.HqLevel, 1), CultureInfo.InvariantCulture) }
+				{ "war_points_per_our", int.Parse(GuildTableCell("guild_hq", guild.HqLevel, 2), CultureInfo.InvariantCulture) / int.Parse(GuildTableCell("guild_hq", guild.HqLevel, 1), CultureInfo.InvariantCulture) }
 			};
 		}
 
