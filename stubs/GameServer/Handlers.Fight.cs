@@ -1043,7 +1043,7 @@ namespace GameServer
 			foreach (string move in moves.Split(';', StringSplitOptions.RemoveEmptyEntries))
 			{
 				int[] xy = Array.ConvertAll(move.Split(':', ','), part => int.TryParse(part, out int n) ? n : -1);
-				if (xy.Length != 4 || xy[0] < 0 || xy[0] >= width || xy[2] < 0 || xy[2] >= width || xy[1] < 0 || xy[1] >= height || xy[3] < 0 || xy[3] >= height)
+				if (xy.Length != 4 || Array.Exists(xy, n => n < 0) || xy[0] >= width || xy[2] >= width || xy[1] >= height || xy[3] >= height)
 				{
 					return false;
 				}
@@ -1292,7 +1292,8 @@ namespace GameServer
 		/// tavern/play_mini_game/: the moves of the quest's mini-game (the game was played through); the first
 		/// result of a quest wins the mini-game's reward for it: gold_percent more gold, quest_acceleration_percent
 		/// of the time left taken off, money2 shrooms at once. Hidden objects are won only when the taps hit every
-		/// object to find, a puzzle only when its moves solve its layout (PuzzleSolved). minigame_result (BoolResultAction), with the player (WithPlayer).
+		/// object to find, a puzzle only when its moves solve its layout (PuzzleSolved). minigame_result
+		/// (BoolResultAction), with the player (WithPlayer).
 		/// </summary>
 		private Dictionary<string, object> TavernPlayMiniGame(Request request)
 		{

@@ -97,7 +97,8 @@ namespace GameServer
 		/// <summary>
 		/// mansion/buy/: buys the next level of the building named by the form's "building", at the price in its
 		/// current level's row, and answers userbuilding {key, level, active_till} (CharacterUpdateAction ->
-		/// CharacterInfo.SetBuildingByKey), with the player who paid (WithPlayer). A treasury's new level lasts its row's duration.
+		/// CharacterInfo.SetBuildingByKey), with the player who paid (WithPlayer). A treasury's new level lasts its
+		/// row's duration.
 		/// </summary>
 		private Dictionary<string, object> BuyBuilding(Request request)
 		{

@@ -298,6 +298,8 @@ namespace Game.Tests
 			start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "GameServer.dll"));
 			start.ArgumentList.Add("--port");
 			start.ArgumentList.Add(port.ToString());
+			// It serves the locale files of the data copy.
+			start.Environment["GAMESERVER_DATA_PATH"] = Environment.GetEnvironmentVariable("UNITY_DATA_PATH");
 			for (int i = 0; i < settings.Length; i += 2)
 			{
 				start.Environment[settings[i]] = settings[i + 1];

@@ -225,6 +225,27 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void RussianDownloadedAtTheStartIsChosenInTheSettings()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = Enter())
+			{
+				Assert.True(System.IO.File.Exists(Application.temporaryCachePath + "/resources/ru.txt"));
+				game.Run("click HudObjectName/Hud/BtnSettings");
+				game.WaitFor("the languages", () => PlayerScene.Find("GetMenuPanelName/Languages/Grid/01MenuLocale/Check") != null);
+				game.Run("click GetMenuPanelName/Languages/Grid/01MenuLocale/Check");
+				game.WaitFor("the locale sent", () => game.LastRequest("player/set_locale/").Contains("locale=ru"));
+				Assert.Equal(30, PlayerPrefs.GetInt("Locale"));
+				game.Run("click GetMenuPanelName/BtnClose");
+				game.Run("click VillagePanorama/Panel/Guild");
+				game.WaitFor("the closed guild's dialog", () => Text("dlg_76/Description") == "Гильдии пока закрыты.");
+			}
+		}
+
+		[Fact]
 		public void TutorialLeadsANewHeroThroughTheVillageToTheMerchant()
 		{
 			if (GameSession.InFreshGame(this))

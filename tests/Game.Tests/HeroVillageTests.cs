@@ -121,6 +121,35 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void PotionHealsAHurtHeroAndAGiftBoxGivesItsShrooms()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = new GameSession("GAMESERVER_START_ITEMS", "p_001,b_016", "GAMESERVER_START_LIFE", "40"))
+			{
+				game.EnterVillageAsNewGuest();
+				OpenHeroTab(game, "Equip");
+				game.Run("click GetTowerScreenName/Panels/Equip/BagTabs/Boosts");
+				game.WaitFor("the potion", () => PlayerScene.Find("GetTowerScreenName/Panels/Equip/Bag/Boosts/Slot00/item") != null);
+				game.Run("click GetTowerScreenName/Panels/Equip/Bag/Boosts/Slot00");
+				game.WaitFor("the potion picked", () => Text("GetTowerScreenName/Panels/Equip/BtnEquip/Label") == "Use");
+				game.Run("click GetTowerScreenName/Panels/Equip/BtnEquip");
+				game.WaitFor("the life healed", () => PlayerScene.Find("HudObjectName/Hud/Life").GetComponent<UIProgressBarColored>().sliderValue == 0.9f);
+				Assert.Null(PlayerScene.Find("GetTowerScreenName/Panels/Equip/Bag/Boosts/Slot00/item"));
+
+				game.Run("click GetTowerScreenName/Panels/Equip/BagTabs/Items");
+				game.Run("click GetTowerScreenName/Panels/Equip/Bag/Items/Slot00");
+				game.WaitFor("the box picked", () => Text("GetTowerScreenName/Panels/Equip/Info/Name").Contains("Gift box"));
+				game.Run("click GetTowerScreenName/Panels/Equip/BtnEquip");
+				game.WaitFor("the shrooms it held", () => Text("HudObjectName/Hud/Shrooms/Label") == "12");
+				Assert.Null(PlayerScene.Find("GetTowerScreenName/Panels/Equip/Bag/Items/Slot00/item"));
+				LeaveHero(game);
+			}
+		}
+
+		[Fact]
 		public void SkillPointIsBoughtForGold()
 		{
 			if (GameSession.InFreshGame(this))
@@ -209,9 +238,6 @@ namespace Game.Tests
 				Assert.Contains("300", Text("blf/Cost"));
 				Assert.Contains("POST mansion/buy/", game.ServerLog());
 				Assert.Contains("building=tower", game.ServerLog());
-
-				// Back in the mansion the keep-alive brings the gold that is left.
-				game.Run("click HudObjectName/Back/BtnBack");
 				game.WaitFor("the gold paid", () => Text("HudObjectName/Hud/Gold/Label") == "20");
 			}
 		}
