@@ -268,6 +268,7 @@ public class GuildChatHandler : MonoBehaviour
         message = ChatHandler.ReplaceTextSmileys(message);
 
         GameObject tObj = UnityEngine.Object.Instantiate(messageBlank.gameObject) as GameObject;
+        TransformTools.SetActiveRecursively(tObj, true);
 
         tObj.name = str;
         UILabel label = tObj.GetComponentInChildren<UILabel>();

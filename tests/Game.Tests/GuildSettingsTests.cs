@@ -192,6 +192,42 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void GuildChatShowsThePageAndNewMessagesInBothChats()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = Enter("GAMESERVER_ENVIRONMENT", "test", "GAMESERVER_START_LEVEL", "10"))
+			{
+				FoundGuild(game, "Wolves");
+				// The hero's messages from another device.
+				string hs = game.LastRequest("guild/create/").Split("hs=")[1].Split(' ')[0];
+				GameSession.Post("guild_chat/post_message/", hs, "message", "One");
+				GameSession.Post("guild_chat/post_message/", hs, "message", "Two");
+
+				game.Run("click bmh/BtnHq");
+				game.WaitFor("the war tab", () => PlayerScene.Find("bmp/Tabs/War") != null);
+				game.Run("click bmp/Tabs/War");
+				game.Run("click bmp/Windows/War/BtnChat");
+				string table = "GetCurrentScreen/Chat/Messages/Scroll/Table";
+				game.WaitFor("the page", () => CountRows(table) == 2);
+				Assert.EndsWith("[-] Two", Text(table + "/0000000002/Label"));
+				GameSession.Post("guild_chat/post_message/", hs, "message", "Three");
+				game.WaitFor("the new message", () => CountRows(table) == 3);
+				game.Run("click GetCurrentScreen/Chat/BtnPrivate");
+				game.WaitFor("the private message's window", () => PlayerScene.Find("GetChatPanel/InputMessage") != null);
+				game.Run("click GetChatPanel/Buttons/BtnBack");
+
+				game.Run("click HudObjectName/Hud/BtnChat");
+				game.WaitFor("the chat rules", () => PlayerScene.Find("dlg_2094/Buttons/Button0") != null);
+				game.Run("click dlg_2094/Buttons/Button0");
+				game.Run("click blp/TabsGuild/TabGuild");
+				game.WaitFor("the guild tab", () => CountRows("blp/Windows/Guild/Messages/Scroll/Table") == 3);
+			}
+		}
+
+		[Fact]
 		public void SettingsAreSentToTheServerOrKeptOnTheDevice()
 		{
 			if (GameSession.InFreshGame(this))
