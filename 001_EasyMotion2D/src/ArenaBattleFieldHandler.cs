@@ -55,10 +55,10 @@ public class ArenaBattleFieldHandler : BaseScreenHandler
         labelNameChar.text = (m_Log.Hero_info.GetLocale());
         labelNameOpponent.text = (m_Log.Opponent_info.GetLocale());
 
-        lifePrChar.MaxValue = m_Log.Hero_info.GetMaxExtra();
-        lifePrChar.Value = (m_Log.Hero_info.GetCurrentExtra());
-        lifePrOpponent.MaxValue = m_Log.Opponent_info.GetMaxExtra();
-        lifePrOpponent.Value = (m_Log.Opponent_info.GetCurrentExtra());
+        lifePrChar.MaxValue = m_Log.Hero_info.GetItemChance();
+        lifePrChar.Value = (m_Log.Hero_info.GetLife());
+        lifePrOpponent.MaxValue = m_Log.Opponent_info.GetItemChance();
+        lifePrOpponent.Value = (m_Log.Opponent_info.GetLife());
 
         InitBoost(m_Log.Hero_info, boostsChar);
         InitBoost(m_Log.Opponent_info, boostsOpponent);
@@ -222,7 +222,7 @@ public class ArenaBattleFieldHandler : BaseScreenHandler
         m_AnimationHero.Stop();
         m_AnimationOpponent.Stop();
 
-        if (World.Instance.Character.IsTutorialActive())
+        if (World.Instance.Character.IsActive())
         {
             GameObject go = GameObject.Find(PanelNames.GetTutorialDialogName());
             if (go != null)
@@ -268,10 +268,10 @@ public class ArenaBattleFieldHandler : BaseScreenHandler
             ArenaDebriefingHandler.fromInfBoard = fromInfBoard;
             // During the tutorial the dialog loads with the flag false and is pushed 10 units
             // nearer on z, so it sits in front of the tutorial layer.
-            bool state = (World.GetCharacter().IsTutorialActive())?false:true;
+            bool state = (World.GetCharacter().IsActive())?false:true;
 		    this.dialogDebriefing = World.LoadGuiObject("GUIInterface/GUIDebriefing",PanelNames.GetDebriefingPanel(),state);
 		    this.dialogDebriefing.GetComponent<ArenaDebriefingHandler>().arenaObj = this.transform;
-		    if(World.GetCharacter().IsTutorialActive())
+		    if(World.GetCharacter().IsActive())
 		    {
                 Vector3 m = dialogDebriefing.transform.localPosition;
                 m.z -= 10;

@@ -109,10 +109,10 @@ public class ArenaHandler : BaseScreenHandler
 		TransformTools.SetActiveRecursively(m_KarmaFrame.gameObject, false);
 		// A newbie entering the arena during the ARENA intro step records tutorial step 23 and
 		// reports the new step index to the server.
-		if (World.GetCharacter().IsNewbie() && World.ActiveAction.IsIntroStepActive("ARENA"))
+		if (World.GetCharacter().IsActive() && World.ActiveAction.IsPartPending("ARENA"))
 		{
-			World.ActiveAction.AppendStepIndex(23UL);
-			ServerHandler.QueuePacket(new TutorialStepPacket(World.ActiveAction.GetStepIndex()));
+			World.ActiveAction.SetFlags(23UL);
+			ServerHandler.QueuePacket(new TutorialStepPacket(World.ActiveAction.GetFlags()));
 		}
 
 		inputSearchName.SetDefaultText(Locale.GetText(EText.Arena_SearchOpponent_EnterName));
@@ -242,7 +242,7 @@ public class ArenaHandler : BaseScreenHandler
 		skillsArena.Init(targetCharacter);
 
 		// For a newbie the window is left to the tutorial; OnTutorClose applies it later.
-		if (!World.GetCharacter().IsNewbie())
+		if (!World.GetCharacter().IsActive())
 		{
 			SetCurWindow(CurWindow);
 		}
@@ -710,7 +710,7 @@ public class ArenaHandler : BaseScreenHandler
 	{
 		if (World.UseDebugLog)
 			Debug.LogWarning("############## OracleButtonEnable = " + _enable);
-		if (World.GetCharacter().IsNewbie())
+		if (World.GetCharacter().IsActive())
 		{
 			oracleButton.GetComponent<BoxCollider>().isTrigger = true;
 			oracleButton.GetComponent<UISprite>().color = Color.gray;
@@ -962,7 +962,7 @@ public class ArenaHandler : BaseScreenHandler
 	/// </summary>
 	private bool IsShowTGK(CharacterInfo m_Opponent)
 	{
-		if (World.GetCharacter().IsNewbie())
+		if (World.GetCharacter().IsActive())
 			return false;
 		if (m_Opponent != null)
 		{
@@ -1058,21 +1058,21 @@ public class ArenaHandler : BaseScreenHandler
 		}
 		// Health under 3 percent blocks the fight: 2 of 100 HP is 2 percent. Newbies skip this and
 		// the checks after it.
-		if (!targetCharacter.IsNewbie() && ((float)targetCharacter.getHpCurrent() / (float)targetCharacter.getHpTotal() * 100f < 3))
+		if (!targetCharacter.IsActive() && ((float)targetCharacter.GetLife() / (float)targetCharacter.GetItemChance() * 100f < 3))
 		{
 			DialogManager.ShowDialogWindowNGUI(EText.Arena_Low_Health, new ButtonResultHandler(OnRecoveryDialog));
 			SetEnableSearchButtons(true);
 			OracleButtonEnable(true);
 			return;
 		}
-		if (!targetCharacter.IsNewbie() && ((float)opponent.getHpCurrent() / (float)opponent.getHpTotal() * 100f < 3))
+		if (!targetCharacter.IsActive() && ((float)opponent.GetLife() / (float)opponent.GetItemChance() * 100f < 3))
 		{
 			DialogManager.ShowDialogWindowNGUI(EText.Arena_Opponent_Low_Health);
 			SetEnableSearchButtons(true);
 			OracleButtonEnable(true);
 			return;
 		}
-		if (!targetCharacter.IsNewbie() && opponent.itemKey == "too_weak")
+		if (!targetCharacter.IsActive() && opponent.itemKey == "too_weak")
 		{
 			Dictionary<string, string> args = new Dictionary<string, string>();
 			args.Add("level", opponent.GetLevel().ToString());
@@ -1081,7 +1081,7 @@ public class ArenaHandler : BaseScreenHandler
 			OracleButtonEnable(true);
 			return;
 		}
-		if (!targetCharacter.IsNewbie() && opponent.itemKey == "too_strong")
+		if (!targetCharacter.IsActive() && opponent.itemKey == "too_strong")
 		{
 			Dictionary<string, string> args = new Dictionary<string, string>();
 			args.Add("level", opponent.GetLevel().ToString());
@@ -1167,11 +1167,11 @@ public class ArenaHandler : BaseScreenHandler
 		{
 			// A newbie's first arena fight outside the active ARENA intro step records the ARENA
 			// flag and step 24.
-			if (World.GetCharacter().IsNewbie() && !World.ActiveAction.IsIntroStepActive("ARENA"))
+			if (World.GetCharacter().IsActive() && !World.ActiveAction.IsPartPending("ARENA"))
 			{
-				World.ActiveAction.AppendStepIndex(TutorialFlags.ARENA);
-				World.ActiveAction.AppendStepIndex(24UL);
-				ServerHandler.QueuePacket(new TutorialStepPacket(World.ActiveAction.GetStepIndex()));
+				World.ActiveAction.SetFlag(TutorialFlags.ARENA);
+				World.ActiveAction.SetFlags(24UL);
+				ServerHandler.QueuePacket(new TutorialStepPacket(World.ActiveAction.GetFlags()));
 			}
 			OraculHandler.opponent = null;
 			BattleRequestData info = new BattleRequestData();

@@ -269,7 +269,7 @@ public class AttackResultParser
 		{
 			m_BattleLog.FightLogID = (int)tlog["id"];
 			// For a banned character the fight id is kept in PlayerPrefs under "BATTLE_LOG".
-			if(World.GetCharacter().IsBanned())
+			if(World.GetCharacter().IsActive())
 			{
 				PlayerPrefs.SetInt("BATTLE_LOG",m_BattleLog.FightLogID);
 			}

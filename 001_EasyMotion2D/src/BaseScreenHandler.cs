@@ -172,7 +172,7 @@ public class BaseScreenHandler : MonoBehaviour
             case EScreenID.quest:
                 if (World.CurrentQuest != null)
                 {
-                    World.PlayMusicWithVolume(World.CurrentQuest.frd, true, true, true, 0.4f);
+                    World.PlayMusicWithVolume(World.CurrentQuest.TrackingEventName, true, true, true, 0.4f);
                     return;
                 }
                 break;

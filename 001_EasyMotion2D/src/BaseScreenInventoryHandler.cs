@@ -204,7 +204,7 @@ public class BaseScreenInventoryHandler : BaseScreenHandler {
 		m_HeroItems.AddRange(boostItems);
 		Inventory.InitHeroItems(HeroTabs[1], boostItems);
 		// Slots are rebuilt only on a full reset, and never for a view-only character.
-		if (st == EstateClear.all && !World.GetCharacter().IsViewOnly()) {
+		if (st == EstateClear.all && !World.GetCharacter().HasActiveTimer()) {
 			InitHeroSlots();
 		}
 	}

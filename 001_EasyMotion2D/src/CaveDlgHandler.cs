@@ -102,7 +102,7 @@ public class CaveDlgHandler : MonoBehaviour
         }
         else
         {
-            if (World.Instance.Character.GetCaveCount() == 0)
+            if (World.Instance.Character.GetLife() == 0)
             {
                 EnableBtns();
                 DialogManager.ShowDialogWindowNGUI(96);
@@ -122,7 +122,7 @@ public class CaveDlgHandler : MonoBehaviour
         // Unity's == is true for a destroyed component, so a reply that arrives after the dialog
         // has closed is ignored.
         if (this == null) return;
-        if (World.Instance.Character.GetCaveCount() == 0)
+        if (World.Instance.Character.GetLife() == 0)
         {
             DialogManager.ShowDialogWindowNGUI(96);
         }

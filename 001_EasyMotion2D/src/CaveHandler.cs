@@ -55,7 +55,7 @@ public class CaveHandler : BaseScreenHandler
             t.enabled = true;
         }
 
-        if (World.Instance.Character.GetMinersCount() < MinMinersRequired) {
+        if (World.Instance.Character.GetLevel() < MinMinersRequired) {
             DialogManager.ShowDialogWindowNGUI (132);
             return;
         }
@@ -112,7 +112,7 @@ public class CaveHandler : BaseScreenHandler
             // A timer that has neither timed out nor is active makes the click do nothing.
             if(World.Instance.TimerService.IsThisTimerActive(ETimer.shrooms_cave_timer))
             {
-                if(World.Instance.Character.GetMinersCount() < MinMinersRequired)
+                if(World.Instance.Character.GetLevel() < MinMinersRequired)
                 {
                     DialogManager.ShowDialogWindowNGUI(132);
                     return;

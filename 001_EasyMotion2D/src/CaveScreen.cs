@@ -39,7 +39,7 @@ internal class CaveScreen : ScreenBase
 		m_CallFuncs.Add("CloseAlchemy", OnCloseAlchemy);
 		World.GetCharacter().esg(ViewVisibilityMode.back);
 		// Step 31 starts before the GUI loads, and only when the CAVE check passes.
-		if (World.ActiveAction.aqr("CAVE"))
+		if (World.ActiveAction.IsPartPending("CAVE"))
 		{
 			World.StartTutorialStep(31u);
 		}

@@ -3839,37 +3839,8 @@ public class CharacterInfo
 		}
 	}
 
-	// Level, experience, life and skills. The item chance field holds the maximum life (max_life).
+	// Mail count and skills. The item chance field holds the maximum life (max_life).
 
-	internal int getLevel() => GetLevel();
-	internal int Level() => GetLevel();
-	internal int GetProfileLvl() => GetLevel();
-	internal int GetLevelUpMode() => GetLevel();
-	internal int GetMinersCount() => GetLevel();
-	internal int GetExp() => GetFightsRemaining();
-	internal int GetExpForLevel() => GetFightsAvailable();
-	internal int GetFightsLeft() => fights;
-	internal int GetCaveCount() => GetEnergy();
-	internal int Floor => GetEnergy();
-	internal int topFloor => maxEnergy;
-	internal int GetHealth() => GetLife();
-	internal int getHealth() => GetLife();
-	internal int getHpCurrent() => GetLife();
-	internal int GetUserHealth() => GetLife();
-	internal int GetCurrentExtra() => GetLife();
-	internal int TraningExp() => GetLife();
-	internal int getDurabilityProgressValue() => GetLife();
-	internal int ckb() => GetItemChance();
-	internal int GetMaxLife() => GetItemChance();
-	internal int GetMaxHealth() => GetItemChance();
-	internal int getMaxHealth() => GetItemChance();
-	internal int getHpTotal() => GetItemChance();
-	internal int GetEndurance() => GetItemChance();
-	internal int GetDragonMaxHealth() => GetItemChance();
-	internal int GetMaxExtra() => GetItemChance();
-	internal int TraningExpMax() => GetItemChance();
-	internal int getDurabilityMaxValue() => GetItemChance();
-	internal int GetMessageCount() => GetMailCount();
 
 	internal int CurrentCullChatCount
 	{
@@ -3975,41 +3946,6 @@ public class CharacterInfo
 
 	internal void LateUpdateUser() => ApplyPendingData();
 	internal bool IsLoading() => !isLoaded;
-
-	// Tutorial and activity state. isInTutorial is the new (temporary) player; IsActive is the
-	// server's in_tutorial flag, the tutorial running now; an activity is a running quest, guard,
-	// cave or dragon timer.
-
-	internal bool IsInTutorial() => isInTutorial;
-	internal bool IsTutorial() => isInTutorial;
-	internal bool IsNewbie() => isInTutorial;
-	internal bool HasPremium() => isInTutorial;
-	internal bool IsTraining() => isInTutorial;
-	internal bool IsWellcome => isInTutorial;
-	internal bool isFirstRun => isInTutorial;
-	internal CharacterInfo GetGenerator() => this;
-	internal bool IsBasicType() => isInTutorial;
-	internal bool cil() => IsActive();
-	internal bool canPause() => IsActive();
-	internal bool HasTutorial() => IsActive();
-	internal bool IsTutorialActive() => IsActive();
-	internal bool IsStep() => IsActive();
-	internal bool IsRegistered() => IsActive();
-	internal bool IsRestrictedMode() => IsActive();
-	internal bool IsValid() => IsActive();
-	internal bool IsActiveVillage() => IsActive();
-	internal bool IsBanned() => IsActive();
-	internal void SetTutorAvailable(bool value) => SetIsActive(value);
-	internal void SetGameFlags(bool value) => SetIsActive(value);
-	internal bool cir() => HasActiveTimer();
-	internal bool IsBusy() => HasActiveTimer();
-	internal bool inFight() => HasActiveTimer();
-	internal bool IsInActivity() => HasActiveTimer();
-	internal bool IsHeroInActivity() => HasActiveTimer();
-	internal bool IsInActivityGift() => HasActiveTimer();
-	internal bool IsViewOnly() => HasActiveTimer();
-	internal bool IsCraftInProcess() => HasActiveTimer();
-	internal string GetFixtureReason() => GetTimerText();
 
 	/// <summary>
 	/// The time left of the running activity; empty when there is none.

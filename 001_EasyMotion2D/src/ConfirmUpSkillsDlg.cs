@@ -95,7 +95,7 @@ public class ConfirmUpSkillsDlg : MonoBehaviour
             }
         }
 
-        if (World.GetCharacter().canPause())
+        if (World.GetCharacter().IsActive())
         {
             // If the game can pause, DisableElements is sent to other components on this object.
             this.SendMessage("DisableElements", true);
@@ -121,7 +121,7 @@ public class ConfirmUpSkillsDlg : MonoBehaviour
         else
         {
             // While the game can pause, keys other than Return are ignored.
-            if (World.GetCharacter().canPause())
+            if (World.GetCharacter().IsActive())
             {
                 return;
             }

@@ -283,7 +283,7 @@ internal static class DialogManager
 			// non-empty string. Otherwise it stays false.
 			if (World.GetCharacter() != null && World.GetCharacter().GetLocale() != string.Empty)
 			{
-				flag = World.GetCharacter().cil();
+				flag = World.GetCharacter().IsActive();
 			}
 			// FlagTwo, or the character flag, moves the dialog to at least -270. Depths already in
 			// front of -270 are kept. For example, -35 becomes -270, and -300 stays -300.
@@ -555,9 +555,9 @@ internal static class DialogManager
 			wrapWndParams.text = Locale.GetText(724);
 			wrapWndParams.NoticeId = "ib_notice";
 			// The Tower button is offered only when the tower's value from cio differs from
-			// BuildingConfig.awy and cil() is false. Otherwise only Back is shown. This case calls
+			// BuildingConfig.awy and IsActive() is false. Otherwise only Back is shown. This case calls
 			// World.GetCharacter() without a null check.
-			if (World.GetCharacter().GetBuildingIndex(EBuildings.tower) != BuildingConfig.awy(EBuildings.tower) && !World.GetCharacter().cil())
+			if (World.GetCharacter().GetBuildingIndex(EBuildings.tower) != BuildingConfig.awy(EBuildings.tower) && !World.GetCharacter().IsActive())
 			{
 				wrapWndParams.Buttons = new ArrayList
 				{

@@ -367,7 +367,7 @@ public class DragonMapHandler : BaseScreenHandler
 	/// </summary>
 	internal static bool CheckLaunchAllowed(out WarningKind reasone)
 	{
-		float life = (float)World.GetCharacter().GetLife() / (float)World.GetCharacter().ckb() * 100f;
+		float life = (float)World.GetCharacter().GetLife() / (float)World.GetCharacter().GetItemChance() * 100f;
 		if (life < 3f)
 		{
 			reasone = WarningKind.low_life;
@@ -778,7 +778,7 @@ public class DragonMapHandler : BaseScreenHandler
 		OnTrajectoryCountChanged(0, World.GetCharacter().guildData.CountTrajectory);
 		OnHealthCountChanged(0, World.GetCharacter().guildData.CountHealth);
 		OnUserLifeChanged(0, World.GetCharacter().GetLife());
-		OnUserMaxLifeChanged(0, World.GetCharacter().ckb());
+		OnUserMaxLifeChanged(0, World.GetCharacter().GetItemChance());
 	}
 
 	static void OnRatingChanged(int val)
@@ -1353,7 +1353,7 @@ public class DragonMapHandler : BaseScreenHandler
 	/// </summary>
 	internal bool CanFireShot()
 	{
-		float health = (float)World.GetCharacter().GetLife() * 100f / (float)World.GetCharacter().ckb();
+		float health = (float)World.GetCharacter().GetLife() * 100f / (float)World.GetCharacter().GetItemChance();
 		if (health <= 1f)
 		{
 			if (World.GetCharacter().guildData.CountShell == 0 ||
@@ -1370,7 +1370,7 @@ public class DragonMapHandler : BaseScreenHandler
 			// Each replayed shot stands for one divisor's worth of saved damage. For example, with
 			// damage_percent_to_user 10 and max life 200 the divisor is 2000, so saved damage of
 			// 4500 replays 3 shots.
-			int count_packets = Mathf.CeilToInt(GetShotDamage() / (100f / World.GetCharacter().guildData.damage_percent_to_user * World.GetCharacter().ckb()));
+			int count_packets = Mathf.CeilToInt(GetShotDamage() / (100f / World.GetCharacter().guildData.damage_percent_to_user * World.GetCharacter().GetItemChance()));
 			m_PendingShots = count_packets;
 			while (count_packets > 0)
 			{
@@ -1462,7 +1462,7 @@ public class DragonMapHandler : BaseScreenHandler
 		// the money.
 		BuyPacketData.BuyType bt = (BuyPacketData.BuyType)param;
 		if (bt == BuyPacketData.BuyType.health &&
-			World.GetCharacter().GetLife() == World.GetCharacter().ckb())
+			World.GetCharacter().GetLife() == World.GetCharacter().GetItemChance())
 		{
 			return;
 		}
@@ -1900,7 +1900,7 @@ public class DragonMapHandler : BaseScreenHandler
 		}
 
 		// At 3% life or below, the end dialog is shown instead of firing.
-		float health = World.GetCharacter().GetLife() / (float)World.GetCharacter().ckb();
+		float health = World.GetCharacter().GetLife() / (float)World.GetCharacter().GetItemChance();
 		if (health <= 0.03f)
 		{
 			DialogManager.ShowDialogWindowNGUI(250, OnEndDialogResult);
@@ -2195,7 +2195,7 @@ public class DragonMapHandler : BaseScreenHandler
 
 	float GetShotPower()
 	{
-		int ret_val = Mathf.CeilToInt(World.GetCharacter().ckb() / World.GetCharacter().guildData.damage_percent_to_user);
+		int ret_val = Mathf.CeilToInt(World.GetCharacter().GetItemChance() / World.GetCharacter().guildData.damage_percent_to_user);
 		return ret_val;
 	}
 

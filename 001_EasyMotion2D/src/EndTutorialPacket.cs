@@ -9,12 +9,12 @@ class EndTutorialPacket : Packet
     {
         World.RemoveLock("tutorial");
         World.IsFirstLaunch = false;
-        World.Instance.Character.SetTutorAvailable(false);
+        World.Instance.Character.SetIsActive(false);
         // A step of 0 is raised to 1, so the server never gets step 0 here.
-        if (World.ActiveAction.GetTutorialStep() == 0)
-            World.ActiveAction.SetTutorialStep(1);
+        if (World.ActiveAction.GetStep() == 0)
+            World.ActiveAction.SetFlags(1);
         string str;
-        str = World.ActiveAction.GetTutorialStep().ToString();
+        str = World.ActiveAction.GetStep().ToString();
         m_form.AddField("step", str);
     }
 

@@ -62,7 +62,7 @@ internal partial class FlagSet
 	/// Whether the part named like a TutorialFlags member is still to come. An empty name names no
 	/// part and counts as still to come; an unknown name does not.
 	/// </summary>
-	private bool IsPartPending(string name)
+	internal bool IsPartPending(string name)
 	{
 		if (string.IsNullOrEmpty(name))
 		{
@@ -75,24 +75,6 @@ internal partial class FlagSet
 		}
 		return IsFlagClear(flag);
 	}
-
-	internal bool aqr(string name) { return IsPartPending(name); }
-	internal bool GetBool(string name) { return IsPartPending(name); }
-	internal bool HasFlag(string name) { return IsPartPending(name); }
-	internal bool IsStepActive(string name) { return IsPartPending(name); }
-	internal bool IsIntroStepActive(string name) { return IsPartPending(name); }
-	internal bool GetStatus(string name) { return IsPartPending(name); }
-	internal bool GetFlagValue(string name) { return IsPartPending(name); }
-	internal bool IsShowTutor(string name) { return IsPartPending(name); }
-	internal bool Contains(string name) { return IsPartPending(name); }
-	internal bool IsOldRank(TutorialFlags tp) { return IsFlagClear(tp); }
-	internal bool HasStep(TutorialFlags tp) { return IsFlagClear(tp); }
-	internal bool CheckStepDone(TutorialFlags tp) { return IsFlagClear(tp); }
-
-	// Marking a part done.
-	internal void OldRankComplete(TutorialFlags tp) { SetFlag(tp); }
-	internal void DropStep(TutorialFlags tp) { SetFlag(tp); }
-	internal void AppendStepIndex(TutorialFlags tp) { SetFlag(tp); }
 
 	internal void SetPrefValue(string name)
 	{
@@ -108,20 +90,6 @@ internal partial class FlagSet
 	{
 		return m_flags & (ulong)0xFF;
 	}
-
-	internal int GetStatus() { return (int)GetStep(); }
-	internal ulong aqs() { return GetStep(); }
-	internal ulong GetValue() { return GetStep(); }
-	internal ulong GetTutorialStep() { return GetStep(); }
-	internal ulong SetTutorialStep(ulong step) { return SetFlags(step); }
-	internal ulong AppendStepIndex(ulong step) { return SetFlags(step); }
-	internal ulong SetValue(ulong step) { return SetFlags(step); }
-	internal ulong SetValue(TutorialFlags prg) { return SetFlags((ulong)prg); }
-
-	/// <summary>
-	/// The whole mask, step and flags, as the step packet sends it.
-	/// </summary>
-	internal ulong GetStepIndex() { return GetFlags(); }
 
 	internal bool IsDisabled()
 	{

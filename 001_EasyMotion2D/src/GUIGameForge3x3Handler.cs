@@ -28,7 +28,7 @@ public class GUIGameForge3x3Handler : GUIGameForgeHandler
 
         if(m_TutorPanelHandlerSmall != null && m_TutorPanelHandler != null)
         {
-			if (World.ActiveAction.IsVipAccount() || !World.ActiveAction.CheckStepDone (TutorialFlags.VILLAGE_FORGE_FIRST_3X3))
+			if (World.ActiveAction.IsVipAccount() || !World.ActiveAction.IsFlagClear(TutorialFlags.VILLAGE_FORGE_FIRST_3X3))
             {
                 TransformTools.SetActiveRecursively(m_TutorPanelHandlerSmall.gameObject, false);
                 TransformTools.SetActiveRecursively(m_TutorPanelHandler.gameObject, false);
@@ -68,7 +68,7 @@ public class GUIGameForge3x3Handler : GUIGameForgeHandler
         {
 			// This uses the separate START flag, so the start-time tutorial is gated independently
 			// of the intro hint.
-			if (World.ActiveAction.IsVipAccount() || !World.ActiveAction.CheckStepDone (TutorialFlags.VILLAGE_FORGE_FIRST_START_3X3))
+			if (World.ActiveAction.IsVipAccount() || !World.ActiveAction.IsFlagClear(TutorialFlags.VILLAGE_FORGE_FIRST_START_3X3))
 			{
 				TransformTools.SetActiveRecursively(m_TutorPanelHandler.gameObject, false);
                 TransformTools.SetActiveRecursively(m_TutorPanelHandlerSmall.gameObject, false);

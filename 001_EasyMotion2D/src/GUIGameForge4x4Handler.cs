@@ -31,7 +31,7 @@ public class GUIGameForge4x4Handler : GUIGameForgeHandler
         {
 			// The intro chain 2288 → 2289 → 2290 is skipped for VIP accounts and whenever
 			// CheckStepDone is false for the first-4x4 flag.
-			if (World.ActiveAction.IsVipAccount() || !World.ActiveAction.CheckStepDone (TutorialFlags.VILLAGE_FORGE_FIRST_4X4))
+			if (World.ActiveAction.IsVipAccount() || !World.ActiveAction.IsFlagClear(TutorialFlags.VILLAGE_FORGE_FIRST_4X4))
 			{
                 TransformTools.SetActiveRecursively(m_TutorPanelHandler.gameObject, false);
 			}

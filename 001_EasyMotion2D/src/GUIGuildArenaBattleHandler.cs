@@ -59,10 +59,10 @@ public class GUIGuildArenaBattleHandler : BaseScreenHandler
         log = _log;
         labelNameChar.text = log.Hero_info.GetLocale();
         labelNameOpponent.text = log.Opponent_info.GetLocale();
-        lifePrChar.MaxValue = log.Hero_info.getMaxHealth();
-        lifePrChar.Value = log.Hero_info.getHealth();
-        lifePrOpponent.MaxValue = log.Opponent_info.getMaxHealth();
-        lifePrOpponent.Value = log.Opponent_info.getHealth();
+        lifePrChar.MaxValue = log.Hero_info.GetItemChance();
+        lifePrChar.Value = log.Hero_info.GetLife();
+        lifePrOpponent.MaxValue = log.Opponent_info.GetItemChance();
+        lifePrOpponent.Value = log.Opponent_info.GetLife();
 
         SetItems(log.Hero_info, boostsChar);
         SetItems(log.Opponent_info, boostsOpponent);
@@ -216,7 +216,7 @@ public class GUIGuildArenaBattleHandler : BaseScreenHandler
         hero.Stop();
         opponent.Stop();
 
-        if (World.Instance.Character.IsStep())
+        if (World.Instance.Character.IsActive())
         {
             GameObject obj = GameObject.Find(PanelNames.GetTutorialPanel());
             if (obj != null)
@@ -256,10 +256,10 @@ public class GUIGuildArenaBattleHandler : BaseScreenHandler
             ArenaDebriefingHandler.fromInfBoard = fromInfBoard;
             // During a tutorial step the popup is kept out of the screen stack and pulled 10 units
             // toward the camera so it draws in front.
-            bool stackManaged = World.GetCharacter().IsStep() ? false : true;
+            bool stackManaged = World.GetCharacter().IsActive() ? false : true;
             popup = World.LoadGuiObject("GUIInterface/GUIDebriefing", PanelNames.GetArenaBattlePanel(), stackManaged);
             popup.GetComponent<ArenaDebriefingHandler>().arenaObj = this.transform;
-            if (World.GetCharacter().IsStep())
+            if (World.GetCharacter().IsActive())
             {
                 var v = popup.transform.localPosition;
                 v.z -= 10.0f;    

@@ -65,10 +65,10 @@ public class GUIHiddenObjectsHandler : GUIQusetGameBase
 	
 	public void Init()
 	{
-		// Resource key is "ho_" + fqy zero-padded to two digits + "_" + pack; fqy 7 with pack 3
+		// Resource key is "ho_" + Location zero-padded to two digits + "_" + pack; Location 7 with pack 3
 		// gives "ho_07_3". Item textures are named this key + "_" + item id, so both loads must
 		// build it the same way.
-		datapath = "ho_" + World.CurrentQuest.fqy.ToString().PadLeft(2, '0') + "_" + questMiniGame.pack;
+		datapath = "ho_" + World.CurrentQuest.Location.ToString().PadLeft(2, '0') + "_" + questMiniGame.pack;
 		
 		ResourceHandler.Load(datapath, new WrapAssignDelegate(new AssignDelegate(OnHODataLoaded), null));
 	}
@@ -84,7 +84,7 @@ public class GUIHiddenObjectsHandler : GUIQusetGameBase
 
 	void ReInitGame()
 	{
-		datapath = "ho_" + World.CurrentQuest.fqy.ToString().PadLeft(2, '0') + "_" + questMiniGame.pack;
+		datapath = "ho_" + World.CurrentQuest.Location.ToString().PadLeft(2, '0') + "_" + questMiniGame.pack;
 		
 		ResourceHandler.Load(datapath, new WrapAssignDelegate(new AssignDelegate(OnHODataReLoaded), null));
 	}
@@ -207,7 +207,7 @@ public class GUIHiddenObjectsHandler : GUIQusetGameBase
 	
 	void Start()
 	{
-		bool enable = World.ActiveAction.GetFlagValue("MINIGAME_HO");
+		bool enable = World.ActiveAction.IsPartPending("MINIGAME_HO");
 		TransformTools.SetActiveRecursively(m_Tutor.gameObject, enable);
 		m_Tutor.Init(true, 2074, TutorialFlags.MINIGAME_HO, false, OnClickTutorHO, false, Vector3.zero, Vector3.zero); 
 	}

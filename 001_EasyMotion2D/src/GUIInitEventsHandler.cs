@@ -17,7 +17,7 @@ public class GUIInitEventsHandler : MonoBehaviour
 	
 	void Awake()
 	{
-		if (World.GetCharacter().cil())
+		if (World.GetCharacter().IsActive())
 		{
 			GameObject.Destroy(eventsButton.gameObject);
 		}

@@ -159,7 +159,7 @@ public class GUIPuzzle15Handler : GUIQusetGameBase {
 		ShowPuzzles();
 		SaveGameState();
 
-		var tutorPassed = World.ActiveAction.Contains("MINIGAME_15");
+		var tutorPassed = World.ActiveAction.IsPartPending("MINIGAME_15");
 		TransformTools.SetActiveRecursively(m_Tutor.gameObject, tutorPassed);
 		Vector3 leftDir = new Vector3(cellWidth, 0f, 0f);
 		Vector3 rightDir = new Vector3(-cellWidth, 0f, 0f);

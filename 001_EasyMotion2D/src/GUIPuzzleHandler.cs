@@ -215,7 +215,7 @@ public class GUIPuzzleHandler : GUIQusetGameBase
 		// finds the board.
 		SaveGameState();
 		
-		bool shown	= World.ActiveAction.GetStatus("MINIGAME_PZ");
+		bool shown	= World.ActiveAction.IsPartPending("MINIGAME_PZ");
 		TransformTools.SetActiveRecursively(m_Tutor.gameObject, shown);
 		
 		// The tutor hint animates a drag of one cell to the left and right.

@@ -81,7 +81,7 @@ public class GUIQuestGameSelectorHandler : MonoBehaviour {
 		
 		
 		
-		bool shown	= World.ActiveAction.GetStatus("MINIGAME");
+		bool shown	= World.ActiveAction.IsPartPending("MINIGAME");
 		TransformTools.SetActiveRecursively(m_Tutor.gameObject, shown);
 		
 		
@@ -175,7 +175,7 @@ public class GUIQuestGameSelectorHandler : MonoBehaviour {
 	{
 		if (questInfo.MiniGame.currentGame.gameType == EQuestGame.none)
 		{
-			bool shown	= World.ActiveAction.GetStatus("MINIGAME_NONE");
+			bool shown	= World.ActiveAction.IsPartPending("MINIGAME_NONE");
 			TransformTools.SetActiveRecursively(m_Tutor.gameObject, shown);
 			m_Tutor.Init(true, 2078, TutorialFlags.MINIGAME_NONE, false, OnNoGameTutorClick, false, Vector3.zero, Vector3.zero);
 			
@@ -184,7 +184,7 @@ public class GUIQuestGameSelectorHandler : MonoBehaviour {
 				WrapWndParams wwp	= new WrapWndParams(2051);
 				wwp.Caption			= Locale.GetText(1656);
 				wwp.NoticeId		= "ib_stranger";
-				wwp.text			= Locale.GetText(World.GetCharacter().GetGenerator().IsBasicType() ? 2092 : 2051);
+				wwp.text			= Locale.GetText(World.GetCharacter().IsActive() ? 2092 : 2051);
 				    
 				
 				wwp.Buttons			= new System.Collections.ArrayList {EButton.Ok};
@@ -196,11 +196,11 @@ public class GUIQuestGameSelectorHandler : MonoBehaviour {
 			
 		} else
 		{
-			bool shown	= World.ActiveAction.GetStatus(TutorialFlags.MINIGAME_ST2.ToString());
+			bool shown	= World.ActiveAction.IsPartPending(TutorialFlags.MINIGAME_ST2.ToString());
 			
-			bool show_MINIGAME_HO	= World.ActiveAction.GetStatus(TutorialFlags.MINIGAME_HO.ToString());
-			bool show_MINIGAME_PZ		= World.ActiveAction.GetStatus(TutorialFlags.MINIGAME_PZ.ToString());
-			bool show_MINIGAME_15	= World.ActiveAction.GetStatus(TutorialFlags.MINIGAME_15.ToString());
+			bool show_MINIGAME_HO	= World.ActiveAction.IsPartPending(TutorialFlags.MINIGAME_HO.ToString());
+			bool show_MINIGAME_PZ		= World.ActiveAction.IsPartPending(TutorialFlags.MINIGAME_PZ.ToString());
+			bool show_MINIGAME_15	= World.ActiveAction.IsPartPending(TutorialFlags.MINIGAME_15.ToString());
 			
 			TransformTools.SetActiveRecursively(m_Tutor.gameObject, shown);
 			m_Tutor.Init(true, 2073, TutorialFlags.MINIGAME_ST2, false, OnStartTutorClick, false, Vector3.zero, Vector3.zero);

@@ -31,7 +31,7 @@ public class GUISkillHandler : MonoBehaviour
         World.GetCharacter().onProfileChange += HandlerProfileChange;
 
         if (m_LabelLvl != null)
-            m_LabelLvl.text = World.GetCharacter().GetProfileLvl().ToString();
+            m_LabelLvl.text = World.GetCharacter().GetLevel().ToString();
 	}
 
     private void HandlerProfileChange(int val)
@@ -41,7 +41,7 @@ public class GUISkillHandler : MonoBehaviour
         if (this == null || World.GetCharacter() == null || m_LabelLvl == null)
             return;
 
-        m_LabelLvl.text = World.GetCharacter().GetProfileLvl().ToString();
+        m_LabelLvl.text = World.GetCharacter().GetLevel().ToString();
     }
 
     private void SetAddBonusSkill(SkillID id, int val)

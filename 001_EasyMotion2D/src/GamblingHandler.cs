@@ -51,7 +51,7 @@ public class GamblingHandler : MonoBehaviour
 	void OnEndTimer()
 	{
 		// No timeout while the character is busy, so a pending result is not cut short.
-		if(IsRunnig && !World.GetCharacter().IsBusy())
+		if(IsRunnig && !World.GetCharacter().HasActiveTimer())
 		{
 			slotMashineHandler.EndGamblingByTimer();
 			ResetGambling();

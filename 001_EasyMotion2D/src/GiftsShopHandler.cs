@@ -38,7 +38,7 @@ public class GiftsShopHandler : MonoBehaviour
 
 	private void Start()
 	{
-		if (World.GetCharacter().cil())
+		if (World.GetCharacter().IsActive())
 		{
 			GetComponent<UIDisableObject>().SendMessage("DisableElements", true);
 		}

@@ -59,7 +59,7 @@ public class GiftsUserHandler : MonoBehaviour
 	private void Start()
 	{
 		giftsIsActive = true;
-		if (World.GetCharacter().cil())
+		if (World.GetCharacter().IsActive())
 		{
 			GetComponent<UIDisableObject>().SendMessage("DisableElements", true);
 		}

@@ -40,7 +40,7 @@ internal class GuardScreen2 : ScreenBase {
       return;
     }
 
-    if (World.ActiveAction.aqr("GUARDING")) {
+    if (World.ActiveAction.IsPartPending("GUARDING")) {
       World.StartTutorialStep(32);
     }
 

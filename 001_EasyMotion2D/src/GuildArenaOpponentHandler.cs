@@ -31,7 +31,7 @@ public class GuildArenaOpponentHandler : MonoBehaviour
 		// Health as a percentage of endurance. For example, 45 of 100 gives 45, which shows
 		// yellow. An endurance of 0 makes the float division give NaN or infinity instead of
 		// throwing.
-		float	percent			= ((float)opponent.GetHealth() / (float)opponent.GetEndurance()) * 100f;
+		float	percent			= ((float)opponent.GetLife() / (float)opponent.GetItemChance()) * 100f;
 		if(percent >= 60f){
 			spriteHeart.color	= Color.green;
 		}else

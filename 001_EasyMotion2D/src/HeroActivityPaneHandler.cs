@@ -16,7 +16,7 @@ public class HeroActivityPaneHandler : MonoBehaviour {
             return;
         }
 
-        m_Reason.text = World.GetCharacter().GetFixtureReason();
+        m_Reason.text = World.GetCharacter().GetTimerText();
     }
 
     /// <summary>

@@ -714,7 +714,7 @@ public class HeroCreateHandler : BaseScreenHandler
         
         // While the hero is busy in an activity, cycling and random are hidden until TimerExpired
         // calls OnSetActivityState.
-        if(World.GetCharacter().IsInActivity()) {
+        if(World.GetCharacter().HasActiveTimer()) {
             UpdateButtons(true);
             helpdlg = World.LoadGuiObject("GUIHeroInActivityPanel", PanelNames.GetInventoryBundle(), false);
             helpdlg.transform.parent = transform;
@@ -901,7 +901,7 @@ public class HeroCreateHandler : BaseScreenHandler
     bool AnchorButtonsClick(object sender, EButton btn) {
         if(btn == EButton.Back) {
             UIDisableObject disable_object_comp = base.gameObject.GetComponent<UIDisableObject>();
-            if(!World.GetCharacter().IsInActivity()) {
+            if(!World.GetCharacter().HasActiveTimer()) {
                 disable_object_comp.DisableElements(false);
             }
         }

@@ -159,7 +159,7 @@ public class HeroHandler: BaseScreenInventoryHandler
 			{
 				break;
 			}
-			if(World.GetCharacter().IsInActivityGift())
+			if(World.GetCharacter().HasActiveTimer())
 				break;
 			
 			InventorySlotPair data = new InventorySlotPair();
@@ -397,7 +397,7 @@ public class HeroHandler: BaseScreenInventoryHandler
             giftBoxHero.SetPlayer(World.GetCharacter());
         }
 
-		if(World.GetCharacter().IsInActivityGift())
+		if(World.GetCharacter().HasActiveTimer())
 		{
 			GameObject o = World.LoadGuiObject("GUIHeroInActivityPanel", PanelNames.GetAnyPath(), false);
 			o.transform.parent = this.transform;
@@ -1135,12 +1135,12 @@ public class HeroHandler: BaseScreenInventoryHandler
 		// happens right away.
 		m_SkillsUpdateHandler.ShowSaveMessage(OnDlgSaveSkills, OnBackBtnClick);
 		NGUITools.SetActiveTransform(HeroPanelTabs, id);
-		if(World.GetCharacter().IsInActivityGift())
+		if(World.GetCharacter().HasActiveTimer())
 		{
 			TransformTools.SetActiveRecursively(m_HeroSlots.gameObject, false);
 			EnableBtnUserItem(false);
 		}
-		if(id == 0 && World.GetCharacter().IsInActivityGift())
+		if(id == 0 && World.GetCharacter().HasActiveTimer())
 		{
 			TransformTools.SetActiveRecursively(giftBoxHero.gameObject, false);
 		}
@@ -1154,7 +1154,7 @@ public class HeroHandler: BaseScreenInventoryHandler
 			TransformTools.SetActiveRecursively(HeroTabs[1].gameObject, false);
 			UpperTabs[0].isSelected = true;
 			UpperTabs[1].isSelected = false;
-			if(World.GetCharacter().IsInActivityGift())
+			if(World.GetCharacter().HasActiveTimer())
 			{
 				TransformTools.SetActiveRecursively(m_HeroSlots.gameObject, false);
 			}
@@ -1394,7 +1394,7 @@ public class HeroHandler: BaseScreenInventoryHandler
 		if(item.CurrHolder != ItemHolders.hero)
 		{
 			focusedItem = item;
-			if(World.GetCharacter().IsInActivityGift())
+			if(World.GetCharacter().HasActiveTimer())
 				EnableBtnUserItem(false);
 			else
 				EnableBtnUserItem(!item.item.isBlocked);
@@ -1417,7 +1417,7 @@ public class HeroHandler: BaseScreenInventoryHandler
 
 		// Equipping is offered only for items not on the hero whose equip state is possible.
 		bool fl = item.item.PrimaryHolders() != ItemHolders.hero ? item.item.GetEquipState() == EEquipState.possible : false;
-		if(World.GetCharacter().IsInActivityGift())
+		if(World.GetCharacter().HasActiveTimer())
 			m_BtnEquipLbl.transform.parent.GetComponent<UIButtonColored>().IsEnable = false;
 		else
 			m_BtnEquipLbl.transform.parent.GetComponent<UIButtonColored>().IsEnable = fl;

@@ -285,11 +285,11 @@ public class HudHandler : MonoBehaviour
 
 		SetExperience(character_data.fightsSpent, character_data.GetFightsRemaining(), character_data.maxFightsValue);
 
-		SetLife(character_data.GetLife(), character_data.GetMaxLife());
+		SetLife(character_data.GetLife(), character_data.GetItemChance());
 
 		SetEnergy(character_data.GetEnergy(), character_data.maxEnergy);
 
-		SetMessageCount(character_data.GetMessageCount(), mLabelMessagesCount);
+		SetMessageCount(character_data.GetMailCount(), mLabelMessagesCount);
 
 		RefreshAvatar();
 

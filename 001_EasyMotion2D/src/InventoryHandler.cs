@@ -767,7 +767,7 @@ public class InventoryHandler : MonoBehaviour
                         return PlacementResult.fail;
                     }
 
-                    if (World.GetCharacter() != null && World.GetCharacter().getDurabilityProgressValue() == World.GetCharacter().getDurabilityMaxValue())
+                    if (World.GetCharacter() != null && World.GetCharacter().GetLife() == World.GetCharacter().GetItemChance())
                     {
                         Inventory.AddErrorFullHealth();
                         return PlacementResult.fail;
@@ -1487,7 +1487,7 @@ public class InventoryHandler : MonoBehaviour
             // durability.
             bool isFullPotions = _item.item.key == "p_005" || _item.item.key == "p_006" || _item.item.key == "p_007";
 
-            if (isFullPotions && World.GetCharacter().getDurabilityProgressValue() == World.Instance.Character.getDurabilityMaxValue())
+            if (isFullPotions && World.GetCharacter().GetLife() == World.Instance.Character.GetItemChance())
             {
                 Inventory.AddErrorFullHealth();
                 return EReasone.full_health;

@@ -345,7 +345,7 @@ public class Item
 		{
 			// The checks run in order and the first match wins, so a level shortfall is reported
 			// even for blocked items or ingredients.
-			if (World.GetCharacter().getLevel() < this.requiredLevel)
+			if (World.GetCharacter().GetLevel() < this.requiredLevel)
 			{
 				return EEquipState.req_level;
 			}

@@ -165,8 +165,8 @@ public class ItemHandler : MonoBehaviour
 		if (target.Inventory == null) {
 			ReturnToHome();
 		} else {
-			// While the character's cil() is true, drops are only accepted by the hero inventory.
-			if (World.GetCharacter().cil() && target.Inventory.mItemHolder != ItemHolders.hero) {
+			// While the character's IsActive() is true, drops are only accepted by the hero inventory.
+			if (World.GetCharacter().IsActive() && target.Inventory.mItemHolder != ItemHolders.hero) {
 				ReturnToHome();
 				return;
 			}

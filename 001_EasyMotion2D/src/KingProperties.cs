@@ -510,14 +510,14 @@ partial class MansionScreen : ScreenBase
         LoadScene(state);
         World.ScreenBeforeDialog = EScreenID.mansion;
         ResourceHandler.SetScreenId(EScreenID.mansion);
-        if (World.ActiveAction.GetBool("MANSION"))
+        if (World.ActiveAction.IsPartPending("MANSION"))
         {
                // The flag is inverted twice, so the tutorial step starts only when TUTOR_CANCEL is
                // set.
-               bool tutor_cancel = !World.ActiveAction.GetBool(TutorialFlags.TUTOR_CANCEL.ToString());
+               bool tutor_cancel = !World.ActiveAction.IsPartPending(TutorialFlags.TUTOR_CANCEL.ToString());
             if (!tutor_cancel)
             {
-                m_Char.SetGameFlags(true);
+                m_Char.SetIsActive(true);
                 World.StartTutorialStep(34u);
             }
                 

@@ -610,7 +610,7 @@ public class LoginHandler : MonoBehaviour
 			if (World.Instance != null)
 				World.Instance.SendMessage("AuthSelectorClose");
 			
-			if (World.Instance.Character != null && !World.Instance.Character.isFirstRun)
+			if (World.Instance.Character != null && !World.Instance.Character.isInTutorial)
 			{
 				EScreenID nextStart = World.Instance.Character.GoAfterLoadScr;
 				// craft_hero and init are not valid return targets for an existing character, so

@@ -240,7 +240,7 @@ public partial class MerchantHandler : BaseScreenInventoryHandler
         HeroAnimation = new WrapAnimationHero(World.Instance.Character, new Rect(11.15f, 28.25001f, 25f, 72.91666f), transform);
         // While the hero is busy in an activity, the hero inventory is hidden and an activity
         // panel takes its place until the timer expires.
-        if (World.GetCharacter().IsHeroInActivity())
+        if (World.GetCharacter().HasActiveTimer())
         {
             TransformTools.SetActiveRecursively(RootHeroInventory.gameObject, false);
             GameObject panelGo = World.LoadGuiObject("GUIInterface/GUIHeroInActivityPanel", PanelNames.ActivityPanel(), false);
@@ -276,7 +276,7 @@ public partial class MerchantHandler : BaseScreenInventoryHandler
 
     void OnDlgNotEnoughSlotsTower()
     {
-        if (!World.GetCharacter().IsRestrictedMode())
+        if (!World.GetCharacter().IsActive())
         {
             ScreenSaveData sd = new ScreenSaveData(EScreenID.tower);
             GotoWithCheckTransactionEx(sd);
@@ -375,7 +375,7 @@ public partial class MerchantHandler : BaseScreenInventoryHandler
     /// <param name="sdc"></param>
     void OnItemDblclick(SlotInventoryPair sdc)
     {
-        if (World.GetCharacter().IsRestrictedMode())
+        if (World.GetCharacter().IsActive())
             return;
         if (sdc == null || sdc.Slots == null
             || sdc.Slots.GetItem() == null || sdc.Slots.GetItem().item == null)
@@ -409,7 +409,7 @@ public partial class MerchantHandler : BaseScreenInventoryHandler
                 }
 
 
-                if (World.GetCharacter().IsHeroInActivity()) //внутри подземелья
+                if (World.GetCharacter().HasActiveTimer()) //внутри подземелья
                 {
                     return;
                 }
@@ -621,7 +621,7 @@ public partial class MerchantHandler : BaseScreenInventoryHandler
 
                             if (tempItem.IsPotions())
                             {
-                                if (World.GetCharacter().IsHeroInActivity())
+                                if (World.GetCharacter().HasActiveTimer())
                                 {
                                     return;
                                 }
@@ -653,7 +653,7 @@ public partial class MerchantHandler : BaseScreenInventoryHandler
                         }
                         else
                         {
-                            if (World.GetCharacter().IsHeroInActivity()) //внутри подземелья
+                            if (World.GetCharacter().HasActiveTimer()) //внутри подземелья
                             {
                                 return;
                             }
@@ -759,7 +759,7 @@ public partial class MerchantHandler : BaseScreenInventoryHandler
 
         // More than four listed items, or restricted mode, selects the large confirm layout. Four
         // or fewer uses the small one.
-        string path = count > 4 || World.GetCharacter().IsRestrictedMode() ? "GUIConfirmTransaction" : "GUIConfirmTransactionSmall";
+        string path = count > 4 || World.GetCharacter().IsActive() ? "GUIConfirmTransaction" : "GUIConfirmTransactionSmall";
         // Nothing is listed, so the confirm window is skipped and the result handler gets No at
         // once. When dlg_rez is null, execution continues and an empty dialog is built.
         if (itemAdd.Count + itemReturn.Count + listBoost.Count == 0 && dlg_rez != null)
@@ -768,7 +768,7 @@ public partial class MerchantHandler : BaseScreenInventoryHandler
             return;
         }
 
-        bool use = !World.GetCharacter().IsRestrictedMode();
+        bool use = !World.GetCharacter().IsActive();
         GameObject go = World.LoadGuiObjectWithSnap(path, PanelNames.ConfirmDialog(), use, true);
         Vector3 oldPos = go.transform.localPosition;
         oldPos.z -= 6;
@@ -2171,7 +2171,7 @@ public partial class MerchantHandler : BaseScreenInventoryHandler
 
     void OnInitHeroItems()
     {
-        if (!World.GetCharacter().IsHeroInActivity())
+        if (!World.GetCharacter().HasActiveTimer())
         {
             if (HeroAnimation != null)
             {
@@ -2760,14 +2760,14 @@ public partial class MerchantHandler : BaseScreenInventoryHandler
         InitHeroSlots(HeroTabs[1], ItemHolders.bag);
 
         // In restricted mode, only the third hero tab is shown.
-        if (World.GetCharacter().IsRestrictedMode())
+        if (World.GetCharacter().IsActive())
         {
             NGUITools.SetActiveTransform(HeroTabs, 2);
         }
         InitHeroItems();
 
 
-        if (World.GetCharacter().IsHeroInActivity() == false)
+        if (World.GetCharacter().HasActiveTimer() == false)
         {
             // Hero slots are drawn only outside an activity. During one they are drawn when the
             // activity panel closes.
@@ -3111,7 +3111,7 @@ public partial class MerchantHandler : BaseScreenInventoryHandler
 
     void OnExpandClick()
     {
-        if (!World.GetCharacter().IsRestrictedMode())
+        if (!World.GetCharacter().IsActive())
         {
             ScreenSaveData sd = new ScreenSaveData(EScreenID.tower);
             GotoWithCheckTransactionEx(sd);

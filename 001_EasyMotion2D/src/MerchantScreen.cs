@@ -76,7 +76,7 @@ internal partial class MerchantScreen : ScreenBase
     {
         if (World.GetCharacter() != null)
         {
-            if (m_Char.cil())
+            if (m_Char.IsActive())
             {
                 World.GetCharacter().esg(ViewVisibilityMode.tutor);
             }

@@ -149,7 +149,7 @@ internal partial class MessageDialog
 		if (this.buttons != null && this.buttons.Count > 0)
 		{
 			// During the tutorial the buttons are always replaced by a single Ok.
-			if (World.Instance.Character.IsInTutorial())
+			if (World.Instance.Character.isInTutorial)
 			{
 				this.buttons = new global::System.Collections.ArrayList();
 				this.buttons.Add((object)EButton.Ok);

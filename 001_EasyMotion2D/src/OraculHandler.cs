@@ -112,26 +112,26 @@ public class OraculHandler : BaseScreenHandler
 		}
 		// Health ratio as a percentage; below 3% fails. For example, 2/100 gives 2%, which fails.
 		// Here the player's own health is checked.
-		if (!this.myInfo.HasPremium() && (float)this.myInfo.GetHealth() / (float)this.myInfo.GetMaxHealth() * 100f < 3f)
+		if (!this.myInfo.IsActive() && (float)this.myInfo.GetLife() / (float)this.myInfo.GetItemChance() * 100f < 3f)
 		{
 			DialogManager.ShowDialogWindowNGUI(89, new ButtonResultHandler(this.OnNoBooksDialog));
 			return;
 		}
-		if (!this.myInfo.HasPremium() && (float)OraculHandler.opponent.GetHealth() / (float)OraculHandler.opponent.GetMaxHealth() * 100f < 3f)
+		if (!this.myInfo.IsActive() && (float)OraculHandler.opponent.GetLife() / (float)OraculHandler.opponent.GetItemChance() * 100f < 3f)
 		{
 			DialogManager.ShowDialogWindowNGUI(92);
 			return;
 		}
 		// The server marks opponents outside the allowed level gap with an itemKey of "too_weak"
 		// or "too_strong".
-		if (!this.myInfo.HasPremium() && OraculHandler.opponent.itemKey == "too_weak")
+		if (!this.myInfo.IsActive() && OraculHandler.opponent.itemKey == "too_weak")
 		{
 			Dictionary<string, string> template = new Dictionary<string, string>();
 			template.Add("level", OraculHandler.opponent.GetLevel().ToString());
 			DialogManager.ShowDialogWindowNGUI(119, template, null);
 			return;
 		}
-		if (!this.myInfo.HasPremium() && OraculHandler.opponent.itemKey == "too_strong")
+		if (!this.myInfo.IsActive() && OraculHandler.opponent.itemKey == "too_strong")
 		{
 			Dictionary<string, string> template = new Dictionary<string, string>();
 			template.Add("level", OraculHandler.opponent.GetLevel().ToString());

@@ -83,7 +83,7 @@ public class OraculHandlerWithKarma : BaseScreenHandler
         }
         // With no opponent, or while the player is in a fight, the screen is locked to the karma
         // tab and the forecast tab is disabled.
-        if (OraculHandlerWithKarma.opponent == null || World.GetCharacter().inFight())
+        if (OraculHandlerWithKarma.opponent == null || World.GetCharacter().HasActiveTimer())
         {
             this.OnTabClick(0);
             this.tabButtons[1].isEnable = false;
@@ -166,25 +166,25 @@ public class OraculHandlerWithKarma : BaseScreenHandler
         }
         // Health as a percentage; below 3% fails. For example, max health 200 and health 5 gives
         // 2.5%.
-        if (!this.myInfo.HasPremium() && (float)this.myInfo.GetHealth() / (float)this.myInfo.GetMaxHealth() * 100f < 3f)
+        if (!this.myInfo.IsActive() && (float)this.myInfo.GetLife() / (float)this.myInfo.GetItemChance() * 100f < 3f)
         {
             DialogManager.ShowDialogWindowNGUI(89, new ButtonResultHandler(this.OnRestoreDialog));
             return;
         }
         // This check reads opponent, which is static, so opponent must be set before it runs.
-        if (!this.myInfo.HasPremium() && (float)OraculHandlerWithKarma.opponent.GetHealth() / (float)OraculHandlerWithKarma.opponent.GetMaxHealth() * 100f < 3f)
+        if (!this.myInfo.IsActive() && (float)OraculHandlerWithKarma.opponent.GetLife() / (float)OraculHandlerWithKarma.opponent.GetItemChance() * 100f < 3f)
         {
             DialogManager.ShowDialogWindowNGUI(92);
             return;
         }
-        if (!this.myInfo.HasPremium() && OraculHandlerWithKarma.opponent.itemKey == "too_weak")
+        if (!this.myInfo.IsActive() && OraculHandlerWithKarma.opponent.itemKey == "too_weak")
         {
             Dictionary<string, string> dictionary = new Dictionary<string, string>();
             dictionary.Add("level", OraculHandlerWithKarma.opponent.GetLevel().ToString());
             DialogManager.ShowDialogWindowNGUI(119, dictionary, null);
             return;
         }
-        if (!this.myInfo.HasPremium() && OraculHandlerWithKarma.opponent.itemKey == "too_strong")
+        if (!this.myInfo.IsActive() && OraculHandlerWithKarma.opponent.itemKey == "too_strong")
         {
             Dictionary<string, string> dictionary2 = new Dictionary<string, string>();
             dictionary2.Add("level", OraculHandlerWithKarma.opponent.GetLevel().ToString());

@@ -22,13 +22,6 @@ public class QuestInfo
         
     internal QuestMiniGame MiniGame;
 
-    /// <summary>
-    /// The hidden-object pack and the fight background are the quest's location; the music is its track.
-    /// </summary>
-    internal int fqy { get { return Location; } }
-    internal int lastCompletedQuestId { get { return Location; } }
-    internal string frd { get { return TrackingEventName; } }
-
     public QuestInfo() { }
 
     /// <summary>

@@ -64,7 +64,7 @@ public class QuestBattleFieldHandler : BaseScreenHandler
         {
             // When opened from the info board, the background uses the quest set by SetLocation.
             // Otherwise it uses the last completed quest.
-            BgTexture.TextureName = "quest_location" + ((fromInfBoard == true) ? m_QuestID.ToString() : World.CurrentQuest.lastCompletedQuestId.ToString()) + "_fight";
+            BgTexture.TextureName = "quest_location" + ((fromInfBoard == true) ? m_QuestID.ToString() : World.CurrentQuest.Location.ToString()) + "_fight";
         }
         else
         {
@@ -88,10 +88,10 @@ public class QuestBattleFieldHandler : BaseScreenHandler
         labelNameChar.text = battleLog.Hero_info.GetLocale();
         labelNameOpponent.text = battleLog.Opponent_info.GetLocale();
 
-        lifePrChar.MaxValue = battleLog.Hero_info.GetMaxLife();
+        lifePrChar.MaxValue = battleLog.Hero_info.GetItemChance();
         lifePrChar.Value = battleLog.Hero_info.GetLife();
 
-        lifePrOpponent.MaxValue = battleLog.Opponent_info.GetMaxLife();
+        lifePrOpponent.MaxValue = battleLog.Opponent_info.GetItemChance();
         lifePrOpponent.Value = battleLog.Opponent_info.GetLife();
 
         InitBoosts(battleLog.Hero_info, boostsChar);

@@ -134,7 +134,7 @@ public class QuestHandler : BaseScreenHandler
         {
             // The first-time tutorial pops up whenever the window comes back while its flag is
             // still pending.
-            if (World.ActiveAction.IsShowTutor(TutorialFlags.FIRST_TIME_QUEST.ToString()))
+            if (World.ActiveAction.IsPartPending(TutorialFlags.FIRST_TIME_QUEST.ToString()))
             {
                 TransformTools.SetActiveRecursively(m_Tutor.gameObject, true);
                 m_Tutor.Init(true, 2084, TutorialFlags.FIRST_TIME_QUEST, false, FirstTimeQuestClikOkTutorClick, false, Vector3.zero, Vector3.zero);

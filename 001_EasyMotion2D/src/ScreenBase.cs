@@ -283,7 +283,7 @@ abstract class ScreenBase
     protected virtual bool IsContainsHelpBtn()
     {
         // Help button is shown only while there is no valid character.
-        if (World.Instance.Character != null && World.Instance.Character.IsValid())
+        if (World.Instance.Character != null && World.Instance.Character.IsActive())
         {
             return false;
         }
@@ -537,7 +537,7 @@ abstract class ScreenBase
         OnDestroy();
 
         GameObject.Destroy(m_SceneGameObject);
-        if (World.GetCharacter().IsValid())
+        if (World.GetCharacter().IsActive())
         {
             GameObject.Destroy(m_ScreenGameObject);
         }

@@ -227,7 +227,7 @@ public class ShortItem : MonoBehaviour
 			}
 			
 			EScreenID scr = World.GetCurrentScreen();
-			if(World.GetCharacter().IsCraftInProcess() || scr == EScreenID.craft_hero || scr == EScreenID.intro || scr == EScreenID.init)
+			if(World.GetCharacter().HasActiveTimer() || scr == EScreenID.craft_hero || scr == EScreenID.intro || scr == EScreenID.init)
 			{
 				possible = false;
 			}

@@ -223,11 +223,11 @@ public class SkillsUpdateHandler : MonoBehaviour
 			}
 			dictionary.Add((SkillID)i, list);
 		}
-		// cil() flips the third load flag. When it is true the dialog is also moved 10 units
+		// IsActive() flips the third load flag. When it is true the dialog is also moved 10 units
 		// toward negative z.
-		GameObject gameObject = World.LoadGuiObjectWithSnap("GUIWndConfirmSkills", PanelNames.bkw(), !World.GetCharacter().cil(), true);
+		GameObject gameObject = World.LoadGuiObjectWithSnap("GUIWndConfirmSkills", PanelNames.bkw(), !World.GetCharacter().IsActive(), true);
 		gameObject.GetComponent<ConfirmUpSkillsDlg>().Init(dictionary, OnConfirmResult, cost);
-		if (World.GetCharacter().cil())
+		if (World.GetCharacter().IsActive())
 		{
 			Vector3 localPosition = gameObject.transform.localPosition;
 			localPosition.z -= 10f;
@@ -245,8 +245,8 @@ public class SkillsUpdateHandler : MonoBehaviour
 
 	private void UpgradeSkill(SkillID id)
 	{
-		// No purchases while cir() is true.
-		if (World.GetCharacter().cir())
+		// No purchases while HasActiveTimer() is true.
+		if (World.GetCharacter().HasActiveTimer())
 		{
 			return;
 		}
@@ -254,9 +254,9 @@ public class SkillsUpdateHandler : MonoBehaviour
 		{
 			SetButtonDisabled(id, bDisable: true);
 			CheckEnableBtns();
-			if (!World.GetCharacter().cil())
+			if (!World.GetCharacter().IsActive())
 			{
-				// Dialog 17 shows the skill icon. It is skipped while cil() is true.
+				// Dialog 17 shows the skill icon. It is skipped while IsActive() is true.
 				WrapWndParams wndParams = DialogManager.GetWndParams(17, null);
 				wndParams.Extras = new Dictionary<string, object>();
 				wndParams.Extras.Add("skillname", "  [i:" + TextureManager.GetTexture(id, ESkillsGroupIconSize.middle) + "]");
@@ -359,12 +359,12 @@ public class SkillsUpdateHandler : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Does nothing while cil() is true. Skills are restored from the snapshot, and buttons are
+	/// Does nothing while IsActive() is true. Skills are restored from the snapshot, and buttons are
 	/// re-checked only after the queued blank packet completes.
 	/// </summary>
 	internal void ResetPendingUpgrades()
 	{
-		if (World.GetCharacter().cil())
+		if (World.GetCharacter().IsActive())
 		{
 			return;
 		}
@@ -488,7 +488,7 @@ public class SkillsUpdateHandler : MonoBehaviour
 	{
 		for (int i = 1; i < 6; i++)
 		{
-			SetButtonDisabled((SkillID)i, !CanAffordSkill((SkillID)i) | World.GetCharacter().cir());
+			SetButtonDisabled((SkillID)i, !CanAffordSkill((SkillID)i) | World.GetCharacter().HasActiveTimer());
 		}
 	}
 }

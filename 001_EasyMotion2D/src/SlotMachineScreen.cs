@@ -10,7 +10,7 @@ internal partial class SlotMachineScreen : ScreenBase
 
     internal override bool CanSetScreen()
     {
-        return World.GetCharacter().cil();
+        return World.GetCharacter().IsActive();
     }
 
     internal override EScreenID ScreenID

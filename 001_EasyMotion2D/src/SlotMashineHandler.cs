@@ -241,12 +241,12 @@ public class SlotMashineHandler : BaseScreenHandler
 
         // In the slot tutorial the current screen is stored, and auto mode is held off for an
         // unregistered player who can already bet.
-        if (World.ActiveAction.IsStepActive("FIRST_PART_SLOTMACHINE") && World.ActiveAction.HasStep(TutorialFlags.TUTOR_CANCEL))
+        if (World.ActiveAction.IsPartPending("FIRST_PART_SLOTMACHINE") && World.ActiveAction.IsFlagClear(TutorialFlags.TUTOR_CANCEL))
         {
             PlayerPrefs.SetInt("LastScreen", (int)ScreenHandler.currentScreen.ScreenID);
             isTutorial = true;
 
-            if (!mainUser.IsRegistered() && mainUser.GetGoldCount() > 0 && mainUser.GetTokenCount() > 0)
+            if (!mainUser.IsActive() && mainUser.GetGoldCount() > 0 && mainUser.GetTokenCount() > 0)
             {
                 AutoMode = false;
                 World.StartTutorialStep(44u);
@@ -933,7 +933,7 @@ public class SlotMashineHandler : BaseScreenHandler
         // Note that the unregistered branch is the one that talks to the server. The registered
         // branch feeds a canned tutorial result (reels 8,4,4, combination comb_11) straight into
         // the response handler.
-        if (!World.GetCharacter().IsRegistered())
+        if (!World.GetCharacter().IsActive())
         {
             int money1 = mType == BetCurrency.gold ? curentBetMoney : 0;
             int money2 = mType == BetCurrency.shrooms ? curentBetMoney : 0;
@@ -1148,7 +1148,7 @@ public class SlotMashineHandler : BaseScreenHandler
 
         // The canned tutorial result carries tutorial_win, and this marks it as a win even before
         // the combination is read.
-        if (World.GetCharacter().IsRegistered() && res.ContainsKey("tutorial_win"))
+        if (World.GetCharacter().IsActive() && res.ContainsKey("tutorial_win"))
         {
             isWin = true;
         }
@@ -1441,7 +1441,7 @@ public class SlotMashineHandler : BaseScreenHandler
         winSum *= 2;
         UpdateWin();
 
-        if (World.ActiveAction.IsStepActive("GAMBLING") && World.ActiveAction.HasStep(TutorialFlags.TUTOR_CANCEL) && !World.ActiveAction.IsStepActive("GAMBLING_CLICK"))
+        if (World.ActiveAction.IsPartPending("GAMBLING") && World.ActiveAction.IsFlagClear(TutorialFlags.TUTOR_CANCEL) && !World.ActiveAction.IsPartPending("GAMBLING_CLICK"))
         {
             AutoMode = false;
             World.StartTutorialStep(50u);
@@ -1465,7 +1465,7 @@ public class SlotMashineHandler : BaseScreenHandler
 
         UpdateNowMoneyState();
 
-        if (World.ActiveAction.IsStepActive("GAMBLING") && World.ActiveAction.HasStep(TutorialFlags.TUTOR_CANCEL) && !World.ActiveAction.IsStepActive("GAMBLING_CLICK"))
+        if (World.ActiveAction.IsPartPending("GAMBLING") && World.ActiveAction.IsFlagClear(TutorialFlags.TUTOR_CANCEL) && !World.ActiveAction.IsPartPending("GAMBLING_CLICK"))
         {
             AutoMode = false;
             World.StartTutorialStep(51u);
@@ -1571,23 +1571,23 @@ public class SlotMashineHandler : BaseScreenHandler
     {
         // The handler clears itself, so it fires for a single stop only.
         win1Checkbox = null;
-        if (World.ActiveAction.IsStepActive("SLOTMACHINE") && World.ActiveAction.HasStep(TutorialFlags.TUTOR_CANCEL))
+        if (World.ActiveAction.IsPartPending("SLOTMACHINE") && World.ActiveAction.IsFlagClear(TutorialFlags.TUTOR_CANCEL))
         {
 
-            if (!World.ActiveAction.IsStepActive("SLOTMACHINE_BEGIN"))
+            if (!World.ActiveAction.IsPartPending("SLOTMACHINE_BEGIN"))
             {
                 World.ActiveAction.Reset(TutorialFlags.SLOT_MACHINE_BEGIN);
             }
             else
             {
-                World.ActiveAction.DropStep(TutorialFlags.SLOT_MACHINE_BEGIN);
+                World.ActiveAction.SetFlag(TutorialFlags.SLOT_MACHINE_BEGIN);
             }
 
             // Auto mode stays available until the tutorial has a gambling step.
-            if (!World.ActiveAction.HasStep(TutorialFlags.GAMBLING))
+            if (!World.ActiveAction.IsFlagClear(TutorialFlags.GAMBLING))
                 return;
 
-            if (!mainUser.IsRegistered())
+            if (!mainUser.IsActive())
             {
                 SlotsSyncWin2(null, null);
             }

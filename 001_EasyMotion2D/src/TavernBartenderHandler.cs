@@ -179,7 +179,7 @@ public class TavernBartenderHandler : BaseScreenHandler
 	// DRINK проставить выпитость
 	void OnDrinkClick()
 	{
-		if ( World.GetCharacter().Floor == World.GetCharacter().topFloor)
+		if ( World.GetCharacter().GetEnergy() == World.GetCharacter().maxEnergy)
 		{
 			DialogManager.ShowDialogWindowNGUI(162);
 			return;

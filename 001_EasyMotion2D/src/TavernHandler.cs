@@ -82,7 +82,7 @@ public class TavernHandler : BaseScreenHandler
             // New quests are refused when the character is not training and training experience is
             // under 3 percent of its maximum. For example, 2 of 100 gives 2 percent and shows
             // dialog 126.
-            if (!m_CI.IsTraining() && (float)m_CI.TraningExp() / (float)m_CI.TraningExpMax() * 100f < 3f)
+            if (!m_CI.IsActive() && (float)m_CI.GetLife() / (float)m_CI.GetItemChance() * 100f < 3f)
             {
                 DialogManager.ShowDialogWindowNGUI(126);
                 return;

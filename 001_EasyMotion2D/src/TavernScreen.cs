@@ -34,7 +34,7 @@ internal class TavernScreen : ScreenBase
 	{
 		World.UpdateWindowState(ViewVisibilityMode.back);
 		// Step 27 starts before the GUI loads, and only when the TAVERN check passes.
-		if (World.ActiveAction.aqr("TAVERN"))
+		if (World.ActiveAction.IsPartPending("TAVERN"))
 		{
 			World.StartTutorialStep(27u);
 		}

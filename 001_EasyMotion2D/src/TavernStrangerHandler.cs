@@ -179,16 +179,15 @@ public class TavernStrangerHandler : BaseScreenHandler
 			return;
 		}
 
-		// Capacity acts as the minimum character level for the quest; dialog 35 is shown when the
-		// level is too low.
-		if(quests[selectedQuestIndex].Capacity > m_CI.Level())
+		// Capacity is the quest's energy; dialog 35 is shown when the hero has less.
+		if(quests[selectedQuestIndex].Capacity > m_CI.GetEnergy())
 		{
 			DialogManager.ShowDialogWindowNGUI(35);
 			return;
 		}
 
 		// Same training check as on the tavern screen; dialog 126 is shown below 3 percent.
-		if (!m_CI.IsTraining() && (float)m_CI.TraningExp() / (float)m_CI.TraningExpMax() * 100f < 3f)
+		if (!m_CI.IsActive() && (float)m_CI.GetLife() / (float)m_CI.GetItemChance() * 100f < 3f)
 		{
 			DialogManager.ShowDialogWindowNGUI(126);
 			return;

@@ -35,7 +35,7 @@ public class ToolTipGoHandler : MonoBehaviour
             bool canShow = World.GetCharacter().IsPossibleChangeScreen(id, false);
             // The welcome state, a non-idle dragon shot and a running quest each block the button
             // regardless of earlier checks.
-            if (World.GetCharacter().IsWellcome) canShow = false;
+            if (World.GetCharacter().isInTutorial) canShow = false;
 
             if (!DragonMapHandler.IsShotIdle())
             {

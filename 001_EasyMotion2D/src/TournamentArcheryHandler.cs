@@ -604,8 +604,8 @@ public class TournamentArcheryHandler : BaseScreenHandler
 			return;
 		}
 
-		float currexp = (float)World.GetCharacter().GetExp();
-		float maxexp = (float)World.GetCharacter().GetExpForLevel();
+		float currexp = (float)World.GetCharacter().GetLife();
+		float maxexp = (float)World.GetCharacter().GetItemChance();
 		// Progress within the level as a percent, e.g. 30 of 1000 exp gives 3, which passes;
 		// anything below 3 is refused.
 		float res = (currexp / maxexp) * 100f;

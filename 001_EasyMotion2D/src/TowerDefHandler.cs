@@ -222,7 +222,7 @@ public class TowerDefHandler : BaseScreenHandler
 		// The hit handler is removed before the null check on the character, so this line throws
 		// if the character is already gone.
 		World.GetCharacter().RemoveHitHandler(new IntRefPredicate(this.HitDragon));
-		EntryCollection.RemoveBattleTimeoutHandler(new EventHandler(this.OnBattleTimeout));
+		EntryCollection.bbk(new EventHandler(this.OnBattleTimeout));
 		if (World.GetCharacter() != null)
 		{
 			World.GetCharacter().guildData.m_UserBomb1Changed -= this.OnUserBombChanged1;
@@ -253,8 +253,8 @@ public class TowerDefHandler : BaseScreenHandler
 		this.OnUserShellChange(0, World.GetCharacter().guildData.CountShell);
 		this.OnUserTrajectoryChanged(0, World.GetCharacter().guildData.CountTrajectory);
 		this.OnUserHealthChanged(0, World.GetCharacter().guildData.CountHealth);
-		this.OnUserMaxHealthChanged(0, World.GetCharacter().GetUserHealth());
-		this.OnUserReady(0, World.GetCharacter().GetDragonMaxHealth());
+		this.OnUserMaxHealthChanged(0, World.GetCharacter().GetLife());
+		this.OnUserReady(0, World.GetCharacter().GetItemChance());
 	}
 
 	private static void CanSetDamage(int val)
@@ -566,7 +566,7 @@ public class TowerDefHandler : BaseScreenHandler
 		TransformTools.SetActiveRecursively(this.m_NoEnoughtSlots.gameObject, curValue == 0);
 		TransformTools.SetActiveRecursively(this.m_HelthLow.gameObject, false);
 		this.m_HelthLow.parent.GetComponent<UITable>().repositionNow = true;
-		EntryCollection.AddBattleTimeoutHandler(new EventHandler(this.OnBattleTimeout));
+		EntryCollection.bbj(new EventHandler(this.OnBattleTimeout));
 		if (World.GetCharacter().cityData.IsEmpty())
 		{
 			this.ShowTutorial(false);
@@ -629,7 +629,7 @@ public class TowerDefHandler : BaseScreenHandler
 		// Health cannot be bought while life already equals the value GetDragonMaxHealth returns,
 		// which is also the maximum used for the life bar. SetTooltipData disables the button on
 		// the same condition.
-		if (buyType == BuyPacketData.BuyType.health && World.GetCharacter().GetUserHealth() == World.GetCharacter().GetDragonMaxHealth())
+		if (buyType == BuyPacketData.BuyType.health && World.GetCharacter().GetLife() == World.GetCharacter().GetItemChance())
 		{
 			return;
 		}
@@ -738,7 +738,7 @@ public class TowerDefHandler : BaseScreenHandler
 		}
 		if (this.m_CurrSelectedSlot == 5)
 		{
-			if (World.GetCharacter().GetUserHealth() == World.GetCharacter().GetDragonMaxHealth() || World.GetCharacter().GetMoney() < World.GetCharacter().guildData.healthPrice)
+			if (World.GetCharacter().GetLife() == World.GetCharacter().GetItemChance() || World.GetCharacter().GetMoney() < World.GetCharacter().guildData.healthPrice)
 			{
 				info.m_DisableBtn = true;
 			}
@@ -939,7 +939,7 @@ public class TowerDefHandler : BaseScreenHandler
 		}
 		// Once life is at or below 3% of the maximum, firing is refused and the exit dialog is
 		// shown instead. For example, with a maximum of 1000, a life of 30 blocks firing.
-		float num = (float)World.GetCharacter().GetUserHealth() / (float)World.GetCharacter().GetDragonMaxHealth();
+		float num = (float)World.GetCharacter().GetLife() / (float)World.GetCharacter().GetItemChance();
 		if (num <= 0.03f)
 		{
 			DialogManager.ShowDialogWindowNGUI(InformPanel.eLifeBallonReference, new ButtonResultHandler(TowerDefHandler.OnExitDialogResult));
@@ -1094,7 +1094,7 @@ public class TowerDefHandler : BaseScreenHandler
 			// healing is cleared around SetLife so the HitDragon hit handler leaves the damage
 			// value untouched for the dragon's own shot; any other SetLife while healing is true
 			// gets missCount subtracted from it.
-			holder.SetLife(holder.GetUserHealth() - (int)dragonShot.owner.Damage);
+			holder.SetLife(holder.GetLife() - (int)dragonShot.owner.Damage);
 			this.healing = true;
 			if (this.m_DamageTemplate != null)
 			{
@@ -1134,7 +1134,7 @@ public class TowerDefHandler : BaseScreenHandler
 	/// </summary>
 	private float CalculateDammage()
 	{
-		return (float)(World.GetCharacter().GetDragonMaxHealth() / 20);
+		return (float)(World.GetCharacter().GetItemChance() / 20);
 	}
 
 	private void OnScaleAfterTurn(string prm)

@@ -120,7 +120,7 @@ public class TransactionDlgHandler : MonoBehaviour
 
 	void Start () 
 	{
-		if (World.GetCharacter().IsTutorial())
+		if (World.GetCharacter().IsActive())
 		{
 			GetComponent<UIDisableObject>().SendMessage("DisableElements", true);
 		}

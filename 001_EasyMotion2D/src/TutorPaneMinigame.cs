@@ -75,7 +75,7 @@ public class TutorPaneMinigame : MonoBehaviour
 	{
 		// A step whose IsOldRank check fails removes the overlay. Destroy takes effect at the end
 		// of the frame, so the rest of Start still runs.
-		if (this.m_PeckRank != TutorialFlags.TUTOR_CANCEL && !World.ActiveAction.IsOldRank(this.m_PeckRank))
+		if (this.m_PeckRank != TutorialFlags.TUTOR_CANCEL && !World.ActiveAction.IsFlagClear(this.m_PeckRank))
 		{
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
@@ -150,7 +150,7 @@ public class TutorPaneMinigame : MonoBehaviour
 		// when a step is set and progress is enabled.
 		if (this.m_PeckRank != TutorialFlags.TUTOR_CANCEL && this.m_bUseProgress)
 		{
-			World.ActiveAction.OldRankComplete(this.m_PeckRank);
+			World.ActiveAction.SetFlag(this.m_PeckRank);
 			ServerHandler.QueuePacket(new EndTutorialPacket());
 		}
 		Ray ray = UnityEngine.Camera.mainCamera.ScreenPointToRay(Input.mousePosition);

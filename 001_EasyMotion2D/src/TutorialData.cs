@@ -297,8 +297,6 @@ internal class EntryCollection
     // Subscriptions to the player's own entry turning up.
     internal static void bbj(EventHandler value) { m_OwnEntryAdded += value; }
     internal static void bbk(EventHandler value) { m_OwnEntryAdded -= value; }
-    internal static void AddBattleTimeoutHandler(EventHandler value) { m_OwnEntryAdded += value; }
-    internal static void RemoveBattleTimeoutHandler(EventHandler value) { m_OwnEntryAdded -= value; }
 
     public bool IsEmpty() {
         return this.EntriesById.Count == 0;

@@ -262,7 +262,7 @@ internal class TutorialHandler : MonoBehaviour
         if (m_CurrentAction.IsSentProgres())
         {
             // SetValue turns the step index into the value sent in the progress packet.
-            ulong comleteStep = World.ActiveAction.SetValue((ulong)currentStepIndex);
+            ulong comleteStep = World.ActiveAction.SetFlags((ulong)currentStepIndex);
             Packet packet = new TutorialStepPacket(comleteStep);
             ServerHandler.QueuePacket(packet, null);
         }
@@ -289,7 +289,7 @@ internal class TutorialHandler : MonoBehaviour
             go.SendMessage("ClearTransaction");
         }
 
-        World.ActiveAction.SetValue(TutorialFlags.NEW_SYSTEM | TutorialFlags.TUTOR_CANCEL);
+        World.ActiveAction.SetFlags((ulong)(TutorialFlags.NEW_SYSTEM | TutorialFlags.TUTOR_CANCEL));
 
         EndTutorialPacket packet = new EndTutorialPacket();
         ServerHandler.QueuePacket(packet, DoCancel);

@@ -19,7 +19,7 @@ partial class UIButtonColladerTranslator : MonoBehaviour{
 	
 	void OnPress(bool isPressed)
 	{
-		if(World.GetCharacter().cil()) return;
+		if(World.GetCharacter().IsActive()) return;
 		
 		isActive = isPressed;
 		if(isPressed)
@@ -42,7 +42,7 @@ partial class UIButtonColladerTranslator : MonoBehaviour{
 	
 	void OnDrag(Vector2 delta)
 	{
-		if(World.GetCharacter().cil()) return;
+		if(World.GetCharacter().IsActive()) return;
 		
 		if(!isActive) return;
 		
@@ -73,7 +73,7 @@ partial class UIButtonColladerTranslator : MonoBehaviour{
 
 	void OnScroll(float delta)
 	{
-		if(World.GetCharacter().cil()) return;
+		if(World.GetCharacter().IsActive()) return;
 		
 		if(!isActive) return;
 		

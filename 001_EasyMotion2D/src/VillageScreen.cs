@@ -197,11 +197,11 @@ internal partial class VillageScreen : ScreenBase {
   }
 
   private void InitTutor() {
-    if (m_Char.cil() && World.IsSupportedStatus() && !m_Char.isOnline) {
+    if (m_Char.IsActive() && World.IsSupportedStatus() && !m_Char.isOnline) {
       m_Char.isOnline = true;
       // The tutorial is restarted one step before the next step, so that step runs again. The
       // subtraction is unsigned, so a next step of 0 wraps to uint.MaxValue.
-      uint next_step = (uint)World.ActiveAction.aqs();
+      uint next_step = (uint)World.ActiveAction.GetStep();
       World.StartTutorialStep((uint)(next_step - 1));
     }
   }

@@ -276,7 +276,7 @@ public partial class World : UnityEngine.MonoBehaviour {
     }
 
     internal static bool IsSupportedStatus() {
-        int num = (int) World.ActiveAction.GetStatus() - 1;
+        int num = (int) World.ActiveAction.GetStep() - 1;
         if (num > -1 && num < 4) {
             return true;
         }
@@ -342,7 +342,7 @@ public partial class World : UnityEngine.MonoBehaviour {
     internal bool CheckDragonIntro(ref bool showed) {
         bool result = false;
         EScreenID eScreenID = GetCurrentScreen();
-        if (!GetCharacter().IsBusy() && ScreenHandler.currentScreen != null) {
+        if (!GetCharacter().HasActiveTimer() && ScreenHandler.currentScreen != null) {
             if (eScreenID == EScreenID.village || eScreenID == EScreenID.mansion) {
                 if (World.DragonTimerSeconds > GetServerTime()) {
                     if (World.DragonTimerSeconds > GetServerTime() + 300) {

@@ -260,7 +260,7 @@ public partial class World : MonoBehaviour
 			name = "GAMBLING";
 			break;
 		}
-		return !ActiveAction.HasFlag(name);
+		return !ActiveAction.IsPartPending(name);
 	}
 
 	private static void CancelTutorialRequest(object sender, EventArgs e)
@@ -287,7 +287,7 @@ public partial class World : MonoBehaviour
 		}
 		if (ActiveAction.IsDisabled() || step == 49)
 		{
-			if (Instance.Character.HasTutorial())
+			if (Instance.Character.IsActive())
 			{
 				ServerHandler.QueuePacket(new EndTutorialPacket(), new EventHandler(CancelTutorialRequest));
 			}

@@ -393,9 +393,9 @@ public partial class World : MonoBehaviour
 
         if (GUIQuestGameSelectorHandler.isActive)
         {
-            Boolean _isHO = ActiveAction.Contains(TutorialFlags.MINIGAME_HO.ToString());
-            Boolean _isPZ = ActiveAction.Contains(TutorialFlags.MINIGAME_PZ.ToString());
-            Boolean _is15 = ActiveAction.Contains(TutorialFlags.MINIGAME_15.ToString());
+            Boolean _isHO = ActiveAction.IsPartPending(TutorialFlags.MINIGAME_HO.ToString());
+            Boolean _isPZ = ActiveAction.IsPartPending(TutorialFlags.MINIGAME_PZ.ToString());
+            Boolean _is15 = ActiveAction.IsPartPending(TutorialFlags.MINIGAME_15.ToString());
 
             if (_isHO || _isPZ || _is15)
             {

@@ -168,9 +168,9 @@ public partial class World : MonoBehaviour
 				break;
 
 			case EKind.LEVEL_UP:
-				// Level-up mode 3 also shows the rate prompt, which opens the store when Rate is
+				// At level 3 the level-up also shows the rate prompt, which opens the store when Rate is
 				// pressed.
-				if (Character.GetLevelUpMode() == 3) DialogManager.ShowDialogWindowNGUI(161, new ButtonResultHandler(OnRateButton));
+				if (Character.GetLevel() == 3) DialogManager.ShowDialogWindowNGUI(161, new ButtonResultHandler(OnRateButton));
 				WrapWndParams wp = new WrapWndParams ();
 				wp.WindowId = 56;
 				wp.NoticeId = "ib_success";
@@ -185,8 +185,8 @@ public partial class World : MonoBehaviour
 
 				ResourceHandler.Load("guilevelupanimation", new WrapAssignDelegate(new AssignDelegate(AttachToAnchor), null));
 					
-				// Level-up mode 2 starts tutorial step 33 and marks the level-up tutorial flag.
-				if(Character.GetLevelUpMode() == 2) {
+				// Level 2 starts tutorial step 33 and marks the level-up tutorial flag.
+				if(Character.GetLevel() == 2) {
 					StartTutorialStep(33u);
 					ActiveAction.SetFlag(TutorialFlags.LEVEL_UP);
 				}
@@ -225,7 +225,7 @@ public partial class World : MonoBehaviour
 
 				// While the player's own village is active only Ok is offered; otherwise Attack
 				// lets the player fight the winner via OnJackpotButton.
-				if ( GetCharacter().IsActiveVillage() ) wp.Buttons = new System.Collections.ArrayList(){ EButton.Ok };
+				if ( GetCharacter().IsActive() ) wp.Buttons = new System.Collections.ArrayList(){ EButton.Ok };
 				else wp.Buttons = new System.Collections.ArrayList() { EButton.Attack, EButton.Ok };
 				// Payload reads "username" without a ContainsKey check, so a notice without that
 				// key throws KeyNotFoundException before any dialog appears.
@@ -744,7 +744,7 @@ public partial class World : MonoBehaviour
 			if (!Instance.TimerService.IsReady(ETimer.fight_timer))
 				return true;
 
-			if (GetCharacter().GetFightsLeft() < 1)
+			if (GetCharacter().fights < 1)
 			{
 				DialogManager.ShowDialogWindowNGUI(21);
 				return true;
@@ -761,7 +761,7 @@ public partial class World : MonoBehaviour
 	internal static void ShowMailConfirmDialog (bool locked, string date)
 	{
 		// Unless locked, the reminder is skipped while the player's own village is active.
-		if (GetCharacter().IsActiveVillage() && !locked)
+		if (GetCharacter().IsActive() && !locked)
 			return;
 
 		string text = Locale.GetText(1460);

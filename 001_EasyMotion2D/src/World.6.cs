@@ -227,7 +227,7 @@ public partial class World : MonoBehaviour
 
                 // During the tutorial the notice has no result handler, so the player cannot
                 // decline the quest.
-                if (GetCharacter().IsInTutorial())
+                if (GetCharacter().isInTutorial)
                 {
                     DialogManager.ShowDialogWindowNGUI(213, p, null);
                 }
@@ -560,7 +560,7 @@ public partial class World : MonoBehaviour
     {
         if (Instance != null &&
             GetCharacter() != null &&
-            !GetCharacter().IsInTutorial())
+            !GetCharacter().isInTutorial)
         {
             var currentDateTime = Utility.GetDateTimeFromUnixTime((uint)GetServerTime());
             var dataTime_wheel_last_play_time = Utility.GetDateTimeFromUnixTime((uint)GetCharacter().wheel_last_play_time);
@@ -607,11 +607,11 @@ public partial class World : MonoBehaviour
 
         // isOnline is set before the tutorial step starts, so the step resumes only once per
         // session.
-        if (Character.IsInTutorial() && !Character.isOnline)
+        if (Character.isInTutorial && !Character.isOnline)
         {
             Character.isOnline = true;
 
-            uint step = (uint)ActiveAction.GetValue();
+            uint step = (uint)ActiveAction.GetStep();
             StartTutorialStep(step);
         }
 

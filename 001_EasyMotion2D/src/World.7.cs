@@ -145,12 +145,12 @@ public partial class World : MonoBehaviour
             else
             {
                 if (UseDebugLog)
-                    Debug.Log("-------------------------------" + ResourceHandler.useTypeFilter + " " + IsCached + " " + (GetCharacter() != null && GetCharacter().IsBusy()));
+                    Debug.Log("-------------------------------" + ResourceHandler.useTypeFilter + " " + IsCached + " " + (GetCharacter() != null && GetCharacter().HasActiveTimer()));
                 if (!ResourceHandler.useTypeFilter && IsCached)
                 {
                     bool isBusy = false;
                     if (GetCharacter() != null)
-                        isBusy = GetCharacter().IsBusy();
+                        isBusy = GetCharacter().HasActiveTimer();
 
                     if (!isBusy && !MerchantHandler.IsActive)
                     {

@@ -599,10 +599,10 @@ public partial class World : MonoBehaviour
             World.ActivateCurrentHoliday ();
             BaseScreenHandler.RefreshActiveScreenMusic ();
         }
-        // The stored stamp only changes from 0 to non-zero when the character passes its cil()
+        // The stored stamp only changes from 0 to non-zero when the character passes its IsActive()
         // check as false and the current screen allows the dragon intro; otherwise a non-zero
         // value is not remembered and a later call can try again.
-        if (DragonTimerSeconds == 0 && value != 0 && World.GetCharacter ().cil () == false && ScreenHandler.currentScreen != null && ScreenHandler.currentScreen.IsPossibleScreenForDragonIntro ()) {
+        if (DragonTimerSeconds == 0 && value != 0 && World.GetCharacter ().IsActive() == false && ScreenHandler.currentScreen != null && ScreenHandler.currentScreen.IsPossibleScreenForDragonIntro ()) {
             DragonTimerSeconds = value;
         } else if (DragonTimerSeconds != 0 && value == 0) {
             Instance.TimerService.SetTimer (ETimer.dragon_timer, 0, 0, null);

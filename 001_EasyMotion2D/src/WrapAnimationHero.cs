@@ -64,7 +64,7 @@ public class WrapAnimationHero
     internal void ResetAnimation()
     {
         // Nothing is reset while the character is busy; the call is dropped, not queued.
-        if (World.GetCharacter().IsBusy())
+        if (World.GetCharacter().HasActiveTimer())
         {
             return;
         }

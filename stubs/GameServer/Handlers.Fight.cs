@@ -31,13 +31,13 @@ namespace GameServer
 		private const int MAX_ENERGY = 120;
 		private static readonly object[][] m_Drinks = { new object[] { "beer", 25, 1 }, new object[] { "cocktail", 50, 2 }, new object[] { "shot", 100, 3 } };
 		// The quests (name, description, seconds, energy, location, boss, gold, experience, shrooms, mini-game, the
-		// boss's name); each
-		// ends in a fight with its boss. They are short on the stand-in, so that one can be watched to its end.
+		// boss's name); the quest card shows the seconds (quest_duration) as the energy too, so the two are the same.
+		// Each ends in a fight with its boss. They are short on the stand-in, so that one can be watched to its end.
 		private static readonly object[][] m_Quests =
 		{
-			new object[] { "Rats in the cellar", "The innkeeper's cellar is full of rats. Drive out their king.", 30, 1, 1, 2, 20, 4, 0, "puzzle_swap", "Rat King" },
-			new object[] { "The barbarian's toll", "A barbarian takes a toll on the road to the mill. Make him stop.", 60, 2, 2, 1, 40, 6, 1, "puzzle_shuffle", "Barbarian" },
-			new object[] { "Bones in the crypt", "Something walks in the old crypt at night. Find out what.", 120, 3, 3, 4, 70, 9, 2, "hidden_object", "Skeleton" }
+			new object[] { "Rats in the cellar", "The innkeeper's cellar is full of rats. Drive out their king.", 30, 30, 1, 2, 20, 4, 0, "puzzle_swap", "Rat King" },
+			new object[] { "The barbarian's toll", "A barbarian takes a toll on the road to the mill. Make him stop.", 60, 60, 2, 1, 40, 6, 1, "puzzle_shuffle", "Barbarian" },
+			new object[] { "Bones in the crypt", "Something walks in the old crypt at night. Find out what.", 120, 120, 3, 4, 70, 9, 2, "hidden_object", "Skeleton" }
 		};
 		private static readonly string[] m_MiniGames = { "puzzle_swap", "puzzle_shuffle", "hidden_object", "none" };
 		// Hidden objects: the seconds to find them in, the shrooms the help costs, and the pack of the quests' locations

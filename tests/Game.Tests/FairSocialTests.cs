@@ -447,15 +447,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ArcheryTournamentNeedsExperienceInTheLevel()
+		public void ArcheryTournamentNeedsHealth()
 		{
 			if (GameSession.InFreshGame(this))
 			{
 				return;
 			}
-			using (GameSession game = EnterVillage())
+			using (GameSession game = EnterVillage("GAMESERVER_START_LEVEL", "50"))
 			{
+				// A zombie of level 50 knocks the hero out; the fight ends in its debriefing.
 				CloseWheelOffer(game);
+				game.Run("click VillagePanorama/Panel/Arena");
+				game.WaitFor("the arena", () => Find("GetArena/Tabs/TabZombie") != null);
+				game.Run("click GetArena/Tabs/TabZombie");
+				game.WaitFor("the zombie's search", () => Find("GetArena/Windows/WinZombie/BtnFind") != null);
+				game.Run("click GetArena/Windows/WinZombie/BtnFind");
+				game.WaitFor("the zombie", () => Find("GetArena/Opponent/NameBg/Name") != null && Text("GetArena/Opponent/NameBg/Name") == "Zombie");
+				game.Run("click GetArena/Opponent/BtnAttack");
+				game.WaitFor("the debriefing", () => Find("GetPopupsPanel/Header") != null && Text("GetPopupsPanel/Header") == "You lost");
+				Assert.Contains("\"life\":0,", game.LastAnswer("v1/fight/attack_zombie/"));
+				game.Run("click GetPopupsPanel/BtnOk");
+				game.WaitFor("the arena again", () => Find("GetArena/Tabs") != null);
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the village", () => Find("VillagePanorama/Panel/Fair") != null);
 				OpenArchery(game);
 				game.Run("click bon/Windows/Play/BtnPlay");
 				game.WaitFor("the notice", () => Find("dlg_2160") != null);

@@ -173,6 +173,37 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void QuestTakesTheEnergyOfItsCard()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = new GameSession())
+			{
+				game.EnterVillageAsNewGuest();
+				EnterTavern(game);
+				// The first quest's 30 of the 120.
+				TakeQuest(game);
+				Assert.Contains("\"energy\":90,", game.LastAnswer("tavern/start_quest/"));
+				game.Run("click quest/Window/BtnCancel");
+				game.WaitFor("the confirmation", () => PlayerScene.Find("dlg_152/Buttons/Button0") != null);
+				game.Run("click dlg_152/Buttons/Button0");
+				game.WaitFor("the tavern", () => PlayerScene.Find("blv/SpriteAnimations2D(Clone)tavern_s_bartender_clip") != null);
+
+				// The third needs 120, more than is left.
+				game.Run("click blv/Stranger");
+				game.WaitFor("the stranger's quest", () => !string.IsNullOrEmpty(Text("bly/Info/Name")));
+				game.Run("click bly/BtnNext");
+				game.Run("click bly/BtnNext");
+				Assert.Contains("[i:energy] 120(", Text("bly/Info/Reward"));
+				game.Run("click bly/BtnStart");
+				game.WaitFor("the energy dialog", () => PlayerScene.Find("dlg_35/Buttons/Button0") != null);
+				Assert.Equal(1, game.CountOf("POST tavern/start_quest/"));
+			}
+		}
+
+		[Fact]
 		public void SkippedQuestEndsInTheBossFightAndPaysItsAward()
 		{
 			if (GameSession.InFreshGame(this))
@@ -282,6 +313,12 @@ namespace Game.Tests
 			using (GameSession game = new GameSession())
 			{
 				game.EnterVillageAsNewGuest();
+				// The oracle is not for a hero in the tutorial.
+				game.WaitFor("the tutorial", () => PlayerScene.Find("GetTutorGuiName/BtnClose") != null);
+				game.Run("click GetTutorGuiName/BtnClose");
+				game.WaitFor("the tutorial's question", () => PlayerScene.Find("dlg_50401/Buttons/Button0") != null);
+				game.Run("click dlg_50401/Buttons/Button0");
+				game.WaitFor("the tutorial left", () => game.ServerLog().Contains("POST player/end_tutorial/"));
 				int shrooms = int.Parse(Text("HudObjectName/Hud/Shrooms/Label"));
 				game.Run("click " + Village + "Arena");
 				game.WaitFor("an opponent", () => !string.IsNullOrEmpty(Text("GetArena/Opponent/NameBg/Name")));
