@@ -267,9 +267,13 @@ internal partial class ErrorResponseAction : Action
 	private global::System.Boolean dialogShown;
 
 	/// <summary>
-	/// Shows the dialog that GetMessageId maps the error to, then passes
-	/// ServerResponse{error, Payload = the reply block} to the handler, unless GetMessageId has
-	/// already called the handler itself.
+	/// Shows the dialog that GetMessageId maps the error to. The handler is told only of an error that
+	/// GetMessageId does not know (its own cases tell the handler themselves or leave it untold), in
+	/// the two forms the callbacks read: a ServerResponse{error, Payload = the reply block} sender and
+	/// EmptyEventArgs2 arguments. A taken hero name is shown as the other name refusals are (87, the
+	/// handler told); a taken guild name as the guild name refusal (209), whose handler reads only a
+	/// guild. An unknown player and a friend request made before are told to no handler: the friend
+	/// request's takes any call for its success.
 	/// </summary>
 	private void ProcessError(global::System.Collections.Generic.Dictionary<global::System.String, global::System.Object> table)
 	{
@@ -286,6 +290,22 @@ internal partial class ErrorResponseAction : Action
 		global::System.Collections.Generic.Dictionary<global::System.String, global::System.Object> dic = new global::System.Collections.Generic.Dictionary<global::System.String, global::System.Object>();
 		global::System.Int32 messageId = this.GetMessageId(this.errorId, ref dic, table);
 		this.handler = packetHandler;
+		global::System.Boolean tell = messageId < 0 && !told;
+		switch ((global::ServerErrorCode)this.errorId)
+		{
+		case ServerErrorCode.AUTHORIZATION_LOGIN_IS_BUSY:
+			messageId = 87;
+			break;
+		case ServerErrorCode.GUILD_NAME_IS_BUSY:
+			messageId = 209;
+			tell = false;
+			break;
+		case ServerErrorCode.GLOBAL_USER_NOT_FOUND:
+		case ServerErrorCode.FRIENDSHIP_REQUEST_ALREADY_SENT:
+		case ServerErrorCode.FRIENDSHIP_REQUEST_ALREADY_FRIENDS:
+			tell = false;
+			break;
+		}
 		if (messageId > 0)
 		{
 			global::System.Collections.Generic.Dictionary<global::System.String, global::System.String> prms = new global::System.Collections.Generic.Dictionary<global::System.String, global::System.String>();
@@ -296,12 +316,12 @@ internal partial class ErrorResponseAction : Action
 			this.dialogShown = true;
 			global::DialogManager.ShowDialogWindowNGUI(messageId, prms, new ButtonResultHandler(this.OnClose));
 		}
-		if (!told && this.handler != null)
+		if (tell && this.handler != null)
 		{
 			global::ServerResponse response = new global::ServerResponse();
 			response.error = this.errorId;
 			response.Payload = table;
-			this.handler((object)response, (global::System.EventArgs)null);
+			this.handler((object)response, new global::EmptyEventArgs2());
 		}
 	}
 }

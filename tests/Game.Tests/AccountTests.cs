@@ -80,6 +80,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ForgottenPasswordOfAnUnknownMailIsRefused()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = new GameSession())
+			{
+				Start();
+				game.WaitFor("the welcome dialog", () => PlayerScene.Find("Login/Mail/BtnForgot") != null);
+				game.Run("wait 0.5");
+				PlayerPrefs.SetString("AUTH_DATA", "kept");
+				game.Run("type Login/Mail/InputMail nobody@example.com");
+				game.Run("click Login/Mail/BtnForgot");
+				game.WaitFor("the refusal", () => Text("dlg_136/Description") == "No such player");
+				game.Run("wait 1");
+				Assert.Null(PlayerScene.Find("dlg_666"));
+				Assert.Equal("kept", PlayerPrefs.GetString("AUTH_DATA", string.Empty));
+			}
+		}
+
+		[Fact]
 		public void FacebookLoginMakesAHeroAndLogsInAgainAtTheNextStart()
 		{
 			if (GameSession.InFreshGame(this))
