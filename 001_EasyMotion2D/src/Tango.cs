@@ -740,7 +740,21 @@ public class Tango : MonoBehaviour
             return;
         needDelayHint = false;
         Packet pkt = new SetTangoIdPacket( tangoAccessToken );
-        ServerHandler.QueuePacket( pkt, OnTangoInitedInServer );
+        ServerHandler.QueuePacket( pkt, OnTangoIdSet );
+    }
+
+    /// <summary>
+    /// The login result is applied by now: a new player goes on to make his hero, and the friends
+    /// board waits for a login with the hero.
+    /// </summary>
+    private void OnTangoIdSet(object sender, System.EventArgs e)
+    {
+        if( World.IsTempUser() )
+        {
+            needDelayHint = true;
+            return;
+        }
+        OnTangoInitedInServer( sender, e );
     }
 
     /// <summary>

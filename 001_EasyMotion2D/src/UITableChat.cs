@@ -13,10 +13,13 @@ public class UITableChat : UITable
 
 	private readonly System.Collections.Generic.List<Transform> m_Rows = new System.Collections.Generic.List<Transform>();
 
+	private bool m_Looked;
+
 	/// <summary>
-	/// The rows are clones of templates that their owners hide and keep outside the table: a row put under the
-	/// table is shown once, when the table first finds it, and the table is laid out again whenever its rows
-	/// change (a list that is built again has new rows, even when as many as before).
+	/// The rows are clones of templates that their owners hide: a row put under the table is shown once, when
+	/// the table first finds it, and the table is laid out again whenever its rows change (a list that is built
+	/// again has new rows, even when as many as before). The rows the view itself puts under the table, found
+	/// at the first look, are left as their owner sets them (a template kept hidden there).
 	/// </summary>
 	void Update()
 	{
@@ -28,9 +31,10 @@ public class UITableChat : UITable
 				continue;
 			m_Rows.Add(row);
 			changed = true;
-			if (!row.gameObject.active)
+			if (m_Looked && !row.gameObject.active)
 				TransformTools.SetActiveRecursively(row.gameObject, true);
 		}
+		m_Looked = true;
 		if (changed)
 			repositionNow = true;
 	}
