@@ -795,6 +795,9 @@ namespace GameServer
 		// The least a lot may ask (market_min_sell_price_money1/2 of the client's items).
 		private const int MARKET_MIN_GOLD = 1;
 		private const int MARKET_MIN_SHROOMS = 1;
+		// A lot can be taken off for its first hour (unblock_time) and stays on sale for a day (block_end_time).
+		private const int MARKET_TAKE_OFF_SECONDS = 3600;
+		private const int MARKET_SALE_SECONDS = 86400;
 
 		/// <summary>
 		/// A lot as the client reads it: the item with its id, its price and that it is on sale.
@@ -946,6 +949,9 @@ namespace GameServer
 			}
 			item["blocked"] = true;
 			item["price"] = new Dictionary<string, object> { { money1 > 0 ? "money1" : "money2", money1 > 0 ? money1 : money2 } };
+			item["start_block_time"] = Now();
+			item["unblock_time"] = Now() + MARKET_TAKE_OFF_SECONDS;
+			item["block_end_time"] = Now() + MARKET_SALE_SECONDS;
 			m_State.MarketLots.Add(new MarketLot { Id = m_State.NextLotId(), Seller = request.Account, Item = item, Money1 = money1, Money2 = money2 });
 			return Vars(new Dictionary<string, object> { { "user_item", item } });
 		}
@@ -963,13 +969,16 @@ namespace GameServer
 			}
 			string id = request.Get("id") ?? string.Empty;
 			MarketLot lot = m_State.MarketLots.Find(l => l.Seller == request.Account && Convert.ToString(l.Item["id"], CultureInfo.InvariantCulture) == id);
-			if (lot == null)
+			if (lot == null || (int)lot.Item["unblock_time"] < Now())
 			{
 				return Error(EconomyError.MARKET_CANT_TAKE_OFF);
 			}
 			m_State.MarketLots.Remove(lot);
 			lot.Item.Remove("blocked");
 			lot.Item.Remove("price");
+			lot.Item.Remove("start_block_time");
+			lot.Item.Remove("unblock_time");
+			lot.Item.Remove("block_end_time");
 			return CurrentItems(request);
 		}
 
@@ -1222,9 +1231,8 @@ namespace GameServer
 			}
 			hero.Money2 -= NEW_GOODS_SHROOMS;
 			hero.ShopSeed = m_State.Random.Next(1, int.MaxValue);
-			Dictionary<string, object> answer = ShopItems(request);
-			((Dictionary<string, object>)answer["vars"]).Add("current_user", new Dictionary<string, object> { { "user", UserTable(request.Account) } });
-			return answer;
+			// The array form: beside current_user the client would not read merchant.
+			return Vars(new List<object> { ShopItems(request)["vars"], new Dictionary<string, object> { { "user", UserTable(request.Account) } } });
 		}
 
 		/// <summary>
