@@ -1,8 +1,8 @@
 // Stands in for part of the NGUI interface library: UIDraggablePanel, a clipped panel whose contents are dragged with
 // the pointer (Press and Drag, forwarded by the contents), kept in step with its scroll bars, and, as the game uses it,
 // moved screen by screen: screen n stands at x = n times the screen width, from minStep to maxStep. When a drag starts
-// it sends functionName "start" to eventReceiver, and when the panel has settled "end"; then LocationChanged tells the
-// screen it stands on.
+// it sends OnEndDragStep "start" up its parents (to the view's handler), and when the panel has settled "end"; then
+// LocationChanged tells the screen it stands on.
 using UnityEngine;
 
 [RequireComponent(typeof(UIPanel))]
@@ -35,12 +35,6 @@ public class UIDraggablePanel : MonoBehaviour
 
 	public UIScrollBar horizontalScrollBar;
 	public UIScrollBar verticalScrollBar;
-
-	/// <summary>
-	/// Receives functionName with "start" when a drag starts and "end" when the panel has settled.
-	/// </summary>
-	public GameObject eventReceiver;
-	public string functionName;
 
 	/// <summary>
 	/// Asks the panel to centre its contents in its clip rectangle in the next LateUpdate.
@@ -271,10 +265,7 @@ public class UIDraggablePanel : MonoBehaviour
 
 	void Send(string state)
 	{
-		if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
-		{
-			eventReceiver.SendMessage(functionName, state, SendMessageOptions.DontRequireReceiver);
-		}
+		gameObject.SendMessageUpwards("OnEndDragStep", state, SendMessageOptions.DontRequireReceiver);
 	}
 
 	/// <summary>

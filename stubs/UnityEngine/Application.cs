@@ -216,6 +216,7 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> s_Held = new HashSet<KeyCode>();
 		static readonly HashSet<KeyCode> s_Up = new HashSet<KeyCode>();
 		internal static Vector3 s_MousePosition;
+		internal static bool s_MouseDown;
 		internal static Vector3 s_Acceleration = new Vector3(0f, 0f, -1f);
 		internal static DeviceOrientation s_DeviceOrientation = DeviceOrientation.LandscapeLeft;
 		static bool s_MultiTouchEnabled = true;
@@ -253,6 +254,7 @@ namespace UnityEngine
 		internal static void EndFrame()
 		{
 			s_Up.Clear();
+			s_MouseDown = false;
 		}
 
 		internal static void Reset()

@@ -151,7 +151,7 @@ namespace UnityEngine
 
 		sealed class LifeCycle
 		{
-			public MethodInfo Awake, Start, Update, LateUpdate, FixedUpdate, OnEnable, OnDisable, OnDestroy;
+			public MethodInfo Awake, Start, Update, LateUpdate, FixedUpdate, OnEnable, OnDisable, OnDestroy, OnGUI;
 			public MethodInfo OnApplicationQuit, OnApplicationPause;
 		}
 
@@ -170,6 +170,7 @@ namespace UnityEngine
 			lc.OnEnable = FindMethod(type, "OnEnable", 0);
 			lc.OnDisable = FindMethod(type, "OnDisable", 0);
 			lc.OnDestroy = FindMethod(type, "OnDestroy", 0);
+			lc.OnGUI = FindMethod(type, "OnGUI", 0);
 			lc.OnApplicationQuit = FindMethod(type, "OnApplicationQuit", 0);
 			lc.OnApplicationPause = FindMethod(type, "OnApplicationPause", 1);
 			s_LifeCycles[type] = lc;
@@ -432,7 +433,7 @@ namespace UnityEngine
 		// Finding
 
 		/// <summary>The live scene objects in creation order (no game code runs while a search walks them).</summary>
-		static IEnumerable<GameObject> SceneObjects()
+		internal static IEnumerable<GameObject> SceneObjects()
 		{
 			List<GameObject> list = s_GameObjects;
 			for (int i = 0; i < list.Count; i++)
@@ -990,6 +991,7 @@ namespace UnityEngine
 				foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 					if (Running(mb))
 						Call(mb, GetLifeCycle(mb.GetType()).LateUpdate, null);
+				RunGUI();
 				RunCoroutines(true);
 				RunDestroyQueue();
 				if (s_QuitPending)
@@ -1004,6 +1006,22 @@ namespace UnityEngine
 				CleanLists();
 				s_InFrame = false;
 			}
+		}
+
+		/// <summary>OnGUI, as after the frame is drawn: once for a touch of the host's (MouseDown), then once to
+		/// draw (Repaint), with Event.current set meanwhile.</summary>
+		static void RunGUI()
+		{
+			Vector2 mouse = new Vector2(Input.s_MousePosition.x, Screen.height - Input.s_MousePosition.y);
+			EventType[] events = Input.s_MouseDown ? new[] { EventType.MouseDown, EventType.Repaint } : new[] { EventType.Repaint };
+			foreach (EventType type in events)
+			{
+				Event.s_Current = new Event { type = type, mousePosition = mouse };
+				foreach (MonoBehaviour mb in s_Behaviours.ToArray())
+					if (Running(mb))
+						Call(mb, GetLifeCycle(mb.GetType()).OnGUI, null);
+			}
+			Event.s_Current = null;
 		}
 
 		static bool Running(MonoBehaviour mb)

@@ -1,6 +1,6 @@
 // Part of the stand-in for the Unity engine (UnityEngine.dll): the immediate-mode GUI (GUI, GUILayout, GUIUtility,
-// Event, GUIContent, GUIStyle, GUISkin, TextEditor) and TouchScreenKeyboard. The host calls no OnGUI and nothing is
-// drawn: these hold their values.
+// Event, GUIContent, GUIStyle, GUISkin, TextEditor) and TouchScreenKeyboard. Nothing is drawn: these hold their values;
+// the frame's OnGUI calls get Event.current.
 using System;
 
 namespace UnityEngine
@@ -64,13 +64,15 @@ namespace UnityEngine
 		}
 	}
 
-	/// <summary>The GUI event being handled: none outside OnGUI, which the host never calls.</summary>
+	/// <summary>The GUI event being handled: none outside OnGUI. The mouse position is in GUI space (from the top
+	/// left).</summary>
 	public sealed class Event
 	{
+		internal static Event s_Current;
 		EventType m_Type;
 		Vector2 m_MousePosition;
 
-		public static Event current { get { return null; } }
+		public static Event current { get { return s_Current; } }
 		public EventType type { get { return m_Type; } set { m_Type = value; } }
 		public Vector2 mousePosition { get { return m_MousePosition; } set { m_MousePosition = value; } }
 	}

@@ -10,7 +10,7 @@ namespace UnityEngine
 	{
 		/// <summary>One frame of deltaTime seconds: Time advances, then
 		/// FixedUpdate (0.02 s steps), Start for behaviours not started yet, Update, due Invokes, coroutines,
-		/// LateUpdate, coroutines waiting for the end of the frame, and the objects destroyed meanwhile (or whose
+		/// LateUpdate, OnGUI, coroutines waiting for the end of the frame, and the objects destroyed meanwhile (or whose
 		/// Destroy delay is over) are destroyed. A key's "up" (Host.KeyUp) lasts for this frame only.</summary>
 		public static void RunFrame(float deltaTime)
 		{
@@ -50,6 +50,14 @@ namespace UnityEngine
 		public static void SetMousePosition(Vector3 position)
 		{
 			Input.s_MousePosition = position;
+		}
+
+		/// <summary>A touch at the screen point: the pointer goes there, and the next frame's OnGUI calls have its
+		/// MouseDown event.</summary>
+		public static void MouseDown(Vector3 position)
+		{
+			Input.s_MousePosition = position;
+			Input.s_MouseDown = true;
 		}
 
 		/// <summary>The errors and exceptions logged (Debug.LogError, Debug.LogException, exceptions thrown by the

@@ -40,7 +40,7 @@ namespace UnityEngine
 		public bool orthographic { get { return m_Orthographic; } set { m_Orthographic = value; } }
 		public bool isOrthoGraphic { get { return m_Orthographic; } set { m_Orthographic = value; } }
 		float fieldOfView { get { return m_FieldOfView; } set { m_FieldOfView = value; } }
-		float nearClipPlane { get { return m_NearClipPlane; } set { m_NearClipPlane = value; } }
+		public float nearClipPlane { get { return m_NearClipPlane; } set { m_NearClipPlane = value; } }
 		float farClipPlane { get { return m_FarClipPlane; } set { m_FarClipPlane = value; } }
 		public Rect rect { get { return m_Rect; } set { m_Rect = value; } }
 		public int cullingMask { get { return m_CullingMask; } set { m_CullingMask = value; } }

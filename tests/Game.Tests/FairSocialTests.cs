@@ -734,7 +734,7 @@ namespace Game.Tests
 			using (GameSession game = EnterThimbles())
 			{
 				Assert.Equal("100", Text("HudObjectName/Hud/Gold/Label"));
-				GuildSettingsTests.TouchSlider(game, "GetShell/Buttons/Bet", 0.9f);
+				game.Run("drag GetShell/Buttons/Bet 120 0");
 				Assert.Equal("Bet: [ebb31b]50[-] [i:i_gold]", Text("GetShell/Info/Bet"));
 				PlayRound(game, true);
 				Assert.Contains("money1=50", game.ServerLog());

@@ -163,12 +163,15 @@ namespace Game.Tests
 				game.WaitFor("the tavern", () => PlayerScene.Find("blv/SpriteAnimations2D(Clone)tavern_s_bartender_clip") != null);
 				Assert.True(PlayerScene.Find("HudObjectName/Hud/Energy").GetComponent<UIProgressBarColored>().sliderValue < 1f);
 
+				// The wheel turned by a third: the 100% drink, for 3 shrooms.
 				game.Run("click blv/Bartender");
 				game.WaitFor("the bartender's drinks", () => Text("blx/RoundBox/Drink0/Value") == "25%");
+				game.Run("drag blx/RoundBox -120 0");
+				game.WaitFor("the drink chosen", () => Text("blx/Cost").Contains("]3[-]"));
 				game.Run("click blx/BtnDrink");
-				game.WaitFor("the drink paid", () => Text("HudObjectName/Hud/Shrooms/Label") == (shrooms - 1).ToString());
+				game.WaitFor("the drink paid", () => Text("HudObjectName/Hud/Shrooms/Label") == (shrooms - 3).ToString());
 				Assert.Equal(1f, PlayerScene.Find("HudObjectName/Hud/Energy").GetComponent<UIProgressBarColored>().sliderValue);
-				Assert.Contains("POST tavern/buy/", game.ServerLog());
+				Assert.Contains(" id=2 ", game.LastRequest("tavern/buy/"));
 			}
 		}
 

@@ -121,7 +121,7 @@ namespace Game.Tests
 
 				game.Run("click HudObjectName/Back/BtnBack");
 				game.WaitFor("the hall", () => PlayerScene.Find("bmh/BtnTreasury") != null);
-				Contribute(game, 1f);
+				Contribute(game, 110);
 				game.WaitFor("the gold paid", () => Text("HudObjectName/Hud/Gold/Label") == "0");
 				Assert.Contains("money1=100", game.LastRequest("guild/put_money/"));
 
@@ -158,7 +158,7 @@ namespace Game.Tests
 			{
 				string name = FoundGuild(game, "Wolves");
 
-				Contribute(game, 0.73f);
+				Contribute(game, 50);
 				game.WaitFor("the gold paid", () => Text("HudObjectName/Hud/Gold/Label") == "70");
 				game.WaitFor("the treasury", () => Text("bml/Windows/Contribute/Treasury").Contains(" 30[-] [i:i_gold]"));
 				game.Run("click bml/Tabs/Log");
@@ -208,7 +208,7 @@ namespace Game.Tests
 				game.Run("click GetMenuPanelName/CheckBoxFriends");
 				game.WaitFor("the friends setting sent", () => game.LastRequest("player/change_is_friendly/").Contains("opt=0"));
 				game.Run("click GetMenuPanelName/CheckBoxMusic");
-				TouchSlider(game, "GetMenuPanelName/SliderSounds", 0.25f);
+				game.Run("drag GetMenuPanelName/SliderSounds -50 0");
 				Assert.Equal(0, PlayerPrefs.GetInt("isEnableMusic"));
 				Assert.Equal(25f, PlayerPrefs.GetFloat("FXVolume"), 2);
 				game.Run("click GetMenuPanelName/BtnClose");
@@ -296,13 +296,16 @@ namespace Game.Tests
 				PlayerScene.Shutdown();
 				Host.Reset();
 				typeof(GameConfig).Assembly.GetType("ScreenHandler").GetField("currentScreen", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+				Environment.SetEnvironmentVariable("UNITY_SCREEN_SIZE", "1024x768");
 				PlayerScene.Build();
-				Host.SetScreenSize(1024, 768);
+				Environment.SetEnvironmentVariable("UNITY_SCREEN_SIZE", null);
 				game.WaitFor("the shortcut bar", () => PlayerScene.Find("short_panel/Bar/4_Item") != null && PlayerScene.Find("VillagePanorama") != null);
 				Assert.Equal("arena", Sprite("short_panel/Bar/0_Item/View/Icon"));
 				Assert.Equal("merchant", Sprite("short_panel/Bar/4_Item/View/Icon"));
 				game.Run("click short_panel/Bar/4_Item");
 				game.WaitFor("the merchant", () => PlayerScene.Find("GetShopScreenName") != null);
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the village", () => PlayerScene.Find("VillagePanorama") != null);
 			}
 		}
 
@@ -348,31 +351,14 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// From the hall, pays gold into the treasury: the gold slider touched at that part of its length.
+		/// From the hall, pays gold into the treasury: the gold slider (200 pixels long) dragged from its middle.
 		/// </summary>
-		private static void Contribute(GameSession game, float part)
+		private static void Contribute(GameSession game, int pixels)
 		{
 			game.Run("click bmh/BtnTreasury");
 			game.WaitFor("the treasury", () => PlayerScene.Find("bml/Windows/Contribute/SliderGold") != null);
-			TouchSlider(game, "bml/Windows/Contribute/SliderGold", part);
+			game.Run("drag bml/Windows/Contribute/SliderGold " + pixels + " 0");
 			game.Run("click bml/Windows/Contribute/BtnContribute");
-		}
-
-		/// <summary>
-		/// A touch on the slider at that part of its length: the host's pointer goes there (the Player's click has
-		/// no place of its own), then the click. The slider meets the touch's ray in front of the camera's near plane,
-		/// so the interface camera is first stood back from the interface as NGUI's camera is (the Player's scene
-		/// puts it in the interface's plane; an orthographic camera's distance changes nothing else).
-		/// </summary>
-		internal static void TouchSlider(GameSession game, string path, float part)
-		{
-			Camera.main.transform.localPosition = new Vector3(0f, 0f, -1000f);
-			Transform slider = PlayerScene.Find(path).transform;
-			float width = slider.GetComponent<BoxCollider>().size.x;
-			Vector3 point = Camera.main.WorldToScreenPoint(slider.TransformPoint(new Vector3(width * (part - 0.5f), 0f, 0f)));
-			Host.SetMousePosition(point);
-			game.Run("wait 0.1");
-			game.Run("click " + path);
 		}
 
 		private static string Text(string path)
