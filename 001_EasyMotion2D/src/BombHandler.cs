@@ -89,6 +89,8 @@ public class BombHandler : MonoBehaviour
 	/// </summary>
 	internal void Init(Transform map, Vector3 force)
 	{
+		// A fired bomb is a copy of the gun's template, which the gun keeps hidden (a cluster's copy as a whole).
+		(elem ? transform.parent.gameObject : gameObject).SetActiveRecursively(true);
 		m_Map = map;
 		m_Start = transform.localPosition;
 		m_Velocity = force * ForceToSpeed;

@@ -1,5 +1,6 @@
 // The dragon raid, driven through the Player's own scene and commands against the server stand-in: the dragon over
-// the village opens the raid screen, the raid's shop sends its buy with the hits, and leaving sends the exit.
+// the village opens the raid screen, the raid's shop sends its buy with the hits, the cannon hits the dragon, and
+// leaving sends the exit.
 using System;
 using Player;
 using UnityEngine;
@@ -66,6 +67,38 @@ namespace Game.Tests
 				game.WaitFor("the exit told", () => game.ServerLog().Contains("POST dragon/exit/"));
 				// 10 shrooms at the start, 2 for the fireball.
 				game.WaitFor("the shrooms paid", () => Text("HudObjectName/Hud/Shrooms/Label") == "8");
+			}
+		}
+
+		[Fact]
+		public void CannonHitsTheDragonAndItsEndBringsTheReward()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = EnterVillage("250"))
+			{
+				game.Run("click " + Village + "Dragon");
+				game.WaitFor("the raid with the dragon", () => Text(Raid + "DragonBar/Name") == "Ignarok");
+				// Pulled back from the cannon: a stone goes up into the dragon once it is over the cannon.
+				Transform dragon = PlayerScene.Find(Raid + "Map/Dragon").transform;
+				game.WaitFor("the dragon over the cannon", () => Mathf.Abs(dragon.localPosition.x) < 60f);
+				game.Run("drag " + Raid + "Cannon 0 -20");
+				game.WaitFor("the hit", () => Text("UI Root/Damage(Clone)") != null);
+				string damage = Text("UI Root/Damage(Clone)");
+				game.Run("click " + Raid + "Rating/BtnRating");
+				game.WaitFor("the hits sent", () => game.LastRequest("dragon/attack").Contains("\"damage\":" + damage + " , \"hit_target\":\"body\""));
+
+				// Another hero kills the dragon: leaving the raid (the rating, then the raid), its end brings the reward.
+				string hs = GameSession.Post("init/", null, "type", "guest").GetProperty("init").GetProperty("hs").GetString();
+				GameSession.Post("player/set_skin/", hs, "name", "Slayer", "race", "1", "gender", "m");
+				GameSession.Post("dragon/attack", hs, "hits", "[{\"hit\":{\"damage\":5000}}]");
+				game.Run("key Escape");
+				game.Run("wait 1");
+				game.Run("key Escape");
+				game.WaitFor("the reward", () => !string.IsNullOrEmpty(Text("DragonRewardName/Reward")));
+				Assert.StartsWith("[ebb31b]" + damage + "[-] [i:i_gold]", Text("DragonRewardName/Reward"));
 			}
 		}
 
