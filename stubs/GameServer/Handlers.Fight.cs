@@ -30,9 +30,9 @@ namespace GameServer
 		// Tavern: the energy a hero can hold, and the bartender's drinks (name, energy in percent of it, shrooms).
 		private const int MAX_ENERGY = 120;
 		private static readonly object[][] m_Drinks = { new object[] { "beer", 25, 1 }, new object[] { "cocktail", 50, 2 }, new object[] { "shot", 100, 3 } };
-		// The quests (name, description, seconds, energy, location, boss, gold, experience, shrooms, mini-game, the
-		// boss's name); the quest card shows the seconds (quest_duration) as the energy too, so the two are the same.
-		// Each ends in a fight with its boss. They are short on the stand-in, so that one can be watched to its end.
+		// The quests (name, description, minutes, energy, location, boss, gold, experience, shrooms, mini-game, the
+		// boss's name); the quest card shows the minutes (quest_duration) as the energy too, so the two are the same.
+		// Each ends in a fight with its boss; there is time to play its mini-game through by typed commands.
 		private static readonly object[][] m_Quests =
 		{
 			new object[] { "Rats in the cellar", "The innkeeper's cellar is full of rats. Drive out their king.", 30, 30, 1, 2, 20, 4, 0, "puzzle_swap", "Rat King" },
@@ -888,7 +888,7 @@ namespace GameServer
 
 		/// <summary>
 		/// A quest of the list as QuestUtils.ParseQuest reads it: quest_name, quest_description, quest_duration
-		/// (seconds), energy_cost, location, skip_price (shrooms for the whole quest), the awards, and its mini-game
+		/// (minutes), energy_cost, location, skip_price (shrooms for the whole quest), the awards, and its mini-game
 		/// (minigame, minigames on the selector's slots, minigame_rewards with the minigame_reward it offers; for hidden
 		/// objects their pack, the objects to find as minigame_grid and the seconds to find them in).
 		/// </summary>
@@ -1136,7 +1136,7 @@ namespace GameServer
 			}
 			hero.Energy -= energy;
 			hero.Quest = id + 1;
-			hero.QuestLength = (int)m_Quests[id][2];
+			hero.QuestLength = (int)m_Quests[id][2] * 60;
 			hero.QuestEnd = Now() + hero.QuestLength;
 			hero.QuestBonus = null;
 			hero.QuestBonusValue = 0;
