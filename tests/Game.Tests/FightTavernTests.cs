@@ -2,6 +2,7 @@
 // arena fight with its debriefing, the oracle, guard duty, the dragon raid, the tavern with the bartender, the quests
 // and their mini-games, and the slot machine.
 using System;
+using System.Linq;
 using System.Text.RegularExpressions;
 using Player;
 using UnityEngine;
@@ -32,9 +33,9 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Takes the stranger's first quest and leaves the mini-game the selector picks for it: the quest screen.
+		/// Takes the stranger's first quest and comes to the mini-game the selector picks for it (the swap puzzle).
 		/// </summary>
-		private static void TakeQuest(GameSession game)
+		private static void StartQuest(GameSession game)
 		{
 			game.Run("click blv/Stranger");
 			game.WaitFor("the stranger's quest", () => !string.IsNullOrEmpty(Text("bly/Info/Name")));
@@ -44,10 +45,75 @@ namespace Game.Tests
 			game.WaitFor("the game picked", () => PlayerScene.Find("GetPopUpHolder/Tutor") != null);
 			game.Run("click GetPopUpHolder/Tutor");
 			game.WaitFor("the mini-game", () => PlayerScene.Find("GetPuzzle/BtnSkip") != null);
+		}
+
+		/// <summary>
+		/// Takes the stranger's first quest and leaves its mini-game: the quest screen.
+		/// </summary>
+		private static void TakeQuest(GameSession game)
+		{
+			StartQuest(game);
 			game.Run("click GetPuzzle/BtnSkip");
 			game.WaitFor("the leave dialog", () => PlayerScene.Find("dlg_2023/Buttons/Button0") != null);
 			game.Run("click dlg_2023/Buttons/Button0");
 			game.WaitFor("the quest screen", () => PlayerScene.Find("quest/Window/BtnSkip") != null);
+		}
+
+		/// <summary>
+		/// The place (counted along the rows) where the view shows each of the swap puzzle's 5 x 4 pieces.
+		/// </summary>
+		private static int[] PuzzlePlaces()
+		{
+			Vector3[] at = new Vector3[20];
+			for (int i = 0; i < at.Length; i++)
+			{
+				at[i] = PlayerScene.Find("GetPuzzle/spr" + (i + 1).ToString("000")).transform.localPosition;
+			}
+			float left = at.Min(p => p.x);
+			float top = at.Max(p => p.y);
+			float width = (at.Max(p => p.x) - left) / 4;
+			float height = (top - at.Min(p => p.y)) / 3;
+			return Array.ConvertAll(at, p => (int)Math.Round((top - p.y) / height) * 5 + (int)Math.Round((p.x - left) / width));
+		}
+
+		[Fact]
+		public void SwapPuzzleIsWonOnlyWhenSolved()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = new GameSession())
+			{
+				game.EnterVillageAsNewGuest();
+				EnterTavern(game);
+				StartQuest(game);
+				game.Run("click GetPuzzle/Tutor");
+				// A move list that leaves the layout unsolved wins nothing.
+				string hs = Regex.Match(game.LastRequest("tavern/list/"), "hs=(\\w+)").Groups[1].Value;
+				Assert.False(GameSession.Post("tavern/play_mini_game/", hs, "moves", "0,0:1,0").GetProperty("minigame_result").GetBoolean());
+
+				// Each piece in turn is dragged onto the one that stands in its place.
+				for (int drags = 0; ; drags++)
+				{
+					int[] places = PuzzlePlaces();
+					int piece = 0;
+					while (piece < places.Length && places[piece] == piece)
+					{
+						piece++;
+					}
+					if (piece == places.Length)
+					{
+						break;
+					}
+					Assert.True(drags < places.Length, "not solved in " + drags + " drags");
+					game.Run("drag GetPuzzle/spr" + (piece + 1).ToString("000") + " GetPuzzle/spr" + (Array.IndexOf(places, piece) + 1).ToString("000"));
+					game.Run("wait 0.3");
+				}
+				game.WaitFor("the win", () => PlayerScene.Find("dlg_2039/Buttons/Button0") != null);
+				Assert.Equal("You won +50% gold for the quest!", Text("dlg_2039/Description"));
+				Assert.Contains("\"minigame_result\":true", game.LastAnswer("tavern/play_mini_game/"));
+			}
 		}
 
 		[Fact]
