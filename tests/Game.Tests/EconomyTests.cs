@@ -286,6 +286,32 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void MerchantBuysAWeaponDraggedFromTheBag()
+		{
+			if (GameSession.InFreshGame(this))
+			{
+				return;
+			}
+			using (GameSession game = new GameSession("GAMESERVER_START_ITEMS", "w_001"))
+			{
+				game.EnterVillageAsNewGuest();
+				LeaveTutorial(game);
+				game.Run("click VillagePanorama/Panel/Merchant");
+				game.WaitFor("the weapon in the bag", () => PlayerScene.Find("GetShopScreenName/Hero/Bag/Items/Slot00/item") != null);
+				game.Run("drag GetShopScreenName/Hero/Bag/Items/Slot00 GetShopScreenName/Shop");
+				game.WaitFor("the weapon at the merchant's", () => PlayerScene.Find("GetShopScreenName/Shop/Weapon/Slot02/item") != null);
+				Assert.Equal("120", Text("HudObjectName/Hud/Gold/Label"));
+
+				// Leaving asks to settle the deal; Yes sells the weapon.
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the deal", () => PlayerScene.Find("ConfirmDialog/Buttons/BtnYes") != null);
+				game.Run("click ConfirmDialog/Buttons/BtnYes");
+				game.WaitFor("the sale", () => game.LastRequest("v1/shop/sale/").Length > 0);
+				Assert.Contains(" ids=100001 ", game.LastRequest("v1/shop/sale/"));
+			}
+		}
+
+		[Fact]
 		public void MerchantBringsNewGoods()
 		{
 			if (GameSession.InFreshGame(this))
