@@ -41,10 +41,10 @@ public class DalvaNexPlugin : IDalvaNexPlugin
 		if (IsStarted())
 		{
 			Debug.Log("DalvaNex: the offer wall opens, with no offers");
-		}
-		if (IsStarted() && OnOfferWallResultReceived != null)
-		{
-			OnOfferWallResultReceived("CLOSED: no offers for " + currencyName);
+			if (OnOfferWallResultReceived != null)
+			{
+				OnOfferWallResultReceived("CLOSED: no offers for " + currencyName);
+			}
 		}
 	}
 

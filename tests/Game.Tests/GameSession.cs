@@ -29,6 +29,7 @@ namespace Game.Tests
 	{
 		private readonly string m_Root;
 		private readonly Process m_Server;
+		private Thread m_ServerLogReader;
 		private readonly StringBuilder m_ServerLog = new StringBuilder();
 
 		/// <summary>
@@ -114,6 +115,8 @@ namespace Game.Tests
 			{
 				m_Server.Kill();
 			}
+			// Its log is read to the end before the process's streams are closed.
+			m_ServerLogReader.Join();
 			m_Server.Dispose();
 			Environment.SetEnvironmentVariable("UNITY_DATA_PATH", null);
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_ROOT", null);
@@ -310,7 +313,7 @@ namespace Game.Tests
 			// It is ready once it has said where it listens; then its log (each request and answer) is kept.
 			string line = server.StandardOutput.ReadLine();
 			Assert.True(line != null && line.Contains("listening"), "the server stand-in did not start: " + line);
-			Thread reader = new Thread(() =>
+			m_ServerLogReader = new Thread(() =>
 			{
 				string logLine;
 				while ((logLine = server.StandardOutput.ReadLine()) != null)
@@ -321,8 +324,8 @@ namespace Game.Tests
 					}
 				}
 			});
-			reader.IsBackground = true;
-			reader.Start();
+			m_ServerLogReader.IsBackground = true;
+			m_ServerLogReader.Start();
 			return server;
 		}
 	}

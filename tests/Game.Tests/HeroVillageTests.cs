@@ -68,6 +68,19 @@ namespace Game.Tests
 			game.Run("click GetTowerScreenName/Tabs/" + tab);
 		}
 
+		/// <summary>
+		/// The bag's first potion picked on the hero's equipment tab, and Use pressed.
+		/// </summary>
+		private static void UsePotion(GameSession game)
+		{
+			OpenHeroTab(game, "Equip");
+			game.Run("click GetTowerScreenName/Panels/Equip/BagTabs/Boosts");
+			game.WaitFor("the potion", () => PlayerScene.Find("GetTowerScreenName/Panels/Equip/Bag/Boosts/Slot00/item") != null);
+			game.Run("click GetTowerScreenName/Panels/Equip/Bag/Boosts/Slot00");
+			game.WaitFor("the potion picked", () => Text("GetTowerScreenName/Panels/Equip/BtnEquip/Label") == "Use");
+			game.Run("click GetTowerScreenName/Panels/Equip/BtnEquip");
+		}
+
 		[Fact]
 		public void GearIsPutOnAndKept()
 		{
@@ -106,12 +119,7 @@ namespace Game.Tests
 			}
 			using (GameSession game = EnterVillageWithItems("p_001"))
 			{
-				OpenHeroTab(game, "Equip");
-				game.Run("click GetTowerScreenName/Panels/Equip/BagTabs/Boosts");
-				game.WaitFor("the potion", () => PlayerScene.Find("GetTowerScreenName/Panels/Equip/Bag/Boosts/Slot00/item") != null);
-				game.Run("click GetTowerScreenName/Panels/Equip/Bag/Boosts/Slot00");
-				game.WaitFor("the potion picked", () => Text("GetTowerScreenName/Panels/Equip/BtnEquip/Label") == "Use");
-				game.Run("click GetTowerScreenName/Panels/Equip/BtnEquip");
+				UsePotion(game);
 				game.WaitFor("the dialog", () => PlayerScene.Find("dlg_20/Buttons/Button0") != null);
 				Assert.NotNull(PlayerScene.Find("GetTowerScreenName/Panels/Equip/Bag/Boosts/Slot00/item"));
 				game.Run("click dlg_20/Buttons/Button0");
@@ -130,12 +138,7 @@ namespace Game.Tests
 			using (GameSession game = new GameSession("GAMESERVER_START_ITEMS", "p_001,b_016", "GAMESERVER_START_LIFE", "40"))
 			{
 				game.EnterVillageAsNewGuest();
-				OpenHeroTab(game, "Equip");
-				game.Run("click GetTowerScreenName/Panels/Equip/BagTabs/Boosts");
-				game.WaitFor("the potion", () => PlayerScene.Find("GetTowerScreenName/Panels/Equip/Bag/Boosts/Slot00/item") != null);
-				game.Run("click GetTowerScreenName/Panels/Equip/Bag/Boosts/Slot00");
-				game.WaitFor("the potion picked", () => Text("GetTowerScreenName/Panels/Equip/BtnEquip/Label") == "Use");
-				game.Run("click GetTowerScreenName/Panels/Equip/BtnEquip");
+				UsePotion(game);
 				game.WaitFor("the life healed", () => PlayerScene.Find("HudObjectName/Hud/Life").GetComponent<UIProgressBarColored>().sliderValue == 0.9f);
 				Assert.Null(PlayerScene.Find("GetTowerScreenName/Panels/Equip/Bag/Boosts/Slot00/item"));
 
