@@ -3841,7 +3841,6 @@ public class CharacterInfo
 
 	// Mail count and skills. The item chance field holds the maximum life (max_life).
 
-
 	internal int CurrentCullChatCount
 	{
 		get { return GetMailCount(); }

@@ -879,7 +879,7 @@ namespace GameServer
 				request.Account.Hero.Locale = locale;
 			}
 			Dictionary<string, object> user = UserTable(request.Account);
-			if (ResourceFile(request.Account.Hero.Locale + ".txt") != null)
+			if (Array.Exists(LocaleFiles(), f => System.IO.Path.GetFileName(f) == request.Account.Hero.Locale + ".txt"))
 			{
 				user.Add("resources_url", request.BaseUrl + "res/" + BUNDLE_VERSION + "/" + request.Account.Hero.Locale + ".txt");
 			}
