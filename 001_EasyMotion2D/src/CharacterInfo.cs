@@ -3839,7 +3839,7 @@ public class CharacterInfo
 		}
 	}
 
-	// Mail count and skills. The item chance field holds the maximum life (max_life).
+	// Mail count and skills.
 
 	internal int CurrentCullChatCount
 	{

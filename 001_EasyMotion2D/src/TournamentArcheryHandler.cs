@@ -590,7 +590,7 @@ public class TournamentArcheryHandler : BaseScreenHandler
 
 	void OnPlayClick()
 	{
-		// Checks run in order gold or shrooms, then experience, then tokens; only the first
+		// Checks run in order gold or shrooms, then life, then tokens; only the first
 		// failing one is shown.
 		if (currentMoneyType == BetType.gold && bet > World.GetCharacter().GetMoney())
 		{
@@ -606,7 +606,7 @@ public class TournamentArcheryHandler : BaseScreenHandler
 
 		float currexp = (float)World.GetCharacter().GetLife();
 		float maxexp = (float)World.GetCharacter().GetItemChance();
-		// Progress within the level as a percent, e.g. 30 of 1000 exp gives 3, which passes;
+		// Life as a percent of the maximum life, e.g. 30 of 1000 gives 3, which passes;
 		// anything below 3 is refused.
 		float res = (currexp / maxexp) * 100f;
 		if (res < 3f)

@@ -626,7 +626,7 @@ public class TowerDefHandler : BaseScreenHandler
 			return;
 		}
 		BuyPacketData.BuyType buyType = (BuyPacketData.BuyType)param;
-		// Health cannot be bought while life already equals the value GetDragonMaxHealth returns,
+		// Health cannot be bought while life already equals the maximum life (GetItemChance),
 		// which is also the maximum used for the life bar. SetTooltipData disables the button on
 		// the same condition.
 		if (buyType == BuyPacketData.BuyType.health && World.GetCharacter().GetLife() == World.GetCharacter().GetItemChance())

@@ -892,7 +892,7 @@ namespace GameServer
 		/// (minigame, minigames on the selector's slots, minigame_rewards with the minigame_reward it offers; for hidden
 		/// objects their pack, the objects to find as minigame_grid and the seconds to find them in).
 		/// </summary>
-		private static Dictionary<string, object> TavernQuest(Character hero, int index)
+		private Dictionary<string, object> TavernQuest(Character hero, int index)
 		{
 			object[] q = m_Quests[index];
 			int level = hero.Level;
@@ -948,7 +948,7 @@ namespace GameServer
 		/// the swap puzzle's 5 x 4 pieces in a random order, the fifteen puzzle's 4 x 4 with the gap (0) moved at
 		/// random from the solved picture, so that it can be solved. Empty for a quest without a puzzle.
 		/// </summary>
-		private static string PuzzleGrid(Character hero, int index)
+		private string PuzzleGrid(Character hero, int index)
 		{
 			string game = (string)m_Quests[index][9];
 			string grid;
@@ -964,13 +964,13 @@ namespace GameServer
 				{
 					if (game == "puzzle_swap")
 					{
-						Random.Shared.Shuffle(cells);
+						m_State.Random.Shuffle(cells);
 						continue;
 					}
 					string moves = string.Empty;
 					for (int i = 0; i < 200; i++)
 					{
-						moves += "udlr"[Random.Shared.Next(4)];
+						moves += "udlr"[m_State.Random.Next(4)];
 					}
 					MoveGap(cells, width, moves);
 				}
