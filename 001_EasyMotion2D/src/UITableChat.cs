@@ -13,13 +13,21 @@ public class UITableChat : UITable
 
 	private readonly System.Collections.Generic.List<Transform> m_Rows = new System.Collections.Generic.List<Transform>();
 
-	private bool m_Looked;
+	/// <summary>
+	/// The rows the view itself puts under the table, taken when the table wakes (before any owner clones into
+	/// it), are left as their owner sets them (a template kept hidden there).
+	/// </summary>
+	void Awake()
+	{
+		for (int i = 0; i < transform.childCount; i++)
+			m_Rows.Add(transform.GetChild(i));
+		repositionNow = true;
+	}
 
 	/// <summary>
 	/// The rows are clones of templates that their owners hide: a row put under the table is shown once, when
 	/// the table first finds it, and the table is laid out again whenever its rows change (a list that is built
-	/// again has new rows, even when as many as before). The rows the view itself puts under the table, found
-	/// at the first look, are left as their owner sets them (a template kept hidden there).
+	/// again has new rows, even when as many as before).
 	/// </summary>
 	void Update()
 	{
@@ -31,10 +39,9 @@ public class UITableChat : UITable
 				continue;
 			m_Rows.Add(row);
 			changed = true;
-			if (m_Looked && !row.gameObject.active)
+			if (!row.gameObject.active)
 				TransformTools.SetActiveRecursively(row.gameObject, true);
 		}
-		m_Looked = true;
 		if (changed)
 			repositionNow = true;
 	}

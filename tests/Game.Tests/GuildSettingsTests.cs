@@ -113,6 +113,7 @@ namespace Game.Tests
 				// An empty treasury can't pay the walls' next level: the client says so and sends nothing.
 				game.Run("click bmh/BtnWalls");
 				game.WaitFor("the walls", () => Text("bmm/Info") == "Walls level 0: defence 0");
+				game.WaitFor("the walls' levels", () => PlayerScene.Find("bmm/Scroll/Table/Item_00") != null);
 				game.Run("click bmm/BtnUpgrade");
 				game.WaitFor("the short treasury", () => Text("dlg_227/Description").Length > 0);
 				Assert.Equal("The treasury has too little gold to raise the Wall to level 1.", Text("dlg_227/Description"));
@@ -136,7 +137,7 @@ namespace Game.Tests
 				game.Run("click HudObjectName/Back/BtnBack");
 				game.WaitFor("the hall", () => PlayerScene.Find("bmh/BtnHq") != null);
 				game.Run("click bmh/BtnHq");
-				game.WaitFor("the headquarters", () => PlayerScene.Find("bmp/Tabs/Edit") != null);
+				game.WaitFor("the headquarters' upgrades", () => PlayerScene.Find("bmp/Windows/Upgrades/Scroll/Table/Item_00") != null);
 				game.Run("click bmp/Tabs/Edit");
 				game.WaitFor("the guild's form", () => PlayerScene.Find("bmp/Windows/Edit/BtnSave") != null);
 				game.Run("type bmp/Windows/Edit/InputName Den");
@@ -224,6 +225,13 @@ namespace Game.Tests
 				game.Run("click dlg_2094/Buttons/Button0");
 				game.Run("click blp/TabsGuild/TabGuild");
 				game.WaitFor("the guild tab", () => CountRows("blp/Windows/Guild/Messages/Scroll/Table") == 3);
+				// Opened again, the chat is on the guild tab when its first page comes.
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the chat closed", () => PlayerScene.Find("blp") == null);
+				game.Run("click HudObjectName/Hud/BtnChat");
+				game.WaitFor("the guild tab again", () => CountRows("blp/Windows/Guild/Messages/Scroll/Table") == 3);
+				game.Run("wait 1");
+				Assert.Equal(string.Empty, game.LastRequest("log_client_error/"));
 			}
 		}
 
