@@ -3906,7 +3906,7 @@ public class CharacterInfo
 	/// The potion slots come from the tower's level.
 	/// </summary>
 	internal int GetPotionsLimit() => GetTowerValue();
-	internal int GetPlayerClan() => GetPotionsCount();
+	internal int GetPlayerClan() => bag.GetBoostsAndResources().FindAll(x => x.IsPotions()).Count;
 	internal int GetRoomClan() => GetPotionsLimit();
 
 	/// <summary>

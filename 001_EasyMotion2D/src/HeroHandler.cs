@@ -193,7 +193,7 @@ public class HeroHandler: BaseScreenInventoryHandler
 							break;
 						}
 					}
-					// Potions are refused while the player's clan equals the room's clan; the null
+					// Potions are refused while the hero's potion places are full; the null
 					// check comes after the earlier GetCharacter calls have already run.
 					if(item.IsPotions() && World.GetCharacter() != null && World.GetCharacter().GetPlayerClan() == World.GetCharacter().GetRoomClan())
 					{
@@ -1226,6 +1226,7 @@ public class HeroHandler: BaseScreenInventoryHandler
 			{
 				World.GetCharacter().GetItemBag().ReserveItem(focusedItem.item);
 			}
+			PopHero(focusedItem);
 			data.Inventory = ih;
 			data.Slots = ih.transform.GetComponentInChildren<SlotHandler>();
 			focusedItem.OriginalLocalPosition = focusedItem.transform.localPosition;

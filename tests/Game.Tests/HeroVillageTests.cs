@@ -135,7 +135,7 @@ namespace Game.Tests
 			{
 				return;
 			}
-			using (GameSession game = new GameSession("GAMESERVER_START_ITEMS", "p_001,b_016", "GAMESERVER_START_LIFE", "40"))
+			using (GameSession game = new GameSession("GAMESERVER_START_ITEMS", "p_001,p_001,b_016", "GAMESERVER_START_LIFE", "40"))
 			{
 				game.EnterVillageAsNewGuest();
 				UsePotion(game);
@@ -149,6 +149,7 @@ namespace Game.Tests
 				game.WaitFor("the shrooms it held", () => Text("HudObjectName/Hud/Shrooms/Label") == "12");
 				Assert.Null(PlayerScene.Find("GetTowerScreenName/Panels/Equip/Bag/Items/Slot00/item"));
 				LeaveHero(game);
+				Assert.DoesNotContain("\"errorID\":12002", game.ServerLog());
 			}
 		}
 
