@@ -3897,16 +3897,19 @@ public class CharacterInfo
 		return bag.GetAllItems(ItemContainer.bag).Count;
 	}
 
+	/// <summary>
+	/// The potions on the hero, which fill the tower's potion places.
+	/// </summary>
 	internal int GetPotionsCount()
 	{
-		return bag.GetItemsByHolder(ItemContainer.bag, ItemHolders.none, new List<EPlaceHolder> { EPlaceHolder.potions }).Count;
+		return bag.GetBoostsAndResources().FindAll(x => x.IsPotions()).Count;
 	}
 
 	/// <summary>
 	/// The potion slots come from the tower's level.
 	/// </summary>
 	internal int GetPotionsLimit() => GetTowerValue();
-	internal int GetPlayerClan() => bag.GetBoostsAndResources().FindAll(x => x.IsPotions()).Count;
+	internal int GetPlayerClan() => GetPotionsCount();
 	internal int GetRoomClan() => GetPotionsLimit();
 
 	/// <summary>
