@@ -3897,9 +3897,12 @@ public class CharacterInfo
 		return bag.GetAllItems(ItemContainer.bag).Count;
 	}
 
+	/// <summary>
+	/// The potions on the hero, which fill the tower's potion places.
+	/// </summary>
 	internal int GetPotionsCount()
 	{
-		return bag.GetItemsByHolder(ItemContainer.bag, ItemHolders.none, new List<EPlaceHolder> { EPlaceHolder.potions }).Count;
+		return bag.GetBoostsAndResources().FindAll(x => x.IsPotions()).Count;
 	}
 
 	/// <summary>
