@@ -50,6 +50,7 @@ namespace GameServer
 			m_Table.Add("forge/start_extend", ForgeStartExtend);
 			m_Table.Add("forge/skip_extend", ForgeSkipExtend);
 			m_Table.Add("forge/cancel_extend", ForgeCancelExtend);
+			m_Table.Add("player/get_item", GetItem);
 			m_Table.Add("market/index", MarketIndex);
 			m_Table.Add("market/buy", MarketBuy);
 			m_Table.Add("market/put_for_sale", MarketPutForSale);
@@ -701,6 +702,7 @@ namespace GameServer
 			{
 				{ "kind", KIND_ITEM_EXTEND_FINISHED },
 				{ "key", item["key"] },
+				{ "title", item["title"] },
 				{ "item_id", item["id"] },
 				{ "item_level", level }
 			});
@@ -769,9 +771,8 @@ namespace GameServer
 			}
 			hero.Money2 -= shrooms;
 			FinishExtend(request.Account);
-			Dictionary<string, object> answer = ForgeState(hero);
-			((Dictionary<string, object>)answer["vars"]).Add("current_user", new Dictionary<string, object> { { "user", UserTable(request.Account) } });
-			return answer;
+			// The array form: beside current_user the client would not hand the forger's items on.
+			return Vars(new List<object> { ForgeState(hero)["vars"], new Dictionary<string, object> { { "user", UserTable(request.Account) } } });
 		}
 
 		/// <summary>
@@ -786,6 +787,25 @@ namespace GameServer
 			}
 			request.Account.Hero.ExtendingItem = null;
 			return ForgeState(request.Account.Hero);
+		}
+
+		/// <summary>
+		/// player/get_item/: the hero's item of id (user_item), as the client asks for it again after its improvement.
+		/// </summary>
+		private Dictionary<string, object> GetItem(Request request)
+		{
+			Dictionary<string, object> error;
+			if (!NeedAccount(request, out error))
+			{
+				return error;
+			}
+			string id = request.Get("id") ?? string.Empty;
+			Dictionary<string, object> item = request.Account.Hero.Items.Find(i => Convert.ToString(i["id"], CultureInfo.InvariantCulture) == id);
+			if (item == null)
+			{
+				return Error(EconomyError.SHOP_THING_DONT_HAVE_ITEM);
+			}
+			return Vars(new Dictionary<string, object> { { "user_item", item } });
 		}
 
 		#endregion
@@ -900,7 +920,7 @@ namespace GameServer
 				lot.Seller.Hero.Money1 += lot.Money1;
 				lot.Seller.Hero.Money2 += lot.Money2;
 				lot.Seller.Hero.Items.Remove(lot.Item);
-				Dictionary<string, object> sold = new Dictionary<string, object> { { "kind", KIND_MARKET_ITEM }, { "buyer_name", hero.Name } };
+				Dictionary<string, object> sold = new Dictionary<string, object> { { "kind", KIND_MARKET_ITEM }, { "buyer_name", hero.Name }, { "item_title", lot.Item["title"] }, { "item_id", lot.Item["id"] } };
 				sold.Add(lot.Money1 > 0 ? "money1" : "money2", lot.Money1 > 0 ? lot.Money1 : lot.Money2);
 				lot.Seller.Events.Add(sold);
 			}

@@ -181,7 +181,8 @@ namespace GameServer
 		/// v1/fight/find/: type (strong, equal, weak, random, zombie, name with name, id with name) finds an
 		/// opponent: state (its strength against the seeker: weak, equal, strong), opponent.user (its user table),
 		/// opponent_items.user_items, karma_cost (OpponentInfoAction). A search by strength or name costs a gold
-		/// piece, a zombie its shrooms, so the player goes with it (WithPlayer). None found: GLOBAL_CANT_FIND_OPPONENT.
+		/// piece, a zombie its shrooms, so the player goes with it (WithPlayer), also with GLOBAL_CANT_FIND_OPPONENT when
+		/// none is found.
 		/// </summary>
 		private Dictionary<string, object> FightFind(Request request)
 		{
@@ -243,7 +244,7 @@ namespace GameServer
 			{
 				hero.FoundOpponent = 0;
 				hero.FoundZombie = null;
-				return Error(FightError.GLOBAL_CANT_FIND_OPPONENT);
+				return WithPlayer(request.Account, Error(FightError.GLOBAL_CANT_FIND_OPPONENT));
 			}
 			hero.FoundOpponent = found.Id;
 			hero.FoundZombie = null;
@@ -450,6 +451,8 @@ namespace GameServer
 			int opponentDamage;
 			List<object> rounds = FightRounds(mine, theirs, ref heroLife, ref opponentLife, out heroDamage, out opponentDamage);
 			string winner = FightWinner(heroLife, opponentLife, heroDamage, opponentDamage);
+			// The log shows the hero as he went into the fight (the battle's life bar starts from it).
+			Dictionary<string, object> user = UserTable(account);
 
 			int level = Convert.ToInt32(opponentTable["level"]);
 			int gold = 0;
@@ -484,7 +487,6 @@ namespace GameServer
 			hero.FightLength = FIGHT_COOLDOWN;
 			hero.FightEnd = Now() + FIGHT_COOLDOWN;
 
-			Dictionary<string, object> user = UserTable(account);
 			Dictionary<string, object> log = new Dictionary<string, object>
 			{
 				{ "id", m_State.FightLogs.Count + 1 },

@@ -593,8 +593,17 @@ namespace Game.Tests
 
 				// Ten seconds at the forge; the next visit of the forger's list brings the news.
 				game.WaitFor("the weapon improved", () => PlayerScene.Find("dlg_2033/Description") != null && Text("dlg_2033/Description").Length > 0);
-				Assert.Contains("level [fea388]1[-]", Text("dlg_2033/Description"));
-				Assert.Contains("\"level_item\":1", game.ServerLog());
+				Assert.Equal("The forger made [fea388]Short sword[-] better: it is now level [fea388]1[-].", Text("dlg_2033/Description"));
+				game.WaitFor("the weapon asked for again", () => game.LastAnswer("player/get_item/").Contains("\"level_item\":1"));
+
+				// The next level is hurried for shrooms: the forger's list comes back at once.
+				game.Run("click dlg_2033/Buttons/Button0");
+				game.Run("click ForgerPanel/Window/BtnUpgrade");
+				game.WaitFor("the second work", () => PlayerScene.Find("ForgerPanel/Window/Progress/BtnSkip") != null);
+				game.Run("click ForgerPanel/Window/Progress/BtnSkip");
+				game.WaitFor("the shrooms paid", () => Text("HudObjectName/Hud/Shrooms/Label") == "6");
+				game.Run("wait 1");
+				Assert.NotNull(PlayerScene.Find("ForgerPanel/Window/BtnUpgrade"));
 			}
 		}
 	
@@ -608,6 +617,8 @@ namespace Game.Tests
 			}
 			using (GameSession game = EnterVillage(1))
 			{
+				// The wheel's offer would hold back the seller's notice at the end.
+				game.WaitFor("the wheel's offer", () => PlayerScene.Find("dlg_147/Buttons/Button1") != null);
 				CloseWheelOffer(game);
 				game.Run("click VillagePanorama/Panel/Market");
 				game.WaitFor("the market", () => PlayerScene.Find("bko/Trader") != null);
@@ -631,6 +642,17 @@ namespace Game.Tests
 				game.Run("click GetMarketPath/Tabs/Sell/Selected/BtnSell");
 				game.WaitFor("the goods on sale", () => game.ServerLog().Contains("\"blocked\":true,\"price\":{\"money1\":30}"));
 				Assert.Contains("POST market/put_for_sale/ ?hs=", game.ServerLog());
+
+				// Another player buys them (lot 9, after the market's own eight); the seller is told in the village, in
+				// the dialog of his item (100000 + its id).
+				string hs = GameSession.Post("init/", null, "type", "guest").GetProperty("init").GetProperty("hs").GetString();
+				GameSession.Post("player/set_skin/", hs, "name", "Buyer", "race", "1", "gender", "m");
+				GameSession.Post("market/buy/", hs, "id", "9");
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the market's hall", () => PlayerScene.Find("GetMarketPath") == null);
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the seller's notice", () => PlayerScene.Find("dlg_100001/Description") != null && Text("dlg_100001/Description").Length > 0);
+				Assert.Equal("[feb7b5]Buyer[-] bought your [feb7b5]Fire root[-] for 30 [i:i_gold].", Text("dlg_100001/Description"));
 			}
 		}
 	}

@@ -132,6 +132,8 @@ namespace Game.Tests
 				string opponent = Text("GetArena/Opponent/NameBg/Name");
 				game.Run("click GetArena/Opponent/BtnAttack");
 				game.WaitFor("the battle", () => PlayerScene.Find("bnp/BtnSkip") != null);
+				// The hero's bar starts from his life before the fight: a new hero's full life.
+				Assert.Equal(1f, PlayerScene.Find("bnp/LifeChar").GetComponent<UIProgressBarColored>().sliderValue);
 				game.WaitFor("the debriefing", () => !string.IsNullOrEmpty(Text("GetDebriefingPanel/Header")));
 				Assert.Equal(opponent, Text("GetDebriefingPanel/Opp/Name"));
 				string header = Text("GetDebriefingPanel/Header");
@@ -142,6 +144,13 @@ namespace Game.Tests
 				int expected = header == "You won!" ? gold + change : header == "You lost" ? gold - change : gold;
 				game.WaitFor("the gold paid", () => Text("HudObjectName/Hud/Gold/Label") == expected.ToString());
 				Assert.Contains("POST v1/fight/attack/", game.ServerLog());
+
+				// A search by a name nobody has costs its gold piece too.
+				game.WaitFor("the arena", () => PlayerScene.Find("GetDebriefingPanel") == null && !string.IsNullOrEmpty(Text("GetArena/Opponent/NameBg/Name")));
+				game.Run("click GetArena/Tabs/TabName");
+				game.Run("type GetArena/Windows/WinName/InputName Nobody");
+				game.Run("click GetArena/Windows/WinName/BtnFind");
+				game.WaitFor("the search paid", () => Text("HudObjectName/Hud/Gold/Label") == (expected - 1).ToString());
 			}
 		}
 		[Fact]

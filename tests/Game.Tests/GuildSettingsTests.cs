@@ -358,6 +358,7 @@ namespace Game.Tests
 				Environment.SetEnvironmentVariable("UNITY_SCREEN_SIZE", null);
 				game.WaitFor("the shortcut bar", () => PlayerScene.Find("short_panel/Bar/4_Item") != null && PlayerScene.Find("VillagePanorama") != null);
 				Assert.Equal("arena", Sprite("short_panel/Bar/0_Item/View/Icon"));
+				Assert.Equal("Stranger", Text("short_panel/Bar/1_Item/View/Label"));
 				Assert.Equal("merchant", Sprite("short_panel/Bar/4_Item/View/Icon"));
 				game.Run("click short_panel/Bar/4_Item");
 				game.WaitFor("the merchant", () => PlayerScene.Find("GetShopScreenName") != null);

@@ -388,10 +388,10 @@ namespace Game.Tests
 
 				// More help lists every page; one of them opens.
 				game.Run("click GetHelpPanelName/Buttons/MoreBack");
-				game.WaitFor("the list", () => PlayerScene.Find("GetHelpPanelName/All/Panel/Grid/hlp00025/Button") != null);
-				Assert.Equal("Mansion", Text("GetHelpPanelName/All/Panel/Grid/hlp00025/Label"));
-				game.Run("click GetHelpPanelName/All/Panel/Grid/hlp00025/Button");
-				game.WaitFor("the mansion's help", () => PlayerScene.Find("GetHelpPanelName/Page/Title") != null && Text("GetHelpPanelName/Page/Title") == "Mansion");
+				game.WaitFor("the list", () => PlayerScene.Find("GetHelpPanelName/All/Panel/Grid/hlp00001/Button") != null);
+				Assert.Equal("Help", Text("GetHelpPanelName/All/Panel/Grid/hlp00001/Label"));
+				game.Run("click GetHelpPanelName/All/Panel/Grid/hlp00001/Button");
+				game.WaitFor("the help's own page", () => PlayerScene.Find("GetHelpPanelName/Page/Title") != null && Text("GetHelpPanelName/Page/Title") == "Help");
 				game.Run("click GetHelpPanelName/BtnClose");
 				game.WaitFor("the help closed", () => PlayerScene.Find("GetHelpPanelName") == null);
 			}
