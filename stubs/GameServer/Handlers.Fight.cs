@@ -1255,6 +1255,8 @@ namespace GameServer
 			int opponentDamage;
 			List<object> rounds = FightRounds(mine, theirs, ref heroLife, ref opponentLife, out heroDamage, out opponentDamage);
 			string winner = FightWinner(heroLife, opponentLife, heroDamage, opponentDamage);
+			// The log shows the hero as he went into the fight (the battle's life bar starts from it).
+			Dictionary<string, object> user = UserTable(account);
 			hero.Life = Math.Max(0, heroLife);
 			int gold = 0;
 			int shrooms = 0;
@@ -1276,7 +1278,7 @@ namespace GameServer
 			Dictionary<string, object> log = new Dictionary<string, object>
 			{
 				{ "id", id },
-				{ "user", new Dictionary<string, object> { { "user", UserTable(account) } } },
+				{ "user", new Dictionary<string, object> { { "user", user } } },
 				{ "opponent", new Dictionary<string, object> { { "boss", bossTable } } },
 				{ "winner", winner },
 				{ "won_money", gold },
