@@ -787,7 +787,7 @@ public class Tango : MonoBehaviour
             World.Instance.tango.RequestFriends();
             InfoboardHandler.currWndID = 2;
             InfoboardHandler.currFrWndID = 0;
-            World.ShowScreenWithData(EScreenID.inf_board, new ScreenSaveData());
+            PlayerPrefs.SetInt("LastScreen", (int)EScreenID.inf_board);
         }
         // Fires on every path that gets this far, with or without a token.
         if (OnInitedFromBase != null)

@@ -149,12 +149,22 @@ namespace Game.Tests
 				game.WaitFor("Tango's question", () => Text("dlg_2201/Buttons/Button0/Label") == "With Tango");
 				Assert.DoesNotContain("set_tango_id", game.ServerLog());
 				game.Run("click dlg_2201/Buttons/Button0");
-				// The stand-in signs in now; its token is checked, then logs in, and the Tango friends board opens.
+				// The stand-in signs in now; its token is checked, then logs in (a new player, to hero creation).
 				game.WaitFor("the login", () => game.LastAnswer("init/").Contains("\"hs\":") && PlayerScene.Find("Login") == null);
 				string token = Regex.Match(game.ServerLog(), "POST player/set_tango_id/ .*?tango_access_token=(\\w+)").Groups[1].Value;
 				Assert.NotEqual(string.Empty, token);
 				Assert.Contains("\"tango_success\":true", game.LastAnswer("player/set_tango_id/"));
 				Assert.Contains("type=tango tango=" + token, game.LastRequest("init/"));
+
+				// With a hero, Tango's login on a new device opens its friends board over the village, Back leading there.
+				GameSession.Post("player/set_skin/", Regex.Match(game.LastAnswer("init/"), "\"hs\":\"(\\w+)\"").Groups[1].Value, "name", "Tangohero", "race", "1", "gender", "m");
+				PlayerPrefs.DeleteAll();
+				Restart(game);
+				game.WaitFor("the welcome dialog", () => PlayerScene.Find("Login/Social/Tango") != null);
+				game.Run("click Login/Social/Tango");
+				game.WaitFor("the friends board", () => PlayerScene.Find("bmd/Windows/Friends") != null && PlayerScene.Find("HudObjectName/Back/BtnBack") != null);
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the village", () => PlayerScene.Find("GetHomeSceneName/VillagePanorama") != null && PlayerScene.Find("bmd") == null);
 			}
 		}
 
