@@ -155,7 +155,13 @@ namespace Game.Tests
 			}
 			using (GameSession game = EnterVillage(7))
 			{
+				// Out of the tutorial (where only the hero takes a drop), with a root and a lily from the market's trader.
+				LeaveTutorial(game);
+				string hs = System.Text.RegularExpressions.Regex.Match(game.LastAnswer("init/"), "\"hs\":\"(\\w+)\"").Groups[1].Value;
+				GameSession.Post("market/buy/", hs, "id", "1");
+				GameSession.Post("market/buy/", hs, "id", "3");
 				EnterAlchemyRoom(game);
+				game.WaitFor("the goods in the room's items", () => game.LastAnswer("v1/player/items/").Contains("\"i_002\""));
 				game.Run("click GetAlchemyRoom/BtnCauldron");
 				game.WaitFor("the known recipes", () => PlayerScene.Find("GetCauldronParent/Recipes/Panel/Recipe1/Out") != null
 					&& PlayerScene.Find("GetCauldronParent/Recipes/Panel/Recipe1/Out").GetComponent<UISprite>().spriteName == "i_006");
@@ -177,6 +183,12 @@ namespace Game.Tests
 				game.Run("click GetCauldronParent/Tabs/Recipes");
 				game.WaitFor("the book's recipes", () => PlayerScene.Find("GetCauldronParent/Recipes/Panel/Recipe2/Out") != null
 					&& PlayerScene.Find("GetCauldronParent/Recipes/Panel/Recipe2/Out").GetComponent<UISprite>().spriteName == "i_007");
+
+				// The two dragged into the cauldron brew the first recipe's ember.
+				game.Run("drag GetCauldronParent/Bag/Ingredients/Slot00 GetCauldronParent/Cauldron/Slots");
+				game.Run("drag GetCauldronParent/Bag/Ingredients/Slot01 GetCauldronParent/Cauldron/Slots");
+				game.Run("click GetCauldronParent/Cauldron/BtnBoil");
+				game.WaitFor("the brew", () => PlayerScene.Find("dlg_1628/Description") != null && Text("dlg_1628/Description") == "You brewed Ember.");
 			}
 		}
 
