@@ -347,6 +347,12 @@ namespace Game.Tests
 			using (GameSession game = Enter())
 			{
 				Assert.Null(PlayerScene.Find("short_panel"));
+				// Out of the tutorial, the bar takes new keys.
+				game.WaitFor("the tutorial", () => PlayerScene.Find("GetTutorGuiName/BtnClose") != null);
+				game.Run("click GetTutorGuiName/BtnClose");
+				game.WaitFor("the question", () => PlayerScene.Find("dlg_50401/Buttons/Button0") != null);
+				game.Run("click dlg_50401/Buttons/Button0");
+				game.WaitFor("the end of the tutorial", () => game.ServerLog().Contains("POST player/end_tutorial/"));
 
 				// The player comes back on an iPad: a screen narrower than the game's 5:3 gets the bar below.
 				game.Run("quit");
@@ -363,6 +369,12 @@ namespace Game.Tests
 				game.WaitFor("the merchant", () => PlayerScene.Find("GetShopScreenName") != null);
 				game.Run("click HudObjectName/Back/BtnBack");
 				game.WaitFor("the village", () => PlayerScene.Find("VillagePanorama") != null);
+
+				// A key of the panel dragged onto the bar takes its place there.
+				game.Run("click short_panel/Bar/BtnAdd");
+				game.WaitFor("the keys", () => PlayerScene.Find("short_panel/AllKeys/cave") != null);
+				game.Run("drag short_panel/AllKeys/cave short_panel/Bar/0_Item");
+				game.WaitFor("the cave's key on the bar", () => Sprite("short_panel/Bar/0_Item/View/Icon") == "cave");
 			}
 		}
 
