@@ -610,6 +610,7 @@ namespace Game.Tests
 
 				// The next level is hurried for shrooms: the forger's list comes back at once.
 				game.Run("click dlg_2033/Buttons/Button0");
+				game.WaitFor("the forger's next offer", () => PlayerScene.Find("ForgerPanel/Window/BtnUpgrade") != null);
 				game.Run("click ForgerPanel/Window/BtnUpgrade");
 				game.WaitFor("the second work", () => PlayerScene.Find("ForgerPanel/Window/Progress/BtnSkip") != null);
 				game.Run("click ForgerPanel/Window/Progress/BtnSkip");
