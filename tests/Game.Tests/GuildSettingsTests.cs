@@ -379,11 +379,11 @@ namespace Game.Tests
 				game.Run("click HudObjectName/Back/BtnBack");
 				game.WaitFor("the village", () => PlayerScene.Find("VillagePanorama") != null);
 
-				// A key of the panel dragged onto the bar takes its place there.
+				// A key of the panel dragged onto a slot of the bar takes that slot's place.
 				game.Run("click short_panel/Bar/BtnAdd");
 				game.WaitFor("the keys", () => PlayerScene.Find("short_panel/AllKeys/cave") != null);
-				game.Run("drag short_panel/AllKeys/cave short_panel/Bar/0_Item");
-				game.WaitFor("the cave's key on the bar", () => Sprite("short_panel/Bar/0_Item/View/Icon") == "cave");
+				game.Run("drag short_panel/AllKeys/cave short_panel/Bar/2_Item");
+				game.WaitFor("the cave's key on the bar", () => Sprite("short_panel/Bar/2_Item/View/Icon") == "cave");
 			}
 		}
 
