@@ -133,7 +133,9 @@ public class SpriteRenderer : MonoBehaviour, SpriteRenderable
     }
 
     /// <summary>
-    /// Puts each shown sprite's quad, in world space, on sprite layer 0 as a primitive owned by this renderer.
+    /// Puts each shown sprite's quad, in world space, on sprite layer 0 as a primitive owned by this renderer: from
+    /// the object's place, by its own scale (AnimationsGUI gives it the UI root's, which takes the clip's design-screen
+    /// pixels to the world's units), not its parents'.
     /// </summary>
     private void PlacePrimitives()
     {
@@ -155,7 +157,7 @@ public class SpriteRenderer : MonoBehaviour, SpriteRenderable
             p.visible = true;
             for (int i = 0; i < 4; i++)
             {
-                p.position[i] = this.transform.TransformPoint(new Vector3(a.quad[i].x, a.quad[i].y, 0f));
+                p.position[i] = this.transform.position + this.transform.rotation * Vector3.Scale(this.transform.localScale, new Vector3(a.quad[i].x, a.quad[i].y, 0f));
             }
             p.node = layer.AddPrimitive(new NodeHandle<SpritePrimitive>(p));
             this.m_Primitives.Add(p);
