@@ -36,26 +36,6 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// Leaves the tutorial as a player does (its close button, then Yes): the shop's goods are then one's own to
-		/// handle.
-		/// </summary>
-		private static void LeaveTutorial(GameSession game)
-		{
-			game.WaitFor("the tutorial", () => PlayerScene.Find("GetTutorGuiName/BtnClose") != null);
-			game.Run("click GetTutorGuiName/BtnClose");
-			game.WaitFor("the tutorial's question", () => PlayerScene.Find("dlg_50401/Buttons/Button0") != null);
-			game.Run("click dlg_50401/Buttons/Button0");
-			// Its answer is applied before the merchant's goods are asked for again.
-			game.WaitFor("the tutorial left", () =>
-			{
-				string log = game.ServerLog();
-				int end = log.IndexOf("POST player/end_tutorial/", StringComparison.Ordinal);
-				return end >= 0 && log.IndexOf("POST v2/shop/items/", end, StringComparison.Ordinal) > 0;
-			});
-			game.Run("wait 1");
-		}
-
-		/// <summary>
 		/// Two clicks in a row on a slot: the inventory's double click.
 		/// </summary>
 		private static void DoubleClick(GameSession game, string path)
@@ -156,7 +136,7 @@ namespace Game.Tests
 			using (GameSession game = EnterVillage(7))
 			{
 				// Out of the tutorial (where only the hero takes a drop), with a root and a lily from the market's trader.
-				LeaveTutorial(game);
+				game.LeaveTutorial();
 				string hs = System.Text.RegularExpressions.Regex.Match(game.LastAnswer("init/"), "\"hs\":\"(\\w+)\"").Groups[1].Value;
 				GameSession.Post("market/buy/", hs, "id", "1");
 				GameSession.Post("market/buy/", hs, "id", "3");
@@ -245,7 +225,7 @@ namespace Game.Tests
 			}
 			using (GameSession game = EnterVillage(1))
 			{
-				LeaveTutorial(game);
+				game.LeaveTutorial();
 				game.Run("click VillagePanorama/Panel/Merchant");
 				game.WaitFor("the merchant", () => PlayerScene.Find("GetShopScreenName/Shop/Weapon/Slot00/item") != null);
 				DoubleClick(game, "GetShopScreenName/Shop/Weapon/Slot00");
@@ -272,7 +252,7 @@ namespace Game.Tests
 			}
 			using (GameSession game = EnterVillage(1))
 			{
-				LeaveTutorial(game);
+				game.LeaveTutorial();
 				game.Run("click VillagePanorama/Panel/Merchant");
 				game.WaitFor("the merchant", () => PlayerScene.Find("GetShopScreenName/Shop/Weapon/Slot01/item") != null);
 
@@ -307,7 +287,7 @@ namespace Game.Tests
 			using (GameSession game = new GameSession("GAMESERVER_START_ITEMS", "w_001"))
 			{
 				game.EnterVillageAsNewGuest();
-				LeaveTutorial(game);
+				game.LeaveTutorial();
 				game.Run("click VillagePanorama/Panel/Merchant");
 				game.WaitFor("the weapon in the bag", () => PlayerScene.Find("GetShopScreenName/Hero/Bag/Items/Slot00/item") != null);
 				game.Run("drag GetShopScreenName/Hero/Bag/Items/Slot00 GetShopScreenName/Shop");
@@ -332,7 +312,7 @@ namespace Game.Tests
 			}
 			using (GameSession game = EnterVillage(1))
 			{
-				LeaveTutorial(game);
+				game.LeaveTutorial();
 				game.Run("click VillagePanorama/Panel/Merchant");
 				game.WaitFor("the merchant", () => PlayerScene.Find("GetShopScreenName/BtnNewItems") != null);
 				game.Run("click GetShopScreenName/BtnNewItems");
@@ -480,7 +460,7 @@ namespace Game.Tests
 			}
 			using (GameSession game = EnterVillage(1))
 			{
-				LeaveTutorial(game);
+				game.LeaveTutorial();
 				game.Run("click VillagePanorama/Panel/Merchant");
 				game.WaitFor("the merchant", () => PlayerScene.Find("GetShopScreenName/BtnExpand") != null);
 				int before = OpenBagSlots();
@@ -584,7 +564,7 @@ namespace Game.Tests
 			}
 			using (GameSession game = EnterVillage(1))
 			{
-				LeaveTutorial(game);
+				game.LeaveTutorial();
 				game.Run("click VillagePanorama/Panel/Merchant");
 				game.WaitFor("the merchant", () => PlayerScene.Find("GetShopScreenName/Shop/Weapon/Slot00/item") != null);
 				DoubleClick(game, "GetShopScreenName/Shop/Weapon/Slot00");

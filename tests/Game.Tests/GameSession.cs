@@ -149,6 +149,26 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// Leaves the tutorial as a player does (its close button, then Yes): the shop's goods are then one's own to
+		/// handle.
+		/// </summary>
+		public void LeaveTutorial()
+		{
+			WaitFor("the tutorial", () => PlayerScene.Find("GetTutorGuiName/BtnClose") != null);
+			Run("click GetTutorGuiName/BtnClose");
+			WaitFor("the tutorial's question", () => PlayerScene.Find("dlg_50401/Buttons/Button0") != null);
+			Run("click dlg_50401/Buttons/Button0");
+			// Its answer is applied before the merchant's goods are asked for again.
+			WaitFor("the tutorial left", () =>
+			{
+				string log = ServerLog();
+				int end = log.IndexOf("POST player/end_tutorial/", StringComparison.Ordinal);
+				return end >= 0 && log.IndexOf("POST v2/shop/items/", end, StringComparison.Ordinal) > 0;
+			});
+			Run("wait 1");
+		}
+
+		/// <summary>
 		/// One typed command of the Player; it must be taken.
 		/// </summary>
 		public void Run(string command)

@@ -356,11 +356,7 @@ namespace Game.Tests
 			{
 				Assert.Null(PlayerScene.Find("short_panel"));
 				// Out of the tutorial, the bar takes new keys.
-				game.WaitFor("the tutorial", () => PlayerScene.Find("GetTutorGuiName/BtnClose") != null);
-				game.Run("click GetTutorGuiName/BtnClose");
-				game.WaitFor("the question", () => PlayerScene.Find("dlg_50401/Buttons/Button0") != null);
-				game.Run("click dlg_50401/Buttons/Button0");
-				game.WaitFor("the end of the tutorial", () => game.ServerLog().Contains("POST player/end_tutorial/"));
+				game.LeaveTutorial();
 
 				// The player comes back on an iPad: a screen narrower than the game's 5:3 gets the bar below.
 				game.Run("quit");
