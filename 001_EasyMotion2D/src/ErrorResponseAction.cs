@@ -272,8 +272,9 @@ internal partial class ErrorResponseAction : Action
 	/// the two forms the callbacks read: a ServerResponse{error, Payload = the reply block} sender and
 	/// EmptyEventArgs2 arguments. A taken hero name is shown as the other name refusals are (87, the
 	/// handler told); a taken guild name as the guild name refusal (209), whose handler reads only a
-	/// guild. An unknown player and a friend request made before are told to no handler: the friend
-	/// request's takes any call for its success.
+	/// guild. An unknown login (11016) is told as well: the login drops its saved key, the forgotten
+	/// password shows its refusal. An unknown player and a friend request made before are told to no
+	/// handler: the friend request's takes any call for its success.
 	/// </summary>
 	private void ProcessError(global::System.Collections.Generic.Dictionary<global::System.String, global::System.Object> table)
 	{
@@ -299,6 +300,9 @@ internal partial class ErrorResponseAction : Action
 		case ServerErrorCode.GUILD_NAME_IS_BUSY:
 			messageId = 209;
 			tell = false;
+			break;
+		case ServerErrorCode.AUTHORIZATION_USER_NOT_EXISTS:
+			tell = true;
 			break;
 		case ServerErrorCode.GLOBAL_USER_NOT_FOUND:
 		case ServerErrorCode.FRIENDSHIP_REQUEST_ALREADY_SENT:

@@ -94,6 +94,7 @@ namespace Game.Tests
 				PlayerPrefs.SetString("AUTH_DATA", "kept");
 				game.Run("type Login/Mail/InputMail nobody@example.com");
 				game.Run("click Login/Mail/BtnForgot");
+				game.WaitFor("the mail refused", () => Text("Login/Mail/LabelMail") == "This e-mail is not valid");
 				game.WaitFor("the refusal", () => Text("dlg_136/Description") == "No such player");
 				game.Run("wait 1");
 				Assert.Null(PlayerScene.Find("dlg_666"));
@@ -278,6 +279,7 @@ namespace Game.Tests
 				ClearScreen();
 				game.EnterVillageAsNewGuest();
 				string authKey = Regex.Match(game.LastAnswer("init/"), "\"auth_key\":\"(\\w+)\"").Groups[1].Value;
+				string saved = PlayerPrefs.GetString("AUTH_DATA", string.Empty);
 				game.Run("click GetHomeSceneName/VillagePanorama/Panel/Shrooms");
 				game.WaitFor("the shrooms dealer", () => PlayerScene.Find("bme/Windows/Main/BtnEditHero") != null);
 				game.Run("click bme/Windows/Main/BtnEditHero");
@@ -293,6 +295,12 @@ namespace Game.Tests
 
 				Restart(game);
 				game.WaitFor("the welcome dialog", () => PlayerScene.Find("Login/Guest/BtnGuest") != null);
+
+				// A device that kept the deleted guest's key is told so, and welcomed again.
+				PlayerPrefs.SetString("AUTH_DATA", saved);
+				PlayerPrefs.Save();
+				Restart(game);
+				game.WaitFor("the refusal and the welcome dialog", () => Text("dlg_1472/Description") == "No such player" && PlayerScene.Find("Login/Guest/BtnGuest") != null);
 			}
 		}
 
