@@ -27,6 +27,12 @@ internal partial class FlagSet
 		m_flags |= (ulong)prg;
 		if(FlagSet.m_ProgressChanged != null){FlagSet.m_ProgressChanged(null,null);}
 	}
+
+	internal void SetValue(TutorialFlags value)
+	{
+		m_flags = (ulong)value;
+		if(FlagSet.m_ProgressChanged != null){FlagSet.m_ProgressChanged(null,null);}
+	}
 	
 	/// <summary>
 	/// Replaces only the low byte with step and keeps every higher flag, e.g. 0x1205 with step 0x07

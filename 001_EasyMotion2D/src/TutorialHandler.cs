@@ -289,7 +289,7 @@ internal class TutorialHandler : MonoBehaviour
             go.SendMessage("ClearTransaction");
         }
 
-        World.ActiveAction.SetFlags((ulong)(TutorialFlags.NEW_SYSTEM | TutorialFlags.TUTOR_CANCEL));
+        World.ActiveAction.SetValue(TutorialFlags.NEW_SYSTEM | TutorialFlags.TUTOR_CANCEL);
 
         EndTutorialPacket packet = new EndTutorialPacket();
         ServerHandler.QueuePacket(packet, DoCancel);

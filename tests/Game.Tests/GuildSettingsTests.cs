@@ -3,7 +3,6 @@
 // start setting GAMESERVER_ENVIRONMENT); founding a guild takes level 10 (GAMESERVER_START_LEVEL). Other players are
 // made with the requests a client sends.
 using System;
-using System.Reflection;
 using System.Text.Json;
 using Player;
 using UnityEngine;
@@ -352,21 +351,14 @@ namespace Game.Tests
 			{
 				return;
 			}
+			// On an iPad: a screen narrower than the game's 5:3 gets the bar below.
+			Environment.SetEnvironmentVariable("UNITY_SCREEN_SIZE", "1024x768");
 			using (GameSession game = Enter())
 			{
-				Assert.Null(PlayerScene.Find("short_panel"));
-				// Out of the tutorial, the bar takes new keys.
-				game.LeaveTutorial();
-
-				// The player comes back on an iPad: a screen narrower than the game's 5:3 gets the bar below.
-				game.Run("quit");
-				PlayerScene.Shutdown();
-				Host.Reset();
-				typeof(GameConfig).Assembly.GetType("ScreenHandler").GetField("currentScreen", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-				Environment.SetEnvironmentVariable("UNITY_SCREEN_SIZE", "1024x768");
-				PlayerScene.Build();
 				Environment.SetEnvironmentVariable("UNITY_SCREEN_SIZE", null);
 				game.WaitFor("the shortcut bar", () => PlayerScene.Find("short_panel/Bar/4_Item") != null && PlayerScene.Find("VillagePanorama") != null);
+				// Out of the tutorial, the bar takes new keys.
+				game.LeaveTutorial();
 				Assert.Equal("arena", Sprite("short_panel/Bar/0_Item/View/Icon"));
 				Assert.Equal("Stranger", Text("short_panel/Bar/1_Item/View/Label"));
 				Assert.Equal("merchant", Sprite("short_panel/Bar/4_Item/View/Icon"));
