@@ -303,11 +303,11 @@ partial class BuildingWindowController
 		if (rez.IsFlagged)
 			return;
 		if (rez.Costs [0] > 0) {
-			WrapWndParams p = DialogManager.GetWndParams (46, new ButtonResultHandler (OnBackClick));
+			WrapWndParams p = DialogManager.GetWndParams (46, null);
 			p.Extras = ScreenBase.GetUpgradeErrorParamsTable (Ecurrency.gold, m_Building, rez);
 			DialogManager.ShowDialogWindowNGUI (p);
 		} else {
-			ShowBuildingDialog (m_Building, new ButtonResultHandler (OnBackClick));
+			ShowBuildingDialog (m_Building, null);
 		}
 	}
 

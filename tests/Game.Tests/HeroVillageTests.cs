@@ -264,6 +264,9 @@ namespace Game.Tests
 				game.WaitFor("the dialog", () => PlayerScene.Find("dlg_46") != null);
 				Assert.DoesNotContain("POST mansion/buy/", game.ServerLog());
 				Assert.Equal("[feb7b5]Golden mine Level 0[-]", Text("blf/Desc1"));
+				// Its Guard button leads where gold is earned.
+				game.Run("click dlg_46/Buttons/Button0");
+				game.WaitFor("the guard", () => PlayerScene.Find("bmf/BtnGuard") != null);
 			}
 		}
 
