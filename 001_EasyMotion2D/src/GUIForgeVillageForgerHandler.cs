@@ -301,6 +301,7 @@ public class GUIForgeVillageForgerHandler : BaseScreenHandler
         // itemBlank is the inactive template moved out of the grid in Start, so grid cleanup never
         // destroys it.
         GameObject itemCopy = Instantiate(itemBlank.gameObject) as GameObject;
+        TransformTools.SetActiveRecursively(itemCopy, true);
         itemCopy.name = item.id;
 		itemCopy.transform.parent = itemsGrid.transform;
 		itemCopy.transform.localScale = Vector3.one;

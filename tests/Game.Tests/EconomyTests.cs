@@ -579,6 +579,7 @@ namespace Game.Tests
 				game.WaitFor("the forge", () => PlayerScene.Find("bop/BtnForger") != null);
 				game.Run("click bop/BtnForger");
 				game.WaitFor("the forger's offer", () => PlayerScene.Find("ForgerPanel/Window/BtnUpgrade") != null);
+				Assert.Equal("[fea388]Short sword[-]\nLevel 0 [i:i_it_lvl]", Text("ForgerPanel/Window/Items/Panel/Grid/1/Info"));
 				game.Run("click ForgerPanel/Window/BtnUpgrade");
 				game.WaitFor("the work", () => PlayerScene.Find("ForgerPanel/Window/Progress/BtnCancel") != null);
 				Assert.Contains("POST forge/start_extend/ ?hs=", game.ServerLog());
