@@ -167,7 +167,7 @@ public class GUIForgeCraftProgressWindow : MonoBehaviour
 
         DialogManager.ShowDialogWindowNGUI(wnd_params);
 
-        // The recipe is removed locally only after the server has confirmed the cancel.
+        // The improvement is ended locally only after the server has confirmed the cancel.
         World.GetCharacter().GetInventory().DeleteRecipe(item);
 
         if (onCancelResult != null)

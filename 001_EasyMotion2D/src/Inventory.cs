@@ -1224,9 +1224,13 @@ internal partial class Inventory
         }
     }
 
+    /// <summary>
+    /// The forger gave the item back: its improvement order ends, as a paid hurry ends it; the item
+    /// stays where it is.
+    /// </summary>
     internal void DeleteRecipe(Item it)
     {
-        DeleteItem(it);
+        World.GetCharacter().ForgeItemSkipTimeExt(it);
     }
 
     internal void PutItem(Item it, ItemContainer to, int idx)

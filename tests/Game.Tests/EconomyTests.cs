@@ -598,6 +598,23 @@ namespace Game.Tests
 				game.WaitFor("the shrooms paid", () => Text("HudObjectName/Hud/Shrooms/Label") == "6");
 				game.Run("wait 1");
 				Assert.NotNull(PlayerScene.Find("ForgerPanel/Window/BtnUpgrade"));
+
+				// A third is taken back: the forger returns the payment and the weapon stays on the hero.
+				game.Run("click ForgerPanel/Window/BtnUpgrade");
+				game.WaitFor("the third work", () => PlayerScene.Find("ForgerPanel/Window/Progress/BtnCancel") != null);
+				game.Run("click ForgerPanel/Window/Progress/BtnCancel");
+				game.WaitFor("the question", () => PlayerScene.Find("dlg_2300/Buttons/Button0") != null);
+				game.Run("click dlg_2300/Buttons/Button0");
+				game.WaitFor("the payment returned", () => PlayerScene.Find("dlg_3009/Buttons/Button0") != null);
+				game.Run("click dlg_3009/Buttons/Button0");
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the forge", () => PlayerScene.Find("bop/BtnForger") != null);
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the village", () => PlayerScene.Find("HudObjectName/Avatar") != null);
+				game.Run("click HudObjectName/Avatar");
+				game.WaitFor("the hero", () => PlayerScene.Find("GetTowerScreenName/Tabs/Equip") != null);
+				game.Run("click GetTowerScreenName/Tabs/Equip");
+				game.WaitFor("the weapon on the hero", () => PlayerScene.Find("GetTowerScreenName/HeroSlots/Weapon/Slot00/item") != null);
 			}
 		}
 	
