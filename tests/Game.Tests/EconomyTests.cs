@@ -232,14 +232,22 @@ namespace Game.Tests
 				game.WaitFor("the weapon on the hero", () => PlayerScene.Find("GetShopScreenName/HeroSlots/Weapon/Slot00/item") != null);
 				Assert.Equal("60", Text("HudObjectName/Hud/Gold/Label"));
 
-				// Leaving asks to settle the deal; Yes buys the weapon and puts it on.
+				// A potion bought while the bag shows its gear tab goes to the bag's boosts tab, shown.
+				game.Run("click GetShopScreenName/ShopTabs/Potions");
+				game.WaitFor("the potions", () => PlayerScene.Find("GetShopScreenName/Shop/Potions/Slot00/item") != null);
+				DoubleClick(game, "GetShopScreenName/Shop/Potions/Slot00");
+				game.WaitFor("the potion in the bag", () => PlayerScene.Find("GetShopScreenName/Hero/Bag/Boosts/Slot00/item") != null);
+				Assert.Equal("50", Text("HudObjectName/Hud/Gold/Label"));
+
+				// Leaving asks to settle the deal; Yes buys the weapon and puts it on, and buys the one potion.
 				game.Run("click HudObjectName/Back/BtnBack");
 				game.WaitFor("the deal", () => PlayerScene.Find("ConfirmDialog/Buttons/BtnYes") != null);
 				game.Run("click ConfirmDialog/Buttons/BtnYes");
 				game.WaitFor("the village", () => PlayerScene.Find("GetHomeSceneName/VillagePanorama") != null);
 				Assert.Contains("POST shop/buy_and_use/", game.ServerLog());
 				Assert.Contains("\"key\":\"w_001\"", game.ServerLog());
-				Assert.Equal("60", Text("HudObjectName/Hud/Gold/Label"));
+				Assert.Contains(" items=[{\"key\":\"p_001\",\"position\":\"6\"}] ", game.LastRequest("v1/shop/buy/"));
+				Assert.Equal("50", Text("HudObjectName/Hud/Gold/Label"));
 			}
 		}
 
