@@ -442,8 +442,9 @@ namespace GameServer
 		/// <summary>
 		/// What using an item does, as its fields name it: a piece of gear takes its place on the hero (what was
 		/// there goes back to the bag); a potion restores life (reduce_health, reduce_percent_health of the most) up
-		/// to the most and is used up; a gift box (the client's b_016, b_017) gives the money it holds and is used up;
-		/// a boost is worn for its active_hours (SettleBoosts takes it off then).
+		/// to the most and is used up, or, with active_hours, stays on the hero as a boost does; a gift box (the
+		/// client's b_016, b_017) gives the money it holds and is used up; a boost is worn for its active_hours
+		/// (SettleBoosts takes it off then).
 		/// </summary>
 		private void PutToUse(Character hero, Dictionary<string, object> item)
 		{
@@ -454,8 +455,11 @@ namespace GameServer
 				int life = (item.ContainsKey("reduce_health") ? (int)item["reduce_health"] : 0)
 					+ hero.MaxLife * (item.ContainsKey("reduce_percent_health") ? (int)item["reduce_percent_health"] : 0) / 100;
 				hero.Life = Math.Min(hero.MaxLife, hero.Life + life);
-				hero.Items.Remove(item);
-				return;
+				if (!item.ContainsKey("active_hours"))
+				{
+					hero.Items.Remove(item);
+					return;
+				}
 			}
 			if (key == "b_016" || key == "b_017")
 			{
@@ -466,7 +470,7 @@ namespace GameServer
 				hero.Items.Remove(item);
 				return;
 			}
-			if (place == "boost")
+			if (place == "boost" || place == "potions")
 			{
 				item["active_till"] = Now() + (item.ContainsKey("active_hours") ? (int)item["active_hours"] : 0) * m_State.HourSeconds;
 			}
@@ -475,13 +479,13 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// A boost whose hours are over is taken off the hero and gone.
+		/// A boost or potion whose hours are over is taken off the hero and gone.
 		/// </summary>
 		private static void SettleBoosts(Account account)
 		{
 			if (account != null)
 			{
-				account.Hero.Items.RemoveAll(i => i.ContainsKey("active_till") && ItemPlace((string)i["key"]) == "boost" && (int)i["active_till"] <= Now());
+				account.Hero.Items.RemoveAll(i => i.ContainsKey("active_till") && (int)i["active_till"] <= Now());
 			}
 		}
 

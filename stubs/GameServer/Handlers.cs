@@ -757,7 +757,8 @@ namespace GameServer
 		/// The merchant's stock: category -> item as Item.FromJson reads it (key prefix gives the slot and
 		/// category: w_ weapon, a_/h_/s_ armour, helmet and shield, p_ potion, b_ boost; b_016 is the client's gift
 		/// box), with its name's locale id (title). What an item does is named by its fields: a skill bonus, the life
-		/// a potion restores (reduce_health), a boost's hours (active_hours), what a gift box holds (money2, shown
+		/// a potion restores (reduce_health), the hours a boost, or a potion that takes one of the hero's potion
+		/// places (the client's p_005-p_007), stays on the hero (active_hours), what a gift box holds (money2, shown
 		/// by its description).
 		/// </summary>
 		private static List<KeyValuePair<string, Dictionary<string, object>>> ShopStock()
@@ -771,10 +772,16 @@ namespace GameServer
 				ShopItem("outfit", 5, "s_001", 2, "defence", 3, 60, 50734),
 				ShopItem("potions", 6, "p_001", 1, "reduce_health", 50, 10, 50735),
 				ShopItem("boost", 7, "b_001", 1, "attack", 3, 20, 50736),
-				ShopItem("boost", 8, "b_016", 1, "money2", 2, 50, 50737)
+				ShopItem("boost", 8, "b_016", 1, "money2", 2, 50, 50737),
+				ShopItem("potions", 9, "p_005", 1, "reduce_health", 20, 30, 50739),
+				ShopItem("potions", 10, "p_006", 1, "reduce_health", 30, 50, 50740),
+				ShopItem("potions", 11, "p_007", 1, "reduce_health", 40, 70, 50741)
 			};
 			stock[6].Value.Add("active_hours", 1);
 			stock[7].Value.Add("description", 50738);
+			stock[8].Value.Add("active_hours", 1);
+			stock[9].Value.Add("active_hours", 2);
+			stock[10].Value.Add("active_hours", 3);
 			return stock;
 		}
 

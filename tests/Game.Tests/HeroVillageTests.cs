@@ -75,10 +75,23 @@ namespace Game.Tests
 		{
 			OpenHeroTab(game, "Equip");
 			game.Run("click GetTowerScreenName/Panels/Equip/BagTabs/Boosts");
-			game.WaitFor("the potion", () => PlayerScene.Find("GetTowerScreenName/Panels/Equip/Bag/Boosts/Slot00/item") != null);
-			game.Run("click GetTowerScreenName/Panels/Equip/Bag/Boosts/Slot00");
+			UsePotion(game, "Slot00");
+		}
+
+		/// <summary>
+		/// The potion in the slot of the bag's boosts tab picked, and Use pressed.
+		/// </summary>
+		private static void UsePotion(GameSession game, string slot)
+		{
+			game.WaitFor("the potion", () => PlayerScene.Find("GetTowerScreenName/Panels/Equip/Bag/Boosts/" + slot + "/item") != null);
+			game.Run("click GetTowerScreenName/Panels/Equip/Bag/Boosts/" + slot);
 			game.WaitFor("the potion picked", () => Text("GetTowerScreenName/Panels/Equip/BtnEquip/Label") == "Use");
 			game.Run("click GetTowerScreenName/Panels/Equip/BtnEquip");
+		}
+
+		private static float Life()
+		{
+			return PlayerScene.Find("HudObjectName/Hud/Life").GetComponent<UIProgressBarColored>().sliderValue;
 		}
 
 		[Fact]
@@ -135,12 +148,23 @@ namespace Game.Tests
 			{
 				return;
 			}
-			using (GameSession game = new GameSession("GAMESERVER_START_ITEMS", "p_001,p_001,b_016", "GAMESERVER_START_LIFE", "40"))
+			using (GameSession game = new GameSession("GAMESERVER_START_ITEMS", "p_001,p_005,p_006,p_007,b_016", "GAMESERVER_START_LIFE", "10"))
 			{
 				game.EnterVillageAsNewGuest();
+				game.LeaveTutorial();
 				UsePotion(game);
-				game.WaitFor("the life healed", () => PlayerScene.Find("HudObjectName/Hud/Life").GetComponent<UIProgressBarColored>().sliderValue == 0.9f);
+				game.WaitFor("the life healed", () => Life() == 0.6f);
 				Assert.Null(PlayerScene.Find("GetTowerScreenName/Panels/Equip/Bag/Boosts/Slot00/item"));
+
+				// Potions of the kind that stays on the hero (p_005-p_007) fill his two potion places; a third is refused.
+				UsePotion(game, "Slot01");
+				game.WaitFor("the second potion", () => Life() == 0.8f);
+				UsePotion(game, "Slot02");
+				game.WaitFor("the places filled", () => Life() == 1f);
+				UsePotion(game, "Slot03");
+				game.WaitFor("the refusal", () => PlayerScene.Find("dlg_154/Buttons/Button0") != null);
+				Assert.NotNull(PlayerScene.Find("GetTowerScreenName/Panels/Equip/Bag/Boosts/Slot03/item"));
+				game.Run("click dlg_154/Buttons/Button0");
 
 				game.Run("click GetTowerScreenName/Panels/Equip/BagTabs/Items");
 				game.Run("click GetTowerScreenName/Panels/Equip/Bag/Items/Slot00");
@@ -150,6 +174,16 @@ namespace Game.Tests
 				Assert.Null(PlayerScene.Find("GetTowerScreenName/Panels/Equip/Bag/Items/Slot00/item"));
 				LeaveHero(game);
 				Assert.DoesNotContain("\"errorID\":12002", game.ServerLog());
+
+				// The merchant refuses one too.
+				game.Run("click VillagePanorama/Panel/Merchant");
+				game.WaitFor("the merchant", () => PlayerScene.Find("GetShopScreenName/ShopTabs/Potions") != null);
+				game.Run("click GetShopScreenName/ShopTabs/Potions");
+				game.WaitFor("the merchant's potion", () => PlayerScene.Find("GetShopScreenName/Shop/Potions/Slot01/item") != null);
+				game.Run("click GetShopScreenName/Shop/Potions/Slot01");
+				game.Run("click GetShopScreenName/Shop/Potions/Slot01");
+				game.WaitFor("the merchant's refusal", () => PlayerScene.Find("dlg_243/Buttons/Button0") != null);
+				Assert.Equal("100", Text("HudObjectName/Hud/Gold/Label"));
 			}
 		}
 
