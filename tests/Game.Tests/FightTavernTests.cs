@@ -510,6 +510,8 @@ namespace Game.Tests
 				game.Run("click GetHiddenObjects/BtnHelp");
 				game.WaitFor("the help paid", () => Text("HudObjectName/Hud/Shrooms/Label") == (shrooms - 1).ToString());
 				Assert.Contains("POST tavern/pay_for_ho_help/", game.ServerLog());
+				// Its sparkle flies off to one of the objects.
+				Assert.NotEqual(Vector3.zero, PlayerScene.Find("GetHiddenObjects/Particle").transform.localPosition);
 
 				// Two of the three found, then the time runs out.
 				game.Run("click GetHiddenObjects/ho_2100");
