@@ -89,6 +89,8 @@ namespace Game.Tests
 				EnterTavern(game);
 				StartQuest(game);
 				game.Run("click GetPuzzle/Tutor");
+				// The tap that passes the tutor's overlay does not leave the game.
+				Assert.Null(PlayerScene.Find("dlg_2023"));
 				// A move list that leaves the layout unsolved wins nothing.
 				string hs = Regex.Match(game.LastRequest("tavern/list/"), "hs=(\\w+)").Groups[1].Value;
 				Assert.False(GameSession.Post("tavern/play_mini_game/", hs, "moves", "0,0:1,0").GetProperty("minigame_result").GetBoolean());
@@ -493,6 +495,9 @@ namespace Game.Tests
 			game.Run("click GetPopUpHolder/Tutor");
 			game.WaitFor("the hidden objects", () => PlayerScene.Find("GetHiddenObjects/ho_2100") != null);
 			Assert.Equal("Skull   Candle   Key", Text("GetHiddenObjects/Words"));
+			// The tap that passes the tutor's overlay neither leaves the game nor pays for help.
+			game.Run("click GetHiddenObjects/Tutor");
+			Assert.Null(PlayerScene.Find("dlg_2023"));
 			return shrooms;
 		}
 
