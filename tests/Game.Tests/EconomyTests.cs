@@ -516,8 +516,11 @@ namespace Game.Tests
 			{
 				return;
 			}
-			using (GameSession game = EnterVillage(1))
+			// Out of the tutorial (where only the hero takes a drop), with a sword for the smithy.
+			using (GameSession game = new GameSession("GAMESERVER_START_ITEMS", "w_001"))
 			{
+				game.EnterVillageAsNewGuest();
+				game.LeaveTutorial();
 				RentForge(game);
 				game.Run("click GetPopupPanel/Rent1/BtnRent");
 				game.WaitFor("the rented forge", () => PlayerScene.Find("ForgeRentPanel/BtnOre") != null);
@@ -536,6 +539,14 @@ namespace Game.Tests
 				game.WaitFor("the question", () => PlayerScene.Find("dlg_2057/Buttons/Button0") != null);
 				game.Run("click dlg_2057/Buttons/Button0");
 				game.WaitFor("the rented forge again", () => PlayerScene.Find("ForgeRentPanel/BtnOre") != null);
+
+				// The sword dragged onto the smithy's anvil is forged.
+				game.Run("click ForgeRentPanel/BtnStithy");
+				game.WaitFor("the smithy's bag", () => PlayerScene.Find("StithyPanel/Items/Slot00/item") != null);
+				game.Run("drag StithyPanel/Items/Slot00 StithyPanel/Anvil/Item");
+				game.Run("click StithyPanel/BtnCraft");
+				game.WaitFor("the craft's result", () => PlayerScene.Find("GetDialogPanel/Text") != null);
+				Assert.Equal("Forged: [fea388]Short sword[-].", Text("GetDialogPanel/Text"));
 			}
 		}
 
