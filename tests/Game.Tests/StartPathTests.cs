@@ -21,6 +21,8 @@ namespace Game.Tests
 				game.Run("show Anchor");
 				Assert.Contains("VillagePanorama", game.Output.ToString());
 				Assert.NotEqual(string.Empty, PlayerScene.Find("HudObjectName/Hud/Gold/Label").GetComponent<UILabel>().text);
+				// The Player's 800x480 screen is not narrower than the game's 5:3: no shortcut bar.
+				Assert.Null(PlayerScene.Find("short_panel"));
 
 				game.Run("quit");
 				Assert.True(Host.QuitRequested);
