@@ -1060,7 +1060,9 @@ namespace GameServer
 		/// <summary>
 		/// Buys the goods of the form's items ([{"key", "position"[, "amount"]}], Item.ToJson): each checked against
 		/// the stock, the hero's level and money, then paid and given to the hero (worn when inUse). Answered with the
-		/// user table; the client fetches the items after the deal.
+		/// user table; the client fetches the items after the deal. A potion put in one of the hero's potion places is
+		/// not kept by the client itself (BaseScreenInventoryHandler.OnUseOrBuyItemResult): the answer then tells the
+		/// hero's items too.
 		/// </summary>
 		private Dictionary<string, object> BuyGoods(Request request, bool inUse)
 		{
@@ -1131,7 +1133,7 @@ namespace GameServer
 					}
 				}
 			}
-			return CurrentUser(request.Account);
+			return inUse && goods.Exists(g => ItemPlace((string)g["key"]) == "potions" && g.ContainsKey("active_hours")) ? CurrentItems(request) : CurrentUser(request.Account);
 		}
 
 		/// <summary>

@@ -148,7 +148,7 @@ namespace Game.Tests
 			{
 				return;
 			}
-			using (GameSession game = new GameSession("GAMESERVER_START_ITEMS", "p_001,p_005,p_006,p_007,b_016", "GAMESERVER_START_LIFE", "10"))
+			using (GameSession game = new GameSession("GAMESERVER_START_ITEMS", "p_001,p_006,p_007,b_016", "GAMESERVER_START_LIFE", "10"))
 			{
 				game.EnterVillageAsNewGuest();
 				game.LeaveTutorial();
@@ -156,16 +156,10 @@ namespace Game.Tests
 				game.WaitFor("the life healed", () => Life() == 0.6f);
 				Assert.Null(PlayerScene.Find("GetTowerScreenName/Panels/Equip/Bag/Boosts/Slot00/item"));
 
-				// Potions of the kind that stays on the hero (p_005-p_007) fill his two potion places; a third is refused.
+				// Potions of the kind that stays on the hero (p_005-p_007) fill his two potion places, here and at the
+				// merchant; a third is refused at both.
 				UsePotion(game, "Slot01");
-				game.WaitFor("the second potion", () => Life() == 0.8f);
-				UsePotion(game, "Slot02");
-				game.WaitFor("the places filled", () => Life() == 1f);
-				UsePotion(game, "Slot03");
-				game.WaitFor("the refusal", () => PlayerScene.Find("dlg_154/Buttons/Button0") != null);
-				Assert.NotNull(PlayerScene.Find("GetTowerScreenName/Panels/Equip/Bag/Boosts/Slot03/item"));
-				game.Run("click dlg_154/Buttons/Button0");
-
+				game.WaitFor("the second potion", () => Life() == 0.9f);
 				game.Run("click GetTowerScreenName/Panels/Equip/BagTabs/Items");
 				game.Run("click GetTowerScreenName/Panels/Equip/Bag/Items/Slot00");
 				game.WaitFor("the box picked", () => Text("GetTowerScreenName/Panels/Equip/Info/Name").Contains("Gift box"));
@@ -175,15 +169,22 @@ namespace Game.Tests
 				LeaveHero(game);
 				Assert.DoesNotContain("\"errorID\":12002", game.ServerLog());
 
-				// The merchant refuses one too.
 				game.Run("click VillagePanorama/Panel/Merchant");
 				game.WaitFor("the merchant", () => PlayerScene.Find("GetShopScreenName/ShopTabs/Potions") != null);
 				game.Run("click GetShopScreenName/ShopTabs/Potions");
-				game.WaitFor("the merchant's potion", () => PlayerScene.Find("GetShopScreenName/Shop/Potions/Slot01/item") != null);
+				game.WaitFor("the merchant's potions", () => PlayerScene.Find("GetShopScreenName/Shop/Potions/Slot03/item") != null);
 				game.Run("click GetShopScreenName/Shop/Potions/Slot01");
 				game.Run("click GetShopScreenName/Shop/Potions/Slot01");
+				game.WaitFor("the places filled", () => Life() == 1f);
+				game.Run("click GetShopScreenName/Shop/Potions/Slot03");
+				game.Run("click GetShopScreenName/Shop/Potions/Slot03");
 				game.WaitFor("the merchant's refusal", () => PlayerScene.Find("dlg_243/Buttons/Button0") != null);
-				Assert.Equal("100", Text("HudObjectName/Hud/Gold/Label"));
+				Assert.Equal("70", Text("HudObjectName/Hud/Gold/Label"));
+				game.Run("click dlg_243/Buttons/Button0");
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the village", () => PlayerScene.Find("HudObjectName/Avatar") != null);
+				UsePotion(game);
+				game.WaitFor("the refusal", () => PlayerScene.Find("dlg_154/Buttons/Button0") != null);
 			}
 		}
 
