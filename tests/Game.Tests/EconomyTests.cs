@@ -35,15 +35,6 @@ namespace Game.Tests
 			}
 		}
 
-		/// <summary>
-		/// Two clicks in a row on a slot: the inventory's double click.
-		/// </summary>
-		private static void DoubleClick(GameSession game, string path)
-		{
-			game.Run("click " + path);
-			game.Run("click " + path);
-		}
-
 		[Fact]
 		public void ShroomCaveRunBringsShrooms()
 		{
@@ -228,14 +219,14 @@ namespace Game.Tests
 				game.LeaveTutorial();
 				game.Run("click VillagePanorama/Panel/Merchant");
 				game.WaitFor("the merchant", () => PlayerScene.Find("GetShopScreenName/Shop/Weapon/Slot00/item") != null);
-				DoubleClick(game, "GetShopScreenName/Shop/Weapon/Slot00");
+				game.DoubleClick("GetShopScreenName/Shop/Weapon/Slot00");
 				game.WaitFor("the weapon on the hero", () => PlayerScene.Find("GetShopScreenName/HeroSlots/Weapon/Slot00/item") != null);
 				Assert.Equal("60", Text("HudObjectName/Hud/Gold/Label"));
 
 				// A potion bought while the bag shows its gear tab goes to the bag's boosts tab, shown.
 				game.Run("click GetShopScreenName/ShopTabs/Potions");
 				game.WaitFor("the potions", () => PlayerScene.Find("GetShopScreenName/Shop/Potions/Slot00/item") != null);
-				DoubleClick(game, "GetShopScreenName/Shop/Potions/Slot00");
+				game.DoubleClick("GetShopScreenName/Shop/Potions/Slot00");
 				game.WaitFor("the potion in the bag", () => PlayerScene.Find("GetShopScreenName/Hero/Bag/Boosts/Slot00/item") != null);
 				Assert.Equal("50", Text("HudObjectName/Hud/Gold/Label"));
 
@@ -265,7 +256,7 @@ namespace Game.Tests
 				game.WaitFor("the merchant", () => PlayerScene.Find("GetShopScreenName/Shop/Weapon/Slot01/item") != null);
 
 				// The second sword needs level 3.
-				DoubleClick(game, "GetShopScreenName/Shop/Weapon/Slot01");
+				game.DoubleClick("GetShopScreenName/Shop/Weapon/Slot01");
 				game.WaitFor("the level notice", () => PlayerScene.Find("dlg_16") != null);
 				Assert.Null(PlayerScene.Find("GetShopScreenName/HeroSlots/Weapon/Slot00/item"));
 				game.Run("click dlg_16/Buttons/Button0");
@@ -273,7 +264,7 @@ namespace Game.Tests
 				// Trying a helmet on and leaving without the deal gives the gold back.
 				game.Run("click GetShopScreenName/ShopTabs/Outfit");
 				game.WaitFor("the outfits", () => PlayerScene.Find("GetShopScreenName/Shop/Outfit/Slot01/item") != null);
-				DoubleClick(game, "GetShopScreenName/Shop/Outfit/Slot01");
+				game.DoubleClick("GetShopScreenName/Shop/Outfit/Slot01");
 				game.WaitFor("the helmet on the hero", () => PlayerScene.Find("GetShopScreenName/HeroSlots/Helmet/Slot00/item") != null);
 				Assert.Equal("70", Text("HudObjectName/Hud/Gold/Label"));
 				game.Run("click HudObjectName/Back/BtnBack");
@@ -586,7 +577,7 @@ namespace Game.Tests
 				game.LeaveTutorial();
 				game.Run("click VillagePanorama/Panel/Merchant");
 				game.WaitFor("the merchant", () => PlayerScene.Find("GetShopScreenName/Shop/Weapon/Slot00/item") != null);
-				DoubleClick(game, "GetShopScreenName/Shop/Weapon/Slot00");
+				game.DoubleClick("GetShopScreenName/Shop/Weapon/Slot00");
 				game.WaitFor("the weapon on the hero", () => PlayerScene.Find("GetShopScreenName/HeroSlots/Weapon/Slot00/item") != null);
 				game.Run("click HudObjectName/Back/BtnBack");
 				game.WaitFor("the deal", () => PlayerScene.Find("ConfirmDialog/Buttons/BtnYes") != null);

@@ -169,6 +169,15 @@ namespace Game.Tests
 		}
 
 		/// <summary>
+		/// Two clicks in a row on a slot: the inventory's double click.
+		/// </summary>
+		public void DoubleClick(string path)
+		{
+			Run("click " + path);
+			Run("click " + path);
+		}
+
+		/// <summary>
 		/// One typed command of the Player; it must be taken.
 		/// </summary>
 		public void Run(string command)

@@ -173,11 +173,9 @@ namespace Game.Tests
 				game.WaitFor("the merchant", () => PlayerScene.Find("GetShopScreenName/ShopTabs/Potions") != null);
 				game.Run("click GetShopScreenName/ShopTabs/Potions");
 				game.WaitFor("the merchant's potions", () => PlayerScene.Find("GetShopScreenName/Shop/Potions/Slot03/item") != null);
-				game.Run("click GetShopScreenName/Shop/Potions/Slot01");
-				game.Run("click GetShopScreenName/Shop/Potions/Slot01");
+				game.DoubleClick("GetShopScreenName/Shop/Potions/Slot01");
 				game.WaitFor("the places filled", () => Life() == 1f);
-				game.Run("click GetShopScreenName/Shop/Potions/Slot03");
-				game.Run("click GetShopScreenName/Shop/Potions/Slot03");
+				game.DoubleClick("GetShopScreenName/Shop/Potions/Slot03");
 				game.WaitFor("the merchant's refusal", () => PlayerScene.Find("dlg_243/Buttons/Button0") != null);
 				Assert.Equal("70", Text("HudObjectName/Hud/Gold/Label"));
 				game.Run("click dlg_243/Buttons/Button0");
