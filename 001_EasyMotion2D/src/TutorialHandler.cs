@@ -261,7 +261,7 @@ internal class TutorialHandler : MonoBehaviour
 
         if (m_CurrentAction.IsSentProgres())
         {
-            // SetValue turns the step index into the value sent in the progress packet.
+            // SetFlags turns the step index into the value sent in the progress packet.
             ulong comleteStep = World.ActiveAction.SetFlags((ulong)currentStepIndex);
             Packet packet = new TutorialStepPacket(comleteStep);
             ServerHandler.QueuePacket(packet, null);

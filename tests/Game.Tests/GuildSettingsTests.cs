@@ -353,9 +353,17 @@ namespace Game.Tests
 			}
 			// On an iPad: a screen narrower than the game's 5:3 gets the bar below.
 			Environment.SetEnvironmentVariable("UNITY_SCREEN_SIZE", "1024x768");
-			using (GameSession game = Enter())
+			GameSession game;
+			try
+			{
+				game = Enter();
+			}
+			finally
 			{
 				Environment.SetEnvironmentVariable("UNITY_SCREEN_SIZE", null);
+			}
+			using (game)
+			{
 				game.WaitFor("the shortcut bar", () => PlayerScene.Find("short_panel/Bar/4_Item") != null && PlayerScene.Find("VillagePanorama") != null);
 				// Out of the tutorial, the bar takes new keys.
 				game.LeaveTutorial();
