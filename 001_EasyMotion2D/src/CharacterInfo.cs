@@ -3883,7 +3883,18 @@ public class CharacterInfo
 	internal List<Item> cjf() => GetBagItems();
 	internal void SetItemIndexSlot(Item it, ItemContainer to, int idx) => MoveItemToHolder(it, to, idx);
 	internal void cju(Item item) => RemoveItem(item);
-	internal void UnEquipItemSwitchingScreen(Item item) => RemoveItem(item);
+
+	/// <summary>
+	/// An item taken from the hero comes off it into the first free bag slot; one in the bag stays where it is.
+	/// </summary>
+	internal void UnEquipItemSwitchingScreen(Item item)
+	{
+		if (bag.ContainsItem(ItemContainer.equip, item, false))
+		{
+			RemoveItem(item);
+			MoveItemToHolder(item, ItemContainer.bag, bag.FindFreeSlot(bag.BagSlots.Length, item));
+		}
+	}
 
 	/// <summary>
 	/// Items on the hero are the equipped ones; anywhere else means the bag.

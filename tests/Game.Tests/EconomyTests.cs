@@ -515,8 +515,8 @@ namespace Game.Tests
 			{
 				return;
 			}
-			// Out of the tutorial (where only the hero takes a drop), with a sword for the smithy.
-			using (GameSession game = new GameSession("GAMESERVER_START_ITEMS", "w_001"))
+			// Out of the tutorial (where only the hero takes a drop), with a sword and a helmet for the smithy.
+			using (GameSession game = new GameSession("GAMESERVER_START_ITEMS", "w_001,h_001"))
 			{
 				game.EnterVillageAsNewGuest();
 				game.LeaveTutorial();
@@ -546,6 +546,18 @@ namespace Game.Tests
 				game.Run("click StithyPanel/BtnCraft");
 				game.WaitFor("the craft's result", () => PlayerScene.Find("GetDialogPanel/Text") != null);
 				Assert.Equal("Forged: [fea388]Short sword[-].", Text("GetDialogPanel/Text"));
+
+				// The sword taken off the anvil again and the helmet forged after it: both stay in the bag.
+				game.Run("click GetDialogPanel/BtnOk");
+				game.Run("drag StithyPanel/Anvil/Item/Slot00 StithyPanel/Items");
+				game.Run("drag StithyPanel/Items/Slot01 StithyPanel/Anvil/Item");
+				game.Run("click StithyPanel/BtnCraft");
+				game.WaitFor("the helmet forged", () => PlayerScene.Find("GetDialogPanel/Text") != null && Text("GetDialogPanel/Text") == "Forged: [fea388]Iron helmet[-].");
+				game.Run("click HudObjectName/Back/BtnBack");
+				game.WaitFor("the rented forge", () => PlayerScene.Find("ForgeRentPanel/BtnStithy") != null);
+				game.Run("click ForgeRentPanel/BtnStithy");
+				game.WaitFor("the smithy's bag", () => PlayerScene.Find("StithyPanel/Items/Slot00/item") != null);
+				Assert.NotNull(PlayerScene.Find("StithyPanel/Items/Slot01/item"));
 			}
 		}
 
