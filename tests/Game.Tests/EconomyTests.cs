@@ -289,6 +289,8 @@ namespace Game.Tests
 				game.LeaveTutorial();
 				game.Run("click VillagePanorama/Panel/Merchant");
 				game.WaitFor("the weapon in the bag", () => PlayerScene.Find("GetShopScreenName/Hero/Bag/Items/Slot00/item") != null);
+				// Dropped while the shop shows its potions, it goes to the weapons, shown.
+				game.Run("click GetShopScreenName/ShopTabs/Potions");
 				game.Run("drag GetShopScreenName/Hero/Bag/Items/Slot00 GetShopScreenName/Shop");
 				game.WaitFor("the weapon at the merchant's", () => PlayerScene.Find("GetShopScreenName/Shop/Weapon/Slot02/item") != null);
 				Assert.Equal("120", Text("HudObjectName/Hud/Gold/Label"));
