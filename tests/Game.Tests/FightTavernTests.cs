@@ -515,6 +515,7 @@ namespace Game.Tests
 				game.Run("click GetHiddenObjects/BtnHelp");
 				game.WaitFor("the help paid", () => Text("HudObjectName/Hud/Shrooms/Label") == (shrooms - 1).ToString());
 				Assert.Contains("POST tavern/pay_for_ho_help/", game.ServerLog());
+				Assert.Equal("button", PlayerScene.Find("GetHiddenObjects/BtnHelp/Sprite").GetComponent<UISprite>().spriteName);
 				// Its sparkle flies off to one of the objects.
 				Assert.NotEqual(Vector3.zero, PlayerScene.Find("GetHiddenObjects/Particle").transform.localPosition);
 
