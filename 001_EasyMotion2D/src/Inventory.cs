@@ -1642,12 +1642,13 @@ internal partial class Inventory
     }
 
     /// <summary>
-    /// Run from time to time: boosts whose time has run out leave the hero, and the discounts are
-    /// checked the same way.
+    /// Run from time to time: boosts and potions in use whose time has run out leave the hero, and
+    /// the discounts are checked the same way.
     /// </summary>
     internal void UpdateItems()
     {
         RemoveBoosts(x => IsExpired(x));
+        potionItems.RemoveAll(x => IsExpired(x));
         RefreshDiscounts();
     }
 

@@ -148,7 +148,7 @@ namespace Game.Tests
 			{
 				return;
 			}
-			using (GameSession game = new GameSession("GAMESERVER_START_ITEMS", "p_001,p_006,p_007,b_016", "GAMESERVER_START_LIFE", "10"))
+			using (GameSession game = new GameSession("GAMESERVER_START_ITEMS", "p_001,p_006,p_007,b_016", "GAMESERVER_START_LIFE", "10", "GAMESERVER_HOUR_SECONDS", "20"))
 			{
 				game.EnterVillageAsNewGuest();
 				game.LeaveTutorial();
@@ -183,6 +183,14 @@ namespace Game.Tests
 				game.WaitFor("the village", () => PlayerScene.Find("HudObjectName/Avatar") != null);
 				UsePotion(game);
 				game.WaitFor("the refusal", () => PlayerScene.Find("dlg_154/Buttons/Button0") != null);
+
+				// The merchant's potion runs out after its hour (20 seconds here) and the idle timer, once a minute, frees
+				// its place: the third is refused now only for the hero's full life.
+				game.Run("click dlg_154/Buttons/Button0");
+				game.Run("wait 60");
+				UsePotion(game, "Slot00");
+				game.WaitFor("the full life's refusal", () => PlayerScene.Find("dlg_20/Buttons/Button0") != null);
+				Assert.Null(PlayerScene.Find("dlg_154"));
 			}
 		}
 
