@@ -631,6 +631,8 @@ namespace GameServer
 		// costs this many shrooms per level.
 		private const int EXTEND_SECONDS = 10;
 		private const int EXTEND_SKIP_SHROOMS = 2;
+		// The texts of the forger's bonuses, one for each of m_SkillNames in its order ("Attack +&attack" ...).
+		private const int EXTEND_EFFECT_TEXT = 50750;
 
 		/// <summary>
 		/// Whether the forger can improve the item: the hero's gear (weapon, armour, helmet, shield).
@@ -643,7 +645,9 @@ namespace GameServer
 
 		/// <summary>
 		/// The item as the forger shows it: its level (level_item), how long its next level takes and what skipping
-		/// the wait costs; with the end of its work while it is at the forger.
+		/// the wait costs, its skill's bonus now (effects: the text's id and the value it names) and after the next
+		/// level (next_level_effect, one point more, as FinishExtend gives); with the end of its work while it is at
+		/// the forger.
 		/// </summary>
 		private static Dictionary<string, object> ForgeItem(Character hero, Dictionary<string, object> item)
 		{
@@ -652,6 +656,12 @@ namespace GameServer
 			shown["level_item"] = level;
 			shown["extending_time"] = EXTEND_SECONDS * (level + 1);
 			shown["skip_extend_time_price"] = Price("money2", EXTEND_SKIP_SHROOMS * (level + 1));
+			string skill = Array.Find(m_SkillNames, item.ContainsKey);
+			if (skill != null)
+			{
+				shown["effects"] = new Dictionary<string, object> { { "description", EXTEND_EFFECT_TEXT + Array.IndexOf(m_SkillNames, skill) }, { skill, item[skill] } };
+				shown["next_level_effect"] = new Dictionary<string, object> { { skill, (int)item[skill] + 1 } };
+			}
 			if (item == hero.ExtendingItem)
 			{
 				shown["extending_end_time"] = hero.ExtendEnd;

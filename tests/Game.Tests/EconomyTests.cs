@@ -590,6 +590,8 @@ namespace Game.Tests
 				game.Run("click bop/BtnForger");
 				game.WaitFor("the forger's offer", () => PlayerScene.Find("ForgerPanel/Window/BtnUpgrade") != null);
 				Assert.Equal("[fea388]Short sword[-]\nLevel 0 [i:i_it_lvl]", Text("ForgerPanel/Window/Items/Panel/Grid/1/Info"));
+				Assert.Equal("Attack +2", Text("ForgerPanel/Window/Items/Panel/Grid/1/Before"));
+				Assert.Equal("Attack +3", Text("ForgerPanel/Window/Items/Panel/Grid/1/After"));
 				game.Run("click ForgerPanel/Window/BtnUpgrade");
 				game.WaitFor("the work", () => PlayerScene.Find("ForgerPanel/Window/Progress/BtnCancel") != null);
 				Assert.Contains("POST forge/start_extend/ ?hs=", game.ServerLog());
