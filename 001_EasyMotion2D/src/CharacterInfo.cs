@@ -3885,14 +3885,16 @@ public class CharacterInfo
 	internal void cju(Item item) => RemoveItem(item);
 
 	/// <summary>
-	/// An item taken from the hero comes off it into the first free bag slot; one in the bag stays where it is.
+	/// An item taken from the hero comes off it into the first free slot of the opened bag (with none free, it stays
+	/// on); one in the bag stays where it is.
 	/// </summary>
 	internal void UnEquipItemSwitchingScreen(Item item)
 	{
-		if (bag.ContainsItem(ItemContainer.equip, item, false))
+		int idx = bag.FindFreeSlot(GetHolderCapacity(ItemHolders.bag), item);
+		if (idx != -1 && bag.ContainsItem(ItemContainer.equip, item, false))
 		{
 			RemoveItem(item);
-			MoveItemToHolder(item, ItemContainer.bag, bag.FindFreeSlot(bag.BagSlots.Length, item));
+			MoveItemToHolder(item, ItemContainer.bag, idx);
 		}
 	}
 

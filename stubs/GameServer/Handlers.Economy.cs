@@ -656,11 +656,12 @@ namespace GameServer
 			shown["level_item"] = level;
 			shown["extending_time"] = EXTEND_SECONDS * (level + 1);
 			shown["skip_extend_time_price"] = Price("money2", EXTEND_SKIP_SHROOMS * (level + 1));
-			string skill = Array.Find(m_SkillNames, item.ContainsKey);
-			if (skill != null)
+			int skill = Array.FindIndex(m_SkillNames, item.ContainsKey);
+			if (skill != -1)
 			{
-				shown["effects"] = new Dictionary<string, object> { { "description", EXTEND_EFFECT_TEXT + Array.IndexOf(m_SkillNames, skill) }, { skill, item[skill] } };
-				shown["next_level_effect"] = new Dictionary<string, object> { { skill, (int)item[skill] + 1 } };
+				string name = m_SkillNames[skill];
+				shown["effects"] = new Dictionary<string, object> { { "description", EXTEND_EFFECT_TEXT + skill }, { name, item[name] } };
+				shown["next_level_effect"] = new Dictionary<string, object> { { name, (int)item[name] + 1 } };
 			}
 			if (item == hero.ExtendingItem)
 			{
