@@ -1313,7 +1313,7 @@ internal partial class Inventory
 
     /// <summary>
     /// A copy of an item sent by the server: an item the inventory already has (same id) takes its
-    /// new prices, block and forge state; a new one goes into the first free bag slot.
+    /// new prices, block and forge state and its skills; a new one goes into the first free bag slot.
     /// </summary>
     internal void ayz(Item it)
     {
@@ -1326,6 +1326,7 @@ internal partial class Inventory
             if (!it.HasNoId() && owned.id == it.id)
             {
                 Item.Update(owned, it);
+                owned.skillLevels = it.skillLevels;
                 Refresh();
                 return;
             }

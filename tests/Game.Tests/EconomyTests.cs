@@ -283,7 +283,7 @@ namespace Game.Tests
 			{
 				return;
 			}
-			using (GameSession game = new GameSession("GAMESERVER_START_ITEMS", "w_001"))
+			using (GameSession game = new GameSession("GAMESERVER_START_ITEMS", "w_001,b_001,p_001"))
 			{
 				game.EnterVillageAsNewGuest();
 				game.LeaveTutorial();
@@ -295,12 +295,20 @@ namespace Game.Tests
 				game.WaitFor("the weapon at the merchant's", () => PlayerScene.Find("GetShopScreenName/Shop/Weapon/Slot02/item") != null);
 				Assert.Equal("120", Text("HudObjectName/Hud/Gold/Label"));
 
+				// A boost and a potion sold from the bag leave no copy behind.
+				game.Run("click GetShopScreenName/HeroTabs/Boosts");
+				game.Run("drag GetShopScreenName/Hero/Bag/Boosts/Slot00 GetShopScreenName/Shop");
+				game.Run("drag GetShopScreenName/Hero/Bag/Boosts/Slot01 GetShopScreenName/Shop");
+				game.WaitFor("the boost and the potion at the merchant's", () => Text("HudObjectName/Hud/Gold/Label") == "135");
+				Assert.Null(PlayerScene.Find("GetShopScreenName/Hero/Bag/Boosts/Slot00/item"));
+				Assert.Null(PlayerScene.Find("GetShopScreenName/Hero/Bag/Boosts/Slot01/item"));
+
 				// Leaving asks to settle the deal; Yes sells the weapon.
 				game.Run("click HudObjectName/Back/BtnBack");
 				game.WaitFor("the deal", () => PlayerScene.Find("ConfirmDialog/Buttons/BtnYes") != null);
 				game.Run("click ConfirmDialog/Buttons/BtnYes");
 				game.WaitFor("the sale", () => game.LastRequest("v1/shop/sale/").Length > 0);
-				Assert.Contains(" ids=100001 ", game.LastRequest("v1/shop/sale/"));
+				Assert.Contains(" ids=100001,100002,100003 ", game.LastRequest("v1/shop/sale/"));
 			}
 		}
 
@@ -641,6 +649,10 @@ namespace Game.Tests
 				game.WaitFor("the hero", () => PlayerScene.Find("GetTowerScreenName/Tabs/Equip") != null);
 				game.Run("click GetTowerScreenName/Tabs/Equip");
 				game.WaitFor("the weapon on the hero", () => PlayerScene.Find("GetTowerScreenName/HeroSlots/Weapon/Slot00/item") != null);
+				// The forger's work reached the hero: the sword's bonus and the hero's have grown.
+				Assert.Equal("[ffffff]4[-]", Text("GetTowerScreenName/Stats/Attack/Bonus/Label"));
+				game.Run("click GetTowerScreenName/HeroSlots/Weapon/Slot00");
+				Assert.Contains("[i:i_attack]+4 ", Text("GetTowerScreenName/Panels/Equip/Info/Skills"));
 			}
 		}
 	
