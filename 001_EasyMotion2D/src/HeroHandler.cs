@@ -1448,10 +1448,11 @@ public class HeroHandler: BaseScreenInventoryHandler
 
 	/// <summary>
 	/// Duplicates are removed and ids corrected before the send, and applied potions are sent with
-	/// the equipment in one request.
+	/// the equipment in one request, after the items taken off.
 	/// </summary>
 	void SaveData(EventHandler dlg)
 	{
+		World.GetCharacter().SendItemsToServer();
 		Inventory.RemoveDuplicateHeroItems(m_HeroItems);
 		Inventory.CorrectAllItemsIDs(m_HeroItems);
 		List<ValueItem> m_AllItems = new List<ValueItem>();

@@ -303,12 +303,20 @@ namespace Game.Tests
 				Assert.Null(PlayerScene.Find("GetShopScreenName/Hero/Bag/Boosts/Slot00/item"));
 				Assert.Null(PlayerScene.Find("GetShopScreenName/Hero/Bag/Boosts/Slot01/item"));
 
+				// A helmet dragged from the shop onto the hero is bought.
+				game.Run("click GetShopScreenName/ShopTabs/Outfit");
+				game.WaitFor("the outfits", () => PlayerScene.Find("GetShopScreenName/Shop/Outfit/Slot01/item") != null);
+				game.Run("drag GetShopScreenName/Shop/Outfit/Slot01 GetShopScreenName/HeroSlots/Helmet/Slot00");
+				Assert.NotNull(PlayerScene.Find("GetShopScreenName/HeroSlots/Helmet/Slot00/item"));
+				Assert.Equal("105", Text("HudObjectName/Hud/Gold/Label"));
+
 				// Leaving asks to settle the deal; Yes sells the weapon.
 				game.Run("click HudObjectName/Back/BtnBack");
 				game.WaitFor("the deal", () => PlayerScene.Find("ConfirmDialog/Buttons/BtnYes") != null);
 				game.Run("click ConfirmDialog/Buttons/BtnYes");
 				game.WaitFor("the sale", () => game.LastRequest("v1/shop/sale/").Length > 0);
 				Assert.Contains(" ids=100001,100002,100003 ", game.LastRequest("v1/shop/sale/"));
+				game.WaitFor("the helmet bought", () => game.LastRequest("shop/buy_and_use/").Contains("\"h_001\""));
 			}
 		}
 

@@ -103,6 +103,8 @@ namespace Game.Tests
 			}
 			using (GameSession game = EnterVillageWithItems("w_001"))
 			{
+				// Out of the tutorial, where only the hero takes a drop.
+				game.LeaveTutorial();
 				OpenHeroTab(game, "Equip");
 				game.WaitFor("the bag", () => PlayerScene.Find("GetTowerScreenName/Panels/Equip/Bag/Items/Slot00/item") != null);
 				game.Run("click GetTowerScreenName/Panels/Equip/Bag/Items/Slot00");
@@ -119,7 +121,14 @@ namespace Game.Tests
 				OpenHeroTab(game, "Equip");
 				game.WaitFor("the weapon on the hero", () => PlayerScene.Find("GetTowerScreenName/HeroSlots/Weapon/Slot00/item") != null);
 				Assert.Null(PlayerScene.Find("GetTowerScreenName/Panels/Equip/Bag/Items/Slot00/item"));
+
+				// Dragged onto the bag (once the items that the save asked for have redrawn the screen), it is taken
+				// off, and leaving tells the server.
+				game.Run("wait 1");
+				game.Run("drag GetTowerScreenName/HeroSlots/Weapon/Slot00 GetTowerScreenName/Panels/Equip/Bag/Items/Slot00");
+				Assert.NotNull(PlayerScene.Find("GetTowerScreenName/Panels/Equip/Bag/Items/Slot00/item"));
 				LeaveHero(game);
+				game.WaitFor("the take-off", () => game.LastRequest("v1/shop/take_off/").Contains(" ids=100001 "));
 			}
 		}
 
