@@ -187,6 +187,8 @@ public abstract class GUIGameForgeHandler : BaseScreenHandler
 		// The array is indexed [column, row]. x runs along gameSize.x and y along gameSize.y, and
 		// all later loops index elements[x, y] the same way.
 		elements = new GameForgeElementHandler[(int)gameSize.x, (int)gameSize.y];
+		GameForgeElementHandler.listHilightElements.Clear();
+		GameForgeElementHandler.listProcessElements.Clear();
 		
 		w = gameRect.width / gameSize.x;
 		h = gameRect.height / gameSize.y;
@@ -739,8 +741,8 @@ public abstract class GUIGameForgeHandler : BaseScreenHandler
 		{
 			timer -= Time.deltaTime;
 			
-			// The timer is clamped at 0 so the label never shows a negative time. GameOver is
-			// called on every frame while isGame stays true.
+			// The timer is clamped at 0 so the label never shows a negative time. GameOver ends
+			// the game, so it runs once.
 			if (timer <= 0)
 			{
 				timer = 0;
@@ -782,7 +784,8 @@ public abstract class GUIGameForgeHandler : BaseScreenHandler
 	
 	private void GameOver()
 	{
-
+		isGame = false;
+		OnFinishGame();
 	}
 	
 	///////////////////////////////////////////////////////

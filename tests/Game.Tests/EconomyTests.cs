@@ -550,11 +550,31 @@ namespace Game.Tests
 				// A piece put on the grid: the next one comes.
 				game.Run("click Forge3x3Panel/Windows/Play/Grid/element");
 				game.WaitFor("the next piece", () => Pieces() == 2);
+				// A drag pressed on the full cell and let go over an empty one moves nothing.
+				game.Run("drag Forge3x3Panel/Windows/Play/Grid/element 133 0");
+				Assert.Equal(2, Pieces());
 
-				// Leaving in the middle of a game asks first.
+				// Leaving in the middle of a game asks first. The next game takes a piece; one whose time has run out takes none.
+				for (int round = 0; round < 2; round++)
+				{
+					game.Run("click HudObjectName/Back/BtnBack");
+					game.WaitFor("the question", () => PlayerScene.Find("dlg_2057/Buttons/Button0") != null);
+					game.Run("click dlg_2057/Buttons/Button0");
+					game.WaitFor("the rented forge again", () => PlayerScene.Find("ForgeRentPanel/BtnOre") != null);
+					game.Run("click ForgeRentPanel/BtnOre");
+					game.WaitFor("the ore game", () => PlayerScene.Find("Forge3x3Panel/Windows/Start/BtnStart") != null);
+					game.Run("click Forge3x3Panel/Windows/Start/BtnStart");
+					game.WaitFor("the grid", () => PlayerScene.Find("Forge3x3Panel/Windows/Play/Grid/element") != null);
+					if (round == 1)
+					{
+						game.Run("wait 61");
+					}
+					game.Run("click Forge3x3Panel/Windows/Play/Grid/element");
+					game.Run("wait 1");
+					Assert.Equal(round == 0 ? 2 : 1, Pieces());
+				}
+				// A game whose time has run out is left without a question.
 				game.Run("click HudObjectName/Back/BtnBack");
-				game.WaitFor("the question", () => PlayerScene.Find("dlg_2057/Buttons/Button0") != null);
-				game.Run("click dlg_2057/Buttons/Button0");
 				game.WaitFor("the rented forge again", () => PlayerScene.Find("ForgeRentPanel/BtnOre") != null);
 
 				// The sword dragged onto the smithy's anvil is forged.
