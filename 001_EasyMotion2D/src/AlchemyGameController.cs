@@ -900,7 +900,7 @@ public class AlchemyGameController : BaseScreenHandler
 
 	/// <summary>
 	/// Tries swapping each adjacent pair both ways. If no swap makes a match, the game ends with
-	/// noMoves. Null cells throw in CheckElement.
+	/// noMoves. Null cells are skipped.
 	/// </summary>
 	private bool CheckNoMoves()
 	{
@@ -909,7 +909,7 @@ public class AlchemyGameController : BaseScreenHandler
 		{
 			for (int j = 0; j < upperBound; j++)
 			{
-				if (CheckElement(Grid[i, j], Grid[i, j + 1]) || CheckElement(Grid[i, j + 1], Grid[i, j]))
+				if (Grid[i, j] != null && Grid[i, j + 1] != null && (CheckElement(Grid[i, j], Grid[i, j + 1]) || CheckElement(Grid[i, j + 1], Grid[i, j])))
 				{
 					return false;
 				}
@@ -919,7 +919,7 @@ public class AlchemyGameController : BaseScreenHandler
 		{
 			for (int l = 0; l < upperBound; l++)
 			{
-				if (CheckElement(Grid[l, k], Grid[l + 1, k]) || CheckElement(Grid[l + 1, k], Grid[l, k]))
+				if (Grid[l, k] != null && Grid[l + 1, k] != null && (CheckElement(Grid[l, k], Grid[l + 1, k]) || CheckElement(Grid[l + 1, k], Grid[l, k])))
 				{
 					return false;
 				}
@@ -1183,7 +1183,7 @@ public class AlchemyGameController : BaseScreenHandler
 		int num5 = 0;
 		for (int i = num; i <= num2; i++)
 		{
-			if (GetElementAt(i, age1.row, age1, age2).itemKind == age2.itemKind)
+			if (GetElementAt(i, age1.row, age1, age2) != null && GetElementAt(i, age1.row, age1, age2).itemKind == age2.itemKind)
 			{
 				num5++;
 				if (num5 > 2)
@@ -1199,7 +1199,7 @@ public class AlchemyGameController : BaseScreenHandler
 		num5 = 0;
 		for (int j = num3; j <= num4; j++)
 		{
-			if (GetElementAt(age1.column, j, age1, age2).itemKind == age2.itemKind)
+			if (GetElementAt(age1.column, j, age1, age2) != null && GetElementAt(age1.column, j, age1, age2).itemKind == age2.itemKind)
 			{
 				num5++;
 				if (num5 > 2)
