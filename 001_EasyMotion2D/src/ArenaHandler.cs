@@ -177,9 +177,8 @@ public class ArenaHandler : BaseScreenHandler
 				firstSprite = sprites[0].transform;
 				for (int i = 1; i < sprites.Length; i++)
 				{
-					// Destroys only the UISlicedSprite component on the extra cells, not their
-					// GameObjects.
-					Destroy(sprites[i]);
+					// Destroys the extra cells together with their GameObjects.
+					Destroy(sprites[i].gameObject);
 				}
 			}
 			if (firstSprite != null)
@@ -188,9 +187,9 @@ public class ArenaHandler : BaseScreenHandler
 				Vector3 newScale = firstSprite.localScale;
 				newScale.x = newScaleX;
 				firstSprite.localScale = newScale;
-				// Clones maxFights copies on top of the kept first cell, so the grid holds one
-				// cell more than maxFights.
-				for (int i = 1; i <= maxFights; i++)
+				// Clones maxFights - 1 copies on top of the kept first cell, so the grid holds
+				// maxFights cells.
+				for (int i = 1; i < maxFights; i++)
 				{
 					GameObject obj = (GameObject)Instantiate(firstSprite.gameObject);
 					obj.transform.parent = firstSprite.parent;
@@ -641,7 +640,7 @@ public class ArenaHandler : BaseScreenHandler
 	{
 		if (bt == EButton.Ok)
 		{
-			Find();
+			OnFindClick(null);
 		}
 
 		return true;
@@ -728,7 +727,7 @@ public class ArenaHandler : BaseScreenHandler
 		if (opponentType == ESearchOpponentType.name)
 		{
 			_targetName = searchName.text;
-			// Second guard for callers such as OnFindConfirm that skip the checks in OnFindClick.
+			// Second guard for callers that skip the checks in OnFindClick.
 			if (_targetName.Trim() == string.Empty)
 				return;
 		}
@@ -870,7 +869,7 @@ public class ArenaHandler : BaseScreenHandler
 
 		if (m_GiftBox != null)
 		{
-			TransformTools.SetActiveRecursively(m_GiftBox.gameObject, opponentType != ESearchOpponentType.zombie);
+			TransformTools.SetActiveRecursively(m_GiftBox.gameObject, opponentType != ESearchOpponentType.zombie && IsShowTGK(opponent));
 		}
 		string texture = string.Empty;
 		switch (opponentType)

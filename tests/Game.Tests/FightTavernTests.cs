@@ -153,6 +153,12 @@ namespace Game.Tests
 				game.Run("type GetArena/Windows/WinName/InputName Nobody");
 				game.Run("click GetArena/Windows/WinName/BtnFind");
 				game.WaitFor("the search paid", () => Text("HudObjectName/Hud/Gold/Label") == (expected - 1).ToString());
+
+				// The zombies' tab with an empty bag warns first; Ok then searches for a zombie.
+				game.Run("click GetArena/Tabs/TabZombie");
+				game.WaitFor("the warning", () => PlayerScene.Find("dlg_50119/Buttons/Button0") != null);
+				game.Run("click dlg_50119/Buttons/Button0");
+				game.WaitFor("the zombie search", () => game.ServerLog().Contains("type=zombie"));
 			}
 		}
 		[Fact]
