@@ -49,9 +49,9 @@ public class Ball3dHandler : MonoBehaviour
 	{
 		rigitbody.isKinematic = false;
 
-		// The impulse points along the drag offset from rest, scaled 0.8; a zero drag gives no
+		// The impulse points from the dragged position back toward rest, scaled 0.8; a zero drag gives no
 		// force.
-		Vector3 diff = transform.localPosition - startLocalpos;
+		Vector3 diff = startLocalpos - transform.localPosition;
 		rigitbody.AddForce(diff * 0.8f, ForceMode.Impulse);
 	}
 	
