@@ -55,6 +55,11 @@ public class BarracksHandler : BaseScreenHandler
         Debug.LogWarning(guild.barrack_level);
     }
 
+    private void OnDestroy()
+    {
+        UnsubscribeGuildEvents();
+    }
+
     protected override void Start()
     {
         base.Start();
