@@ -27,15 +27,6 @@ internal class BuildingConfig
 			{
 				this.LoadTable(index, tbls, name);
 			}
-			else
-			{
-				// tbls must hold the name here, or the lookup throws.
-				global::System.Collections.Generic.Dictionary<global::System.String, global::System.Object> table = (global::System.Collections.Generic.Dictionary<global::System.String, global::System.Object>)tbls[name];
-				if (table.ContainsKey("min_level"))
-				{
-					global::BuildingConfig.minLevels[(EBuildings)index] = (global::System.Int32)table["min_level"];
-				}
-			}
 			index++;
 		}
 	}
@@ -91,15 +82,6 @@ internal class BuildingConfig
 				else
 				{
 					this.LoadTable(index, tbls, name);
-				}
-			}
-			else
-			{
-				// tbls must hold the name here, or the lookup throws.
-				global::System.Collections.Generic.Dictionary<global::System.String, global::System.Object> table = (global::System.Collections.Generic.Dictionary<global::System.String, global::System.Object>)tbls[name];
-				if (table.ContainsKey("min_level"))
-				{
-					global::BuildingConfig.minLevels[(EBuildings)index] = (global::System.Int32)table["min_level"];
 				}
 			}
 		}
