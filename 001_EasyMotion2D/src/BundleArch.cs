@@ -59,6 +59,8 @@ public class BundleArch {
                 if (World.UseDebugLog)
                     Debug.LogError("ERROR : " + e.Message);
                 ErrorReportException.SentFormattedMSG("ERROR : " + e.Message, e.StackTrace);
+                br.ReadBytes(fsz);
+                continue;
             }
             BinaryWriter bw = new BinaryWriter(fs2);
             byte[] buf = br.ReadBytes(fsz);
