@@ -67,7 +67,13 @@ public class ByteReader
 				}
 			}
 		}
-		// Text after the last line break is dropped. For example, "a=1\nb=2" yields only "a=1".
+		// Text after the last line break is returned as the final line. For example, "a=1\nb=2" yields "a=1" and "b=2".
+		if (end > mOffset)
+		{
+			string last = ReadLine(mBuffer, mOffset, end - mOffset);
+			mOffset = max;
+			return last;
+		}
 		mOffset = max;
 		return null;
 	}
