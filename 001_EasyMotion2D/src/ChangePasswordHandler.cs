@@ -129,8 +129,8 @@ public class ChangePasswordHandler : MonoBehaviour
                     GameObject.Destroy(gameObject);
                     return;
                 }
-                // Saved locally before the server replies.
-                World.SavePassword(m_input_pass.text);
+                // Saved locally once the server accepts it.
+                oldPass = m_input_pass.text;
                 LoginOrRegisterMailPacket packet = new LoginOrRegisterMailPacket(m_input_pass.text, true);
                 ServerHandler.QueuePacket(packet, new EventHandler(OnChangePassDone));
                 break;
@@ -140,7 +140,7 @@ public class ChangePasswordHandler : MonoBehaviour
                 // Kept until the reply arrives. A ServerResponse clears them, and a null sender
                 // saves them.
                 oldEmail = m_input_mail.label.text;
-                oldPass = m_input_pass.label.text;
+                oldPass = m_input_pass.text;
                 ServerHandler.QueuePacket(packet2, new EventHandler(OnSetMailDone));
                 break;
         }
@@ -184,6 +184,13 @@ public class ChangePasswordHandler : MonoBehaviour
     
     private static void OnChangePassDone(object sender, EventArgs e)
     {
+        if (sender is ServerResponse)
+        {
+            oldPass = string.Empty;
+            return;
+        }
+        World.SavePassword(oldPass);
+        oldPass = string.Empty;
         DialogManager.ShowDialogWindowNGUI(188);
         PlayerPrefs.SetInt("PassChanged", 1);
         PlayerPrefs.SetInt("SkipPassChanged", 1);
