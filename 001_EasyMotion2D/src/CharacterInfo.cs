@@ -2985,7 +2985,7 @@ public class CharacterInfo
 			// money2 as shown is the sum of the money2 and money3 fields. money3 is also kept
 			// apart in moneyTwoOnly, so GetMoneyTwoBase can subtract it. For example, money2 = 50
 			// and money3 = 20 store 70 here and 20 there.
-			int moneyTwoValue = 0;
+			int moneyTwoValue = from_vars ? GetMoneyTwoBase() : 0;
 			if (!table.ContainsKey("money2") && !from_vars)
 			{
 				moneyTwoValue = 0;
@@ -3015,8 +3015,8 @@ public class CharacterInfo
 				{
 					ErrorReportException.SentFormattedMSG("PlayerMoney3 < 0  ==== " + GetMoneyTwoOnly(), string.Empty);
 				}
-				moneyTwoValue += GetMoneyTwoOnly();
 			}
+			moneyTwoValue += GetMoneyTwoOnly();
 			SetMoneyTwo(moneyTwoValue);
 			if (table.ContainsKey("money4"))
 			{
