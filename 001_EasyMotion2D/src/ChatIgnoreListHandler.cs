@@ -25,7 +25,8 @@ public class ChatIgnoreListHandler : MonoBehaviour
         handler = ev;
     }
     /// <summary>
-    /// Keyed by user id, so a user appears at most once; each reply replaces the whole set.
+    /// Keyed by user id, so a user appears at most once; the whole list's reply replaces the set,
+    /// a page's reply only adds to it.
     /// </summary>
     internal static Dictionary<int, string> ignoredUsers = new Dictionary<int, string>();
 
@@ -136,8 +137,7 @@ public class ChatIgnoreListHandler : MonoBehaviour
         System.Collections.ArrayList list = (System.Collections.ArrayList)OPERATION_RESULT["list"];
         if (list == null) return;
 
-        //очищаем список игнорируемых пользователей
-        ignoredUsers.Clear();
+        //страница дополняет список игнорируемых пользователей
         //перебираем игнорируемых
         foreach (Dictionary<string, object> item in list)
         {
@@ -183,8 +183,9 @@ public class ChatIgnoreListHandler : MonoBehaviour
     /// </summary>
     public void OnOnlineElementClick(ChatIgnoreElement element)
     {
-        Packet pw = new RemoveFromIgnorePacket(element.UserId);
-        ServerHandler.QueuePacket(pw, refreshList);
+        int removedId = element.UserId;
+        Packet pw = new RemoveFromIgnorePacket(removedId);
+        ServerHandler.QueuePacket(pw, (s, ev) => { ignoredUsers.Remove(removedId); refreshList(s, ev); });
     }
 
     private void refreshList(object sender, System.EventArgs e)
