@@ -211,8 +211,8 @@ public class ColorConvert
 
              float H = 0.0f;
 
-            // Gray (R=G=B) divides 0 by 0 here and gives NaN.
-            if ((R >= G) && (G >= B)) H = 60 * (G - B) / (R - B);
+            // Gray (R=G=B) gets hue 0.
+            if ((R >= G) && (G >= B)) H = (R > B) ? 60 * (G - B) / (R - B) : 0.0f;
             else
                 if ((G > R) && (R >= B)) H = 60 * (2 - (R - B) / (G - B));
                 else
