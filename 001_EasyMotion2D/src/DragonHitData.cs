@@ -12,6 +12,6 @@ internal class DragonHitData: PacketDataBase
     /// </summary>
     internal override string GetData(bool comma)
     {
-    	return "{ \"dragon_hit\":{ \"damage\":"+Damage+"} }" + (comma ? "," : string.Empty);
+    	return "{ \"dragon_hit\":{ \"damage\":"+Damage.ToString(System.Globalization.CultureInfo.InvariantCulture)+"} }" + (comma ? "," : string.Empty);
     }
 }
