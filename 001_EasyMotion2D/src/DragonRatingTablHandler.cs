@@ -81,14 +81,16 @@ public class DragonRatingTablHandler : MonoBehaviour
 				{					
 					TransformTools.SetActiveRecursively(m_Item.gameObject, true);
 					m_Item.TextureName = item_key;
-					// Index into money2_prizes is the player's list position, so the array must
-					// cover that position.
-					m_Reward.text = "+ " + World.GetCharacter().dragonChecker.money2_prizes[itemNum] + " [i:i_shroo]";
+					// Index into money2_prizes is the player's list position; a position past
+					// the prizes shows no reward.
+					if (World.GetCharacter().dragonChecker.money2_prizes.Length > itemNum)
+						m_Reward.text = "+ " + World.GetCharacter().dragonChecker.money2_prizes[itemNum] + " [i:i_shroo]";
 				}
 				else
 				{
 					TransformTools.SetActiveRecursively(m_Item.gameObject, false);
-					m_Reward.text = World.GetCharacter().dragonChecker.money2_prizes[itemNum] + " [i:i_shroo]";
+					if (World.GetCharacter().dragonChecker.money2_prizes.Length > itemNum)
+						m_Reward.text = World.GetCharacter().dragonChecker.money2_prizes[itemNum] + " [i:i_shroo]";
 				}				
 			}
 			else
