@@ -20,6 +20,10 @@ internal class FacebookSyncAction : Action
 		syncData.name = World.Instance.Character.GetLocale();
 		syncData.race = World.Instance.Character.CurrRace;
 		syncData.playerId = World.Instance.Character.m_UserID;
+		if (evnt != null)
+		{
+			evnt(null, null);
+		}
 		World.ShowScreenWithTag(EScreenID.facebook_synch, new ScreenSaveData(), syncData);
 	}
 }
