@@ -395,7 +395,7 @@ public partial class FairGameBowHandler : BaseScreenHandler
 		SetInputEnabled (true);
 		arrowPending = false;
 		shotResults.Add ("0");
-		if (timeLeft <= 0f) {
+		if (timeLeft <= 0f && arrowsLeft > 0) {
 			GameOver ();
 		}
 	}
@@ -460,7 +460,7 @@ public partial class FairGameBowHandler : BaseScreenHandler
 		}
 		// The coefficient display shows the multiplier times ten, so 1.5 reads as 15.
 		coeffDigits.CurrentNumber = (int)(multiplier * 10f);
-		if (timeLeft <= 0f) {
+		if (timeLeft <= 0f && arrowsLeft > 0) {
 			GameOver ();
 		}
 	}
