@@ -130,9 +130,9 @@ public class Friends
 			if(fr.inGame)
 			{
 				ids += fr.socialId + ",";
-				// Dictionary.Add throws if two in-game contacts share a social id or this runs
-				// twice for one id.
-				frienden.Add(fr.socialId, fr);
+				// A repeated social id replaces the earlier entry, whether two in-game contacts
+				// share it or this runs twice for one id.
+				frienden[fr.socialId] = fr;
 			}
 		}
         // Removal is done after the loop, since changing totalFriends while enumerating it would
