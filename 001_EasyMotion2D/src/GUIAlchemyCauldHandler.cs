@@ -688,7 +688,8 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 		{
 			// Error 12010 is the only error that still plays the animation; its key replaces the
 			// result sprite in OnBoilFinish and its title is stored. Any other error returns
-			// without animation, so the boil button and colliderLock keep their locked state.
+			// without animation, after unlocking the boil button and colliderLock; the ingredients stay
+			// in the cauldron.
 			if ((int)dict["errorID"] == 12010)
 			{
 				if (dict.ContainsKey("key"))
@@ -707,6 +708,11 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 			}
 			
 			// Прочая ошибка
+			SetValueButtonAlchemToMagic(true);
+			
+			if (colliderLock != null)
+				colliderLock.isTrigger = true;
+			
 			boilProcess = false;
 			return;
 		}
@@ -1008,7 +1014,7 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 			if (Recepts.Length > j)
 				Recepts[j].Init(pair.Value);
 			else
-				Recepts[j].Init(new Recept ());
+				break;
 			
 			j++;
 		}
