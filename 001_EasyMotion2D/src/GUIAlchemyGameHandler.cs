@@ -268,8 +268,8 @@ public class GUIAlchemyGameHandler : BaseScreenHandler
                 }
             }
         }
-        // User updates stay off until OnEndShroomAnimation, so a refresh cannot overwrite the
-        // money shown while it is counting up.
+        // User updates stay off until OnEndShroomAnimation or the result dialog closes, so a
+        // refresh cannot overwrite the money shown while it is counting up.
         World.GetCharacter().allowUserUpdate = false;
     }
 
@@ -289,13 +289,13 @@ public class GUIAlchemyGameHandler : BaseScreenHandler
             return;
         }
 
-        Dictionary<string, object> a = (Dictionary<string, object>)sender;
-        if (a.ContainsKey("alchemy_score"))
+        Dictionary<string, object> a = sender as Dictionary<string, object>;
+        if (a != null && a.ContainsKey("alchemy_score"))
         {
             // The score is read but not used.
             int b = (int)(a["alchemy_score"]);
         }
-        if (a.ContainsKey("won_money2"))
+        if (a != null && a.ContainsKey("won_money2"))
         {
             Dictionary<string, object> c = (Dictionary<string, object>)a["won_money2"];
             if (c.ContainsKey("money2"))
@@ -407,6 +407,7 @@ public class GUIAlchemyGameHandler : BaseScreenHandler
         {
             Destroy(labelGameOver);
         }
+        World.GetCharacter().allowUserUpdate = true;
         int a = World.GetCharacter().GetInventory().GetEssenceCount();
         // The same rule as in Start: 1619 when no essence is left, 1649 otherwise.
         labelInfo.GetComponent<UILabel>().LocaleID = a == 0 ? 1619 : 1649;
