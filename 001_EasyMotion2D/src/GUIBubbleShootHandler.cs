@@ -67,6 +67,7 @@ public class GUIBubbleShootHandler : MonoBehaviour
   private GUIBubbleHandler CreateBubble(int x, int y, int id)
   {
     GameObject gameObject = Object.Instantiate((Object) this.bubbleBlank) as GameObject;
+    TransformTools.SetActiveRecursively(gameObject, true);
     gameObject.transform.parent = this.bubblePlace;
     gameObject.transform.localScale = this.bubbleSize;
     // Hex layout: odd rows shift half a bubble right and rows are 0.86 of a bubble apart. Example
@@ -88,6 +89,7 @@ public class GUIBubbleShootHandler : MonoBehaviour
   private void SpawnShootBall()
   {
     this.shootBall = Object.Instantiate((Object) this.bubbleBlank) as GameObject;
+    TransformTools.SetActiveRecursively(this.shootBall, true);
     this.shootBall.name = "shootBall";
     this.shootBall.transform.parent = this.transform;
     this.shootBall.transform.localScale = this.bubbleSize;
