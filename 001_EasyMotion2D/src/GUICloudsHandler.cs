@@ -76,8 +76,8 @@ public class GUICloudsHandler : MonoBehaviour
 		float xPos = Random.Range(-this.panoramaWidth, this.panoramaWidth);
 		float speed = Random.Range(this.minSpeedTime, this.maxSpeedTime);
 		// Scales the first pass by remaining distance so all clouds move at the same rate:
-		// starting at x = 0 takes speed seconds, at -panoramaWidth twice that.
-		float targetTime = (this.panoramaWidth - xPos) * speed / this.panoramaWidth * 2f;
+		// starting at x = 0 takes half of speed seconds, at -panoramaWidth the full speed seconds.
+		float targetTime = (this.panoramaWidth - xPos) * speed / (this.panoramaWidth * 2f);
 		
 
 		GameObject cloud = new GameObject("cloud" + tp);
