@@ -30,7 +30,7 @@ public class GUICraftResultDialogHandler : MonoBehaviour
 
 	public void Init(Item item)
 	{
-		labelText.text = Locale.GetText(EMessage.CraftResultWindow).Replace("&item_name", ColorManager.GetColorNGUI(EColor.playerName) + item.BuildTitle() + "[-]");
+		labelText.text = Locale.GetText(EMessage.CraftResultWindow).Replace("&item_name", ColorManager.GetColorNGUI(EColor.playerName) + item.BuildTitle() + "[-]").Replace("&level", "");
 
 		itemIcon.maxHeight = 90;
 		itemIcon.maxWidth = 90;
