@@ -194,23 +194,25 @@ public class GUIFairHandler : BaseScreenHandler
 
     private void OnDestroy()
     {
-        // Clips are deleted only if their atlas was loaded; one still loading keeps its Loaded
-        // subscription.
+        // Clip data is deleted only if its atlas was loaded; a clip still loading drops its Loaded
+        // subscription and is destroyed as well.
         if (BoyClip != null)
+        {
+            BoyClip.Loaded -= BoyClip_Loaded;
             if (BoyClip.atlas != null)
-            {
                 BoyClip.Delete();
-                GameObject.Destroy(BoyClip);
-                BoyClip = null;
-            }
+            GameObject.Destroy(BoyClip);
+            BoyClip = null;
+        }
 
         if (GirlClip != null)
+        {
+            GirlClip.Loaded -= GirlClip_Loaded;
             if (GirlClip.atlas != null)
-            {
                 GirlClip.Delete();
-                GameObject.Destroy(GirlClip);
-                GirlClip = null;
-            }
+            GameObject.Destroy(GirlClip);
+            GirlClip = null;
+        }
 
         if (BoyAnimation != null)
             BoyAnimation.Delete();
