@@ -256,8 +256,10 @@ public class GUIForgeVillageForgerHandler : BaseScreenHandler
 			return;
 		}
 		// The craft step loops until skip, cancel or close switches it back to Play.
-		items_animation.action = ESpriteAnimationScenarioAction.Loop;
-		_Clip.scenario.JampToStep("start");
+		if(items_animation != null){
+			items_animation.action = ESpriteAnimationScenarioAction.Loop;
+			_Clip.scenario.JampToStep("start");
+		}
         craftProgressWindow.Init(cItem, OnHideDialog);
     }
 
