@@ -115,6 +115,10 @@ public class GUIGameRingsHandler : MonoBehaviour {
 
     void OnDrag(Vector2 delta)
     {
+        if (mVCalculate)
+        {
+            return;
+        }
         // Deltas accumulate from the press, so the position is recomputed from the start pose each
         // time instead of drifting.
         mTotalDrag += delta;
