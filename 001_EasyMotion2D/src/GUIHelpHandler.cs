@@ -217,6 +217,7 @@ public class GUIHelpHandler : MonoBehaviour {
 		creditsLbl1.functionNameOnRecalc = "OnLblFill";
 		creditsLbl2.eventReciever = transform;
 		creditsLbl2.functionNameOnRecalc = "OnLblFill";
+		FillCredits();
 	}
 	
 	/// <summary>
