@@ -202,13 +202,21 @@ public class GUIMemoryHandler : GUIQusetGameBase
 			for(int y = 0; y < (int)size.y; y++)
 			{
 				// Ids wrap at maxLength so each id is placed twice; with 8 icons the cells in
-				// order take ids 0..7 then 0..7 again, so pairs are not shuffled.
+				// order take ids 0..7 then 0..7 again, and are shuffled below.
 				values[x,y] = id++;
 				if(id>=maxLength)
 				{
 					id = 0;	
 				}
 			}
+		}
+		int sizeY = (int)size.y;
+		for(int i = (int)size.x * sizeY - 1; i > 0; i--)
+		{
+			int j = Random.Range(0, i + 1);
+			int tmp = values[i / sizeY, i % sizeY];
+			values[i / sizeY, i % sizeY] = values[j / sizeY, j % sizeY];
+			values[j / sizeY, j % sizeY] = tmp;
 		}
 	}
 }
