@@ -431,6 +431,7 @@ public class GUIPuzzle15Handler : GUIQusetGameBase {
 			questHandler.SetActiveWnd(true);
 			ClearState();
 			CloseGame();
+			return;
 		}
 
 		// Moves are read before ClearState deletes the keys, and InitGame then saves them again.
