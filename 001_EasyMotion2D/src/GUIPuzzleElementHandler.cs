@@ -125,13 +125,14 @@ public partial class GUIPuzzleElementHandler : MonoBehaviour
 		if (delta == Vector2.zero)
 			return false;
 
+		dragGroup.Add(this);
 		if (CanInsertBlock(delta.x, delta.y))
 		{
-			dragGroup.Add(this);
 			SwitchBlock(delta.x, delta.y);
 			dragGroup.Clear();
 			return true;
 		}
+		dragGroup.Remove(this);
 		return false;
 	}
 
