@@ -445,13 +445,13 @@ public class GUIPuzzleHandler : GUIQusetGameBase
 	{
 		string sData = PlayerPrefs.GetString("puzzle_state", string.Empty);
 		
-		// If the timer has expired, the game is closed, but execution continues and rebuilds the
-		// board anyway.
+		// If the timer has expired, the game is closed and the board is not rebuilt.
 		if (questMiniGame.gameWithTimer && World.Instance.TimerService.GetTimerWorld(ETimer.minigame_timer) == 0)
 		{
 			questHandler.SetActiveWnd(true);
 			ClearState();
 			CloseGame();
+			return;
 		}
 
 		string sMove = PlayerPrefs.GetString("puzzle_moves", string.Empty);
