@@ -443,6 +443,7 @@ class GUIShellHandler : BaseScreenHandler
 	{
 		if(this == null || sender == null) return;
 		Dictionary<string, object> dict = sender as Dictionary<string, object>;
+		if(dict == null) return;
 
 		isWin = false;
         if (dict.ContainsKey("result")) isWin = (bool)dict["result"];
