@@ -20,8 +20,7 @@ public class GUISkillHandler : MonoBehaviour
     private UILabel m_LabelLvl;
 
 	/// <summary>
-	/// Subscribes to the character's events; onSkillChange is not removed in OnDestroy, only the
-	/// other two are.
+	/// Subscribes to the character's events; OnDestroy removes all three.
 	/// </summary>
 	void Start ()
     {
@@ -46,8 +45,9 @@ public class GUISkillHandler : MonoBehaviour
 
     private void SetAddBonusSkill(SkillID id, int val)
     {
-        // Assumes id is at least 1, because id 0 would index -1 and throw.
-        m_BaseSkills[(int)id-1].text = val.ToString();
+        // Raised for a base skill (SetSkill) and for a boost bonus (SetBoostBonus) alike, so both
+        // labels are read again from the character.
+        RefreshSkills();
     }
 
     private void HandlerSkillChange(SkillID id, int val)
@@ -58,6 +58,7 @@ public class GUISkillHandler : MonoBehaviour
     {
         if (World.GetCharacter() != null)
         {
+            World.GetCharacter().onSkillChange -= HandlerSkillChange;
             World.GetCharacter().onSkillChangeCustom -= SetAddBonusSkill;
             World.GetCharacter().onProfileChange -= HandlerProfileChange;
         }
