@@ -60,8 +60,8 @@ public class GUITangoSendMessageHandler : MonoBehaviour
 
     private void OnSendClick()
     {
-        // The text is read from labelMessage, not from messageInput.
-        _Textmessage = labelMessage.text;
+        // The text is read from messageInput.
+        _Textmessage = messageInput.text;
         
         _Textmessage = SanitizeMessage(_Textmessage);
 
