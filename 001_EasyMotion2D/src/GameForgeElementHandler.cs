@@ -42,6 +42,10 @@ public class GameForgeElementHandler : MonoBehaviour {
 		// running.
 		if (pressed && (sprite==null) && GUIGameForgeHandler.instance.isGame && listProcessElements.Count == 0 )
 		{
+			listHilightElements.ForEach (delegate(GameForgeElementHandler e) {
+				e.SetHighlight(false);
+			});
+			listHilightElements.Clear();
 			this.SetHighlight(true);
 			hilightSprite.alpha = GUIGameForgeHandler.instance.hilightAlpha;
 		}
@@ -92,6 +96,7 @@ public class GameForgeElementHandler : MonoBehaviour {
 				listHilightElements.ForEach (delegate(GameForgeElementHandler e) {
 					e.SetHighlight(false);
 				});
+				listHilightElements.Clear();
 			}
 		}
 	}
