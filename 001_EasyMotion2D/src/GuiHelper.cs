@@ -15,12 +15,15 @@ public static class GuiHelper
 	
 	public static void DrawLine (Vector2 lineStart, Vector2 lineEnd, Color color, int thickness)
 	{
-		// One cached 1x1 texture is rebuilt only when the colour changes, so alternating colours
-		// each frame allocate a new texture per call.
+		// One cached 1x1 texture is recoloured only when the colour changes, so alternating colours
+		// each frame reuse the same texture.
 		if (_coloredLineTexture == null || _coloredLineColor != color)
 		{
 			_coloredLineColor = color;
-	        _coloredLineTexture = new Texture2D(1, 1);
+	        if (_coloredLineTexture == null)
+	        {
+	            _coloredLineTexture = new Texture2D(1, 1);
+	        }
 	        _coloredLineTexture.SetPixel(0, 0, _coloredLineColor);
 	        _coloredLineTexture.wrapMode = TextureWrapMode.Repeat;
 	        _coloredLineTexture.Apply();
