@@ -16,10 +16,9 @@ public class GuildArenaOpponentHandler : MonoBehaviour
 	internal void Init (CharacterInfo m_char)
 	{
 		opponent						= m_char;
-		// The avatar texture and background colour come from the local player's character, not
-		// from the opponent.
-		textureAva.TextureName			= World.Instance.Character.appearanceCatalog.getAvaTexturePath();
-		spriteAvaBg.color				= ColorManager.GetRaceColor(World.Instance.Character.CurrRace);
+		// The avatar texture and background colour come from the opponent's character.
+		textureAva.TextureName			= opponent.appearanceCatalog.getAvaTexturePath();
+		spriteAvaBg.color				= ColorManager.GetRaceColor(opponent.CurrRace);
 		labelName.text					= World.GetPlayerNameColored(opponent.GetLocale());
 		labelLevel.text					= opponent.GetLevel().ToString() + Locale.GetText (624);
 		
