@@ -215,9 +215,8 @@ public class GuildCreateHandler : MonoBehaviour
 
 	private void OnCreateGuildClick()
 	{
-		// The level check reuses createPrice as the minimum level, while the message always shows
-		// 10.
-		if (World.GetCharacter().GetLevel() < createPrice)
+		// The minimum level is 10, the same value the message shows.
+		if (World.GetCharacter().GetLevel() < 10)
 		{
 			WrapWndParams wrapWndParams = new WrapWndParams();
 			wrapWndParams.WindowId = 1376;
