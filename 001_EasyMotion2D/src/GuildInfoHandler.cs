@@ -53,7 +53,7 @@ public class GuildInfoHandler : BaseScreenHandler
 	
 	private void HandleGetProfile(object sender, EventArgs e)
     {
-        if (this == null || sender == null) return;
+        if (this == null || !(sender is Dictionary<string, object>)) return;
 		
 		// The leader's profile is cached, so later clicks on the leader open it without another
 		// request.
