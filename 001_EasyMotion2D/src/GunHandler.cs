@@ -442,7 +442,7 @@ public class GunHandler : MonoBehaviour, IShot {
             m_ShotState = ShotState.shot;
             TweenPosition.Begin(m_Cannon.gameObject, 0.2f, Vector3.up * 20f);
         }
-        if (m_ShotState == ShotState.begin) {
+        else if (m_ShotState == ShotState.shot) {
             m_ShotState = ShotState.end;
             TweenPosition.Begin(m_Cannon.gameObject, 0.2f, Vector3.zero);
         }
