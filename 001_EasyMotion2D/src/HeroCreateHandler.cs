@@ -506,7 +506,7 @@ public class HeroCreateHandler : BaseScreenHandler
                 return;
             }
             
-            if(!VerifyString(charName)) {
+            if(!VerifyString(m_InputName.text)) {
                 DialogManager.ShowDialogWindowNGUI(87);
 				return;
             }
@@ -519,7 +519,7 @@ public class HeroCreateHandler : BaseScreenHandler
                 DialogManager.ShowDialogWindowNGUI(57, dict, null);
             } else {
                 GoogleAnalytics.instance.TrackEvent("Shrooms", "Pay", "EditHero", m_request_exppoint);	
-                EditChar(charName);
+                EditChar(m_InputName.text);
 			}
         }
     }

@@ -479,7 +479,7 @@ namespace Game.Tests
 				game.Run("click hero_edit/Buttons/BtnDone");
 				game.WaitFor("the edit done", () => PlayerScene.Find("dlg_73/Buttons/Button0") != null);
 				Assert.Contains("POST player/change_skin/", game.ServerLog());
-				Assert.Contains("name=" + (name + "Q").ToLowerInvariant(), game.ServerLog());
+				Assert.Contains("name=" + name + "Q", game.ServerLog());
 				Assert.Equal("5", Text("HudObjectName/Hud/Shrooms/Label"));
 				game.Run("click dlg_73/Buttons/Button0");
 				game.WaitFor("the dealer again", () => PlayerScene.Find("bme/Windows/Main/BtnEditHero") != null);
