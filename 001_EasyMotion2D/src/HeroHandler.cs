@@ -1273,6 +1273,8 @@ public class HeroHandler: BaseScreenInventoryHandler
 		MarketBuyHandler.m_UpdateEvnts -= OnUpdateMarketEvent;
 		BoostPanelHandler.m_UpdateBoost -= DiscountSmallPanelHandler_m_UpdateBoost;
 		HeroActivityPaneHandler.TimerExpired -= HeroInActivityPaneHandler_m_ClickExit;
+		World.GetCharacter().RemoveLevelSet(UpdateLevelOfHero);
+		World.GetCharacter().RemoveExperienceChanged(OnExperienceChanged);
 		if(World.GetCharacter() != null && _WrapAnimationHero != null)
 		{
 			World.GetCharacter().RemoveItemHolderEvent(OnHeroItemsChanged, InventoryChange.ContainsEquipChanged);
