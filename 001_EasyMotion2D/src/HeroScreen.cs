@@ -87,8 +87,8 @@ internal partial class HeroScreen : ScreenBase {
 
   private string GetSkillCostText(SkillID id, int e) {
     // Formats with N1 and cuts at the first '.', so 1234 becomes "1,234.0" and then "1,234". This
-    // depends on the current culture using '.' as the decimal separator.
-    string cost_ = m_Char.GetSkillLevel(id, m_Char.GetSkill(id) + 1).ToString("N1");
+    // uses the invariant culture, so the decimal separator is always '.'.
+    string cost_ = m_Char.GetSkillLevel(id, m_Char.GetSkill(id) + 1).ToString("N1", System.Globalization.CultureInfo.InvariantCulture);
     cost_ = cost_.Substring(0, cost_.IndexOf('.'));
     return cost_;
   }
