@@ -167,16 +167,17 @@ public class InventoryHandler : MonoBehaviour
         //обычный режим
         if (_slot == null)
         {
-            // With no target slot, each child slot is tried in order, inactive ones included, and
-            // the first that accepts wins.
+            // With no target slot, the item is tried once: on the first empty unlocked slot, else on
+            // the first child slot, inactive ones included.
             SlotHandler[] inventorySlots = transform.GetComponentsInChildren<SlotHandler>(true);
-            for(int i=0;i<inventorySlots.Length;i++)
+            SlotHandler targetSlot = FindEmptyExpandedSlot();
+            if (targetSlot == null && inventorySlots.Length > 0)
             {
-                bool adder = AddItemToInventory(inventorySlots[i], _item);
-                if (adder == true)
-                {
-                    return true;
-                }
+                targetSlot = inventorySlots[0];
+            }
+            if (targetSlot != null && AddItemToInventory(targetSlot, _item))
+            {
+                return true;
             }
             //если мы в режиме Торговца, то удаляем предмет
             if (mItemHolder == ItemHolders.merchant)
@@ -226,13 +227,14 @@ public class InventoryHandler : MonoBehaviour
             if (_slot == null)
             {
                 SlotHandler[] inventorySlots = transform.GetComponentsInChildren<SlotHandler>(true);
-                for(int i=0;i<inventorySlots.Length;i++)
+                SlotHandler targetSlot = FindEmptyExpandedSlot();
+                if (targetSlot == null && inventorySlots.Length > 0)
                 {
-                    bool adder = AddItemToInventory(inventorySlots[i], _item);
-                    if (adder == true)
-                    {
-                        return true;
-                    }
+                    targetSlot = inventorySlots[0];
+                }
+                if (targetSlot != null && AddItemToInventory(targetSlot, _item))
+                {
+                    return true;
                 }
                 //если мы в режиме Торговца, то удаляем предмет
                 if (mItemHolder == ItemHolders.merchant)
