@@ -1002,7 +1002,7 @@ public class Item
 			item.market_can_be_sold_for_money2 = JsonUtils.Parse<bool>(tmp, "market_can_be_sold_for_money2", true);
 			item.market_min_sell_price_money1 = JsonUtils.Parse<int>(tmp, "market_min_sell_price_money1", 0);
 			item.market_min_sell_price_money2 = JsonUtils.Parse<int>(tmp, "market_min_sell_price_money2", 0);
-			item.market_can_be_sold_for_money2 = JsonUtils.Parse<bool>(tmp, "market_cant_be_sold_for_money2", true);
+			item.market_can_be_sold_for_money2 = JsonUtils.Parse<bool>(tmp, "market_cant_be_sold_for_money2", item.market_can_be_sold_for_money2);
 			item.live_time = JsonUtils.Parse<int>(tmp, "live_time", 0);
 			item.isRare = JsonUtils.Parse<bool>(tmp, "is_rare", false);
 			item.expireAt = JsonUtils.Parse<int>(tmp, "expire_at", 0);
