@@ -411,8 +411,9 @@ public class ItemHandler : MonoBehaviour
 		componentInChildren.m_EventTextureLoad += new EventHandler(OnTextureLoaded);
 		componentInChildren.TextureName = item.displayName;
 		if (item.unblockTime > 0 || item.blockEndTime > 0) {
-			if (TimerLabel == null) CreateTimerLabel();
+			CreateTimerLabel();
 		} else {
+			ResetTimerLabel();
 			if (TimerBackground != null) TransformTools.SetActiveRecursively(TimerBackground.gameObject, false);
 		}
 		SlotHandler slotHandler = GetParentSlot();
