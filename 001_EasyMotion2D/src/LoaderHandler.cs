@@ -102,5 +102,6 @@ public class LoaderHandler : MonoBehaviour
 	private void Start()
 	{
 		this._start = true;
+		this._start_Init();
 	}
 }
