@@ -288,6 +288,7 @@ public static class Locale
 		if (webResponse != null)
 		{
 			long.TryParse(webResponse.Headers.Get("Content-Length"), out result);
+			webResponse.Close();
 		}
 		return result > 0L;
 	}
