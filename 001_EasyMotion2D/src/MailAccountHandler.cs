@@ -344,6 +344,10 @@ public class MailAccountHandler : BaseAccountHandler
 					}
 				}
 			}
+			else
+			{
+				NewState();
+			}
 		}
 		else 
 		{ 
