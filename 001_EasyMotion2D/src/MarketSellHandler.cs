@@ -57,7 +57,8 @@ public class MarketSellHandler : MonoBehaviour
 	{
 		// The timer lives on the progress bar's object and is reinitialised for each listed item
 		// rather than recreated.
-		currMarketTimer = m_TakeOffSellProgress.gameObject.AddComponent<MarketItemTimer>();
+		if(currMarketTimer==null)
+			currMarketTimer = m_TakeOffSellProgress.gameObject.AddComponent<MarketItemTimer>();
 	}
 	
 	void OnPutForSaleItem()
@@ -118,11 +119,11 @@ public class MarketSellHandler : MonoBehaviour
 	
 	private void OnClickTakeOffSale()
 	{
-		// The WAIT lock is removed only in OnTakeOffDone. If no slot is selected, no packet is
-		// queued and the lock stays in place.
-		World.AddLock("WAIT");
+		// The WAIT lock is removed only in OnTakeOffDone. It is taken only when a packet is
+		// queued.
 		if(SlotHandler.selectedSlot!=null && SlotHandler.selectedSlot.GetItem()!=null && SlotHandler.selectedSlot.GetItem().item!=null)
 		{
+			World.AddLock("WAIT");
 			// The slot is kept because the selection may change before the server replies.
 			slWait = SlotHandler.selectedSlot;
 			ServerHandler.QueuePacket(new MarketTakeOffPacket(SlotHandler.selectedSlot.GetItem().item.id), new System.EventHandler(OnTakeOffDone));
