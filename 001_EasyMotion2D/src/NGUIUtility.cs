@@ -64,7 +64,7 @@ public class NGUIUtility
 		if (storedObjects.ContainsKey(name))
 			return (PhysicMaterial)storedObjects[name];
 		
-		PhysicMaterial go = (PhysicMaterial) Resources.Load("Default", typeof(PhysicMaterial));
+		PhysicMaterial go = (PhysicMaterial) Resources.Load(name, typeof(PhysicMaterial));
 		
 		if (go == null) {
 			return null;
