@@ -243,6 +243,7 @@ public class QuestBattleFieldHandler : BaseScreenHandler
         if (fromInfBoard == true && callWhenClose != null)
         {
             callWhenClose.SendMessage("MoveToForward");
+            callWhenClose = null;
             UnityEngine.Object.Destroy(gameObject);
         }
         else
