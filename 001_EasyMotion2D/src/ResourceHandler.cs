@@ -191,10 +191,10 @@ public class ResourceHandler
 
     internal static void ClearPathLists()
     {
-        ResourceHandler.resourcePaths = null;
-        ResourceHandler.resourceAssetTypes = null;
-        ResourceHandler.resourceRoots = null;
-        ResourceHandler.resourceExtensions = null;
+        ResourceHandler.resourcePaths = new System.Collections.Generic.Dictionary<string, string>();
+        ResourceHandler.resourceAssetTypes = new System.Collections.Generic.Dictionary<string, System.Type>();
+        ResourceHandler.resourceRoots = new System.Collections.Generic.Dictionary<string, string>();
+        ResourceHandler.resourceExtensions = new System.Collections.Generic.Dictionary<string, string>();
     }
 
     internal static void ClearScreenCache()
@@ -537,8 +537,7 @@ public class ResourceHandler
 
     public static void InitListPath()
     {
-        // Every call rebuilds all four maps from scratch. ClearPathLists sets them to null, and
-        // after that these Clear calls throw NullReferenceException.
+        // Every call rebuilds all four maps from scratch.
         ResourceHandler.resourcePaths.Clear();
         ResourceHandler.resourceAssetTypes.Clear();
         ResourceHandler.resourceRoots.Clear();
@@ -554,10 +553,9 @@ public class ResourceHandler
                     {
                         ';'
                     });
-                    // The check uses the raw first field but the key added is lower-cased. Two
-                    // lines that differ only in case both get past this check, and the second Add
-                    // throws ArgumentException.
-                    if (!ResourceHandler.resourcePaths.ContainsKey(array[0]))
+                    // The check and the key added both use the lower-cased first field, so the
+                    // first of two lines that differ only in case is kept.
+                    if (!ResourceHandler.resourcePaths.ContainsKey(array[0].ToLower()))
                     {
                         string text2 = array[0].ToLower();
                         ResourceHandler.resourcePaths.Add(text2, array[1]);
@@ -816,7 +814,7 @@ public class ResourceHandler
         ScreenCacheEntry entry = (ScreenCacheEntry)wd.m_Params;
         // Assigned objects are cached under their own name as given, not lower-cased, so a lookup
         // by lower-cased key can miss them.
-        if (entry.m_useCache && !ResourceHandler.resourceCache.ContainsKey(assign.name))
+        if (entry.m_useCache && assign != null && !ResourceHandler.resourceCache.ContainsKey(assign.name))
         {
             ResourceHandler.resourceCache.Add(assign.name, assign);
         }
@@ -896,9 +894,9 @@ public class ResourceHandler
         name = name.ToLower();
         if (World.UsePathList)
         {
-            // A null resourceAssetTypes means ClearPathLists ran, but InitListPath then calls
-            // Clear on the null maps. This branch cannot refill them.
-            if (ResourceHandler.resourceAssetTypes == null)
+            // An empty resourcePaths means the list was never loaded or ClearPathLists ran, so it
+            // is loaded again here.
+            if (ResourceHandler.resourcePaths.Count == 0)
             {
                 ResourceHandler.InitListPath();
             }
