@@ -670,16 +670,13 @@ public class ServerHandler : MonoBehaviour
                         is_dialog_release = true;
                         repeat_packet = false;
                         //ловим какое именно сообщение вернул сервер
-                        if (wd.UploadArgs != null && wd.UploadArgs.Result != null)
+                        if (we.Response != null)
                         {
-                            MemoryStream s = new MemoryStream((byte[])wd.UploadArgs.Result);
-                            StreamReader sr = new StreamReader(s);
+                            StreamReader sr = new StreamReader(we.Response.GetResponseStream());
                             string _server_res = sr.ReadToEnd();
                             if (_server_res == null)
                                 _server_res = "NULL";
                             sr.Close();
-                            s.Close();
-                            s.Dispose();
                             if (World.UseDebugLog)
                                 Debug.LogError("serv -- " + _server_res);
                             ErrorReportException.SentFormattedMSG("ExceptionStatus.ProtocolError  = " + _server_res, "pc = " + last_cache_packet.GetType() + " " + last_cache_packet.GetURI());
@@ -709,6 +706,7 @@ public class ServerHandler : MonoBehaviour
                     is_dialog_release = true;
                     break;
                 default:
+                    is_dialog_release = true;
                     break;
             }
 
@@ -772,7 +770,7 @@ public class ServerHandler : MonoBehaviour
         {
             screen_spinner_off();
             DialogManager.ShowDialogWindowNGUI(106);
-            throw new Exception(" HTML ");
+            Debug.LogException(new Exception(" HTML "));
         }
 
         screen_spinner_off();
