@@ -45,6 +45,7 @@ public class ShortKeyController : MonoBehaviour
 	{
 		TransformTools.SetActiveRecursively(m_AllKeysPanel.gameObject, false);
 		TransformTools.SetActiveRecursively(m_DraggableTemplate.gameObject, false);
+		IsPanelOpen			= false;
 		
 		Instance			= this;
 	}
