@@ -443,6 +443,7 @@ public class SkillsUpdateHandler : MonoBehaviour
 			ServerHandler.QueuePacket(packet, OnUpgradeResponse);
 			// Cleared right after queuing, so a repeated confirm sends nothing.
 			pendingUpgrades.Clear();
+			pendingCost = 0;
 		}
 	}
 

@@ -233,6 +233,23 @@ namespace Game.Tests
 				OpenHeroTab(game, "Skills");
 				game.WaitFor("the skills", () => PlayerScene.Find("GetTowerScreenName/Panels/Skills/Panel/Attack/Value") != null);
 				Assert.Equal(attack + 1, Number(Text("GetTowerScreenName/Panels/Skills/Panel/Attack/Value")));
+
+				// Purchases confirmed on a switch of tabs, each a skill's first level: each confirmation asks only its
+				// own price.
+				int gold = 100 - price;
+				foreach (string skill in new[] { "Defence", "Agility" })
+				{
+					cost = Text("GetTowerScreenName/Panels/Skills/Panel/" + skill + "/Cost");
+					price = int.Parse(cost.Substring(cost.IndexOf("[dea613]") + 8).Split('[')[0]);
+					game.Run("click GetTowerScreenName/Panels/Skills/Panel/" + skill + "/BtnUp");
+					game.Run("click GetTowerScreenName/Tabs/Equip");
+					game.WaitFor("the confirmation", () => PlayerScene.Find("bkw/BtnOk") != null);
+					Assert.Contains("[dea613]" + price + " ", Text("bkw/Cost"));
+					game.Run("click bkw/BtnOk");
+					gold -= price;
+					game.WaitFor("the gold paid", () => Text("HudObjectName/Hud/Gold/Label") == gold.ToString());
+					game.Run("click GetTowerScreenName/Tabs/Skills");
+				}
 				LeaveHero(game);
 			}
 		}
