@@ -173,7 +173,8 @@ public class SlotGroupsHandler : MonoBehaviour
         // The new group snaps to the centre to remove tween rounding. Only then does old change,
         // so SetNewPosition never sees the two indices equal mid-slide.
         groups[newGroupNum].localPosition = centerGroupPosition;
-        groups[old].gameObject.SetActiveRecursively(false);
+        if (old != newGroupNum)
+            groups[old].gameObject.SetActiveRecursively(false);
 
         old = newGroupNum;
         UpdateVars();
