@@ -262,7 +262,7 @@ public class SlotHandler : MonoBehaviour
             if (isBlocked)
                 return;
 
-            // curDraggedItem is set before the grab checks. If the grab is refused it stays set,
+            // curDraggedItem is set before the grab checks. If the grab is refused it is cleared,
             // and the early return skips the position update.
             curDraggedItem = GetItem();
 
@@ -276,7 +276,10 @@ public class SlotHandler : MonoBehaviour
                     Grab();
 				}
 				else
+				{
+					curDraggedItem = null;
 					return;
+				}
             }
 
 			// The z of -5 keeps the dragged item in front of the slot contents.
