@@ -24,12 +24,12 @@ public class SlotScaleHandler : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Requests are queued only while the queue is non-empty. Otherwise the request starts at once,
-	/// even if a pulse is already running.
+	/// Requests are queued while the queue is non-empty or a pulse is running. Otherwise the request
+	/// starts at once.
 	/// </summary>
 	internal void DoScale(BuyRequest action)
 	{
-		if (actionsqueue.Count != 0)
+		if (actionsqueue.Count != 0 || stateScale != EStateScale.invalid)
 		{
 			actionsqueue.Enqueue(action);
 		}else
