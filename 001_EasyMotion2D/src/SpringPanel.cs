@@ -34,14 +34,14 @@ public class SpringPanel : IgnoreTimeScale
 		Vector3 before = mTrans.localPosition;
 		Vector3 after = NGUIMath.SpringLerp(mTrans.localPosition, target, strength, delta);
 		
-		// Rounding up to whole units could stop short of the target. Within strength/2 on an axis
+		// Rounding to whole units in the direction of travel could stop short of the target. Within strength/2 on an axis
 		// the value snaps, so with strength 10 that is within 5 units.
-		after.x = Mathf.Ceil(after.x);
+		after.x = (target.x < before.x) ? Mathf.Floor(after.x) : Mathf.Ceil(after.x);
 		if (((Mathf.Abs(target.x - after.x)) < strength * .5f))
 		{
 			after.x = target.x;
 		}
-		after.y = Mathf.Ceil(after.y);
+		after.y = (target.y < before.y) ? Mathf.Floor(after.y) : Mathf.Ceil(after.y);
 		if ((Mathf.Abs(target.y - after.y) < strength  *.5f))
 		{
 			after.y = target.y;
