@@ -397,13 +397,15 @@ public partial class SpriteAnimationClip : ScriptableObject
         {
             // The texture and material are read before the atlas is released so that they can
             // still be unloaded afterwards.
-            Texture texture = this.atlas.spriteMaterial.mainTexture;
+            Texture texture = this.atlas.spriteMaterial != null ? this.atlas.spriteMaterial.mainTexture : null;
             Material material = this.atlas.spriteMaterial;
             this.atlas.ReleaseAtlas();
             this.atlas.Release();
 
-            Resources.UnloadAsset(texture);
-            Resources.UnloadAsset(material); 
+            if (texture != null)
+                Resources.UnloadAsset(texture);
+            if (material != null)
+                Resources.UnloadAsset(material); 
         }
         this.atlas = null;
         // An empty name keeps a later SetAtlas from calling Delete again.
