@@ -159,7 +159,7 @@ public class SpriteAnimationScenario
 		_idx++;
 		if (_idx <= this.stepList.Count - 1) 
 		{
-			for(int i= _idx; i < this.stepList.Count -1; i++)
+			for(int i= _idx; i < this.stepList.Count; i++)
 			{
 				var _step = this.stepList[i];
 
