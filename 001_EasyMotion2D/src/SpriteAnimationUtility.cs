@@ -50,7 +50,7 @@ public class SpriteAnimationUtility
 				frame.sprite.Init();
 			}
 		}
-		else
+		else if (frame.sprite != null && frame.oldFrame != null)
 		{
 			// When the name is not in the map, rotation falls back to the old frame and the pivot
 			// is reset to zero. A bone type mismatch leaves the sprite unchanged.
@@ -543,10 +543,10 @@ public class SpriteAnimationUtility
 	public static List<SpriteMetadata> ReadSpritesMetadataEditor()
 	{
 		List<SpriteMetadata> result = new List<SpriteMetadata>();
-		TextAsset file = (TextAsset) Resources.Load("Assets/Editor/Animation2D_Data/AnimationSpriteData.txt", typeof(TextAsset));
-		if (file == null) return result;
+		string filePath = Application.dataPath + "/Editor/Animation2D_Data/AnimationSpriteData.txt";
+		if (!File.Exists(filePath)) return result;
 		
-		string[] rows = file.text.Split("\r\n".ToCharArray());
+		string[] rows = File.ReadAllText(filePath).Split("\r\n".ToCharArray());
 		foreach(string row in rows)
 		{
 			if (row.Trim() == string.Empty)
