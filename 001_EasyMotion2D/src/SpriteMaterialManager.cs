@@ -36,8 +36,9 @@ public class SpriteMaterialManager
 
 	internal static bool IsSortedByDepth(SpriteRenderMode rm)
 	{
-		// Indexes directly, so rm must lie within 0..15.
-		SpriteRenderModeGroup spriteRenderModeGroup = SpriteMaterialManager.infoGroup[(int)rm];
+		// None uses slot 0, as in GetMaterial; other modes must lie within 0..15.
+		int num = (rm != SpriteRenderMode.None) ? ((int)rm) : 0;
+		SpriteRenderModeGroup spriteRenderModeGroup = SpriteMaterialManager.infoGroup[num];
 		return spriteRenderModeGroup != null && spriteRenderModeGroup.setting.sortByDepth;
 	}
 
@@ -58,8 +59,8 @@ public class SpriteMaterialManager
 		if (setting != null)
 		{
 			int num = (int)setting.renderMode;
-			// Only 16 slots; a larger mode is logged and reported, not stored.
-			if (num < SpriteMaterialManager.infoGroup.Length)
+			// Only 16 slots; a mode outside them is logged and reported, not stored.
+			if (num >= 0 && num < SpriteMaterialManager.infoGroup.Length)
 			{
 				SpriteRenderModeGroup spriteRenderModeGroup = SpriteMaterialManager.infoGroup[num];
 				if (spriteRenderModeGroup == null)
