@@ -166,7 +166,7 @@ internal abstract class TBaseAction : MonoBehaviour
     internal static TBaseAction Create(ElementTutorial et, int step, GameObject go)
     {
         TBaseAction tact = null;
-        // Several types are made with new instead of AddComponent. Any type not listed leaves tact
+        // Every listed type is added with AddComponent. Any type not listed leaves tact
         // null, and the next line then throws.
         switch (et.m_UserAction)
         {
@@ -192,19 +192,19 @@ internal abstract class TBaseAction : MonoBehaviour
 				tact = go.AddComponent<ColliderToggleAction>();
                 break;
             case TutorialStepType.elementclickex:
-                tact = new ClickBlockerTutorial();
+                tact = go.AddComponent<ClickBlockerTutorial>();
                 break;
             case TutorialStepType.elementclicksimple:
-                tact = new ScreenWaitAction();
+                tact = go.AddComponent<ScreenWaitAction>();
                 break;
             case TutorialStepType.tapscreenortopels:
                 tact = go.AddComponent<TTapScreenOrTopEls>();
                 break;
             case TutorialStepType.waitevent:
-                tact = new WaitEventAction();
+                tact = go.AddComponent<WaitEventAction>();
                 break;
             case TutorialStepType.waiteventnowindow:
-                tact = new WaitForEventAction();
+                tact = go.AddComponent<WaitForEventAction>();
                 break;            
             
         }
