@@ -223,6 +223,7 @@ public static class TextureManager
                 }
             }
         }
+        tex.Apply();
         return tex;
     }
     #endregion
