@@ -71,7 +71,7 @@ public class TooltipBaseHandler : MonoBehaviour
 
     internal static void ShowTooltip(object o)
     {
-        if (ActiveTooltip != null)
+        if (ActiveTooltip != null && (object) ActiveTooltip != o)
         {
             // Hides the previous tooltip before storing the new one, so at most one stays visible.
             TransformTools.SetActiveRecursively(ActiveTooltip.gameObject, false);
