@@ -782,7 +782,7 @@ public class TournamentArcheryHandler : BaseScreenHandler
 	void OnDestroy()
 	{
 		// The level-up listener added in Awake is passed here by a fresh delegate on teardown.
-		World.GetCharacter().SetMoneyOneFromServer(new ProgressHandler(OnLevelUp));
+		World.GetCharacter().RemoveExperienceChanged(new ProgressHandler(OnLevelUp));
 
 		// A clip whose atlas never loaded is not deleted here.
 		if (clip != null && clip.atlas != null)
