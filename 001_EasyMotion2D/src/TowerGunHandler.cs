@@ -331,7 +331,9 @@ public class TowerGunHandler : MonoBehaviour {
 				
 				TransformTools.SetActiveRecursively(m_CrossHair.gameObject, false);
 
-				BulletShot(m_MapHandler.m_CurrSelectedBomb);	
+				if (ValidAngle) {
+					BulletShot(m_MapHandler.m_CurrSelectedBomb);
+				}
 				m_ForceProgress.SetProgress(0, min_force);
 				TweenColor.Begin(m_FingerGfx.gameObject, 0.5f, new Color(0,0,0,0));	
 				m_fingerState = FingerColorState.release;
@@ -450,8 +452,8 @@ public class TowerGunHandler : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Advances the recoil phases; a call in phase begin moves to shot and the second check then no
-	/// longer matches, so the end tween runs only from end.
+	/// Advances the recoil phases: a call in phase begin moves to shot, a call in phase shot tweens
+	/// back and moves to end, and end resets the gun.
 	/// </summary>
 	void OnShot()
 	{
@@ -462,7 +464,7 @@ public class TowerGunHandler : MonoBehaviour {
 		}  
 		
 		
-		if (m_LoadGunState == CannonPhase.begin) {
+		else if (m_LoadGunState == CannonPhase.shot) {
 			m_LoadGunState = CannonPhase.end;
 			TweenPosition.Begin(m_Cannon.gameObject, 0.2f, Vector3.zero);
 		}  
