@@ -35,7 +35,7 @@ public class UILabelBackground : MonoBehaviour
 		}
 		float num;
 		float num2;
-		if (this.CustomPadding != new RectOffset(0, 0, 0, 0))
+		if (this.CustomPadding != null && (this.CustomPadding.left != 0 || this.CustomPadding.right != 0 || this.CustomPadding.top != 0 || this.CustomPadding.bottom != 0))
 		{
 			// For example, padding of 4 left and 6 right around a label 100 wide gives a width of
 			// 110.
