@@ -34,7 +34,7 @@ public class UILineRenderer : UISprite
 			if(points.Length <= 1)
 				return; 
 			
-			Rect inner = NGUIMath.ConvertToTexCoords(sprite.inner, atlas.texture.width, atlas.texture.height);
+			Rect inner = (atlas.coordinates == UIBaseAtlas.Coordinates.Pixels) ? NGUIMath.ConvertToTexCoords(sprite.inner, atlas.texture.width, atlas.texture.height) : sprite.inner;
 			
 			Vector3 p4 = Vector3.zero;
 			Vector3 p5 = Vector3.zero;
@@ -125,7 +125,8 @@ public class UILineRenderer : UISprite
 		Vector3 v1_3 = v1_2 + (v1_2 - v1_1).normalized * 100;
 		Vector3 v2_0 = v2_1 + (v2_1 - v2_2).normalized * 100;
 		Vector3 v2_3 = v2_2 + (v2_2 - v2_1).normalized * 100;
-		return getPointOfIntersection(v1_0, v1_3, v2_0, v2_3);
+		Vector3 cross = getPointOfIntersection(v1_0, v1_3, v2_0, v2_3);
+		return cross == v1_3 ? v1_2 : cross;
 	}
 
 	/// <summary>
