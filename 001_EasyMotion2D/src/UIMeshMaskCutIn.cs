@@ -70,7 +70,7 @@ public class UIMeshMaskCutIn : MonoBehaviour
 
         //贴图uv设置                   
         UIBaseAtlas.Sprite bg = atlas.GetSprite(spriteName);
-        Rect texcoord = NGUIMath.ConvertToTexCoords(bg.inner, atlas.texture.width, atlas.texture.height);
+        Rect texcoord = (atlas.coordinates == UIBaseAtlas.Coordinates.Pixels) ? NGUIMath.ConvertToTexCoords(bg.inner, atlas.texture.width, atlas.texture.height) : bg.inner;
 
         //表面UV
         List<Vector2> uvs = new List<Vector2>();
@@ -95,8 +95,8 @@ public class UIMeshMaskCutIn : MonoBehaviour
         // 0.55 of the height.
         node.xMin = (0.5f + scaleRect.x) * (texcoord.xMax - texcoord.xMin);
         node.xMax = node.xMin + scaleRect.width * (texcoord.xMax - texcoord.xMin);
-        node.yMin = (0.5f - scaleRect.y) * (texcoord.yMax - texcoord.yMin);
-        node.yMax = (0.5f - scaleRect.y + scaleRect.height) * (texcoord.yMax - texcoord.yMin);
+        node.yMin = (0.5f + scaleRect.y - scaleRect.height) * (texcoord.yMax - texcoord.yMin);
+        node.yMax = (0.5f + scaleRect.y) * (texcoord.yMax - texcoord.yMin);
 
         //黑色
         uvs.Add(new Vector2(texcoord.xMin + node.xMin, texcoord.yMin + node.yMin));
