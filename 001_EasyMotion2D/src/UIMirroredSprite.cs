@@ -55,13 +55,9 @@ public class UIMirroredSprite : UISprite
 	{
 		Rect inner = mSprite.inner;
 		Texture tex = mainTexture;
-		if (atlas.coordinates == UIAtlas.Coordinates.Pixels)
+		if (tex != null && atlas.coordinates == UIAtlas.Coordinates.Pixels)
 		{
 			inner = NGUIMath.ConvertToTexCoords(inner, tex.width, tex.height);
-		}
-		else
-		{
-			inner = NGUIMath.ConvertToPixels(inner, tex.width, tex.height, false);
 		}
 		
 		// Equal rects mean the sprite has no border, so it is drawn as two plain quads instead of
@@ -170,7 +166,7 @@ public class UIMirroredSprite : UISprite
 				}
 			}
 		}
-		// Right half: the same cell edges shifted 0.5 in x, with each cell's U and V corners
+		// Right half: the same cell edges shifted 0.5 in x, with each cell's U corners
 		// exchanged relative to the left half.
 		for (int l = 0; l < 3; l++)
 		{
@@ -184,10 +180,10 @@ public class UIMirroredSprite : UISprite
 					verts.Add(new Vector3(vatexPos[num10].x + 0.5f, vatexPos[num12].y, 0f));
 					verts.Add(new Vector3(vatexPos[l].x + 0.5f, vatexPos[num12].y, 0f));
 					verts.Add(new Vector3(vatexPos[l].x + 0.5f, vatexPos[num11].y, 0f));
-					uvs.Add(new Vector2(vatexTexCoord[l].x, vatexTexCoord[num12].y));
 					uvs.Add(new Vector2(vatexTexCoord[l].x, vatexTexCoord[num11].y));
-					uvs.Add(new Vector2(vatexTexCoord[num10].x, vatexTexCoord[num11].y));
+					uvs.Add(new Vector2(vatexTexCoord[l].x, vatexTexCoord[num12].y));
 					uvs.Add(new Vector2(vatexTexCoord[num10].x, vatexTexCoord[num12].y));
+					uvs.Add(new Vector2(vatexTexCoord[num10].x, vatexTexCoord[num11].y));
 					cols.Add(base.color);
 					cols.Add(base.color);
 					cols.Add(base.color);
