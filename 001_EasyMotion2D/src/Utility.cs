@@ -62,7 +62,7 @@ public static class Utility
 
     public static int GetUnixTimeFromDateTime(DateTime tm)
     {
-        return (int) (TimeZone.CurrentTimeZone.ToLocalTime(tm) - new DateTime(0x7b2, 1, 1, 0, 0, 0, 0)).TotalSeconds;
+        return (int) (TimeZone.CurrentTimeZone.ToUniversalTime(tm) - new DateTime(0x7b2, 1, 1, 0, 0, 0, 0)).TotalSeconds;
     }
 
     public static DateTime GetDateTimeFromUnixTime(uint seconds)
