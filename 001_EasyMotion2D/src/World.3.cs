@@ -707,6 +707,7 @@ public partial class World : MonoBehaviour
 			CurrentScreen2 = data.ScreenID;
 			if (CurrentScreen2 == EScreenID.craft_hero)
 			{
+				RemoveLock("AssignScreen");
 				return;
 			}
 			if (ScreenHandler.currentScreen != null)
@@ -762,7 +763,7 @@ public partial class World : MonoBehaviour
 		}
 		else if (ScreenHandler.currentScreen != null)
 		{
-			ShowScreen(Instance.ScreenReturnMap[ScreenHandler.currentScreen.ScreenID]);
+			ShowScreen(GetScreenReturn(ScreenHandler.currentScreen.ScreenID));
 		}
 		RemoveLock("AssignScreen");
 	}
