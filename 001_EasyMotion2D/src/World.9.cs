@@ -387,8 +387,9 @@ public partial class World : MonoBehaviour
 						if(entry.IsVisible)
 						{
 							// Visible entries load the download as an image into their existing
-							// Texture2D and do not take part in the waiting list.
+							// Texture2D and release their waiting-list key.
 							request.LoadImageIntoTexture((Texture2D)entry.TargetObject);
+							World.ResourceLists.Remove(entry.name);
 						}
 						else if(request.assetBundle != null && request.assetBundle.mainAsset != null)
 						{
@@ -445,9 +446,11 @@ public partial class World : MonoBehaviour
 								if(entry.Assigner != null && entry.Assigner.Callback != null)
 									entry.Assigner.Callback(asset, entry.Assigner);
 
-								if(World.ResourceLists.ContainsKey(asset.name.ToLower()))
+								string assetKey = (asset != null) ? asset.name.ToLower() : entry.name;
+
+								if(World.ResourceLists.ContainsKey(assetKey))
 								{
-									List<FieldWrapInfo> waitingList = World.ResourceLists[asset.name.ToLower()];
+									List<FieldWrapInfo> waitingList = World.ResourceLists[assetKey];
 
 									for(int waitIndex = 0; waitIndex < waitingList.Count; waitIndex++)
 									{
@@ -457,13 +460,25 @@ public partial class World : MonoBehaviour
 											waitingList[waitIndex].Assigner.Callback(asset, waitingList[waitIndex].Assigner);
 									}
 
-									World.ResourceLists.Remove(asset.name.ToLower());
+									World.ResourceLists.Remove(assetKey);
 								}
 							}
 						}
 					}
 					else
 					{
+						if(World.ResourceLists.ContainsKey(entry.name))
+						{
+							List<FieldWrapInfo> failedList = World.ResourceLists[entry.name];
+							World.ResourceLists.Remove(entry.name);
+
+							for(int failIndex = 0; failIndex < failedList.Count; failIndex++)
+							{
+								if(failedList[failIndex].Assigner != null && failedList[failIndex].Assigner.Callback != null)
+									failedList[failIndex].Assigner.Callback(null, failedList[failIndex].Assigner);
+							}
+						}
+
 						// isBlocked takes the value of IsExternalStorageMounted, so the notice is
 						// shown only when storage is available but not mounted.
 						bool isBlocked = true;
@@ -545,9 +560,9 @@ public partial class World : MonoBehaviour
 
 		int lastVersion = PlayerPrefs.GetInt("LastVersion", -1);
 		
-		// maxVersion starts at UInt32.MaxValue, so the comparison never raises it. lastVersion is
-		// then always below it, and the stored value is that maximum cast to int.
-		uint maxVersion = UInt32.MaxValue;
+		// maxVersion starts at 0 and is raised to the newest version found; the stored value is
+		// that maximum cast to int.
+		uint maxVersion = 0;
 		
 		bool anyLoaded = false;
 		
