@@ -71,10 +71,12 @@ public class WrapAnimationHero
 
         Camera.mainCamera.SendMessage("ResetCamera2D");
         SpriteAnimationUtility.ResetCache();
-        // m_AnimGui is used here before the null check below, so this method requires a prior
-        // Create or Reload.
-        m_AnimGui.Stop();
-        m_AnimGui.Visible = false;
+        // Without a prior Create or Reload there is no GUI to stop or hide.
+        if (m_AnimGui != null)
+        {
+            m_AnimGui.Stop();
+            m_AnimGui.Visible = false;
+        }
         if (m_AnimGui != null && m_Clip != null)
         {
             m_Clip.SetAtlas(this.m_Char.GetAtlasName());
