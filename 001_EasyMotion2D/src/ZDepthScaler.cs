@@ -8,8 +8,8 @@ using UnityEngine;
 class ZDepthScaler : MonoBehaviour
 {
     /// <summary>
-    /// Scale used at MaxDistance. It also sets the slope of the linear scale: with FarScale 1 and
-    /// MaxDistance 1000, each unit of depth removes 0.001 from the scale.
+    /// Scale used at MaxDistance. It also sets the slope of the linear scale: with FarScale 0.5 and
+    /// MaxDistance 1000, each unit of depth removes 0.0005 from the scale.
     /// </summary>
     [SerializeField] private float FarScale = 1f;
     /// <summary>
@@ -27,18 +27,18 @@ class ZDepthScaler : MonoBehaviour
     [ExecuteInEditMode]
     void Start()
     {
-        // Worked example: FarScale 1 and MaxDistance 1000 give coeff 0.001. A depth of 500 then
-        // gives a scale of 1 - 0.5 = 0.5.
-        coeff = FarScale / MaxDistance;
-        // The scale the object has at start becomes the scale used when it is clamped to
-        // MinDistance.
-        NearScale = transform.localScale.x;
+        // Worked example: FarScale 0.5 and MaxDistance 1000 give coeff 0.0005. A depth of 500 then
+        // gives a scale of 1 - 0.25 = 0.75.
+        coeff = (1f - FarScale) / MaxDistance;
         // Falls back to this object's own transform only when no transform was assigned in the
         // inspector.
         if (m_Trans == null)
         {
             m_Trans = transform;
         }
+        // The scale the object has at start becomes the scale used when it is clamped to
+        // MinDistance.
+        NearScale = m_Trans.localScale.x;
     }
 
     private Vector3 m_CurrScale = Vector3.one;
@@ -54,7 +54,7 @@ class ZDepthScaler : MonoBehaviour
         {
             pos.z = MaxDistance;
             m_CurrScale.x = m_CurrScale.y = m_CurrScale.z = FarScale;
-            transform.localScale = m_CurrScale;
+            m_Trans.localScale = m_CurrScale;
             m_Trans.localPosition = pos;
             // Returning here skips the linear rescale, so the clamped scale stays in place.
             return;
@@ -66,14 +66,14 @@ class ZDepthScaler : MonoBehaviour
         {
             pos.z = MinDistance;
             m_CurrScale.x = m_CurrScale.y = m_CurrScale.z = NearScale;
-            transform.localScale = m_CurrScale;
+            m_Trans.localScale = m_CurrScale;
             m_Trans.localPosition = pos;
             return;
         }
 
         m_Trans.localPosition = pos;
 
-        // Linear in depth: a depth of 0 gives a scale of 1, and a depth of MaxDistance gives 1 -
+        // Linear in depth: a depth of 0 gives a scale of 1, and a depth of MaxDistance gives
         // FarScale.
         float scale = pos.z * coeff;
         m_Trans.localScale = Vector3.one * (1 - scale);
