@@ -287,6 +287,7 @@ public class ArenaBattleFieldHandler : BaseScreenHandler
         if (fromInfBoard && this.ParentTransform != null)
         {
             this.ParentTransform.SendMessage("MoveToForward");
+            this.ParentTransform = null;
             Destroy(gameObject);
         }
         else
@@ -338,8 +339,8 @@ public class ArenaBattleFieldHandler : BaseScreenHandler
     void OnDestroy()
     {
         IsActive = false;
-        // This also notifies the parent after onContinueClick has already sent MoveToForward, so
-        // the parent gets the message twice on that path.
+        // onContinueClick clears ParentTransform once it has sent MoveToForward, so the parent
+        // gets the message only once on that path.
         if (fromInfBoard && this.ParentTransform != null)
         {
             this.ParentTransform.SendMessage("MoveToForward");
