@@ -259,7 +259,14 @@ public class GUIFairTournametsHandler : BaseScreenHandler
 
     private void OnDestroy()
     {
-        // The clips are not deleted here, only the animations and the shared cache.
+        // The clips are not deleted here, only the animations and the shared cache; a clip still
+        // loading drops its Loaded subscription.
+        if (BoyClip != null)
+            BoyClip.Loaded -= BoyClip_Loaded;
+
+        if (GirlClip != null)
+            GirlClip.Loaded -= GirlClip_Loaded;
+
         if (BoyAnimation != null)
             BoyAnimation.Delete();
 
