@@ -636,8 +636,8 @@ public class LoginHandler : MonoBehaviour
 					GoogleAnalytics.instance.TrackEvent("User", "Game", "FirstRun", 0);
 				}
 
-				// True unless the screen type is 400x240 and the display is not exactly 960 by
-				// 640; when true, the intro is skipped.
+				// True on the 400x240 screen type, or on a display of exactly 960 by 640; when
+				// true, the intro is skipped.
 				bool showPortalScreen = (EScreenTypes.screen400x240 != (ScreenScaler.GetScreenType())?(Screen.width == 960?(Screen.height == 640):(false)):(true));
 				if (showPortalScreen)
 				{
