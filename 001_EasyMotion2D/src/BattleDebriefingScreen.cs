@@ -47,7 +47,7 @@ internal class BattleDebriefingScreen : ScreenBase
 	internal override void Init(object state)
 	{
 		// The character view is hidden before the debriefing panel loads.
-		World.GetCharacter().esg(ViewVisibilityMode.hide);
+		World.GetCharacter().SetHudState(ViewVisibilityMode.hide);
 		m_ScreenGameObject = World.LoadGuiObject("GUIInterface/GUIDebriefing", PanelNames.bnn(), true);
 	}
 }

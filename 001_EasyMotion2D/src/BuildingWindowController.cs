@@ -60,10 +60,10 @@ partial class BuildingWindowController
 		
 		
 		if (World.GetCharacter () != null) {
-			World.GetCharacter ().esg (ViewVisibilityMode.back);
+			World.GetCharacter ().SetHudState (ViewVisibilityMode.back);
 			// Delete and OnBack remove this OnBack handler; without that the handler would stay
 			// attached after the window closes.
-			World.GetCharacter ().ero (new System.EventHandler (OnBack));
+			World.GetCharacter ().AddBackClickedHandler (new System.EventHandler (OnBack));
 		}
 		
 		// Only one before-save handler is held at a time; Delete clears it back to null.
@@ -97,13 +97,13 @@ partial class BuildingWindowController
 	internal void Delete (bool use_hud_avatar)
 	{
 		CharacterSaveAction.beforeSaveHandler = null;
-		World.GetCharacter ().erp (new System.EventHandler (OnBack));
+		World.GetCharacter ().RemoveBackClickedHandler (new System.EventHandler (OnBack));
 		
-		World.GetCharacter ().esk (false);
+		World.GetCharacter ().SetHelpButtonVisible (false);
 		
 		
 		if (use_hud_avatar)
-			World.GetCharacter ().esg (ViewVisibilityMode.avatar);
+			World.GetCharacter ().SetHudState (ViewVisibilityMode.avatar);
 		
 		if (m_BuildingsPanel != null) {
 			m_BuildingsPanel.BroadcastMessage ("DisableCollider", false, SendMessageOptions.DontRequireReceiver);
@@ -147,8 +147,8 @@ partial class BuildingWindowController
 	void OnBack (object sender, System.EventArgs e)
 	{
 		if (World.GetCharacter () != null) {
-			World.GetCharacter ().esg (ViewVisibilityMode.avatar);
-			World.GetCharacter ().erp (new System.EventHandler (OnBack));
+			World.GetCharacter ().SetHudState (ViewVisibilityMode.avatar);
+			World.GetCharacter ().RemoveBackClickedHandler (new System.EventHandler (OnBack));
 			if (m_BackHandler != null)
 				m_BackHandler (null, null);
 		}
@@ -192,10 +192,10 @@ partial class BuildingWindowController
 		// When short of either resource, rez holds the shortfall for both, for example needing 100
 		// and having 70 gives 30. A resource that is covered gives zero or a negative value.
 		if (World.Instance.Character.GetMoneyOne () < k ||
-		    World.Instance.Character.clh () < m) {
+		    World.Instance.Character.GetMoneyTwo () < m) {
 			rez = new PriceHolder ();
 			rez.Costs [0] = k - World.Instance.Character.GetMoneyOne ();
-			rez.Costs [1] = m - World.Instance.Character.clh ();
+			rez.Costs [1] = m - World.Instance.Character.GetMoneyTwo ();
 		} else {
 			rez = null;
 			possible_check = true;

@@ -37,7 +37,7 @@ internal class CaveScreen : ScreenBase
 	{
 		m_CallFuncs.Add("InitAlchemy", OnInitAlchemy);
 		m_CallFuncs.Add("CloseAlchemy", OnCloseAlchemy);
-		World.GetCharacter().esg(ViewVisibilityMode.back);
+		World.GetCharacter().SetHudState(ViewVisibilityMode.back);
 		// Step 31 starts before the GUI loads, and only when the CAVE check passes.
 		if (World.ActiveAction.IsPartPending("CAVE"))
 		{

@@ -248,7 +248,7 @@ public class CharacterInfo
 	/// <summary>
 	/// Set when the app is paused in the middle of a fair bow round.
 	/// </summary>
-	internal bool cgw;
+	internal bool fairBowRoundPaused;
 
 	/// <summary>
 	/// Awake and Start run before side is assigned, so they see the default side rather than the
@@ -3790,7 +3790,6 @@ public class CharacterInfo
 	internal int GetCoins() => GetMoneyOne();
 	internal int GetGemsCount() => GetMoneyOne();
 	internal int gold => GetMoneyOne();
-	internal int clh() => GetMoneyTwo();
 	internal int GetMoney2() => GetMoneyTwo();
 	internal int GetShrooms() => GetMoneyTwo();
 	internal int GetShroomsCount() => GetMoneyTwo();
@@ -3801,10 +3800,8 @@ public class CharacterInfo
 	internal int Shroomies => GetMoneyTwo();
 	internal int shroom => GetMoneyTwo();
 	internal void SetMoney2(int value) => SetMoneyTwo(value);
-	internal int clj() => GetMoneyTwoOnly();
 	internal int GetGems() => GetMoneyTwoOnly();
 	internal int GetShroomsBonus() => GetMoneyTwoOnly();
-	internal int ckl() => GetMoneyTwoBase();
 	internal int GetMoney4() => GetMoneyThree();
 	internal int GetTokens() => GetMoneyThree();
 	internal int GetTokenCount() => GetMoneyThree();
@@ -3858,7 +3855,7 @@ public class CharacterInfo
 	/// The magic book count is the server's magic_book value, which SetWallDefenceBonus keeps.
 	/// Buying book n brings the count to n.
 	/// </summary>
-	internal int clr() => GetWallDefenceBonus();
+	internal int GetMagicBookCount() => GetWallDefenceBonus();
 	internal void withdrawShroom(int book_index) => SetWallDefenceBonus(book_index);
 	internal int GetProtectionEndTime() => GetCantBeAttackedTill();
 	internal int ShieldLeftTime => GetCantBeAttackedTill();
@@ -3880,9 +3877,8 @@ public class CharacterInfo
 	internal int GetSlotCountByHolder(ItemHolders fltr) => GetHolderCapacity(fltr);
 	internal int cellCountByHolderType(ItemHolders fltr) => GetHolderCapacity(fltr);
 	internal bool IsBagFull() => CheckBagState();
-	internal List<Item> cjf() => GetBagItems();
+	internal List<Item> GetEquippedItems() => GetBagItems();
 	internal void SetItemIndexSlot(Item it, ItemContainer to, int idx) => MoveItemToHolder(it, to, idx);
-	internal void cju(Item item) => RemoveItem(item);
 
 	/// <summary>
 	/// An item taken from the hero comes off it into the first free slot of the opened bag (with none free, it stays
@@ -3979,10 +3975,9 @@ public class CharacterInfo
 
 	// The HUD: its view state, back button, notifications and components.
 
-	internal ViewVisibilityMode erk => hudState;
 	internal ViewVisibilityMode curr_hud => hudState;
 
-	internal void esg(ViewVisibilityMode state)
+	internal void SetHudState(ViewVisibilityMode state)
 	{
 		hudState = state;
 		HudHandler hud = World.GetHudHandler();
@@ -3992,12 +3987,12 @@ public class CharacterInfo
 		}
 	}
 
-	internal void OnHUD(ViewVisibilityMode state) => esg(state);
-	internal void SetState(ViewVisibilityMode state) => esg(state);
-	internal void SetViewMode(ViewVisibilityMode state) => esg(state);
-	internal void SetViewState(ViewVisibilityMode state) => esg(state);
-	internal void SetVisibilityMode(ViewVisibilityMode state) => esg(state);
-	internal void FadeIn(ViewVisibilityMode state) => esg(state);
+	internal void OnHUD(ViewVisibilityMode state) => SetHudState(state);
+	internal void SetState(ViewVisibilityMode state) => SetHudState(state);
+	internal void SetViewMode(ViewVisibilityMode state) => SetHudState(state);
+	internal void SetViewState(ViewVisibilityMode state) => SetHudState(state);
+	internal void SetVisibilityMode(ViewVisibilityMode state) => SetHudState(state);
+	internal void FadeIn(ViewVisibilityMode state) => SetHudState(state);
 
 	internal void Reinit()
 	{
@@ -4031,7 +4026,7 @@ public class CharacterInfo
 
 	internal void makeScreenShot() => InitCounter();
 
-	internal void eso()
+	internal void RefreshAvatar()
 	{
 		HudHandler hud = World.GetHudHandler();
 		if (hud != null)
@@ -4040,7 +4035,7 @@ public class CharacterInfo
 		}
 	}
 
-	internal void esk(bool show)
+	internal void SetHelpButtonVisible(bool show)
 	{
 		HudHandler hud = World.GetHudHandler();
 		if (hud != null)
@@ -4049,9 +4044,9 @@ public class CharacterInfo
 		}
 	}
 
-	internal void SetHudVisible(bool show) => esk(show);
+	internal void SetHudVisible(bool show) => SetHelpButtonVisible(show);
 
-	internal void ero(EventHandler value)
+	internal void AddBackClickedHandler(EventHandler value)
 	{
 		HudHandler hud = World.GetHudHandler();
 		if (hud != null)
@@ -4060,7 +4055,7 @@ public class CharacterInfo
 		}
 	}
 
-	internal void erp(EventHandler value)
+	internal void RemoveBackClickedHandler(EventHandler value)
 	{
 		HudHandler hud = World.GetHudHandler();
 		if (hud != null)
@@ -4123,7 +4118,6 @@ public class CharacterInfo
 	internal void AddLevelChangedHandler(IntHandler value) => AddLevelSet(value);
 	internal void AddChangeHandler(IntHandler value) => AddLevelSet(value);
 	internal void RemoveChangeHandler(IntHandler value) => RemoveLevelSet(value);
-	internal void cju(IntHandler value) => AddLevelSet(value);
 	internal void AddLevelUpListener(ProgressHandler value) => AddExperienceChanged(value);
 	internal void AddExperienceChangedHandler(ProgressHandler value) => AddExperienceChanged(value);
 	internal void AddEnergyChangedHandler(ProgressHandler value) => AddEnergyChanged(value);
@@ -4143,14 +4137,10 @@ public class CharacterInfo
 	internal void AddGoldChangedHandler(ProgressHandler value) => AddMoneyOneChanged(value);
 	internal void RemoveGoldChangeHandler(ProgressHandler value) => RemoveMoneyOneChanged(value);
 	internal void RemoveGoldChangedHandler(ProgressHandler value) => RemoveMoneyOneChanged(value);
-	internal void cja(ProgressHandler value) => AddMoneyOneChanged(value);
-	internal void cjb(ProgressHandler value) => RemoveMoneyOneChanged(value);
 	internal void AddShroomsChangeHandler(ProgressHandler value) => AddMoneyTwoChanged(value);
 	internal void AddShroomsChangedHandler(ProgressHandler value) => AddMoneyTwoChanged(value);
 	internal void RemoveShroomsChangeHandler(ProgressHandler value) => RemoveMoneyTwoChanged(value);
 	internal void RemoveShroomsChangedHandler(ProgressHandler value) => RemoveMoneyTwoChanged(value);
-	internal void ciu(ProgressHandler value) => AddMoneyTwoChanged(value);
-	internal void civ(ProgressHandler value) => RemoveMoneyTwoChanged(value);
 
 	/// <summary>
 	/// Money listeners with no arguments: told after any of the three moneys changes.

@@ -55,8 +55,8 @@ public class DragonIntroHandler : MonoBehaviour
     private void Awake()
     {
         World.Instance.m_UIAnchor.SendMessage( "ResetOffsetIPone" );
-        prevViewMode = World.GetCharacter().erk;
-        World.GetCharacter().esg( ViewVisibilityMode.everythinghide );
+        prevViewMode = World.GetCharacter().curr_hud;
+        World.GetCharacter().SetHudState( ViewVisibilityMode.everythinghide );
         DragonMapHandler.IsActive = true;
         DragonIntroHandler.isActive = true;
         texturesPos = Textures.localPosition;
@@ -207,15 +207,15 @@ public class DragonIntroHandler : MonoBehaviour
         {
             // If the view mode stored on entry was already hidden, the current one is kept when it
             // has since changed; otherwise the avatar view is used.
-            if ( this.prevViewMode == ViewVisibilityMode.everythinghide && World.GetCharacter().erk != ViewVisibilityMode.everythinghide )
+            if ( this.prevViewMode == ViewVisibilityMode.everythinghide && World.GetCharacter().curr_hud != ViewVisibilityMode.everythinghide )
             {
-                this.prevViewMode = World.GetCharacter().erk;
+                this.prevViewMode = World.GetCharacter().curr_hud;
             }
             else
             {
                 this.prevViewMode = ViewVisibilityMode.avatar;
             }
-            World.GetCharacter().esg( this.prevViewMode );
+            World.GetCharacter().SetHudState( this.prevViewMode );
             World.GetCharacter().Reinit();
         }
         World.Instance.m_UIAnchor.SendMessage( "SetOffsetIPone" );

@@ -495,15 +495,15 @@ public class DragonMapHandler : BaseScreenHandler
 			case 0: m_ShopCost[0].text = Locale.GetText(2134).Replace("&cost", World.GetCharacter().guildData.firePrice.ToString());
 				m_ShopCost[1].text = Locale.GetText(2134).Replace("&cost", (World.GetCharacter().guildData.firePrice * 5).ToString());
 				m_ShopCost[2].text = Locale.GetText(2134).Replace("&cost", (World.GetCharacter().guildData.firePrice * 10).ToString());
-				if (World.GetCharacter().clh() >= World.GetCharacter().guildData.firePrice)
+				if (World.GetCharacter().GetMoneyTwo() >= World.GetCharacter().guildData.firePrice)
 				{
 					m_ButtonsBuy[0].SetEnable(true);
 				}
-				if (World.GetCharacter().clh() >= World.GetCharacter().guildData.firePrice * 5)
+				if (World.GetCharacter().GetMoneyTwo() >= World.GetCharacter().guildData.firePrice * 5)
 				{
 					m_ButtonsBuy[1].SetEnable(true);
 				}
-				if (World.GetCharacter().clh() >= World.GetCharacter().guildData.firePrice * 10)
+				if (World.GetCharacter().GetMoneyTwo() >= World.GetCharacter().guildData.firePrice * 10)
 				{
 					m_ButtonsBuy[2].SetEnable(true);
 				}
@@ -511,15 +511,15 @@ public class DragonMapHandler : BaseScreenHandler
 			case 1: m_ShopCost[0].text = Locale.GetText(2134).Replace("&cost", World.GetCharacter().guildData.shotPrice.ToString());
 				m_ShopCost[1].text = Locale.GetText(2134).Replace("&cost", (World.GetCharacter().guildData.shotPrice * 5).ToString());
 				m_ShopCost[2].text = Locale.GetText(2134).Replace("&cost", (World.GetCharacter().guildData.shotPrice * 10).ToString());
-				if (World.GetCharacter().clh() >= World.GetCharacter().guildData.shotPrice)
+				if (World.GetCharacter().GetMoneyTwo() >= World.GetCharacter().guildData.shotPrice)
 				{
 					m_ButtonsBuy[0].SetEnable(true);
 				}
-				if (World.GetCharacter().clh() >= World.GetCharacter().guildData.shotPrice * 5)
+				if (World.GetCharacter().GetMoneyTwo() >= World.GetCharacter().guildData.shotPrice * 5)
 				{
 					m_ButtonsBuy[1].SetEnable(true);
 				}
-				if (World.GetCharacter().clh() >= World.GetCharacter().guildData.shotPrice * 10)
+				if (World.GetCharacter().GetMoneyTwo() >= World.GetCharacter().guildData.shotPrice * 10)
 				{
 					m_ButtonsBuy[2].SetEnable(true);
 				}
@@ -527,16 +527,16 @@ public class DragonMapHandler : BaseScreenHandler
 			case 2: m_ShopCost[0].text = Locale.GetText(2134).Replace("&cost", World.GetCharacter().guildData.shieldPrice.ToString());
 				m_ShopCost[1].text = Locale.GetText(2134).Replace("&cost", (World.GetCharacter().guildData.shieldPrice * 5).ToString());
 				m_ShopCost[2].text = Locale.GetText(2134).Replace("&cost", (World.GetCharacter().guildData.shieldPrice * 10).ToString());
-				if (World.GetCharacter().clh() >= World.GetCharacter().guildData.shieldPrice)
+				if (World.GetCharacter().GetMoneyTwo() >= World.GetCharacter().guildData.shieldPrice)
 				{
 					m_ButtonsBuy[0].SetEnable(true);
 				}
-				if (World.GetCharacter().clh() >= World.GetCharacter().guildData.shieldPrice * 5)
+				if (World.GetCharacter().GetMoneyTwo() >= World.GetCharacter().guildData.shieldPrice * 5)
 				{
 					m_ButtonsBuy[1].SetEnable(true);
 
 				}
-				if (World.GetCharacter().clh() >= World.GetCharacter().guildData.shieldPrice * 10)
+				if (World.GetCharacter().GetMoneyTwo() >= World.GetCharacter().guildData.shieldPrice * 10)
 				{
 					m_ButtonsBuy[2].SetEnable(true);
 
@@ -545,17 +545,17 @@ public class DragonMapHandler : BaseScreenHandler
 			case 3: m_ShopCost[0].text = Locale.GetText(2134).Replace("&cost", World.GetCharacter().guildData.trajectoryPrice.ToString());
 				m_ShopCost[1].text = Locale.GetText(2134).Replace("&cost", (World.GetCharacter().guildData.trajectoryPrice * 5).ToString());
 				m_ShopCost[2].text = Locale.GetText(2134).Replace("&cost", (World.GetCharacter().guildData.trajectoryPrice * 10).ToString());
-				if (World.GetCharacter().clh() >= World.GetCharacter().guildData.trajectoryPrice)
+				if (World.GetCharacter().GetMoneyTwo() >= World.GetCharacter().guildData.trajectoryPrice)
 				{
 					m_ButtonsBuy[0].SetEnable(true);
 
 				}
-				if (World.GetCharacter().clh() >= World.GetCharacter().guildData.trajectoryPrice * 5)
+				if (World.GetCharacter().GetMoneyTwo() >= World.GetCharacter().guildData.trajectoryPrice * 5)
 				{
 					m_ButtonsBuy[1].SetEnable(true);
 
 				}
-				if (World.GetCharacter().clh() >= World.GetCharacter().guildData.trajectoryPrice * 10)
+				if (World.GetCharacter().GetMoneyTwo() >= World.GetCharacter().guildData.trajectoryPrice * 10)
 				{
 					m_ButtonsBuy[2].SetEnable(true);
 
@@ -666,8 +666,8 @@ public class DragonMapHandler : BaseScreenHandler
 		m_Destroyed = true;
 		if (World.GetCharacter() != null)
 		{
-			World.GetCharacter().cjb(OnMinesChanged);
-			World.GetCharacter().civ(OnMoneyChanged);
+			World.GetCharacter().RemoveMoneyOneChanged(OnMinesChanged);
+			World.GetCharacter().RemoveMoneyTwoChanged(OnMoneyChanged);
 			World.GetCharacter().RemoveMailCountChanged(OnMessagesCountChanged);
 		}
 
@@ -870,8 +870,8 @@ public class DragonMapHandler : BaseScreenHandler
 		World.GetCharacter().guildData.m_UserCountTrajectoryCorrection += CorrectTrajectory;
 		World.GetCharacter().guildData.m_UserHealthCorrection += CorrectHealth;
 
-		World.GetCharacter().cja(OnMinesChanged);
-		World.GetCharacter().ciu(OnMoneyChanged);
+		World.GetCharacter().AddMoneyOneChanged(OnMinesChanged);
+		World.GetCharacter().AddMoneyTwoChanged(OnMoneyChanged);
 		World.GetCharacter().AddLifeChanged(OnUserLifeChanged);
 
 		World.GetCharacter().guildData.Init();
@@ -1467,16 +1467,16 @@ public class DragonMapHandler : BaseScreenHandler
 			return;
 		}
 		if (bt == BuyPacketData.BuyType.fire &&
-			World.GetCharacter().guildData.firePrice > World.GetCharacter().clh()) return;
+			World.GetCharacter().guildData.firePrice > World.GetCharacter().GetMoneyTwo()) return;
 
 		if (bt == BuyPacketData.BuyType.shield &&
-			World.GetCharacter().guildData.shieldPrice > World.GetCharacter().clh()) return;
+			World.GetCharacter().guildData.shieldPrice > World.GetCharacter().GetMoneyTwo()) return;
 		if (bt == BuyPacketData.BuyType.health &&
-			World.GetCharacter().guildData.healthPrice > World.GetCharacter().clh()) return;
+			World.GetCharacter().guildData.healthPrice > World.GetCharacter().GetMoneyTwo()) return;
 		if (bt == BuyPacketData.BuyType.shot &&
-			World.GetCharacter().guildData.shotPrice > World.GetCharacter().clh()) return;
+			World.GetCharacter().guildData.shotPrice > World.GetCharacter().GetMoneyTwo()) return;
 		if (bt == BuyPacketData.BuyType.trajectory &&
-			World.GetCharacter().guildData.trajectoryPrice > World.GetCharacter().clh()) return;
+			World.GetCharacter().guildData.trajectoryPrice > World.GetCharacter().GetMoneyTwo()) return;
 		if (bt == BuyPacketData.BuyType.health)
 		{
 			World.PlayFx("ui_drink");
@@ -1589,7 +1589,7 @@ public class DragonMapHandler : BaseScreenHandler
 		// FIRE
 		if (m_CurrSelectedSlot == 1)
 		{
-			if (World.GetCharacter().clh() < World.GetCharacter().guildData.firePrice)
+			if (World.GetCharacter().GetMoneyTwo() < World.GetCharacter().guildData.firePrice)
 			{
 				hp.m_DisableBtn = true;
 			}
@@ -1598,7 +1598,7 @@ public class DragonMapHandler : BaseScreenHandler
 		// SHOT
 		if (m_CurrSelectedSlot == 2)
 		{
-			if (World.GetCharacter().clh() < World.GetCharacter().guildData.shotPrice) hp.m_DisableBtn = true;
+			if (World.GetCharacter().GetMoneyTwo() < World.GetCharacter().guildData.shotPrice) hp.m_DisableBtn = true;
 			hp.m_text = hp.m_text.Replace("&cost", World.GetCharacter().guildData.shotPrice.ToString());
 		}
 		// SHIELD

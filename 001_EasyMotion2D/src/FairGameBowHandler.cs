@@ -765,7 +765,7 @@ public partial class FairGameBowHandler : BaseScreenHandler
 		// right away through WWW and the screen is left.
 		if (pause && isGameRunning) {
 			if (World.GetCharacter () != null) {
-				World.GetCharacter ().cgw = true;
+				World.GetCharacter ().fairBowRoundPaused = true;
 			}
 			isGameRunning = false;
 			Packet packet = new SubmitScorePacket (tournamentId, shotResults);

@@ -89,7 +89,7 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 	private void Awake()
 	{
 		boilProcess = false;
-		World.GetCharacter().esg(ViewVisibilityMode.back);
+		World.GetCharacter().SetHudState(ViewVisibilityMode.back);
 		
 		activeAnimation = gameObject.GetComponent<ActiveAnimation>();
 		
@@ -244,16 +244,16 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 	/// </summary>
 	void ReLoadInventoryMagicLocks()
 	{
-		int count = World.GetCharacter().clr();
+		int count = World.GetCharacter().GetMagicBookCount();
 		
 		MagicBooksPrice alch = null;
-		// Prices are read only while clr() is below 3; at 3 or more every book gets cost 0.
+		// Prices are read only while GetMagicBookCount() is below 3; at 3 or more every book gets cost 0.
 		if (count < 3) alch = PriceRegistry.GetPrice(GameConfigKey.magic_books) as MagicBooksPrice;
 					
 		for (int i = 0; i < MagicBooks.Length; i++)
 		{
 			int cost = 0;
-			// A book is enabled only when its Index is above clr(). Its price key is the array
+			// A book is enabled only when its Index is above GetMagicBookCount(). Its price key is the array
 			// position plus one, not Index.
 			if (MagicBooks[i].Index > count)
 			{
@@ -425,7 +425,7 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 		// screen.
 		MarketBuyHandler.m_UpdateEvnts += new EventHandler (OnBuyBox);
 		base.Start();
-		World.GetCharacter().cju(new IntHandler(OnChangedHeroLevel));
+		World.GetCharacter().AddLevelSet(new IntHandler(OnChangedHeroLevel));
 	}
 
 	/// <summary>
@@ -523,7 +523,7 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 		}
 		else
 		if (recipe_total_count == recepts.Count
-			&& World.GetCharacter().clr() < 3)
+			&& World.GetCharacter().GetMagicBookCount() < 3)
 		{
 			// Обновить замки
 			for (int i = 0; i < MagicBooks.Length; i++)
@@ -753,9 +753,9 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 				isRecipeNew = false;
 			}
 			
-			// A recipe is stored only when clr() is above zero; at zero the flag set above decides
+			// A recipe is stored only when GetMagicBookCount() is above zero; at zero the flag set above decides
 			// the dialog text. AddRecept returns false for a default or duplicate recipe.
-			if (World.GetCharacter().clr() > 0)
+			if (World.GetCharacter().GetMagicBookCount() > 0)
 			{
 				isRecipeNew = AddRecept (_dict);
 				
@@ -960,7 +960,7 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 		// Выбор сообщения - если был получен новый символ, или нет
 		if (isRecipeNew)
 		{
-			if (World.GetCharacter().clr () == 0)
+			if (World.GetCharacter().GetMagicBookCount () == 0)
 				_dialogData.text += "\n\n"+Locale.GetText(1631).Replace("&ingredient", resultItem.BuildTitle());
 			else
 				_dialogData.text += "\n\n"+Locale.GetText(1632).Replace("&ingredient", resultItem.BuildTitle());
@@ -1053,7 +1053,7 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 		it.item.SecondaryHolders(it.StartHolder);
 		it.item.PrimaryHolders(it.CurrHolder);
 				
-		World.GetCharacter().cju(it.item);
+		World.GetCharacter().RemoveItem(it.item);
 	}
 	
 	/// <summary>

@@ -322,9 +322,9 @@ public abstract class GUIGameForgeHandler : BaseScreenHandler
 	
 	private void OnStartClick()
 	{
-		// The start cost is checked against clh(). The Cave and Back buttons of this dialog have
+		// The start cost is checked against GetMoneyTwo(). The Cave and Back buttons of this dialog have
 		// no result handler here.
-		if (gameCost > World.GetCharacter().clh())
+		if (gameCost > World.GetCharacter().GetMoneyTwo())
 		{
 			WrapWndParams dialog = new WrapWndParams(2056);
 			dialog.NoticeId = "ib_forge_smith_angry";
@@ -378,9 +378,9 @@ public abstract class GUIGameForgeHandler : BaseScreenHandler
 		lblCost.text = Locale.GetText(2019).Replace("&value", cost.ToString());
 		lblLeft.text = Locale.GetText(2034).Replace("&value", left.ToString());
 		
-		// A button is disabled when its cost exceeds clh() or none are left. Nothing here turns it
+		// A button is disabled when its cost exceeds GetMoneyTwo() or none are left. Nothing here turns it
 		// back on.
-		if (cost > World.GetCharacter().clh() || left == 0)
+		if (cost > World.GetCharacter().GetMoneyTwo() || left == 0)
 		{
 			button.GetComponent<UIButton>().SetEnable(false);
 			button.GetComponent<UIButton>().tweenTarget.GetComponent<UISprite>().spriteName = "forge_but_res_dis";
@@ -505,9 +505,9 @@ public abstract class GUIGameForgeHandler : BaseScreenHandler
 	private void OnRes1Click(GameObject sender)
 	{
 		if (!isGame) return;
-		// Uses a strict <, so when Res1Cost equals clh() the purchase is refused, while
+		// Uses a strict <, so when Res1Cost equals GetMoneyTwo() the purchase is refused, while
 		// InitCostAndLeft keeps the button enabled in that case.
-		if (Res1Count > 0 && Res1Cost < World.GetCharacter().clh())
+		if (Res1Count > 0 && Res1Cost < World.GetCharacter().GetMoneyTwo())
 		{
 			Res1Count--;
 			SetReplace(1);
@@ -522,7 +522,7 @@ public abstract class GUIGameForgeHandler : BaseScreenHandler
 	private void OnRes2Click(GameObject sender)
 	{
 		if (!isGame) return;
-		if (Res2Count > 0 && Res2Cost < World.GetCharacter().clh())
+		if (Res2Count > 0 && Res2Cost < World.GetCharacter().GetMoneyTwo())
 		{
 			Res2Count--;
 			SetReplace(2);
@@ -535,7 +535,7 @@ public abstract class GUIGameForgeHandler : BaseScreenHandler
 	private void OnRes3Click(GameObject sender)
 	{
 		if (!isGame) return;
-		if (Res3Count > 0 && Res3Cost < World.GetCharacter().clh())
+		if (Res3Count > 0 && Res3Cost < World.GetCharacter().GetMoneyTwo())
 		{
 			Res3Count--;
 			SetReplace(3);

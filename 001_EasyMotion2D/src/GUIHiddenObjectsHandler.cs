@@ -479,7 +479,7 @@ public class GUIHiddenObjectsHandler : GUIQusetGameBase
 		// Only one hint can run at a time; helpID is cleared once that item is found.
 		if (helpID != -1) return;
 		
-		int count = World.GetCharacter().clh();
+		int count = World.GetCharacter().GetMoneyTwo();
 		
 		if (count >= 1)
 		{

@@ -49,7 +49,7 @@ internal partial class HeroEditScreen : ScreenBase
         {
             World.CreateHud();
         }
-        World.GetCharacter().esg(ViewVisibilityMode.back);
+        World.GetCharacter().SetHudState(ViewVisibilityMode.back);
     }
 
     protected override void Back(object sender, System.EventArgs eventData)

@@ -99,7 +99,7 @@ internal partial class HeroScreen : ScreenBase {
     }
 
     if (World.GetCharacter() != null) {
-      World.GetCharacter().esg(ViewVisibilityMode.back);
+      World.GetCharacter().SetHudState(ViewVisibilityMode.back);
     }
 
     aqb();

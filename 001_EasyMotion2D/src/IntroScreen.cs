@@ -82,7 +82,7 @@ internal partial class IntroScreen : ScreenBase
         World.SetMusicEnabled2(true);
         World.SetSfxEnabled(true);
         Load();
-        World.GetCharacter().esg(ViewVisibilityMode.everythinghide);
+        World.GetCharacter().SetHudState(ViewVisibilityMode.everythinghide);
     }
 
     /// <summary>

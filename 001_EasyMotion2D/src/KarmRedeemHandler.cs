@@ -23,8 +23,8 @@ public class KarmRedeemHandler : MonoBehaviour
 	private void OnRedeemClick()
 	{
 		// Step values start at 0 while the request amount starts at 1; a request is only sent when
-		// the step is below clh().
-		if (m_Slider.currentStep < World.GetCharacter().clh()) {
+		// the step is below GetMoneyTwo().
+		if (m_Slider.currentStep < World.GetCharacter().GetMoneyTwo()) {
 			m_Btn.IsEnable = false;
 			World.Instance.m_SpinnerHandler.SetLock("LOCK_WAIT_RESPONSE", true);
 			// The button and spinner lock stay on until the response handler runs.
@@ -59,7 +59,7 @@ public class KarmRedeemHandler : MonoBehaviour
 	private void Start()
 	{
 		// Unsubscribed in OnDestroy; each subscribe needs its matching unsubscribe there.
-		World.GetCharacter().ciu(new ProgressHandler(OnKarmaProgress));
+		World.GetCharacter().AddMoneyTwoChanged(new ProgressHandler(OnKarmaProgress));
 		Init();
 	}
 	
@@ -81,7 +81,7 @@ public class KarmRedeemHandler : MonoBehaviour
 	
 	private void OnDestroy()
 	{
-		World.GetCharacter().civ(new ProgressHandler(OnKarmaProgress));
+		World.GetCharacter().RemoveMoneyTwoChanged(new ProgressHandler(OnKarmaProgress));
 	}
 	
 	private void OnKarmaProgress(int v1, int v2)
@@ -108,7 +108,7 @@ public class KarmRedeemHandler : MonoBehaviour
 		int max_karm_level = 0;
 		m_Slider.NumberOfSteps = max_karm_level;
 		m_Slider.currentStep = max_karm_level;
-		m_Btn.IsEnable = !(m_Slider.currentStep >= World.GetCharacter().clh());
+		m_Btn.IsEnable = !(m_Slider.currentStep >= World.GetCharacter().GetMoneyTwo());
 		UpdateLabel();
 	}
 	

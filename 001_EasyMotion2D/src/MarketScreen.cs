@@ -32,7 +32,7 @@ internal class MarketScreen : ScreenBase {
 
   internal override void Init(object state) {
     if (World.GetCharacter() != null) {
-      World.GetCharacter().esg(ViewVisibilityMode.back);
+      World.GetCharacter().SetHudState(ViewVisibilityMode.back);
     }
     
     m_ScreenGameObject = World.LoadGuiObjectWithSnap("GUIInterface/GUIMarketBase", PanelNames.bko(), false, false);

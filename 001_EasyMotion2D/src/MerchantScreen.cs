@@ -78,11 +78,11 @@ internal partial class MerchantScreen : ScreenBase
         {
             if (m_Char.IsActive())
             {
-                World.GetCharacter().esg(ViewVisibilityMode.tutor);
+                World.GetCharacter().SetHudState(ViewVisibilityMode.tutor);
             }
             else
             {
-                World.GetCharacter().esg(ViewVisibilityMode.back);
+                World.GetCharacter().SetHudState(ViewVisibilityMode.back);
             }
         }
 

@@ -33,7 +33,7 @@ internal partial class MiningScreen : ScreenBase
 	{
 		if (World.GetCharacter() != null)
 		{
-			World.GetCharacter().esg(ViewVisibilityMode.back);
+			World.GetCharacter().SetHudState(ViewVisibilityMode.back);
 		}
 		aji();
 		World.Instance.m_SpinnerHandler.SetLock(ScreenID.ToString(), false);

@@ -349,7 +349,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 			}
 			// Subscribed only on jetton screens, but OnDestroy unsubscribes in every case.
 			// Removing a handler that was never added does nothing.
-			World.GetCharacter().ciu(new ProgressHandler(OnProgressChanged));
+			World.GetCharacter().AddMoneyTwoChanged(new ProgressHandler(OnProgressChanged));
 		}
 		else
 		{
@@ -676,10 +676,10 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 			goldSlider.SetCurrentStep(0);
 		}
 		m_goldSteps = new Dictionary<int, string>();
-		int num = m_PlayerInfo.clh();
+		int num = m_PlayerInfo.GetMoneyTwo();
 		// A cap of zero or less still gets a fixed 10-step list, so the lookups in UpdateGoldCost
 		// never find an empty dictionary.
-		if (m_PlayerInfo.clh() <= 0)
+		if (m_PlayerInfo.GetMoneyTwo() <= 0)
 		{
 			for (int i = 0; i < 10; i++)
 			{
@@ -688,7 +688,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 			goldSlider.NumberOfSteps = 10;
 			return;
 		}
-		// Steps go 1..5, then 10..50, then 100..500 and so on, ending at the cap clh() returns.
+		// Steps go 1..5, then 10..50, then 100..500 and so on, ending at the cap GetMoneyTwo() returns.
 		// Example with cap 37: 1,2,3,4,5,10,20,30 fill indices 0-7, 40 overshoots at index 8 and
 		// is replaced by 37, giving 9 steps.
 		int num2 = 0;
@@ -729,7 +729,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 			JettonSlider.SetCurrentStep(0);
 		}
 		m_tokenSteps = new Dictionary<int, string>();
-		int num = m_PlayerInfo.clj();
+		int num = m_PlayerInfo.GetMoneyTwoOnly();
 		// With no balance the 10 entries are still filled for lookups, but the slider gets 0
 		// steps.
 		if (num <= 0)
@@ -750,7 +750,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 			for (int j = 1; j < 6; j++)
 			{
 				// Token entries are "amount:amount*10", so 20 tokens cost 200. Steps follow the
-				// same 1..5 x 10^n scheme as gold, capped at clj().
+				// same 1..5 x 10^n scheme as gold, capped at GetMoneyTwoOnly().
 				string value = j * num3 + ":" + j * num3 * 10;
 				m_tokenSteps.Add(num2, value);
 				if (j * num3 > num)
@@ -1221,7 +1221,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 		// m_goldAmount holds the amount field (field 0) from UpdateGoldCost here. Below it is
 		// overwritten with the cost field (field 1) for the dialog, and it stays that way until
 		// UpdateGoldCost runs again.
-		if (m_PlayerInfo.clh() >= m_goldAmount)
+		if (m_PlayerInfo.GetMoneyTwo() >= m_goldAmount)
 		{
 			string text = m_goldSteps[goldSlider.currentStep];
 			string[] array = text.Split(':');
@@ -1242,7 +1242,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 
 	private void OnAddTokenClick()
 	{
-		if (m_PlayerInfo.clj() >= m_tokenAmount)
+		if (m_PlayerInfo.GetMoneyTwoOnly() >= m_tokenAmount)
 		{
 			string text = m_tokenSteps[JettonSlider.currentStep];
 			string[] array = text.Split(':');
@@ -1257,7 +1257,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 			return;
 		}
 		WrapWndParams wndParams2 = DialogManager.GetWndParams(260, null);
-		string value = " " + ColorManager.GetColorHTML(EColor.shrooms) + World.GetCharacter().clj() + " [-]";
+		string value = " " + ColorManager.GetColorHTML(EColor.shrooms) + World.GetCharacter().GetMoneyTwoOnly() + " [-]";
 		wndParams2.text = wndParams2.text.Replace("&value", value);
 		DialogManager.ShowDialogWindowNGUI(wndParams2);
 	}
@@ -1355,11 +1355,11 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 			UpdateTokenCost();
 			ServerResponse response = (ServerResponse)sender;
 			// Error 10014 shows the same dialog 260 as the insufficient-balance branch of
-			// OnAddTokenClick, filled with the current clj() value.
+			// OnAddTokenClick, filled with the current GetMoneyTwoOnly() value.
 			if (response.error == 10014)
 			{
 				WrapWndParams wndParams = DialogManager.GetWndParams(260, null);
-				string value = " " + ColorManager.GetColorHTML(EColor.shrooms) + World.GetCharacter().clj() + " [-]";
+				string value = " " + ColorManager.GetColorHTML(EColor.shrooms) + World.GetCharacter().GetMoneyTwoOnly() + " [-]";
 				wndParams.text = wndParams.text.Replace("&value", value);
 				wndParams.NoticeId = "ib_dealer";
 				DialogManager.ShowDialogWindowNGUI(wndParams);
@@ -1567,7 +1567,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 		{
 			// Fresh delegates built from the same target and method compare equal, so these
 			// removals undo the subscriptions made in Awake and Start.
-			World.GetCharacter().civ(new ProgressHandler(OnProgressChanged));
+			World.GetCharacter().RemoveMoneyTwoChanged(new ProgressHandler(OnProgressChanged));
 			World.GetCharacter().GetItemBag().axz(new EventHandler(OnItemBagChanged));
 			World.GetCharacter().GetItemBag().axz(new EventHandler(OnPurchaseSucceeded));
 		}

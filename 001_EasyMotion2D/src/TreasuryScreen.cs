@@ -23,7 +23,7 @@ internal partial class TreasuryScreen : ScreenBase
 		}
 		if (World.GetCharacter() != null)
 		{
-			World.GetCharacter().esg(ViewVisibilityMode.back);
+			World.GetCharacter().SetHudState(ViewVisibilityMode.back);
 		}
 		// OnDestroy must remove this subscription. Otherwise the handler keeps firing after the
 		// screen is gone.

@@ -91,7 +91,7 @@ public class UpdateTreDlgHandler : MonoBehaviour
 						tree.header = Locale.GetText (843);
 						// The saving shown is capped by the config amount: with 500 held and
 						// saves_money2 of 300, the header shows 300; with 200 held it shows 200.
-						var shrooms = World.Instance.Character.ckl(); 
+						var shrooms = World.Instance.Character.GetMoneyTwoBase(); 
 						var cost_saves = int.Parse(curr_row["saves_money2"]);
 						var str = string.Empty;
 						if(shrooms>=cost_saves) {
@@ -111,7 +111,7 @@ public class UpdateTreDlgHandler : MonoBehaviour
 						tree.header = Locale.GetText (839);
 						var prev_row = BuildingConfig.GetLevelData(EBuildings.shrooms_treasury,1);
 						var cost_prev = int.Parse(prev_row["saves_money2"]);
-						var shrooms_t = World.Instance.Character.ckl();
+						var shrooms_t = World.Instance.Character.GetMoneyTwoBase();
 						// Long arithmetic keeps the subtraction from overflowing; only the amount
 						// above the level 1 threshold earns the percentage.
 						var shrood_delta = (long)shrooms_t - (long)cost_prev;
@@ -230,7 +230,7 @@ public class UpdateTreDlgHandler : MonoBehaviour
 			// The affordability check only runs while button 2 is disabled, so once enabled it
 			// stays enabled across later calls.
 			if(!m_Button2.IsEnable){
-				m_Button2.IsEnable = level2Cost<=World.Instance.Character.clh();
+				m_Button2.IsEnable = level2Cost<=World.Instance.Character.GetMoneyTwo();
 				m_Button2.GetComponent<TestDisableEnable>().IsEnable = m_Button2.IsEnable;
 			}
 			var treDat = BuildDescription(1);

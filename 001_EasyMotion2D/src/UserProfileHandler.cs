@@ -162,7 +162,7 @@ public class UserProfileHandler : MonoBehaviour
         UserProfileItem[] itemHandlers = transform.GetComponentsInChildren<UserProfileItem>();
 
 
-		List<Item> items = player.cjf();
+		List<Item> items = player.GetEquippedItems();
 		foreach (Item item in items)
 		{
 			if (item == null)

@@ -91,12 +91,12 @@ internal partial class VillageScreen : ScreenBase {
       World.CreateHud();
     }
 
-    World.GetCharacter().esg(ViewVisibilityMode.avatar);
+    World.GetCharacter().SetHudState(ViewVisibilityMode.avatar);
     if (World.IsReady) {
       World.GetCharacter().Reinit();
     }
 
-    World.GetCharacter().eso();
+    World.GetCharacter().RefreshAvatar();
     if (World.SceneObject != null && World.IsPaused) {
       if (World.ScreenBeforeDialog == EScreenID.mansion || World.ScreenBeforeDialog == EScreenID.game_dragon) {
         if (World.UseDebugLog) {

@@ -751,15 +751,15 @@ public partial class World : MonoBehaviour
         if (World.Instance.Character.GetMoneyOne () - it.prices [0] < 0) {
             World.ShowItemNeededDialog (it.BuildTitle (), ico_);
             return false;
-        } else if (World.Instance.Character.clh () - it.prices [1] < 0) {
+        } else if (World.Instance.Character.GetMoneyTwo () - it.prices [1] < 0) {
             World.ShowItemMissingDialog (it.BuildTitle (), ico_);
             return false;
-        } else if (World.Instance.Character.clj () - it.prices [2] < 0) {
+        } else if (World.Instance.Character.GetMoneyTwoOnly () - it.prices [2] < 0) {
             Dictionary<string, string> h = new Dictionary<string, string> ();
             h.Add ("value_1", "[dc66c2]" + it.prices [2].ToString () + "[-]");
             // The second value shown is the slot-2 price plus the current slot-2 balance; with a
             // price of 50 and a balance of 20 it shows 70.
-            h.Add ("value_2", "[dc66c2]" + (it.prices [2] + World.Instance.Character.clj ()).ToString () + "[-]");
+            h.Add ("value_2", "[dc66c2]" + (it.prices [2] + World.Instance.Character.GetMoneyTwoOnly ()).ToString () + "[-]");
             
             DialogManager.ShowDialogWindowNGUI (270, h, null);
             return false;
@@ -1003,7 +1003,7 @@ public partial class World : MonoBehaviour
     internal static void UpdateWindowState(ViewVisibilityMode state)
     {
         if (GetCharacter() != null)
-            GetCharacter().esg(state);
+            GetCharacter().SetHudState(state);
     }
 
     internal static void ClearHud()
