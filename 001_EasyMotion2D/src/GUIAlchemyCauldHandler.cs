@@ -984,7 +984,7 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 		ItemHandler[] handl = slotInventory.GetComponentsInChildren<ItemHandler>();
 		for (int i = 0; i < handl.Length; i++)
 		{
-			World.GetCharacter().GetItemBag().azk(handl[i].item);
+			World.GetCharacter().GetItemBag().PutItemBack(handl[i].item);
 		}
 	}
 	
@@ -1081,7 +1081,7 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 		
 		if (index == -1) return;
 		
-		World.GetCharacter().GetItemBag().ayl(it.item, ItemContainer.bag, index);
+		World.GetCharacter().GetItemBag().SetItemAt(it.item, ItemContainer.bag, index);
 	}
 	
 	/// <summary>

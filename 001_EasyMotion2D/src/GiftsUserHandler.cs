@@ -130,7 +130,7 @@ public class GiftsUserHandler : MonoBehaviour
 		m_ResultHandler = dlg_rez;
 		// Numbering starts at 3, as in the shop screen, so the first row is "003Item".
 		int num = 2;
-		List<Item> inventory = m_CharInfo.GetItemBag().ayj();
+		List<Item> inventory = m_CharInfo.GetItemBag().GetGifts();
 		// The empty label is shown only when the gift list has no entries.
 		if (inventory.Count > 0)
 		{

@@ -1054,24 +1054,14 @@ internal partial class Inventory
         }
     }
 
-    internal static void ayc(EventHandler value)
+    internal static void AddMagicAdded(EventHandler value)
     {
         magicAdded += value;
     }
 
-    internal static void ayd(EventHandler value)
+    internal static void RemoveMagicAdded(EventHandler value)
     {
         magicAdded -= value;
-    }
-
-    internal static void aye(EventHandler value)
-    {
-        AddItemsUpdated(value);
-    }
-
-    internal static void ayf(EventHandler value)
-    {
-        RemoveItemsUpdated(value);
     }
 
     internal void RemoveChangeListener(EventHandler e, InventoryChange tp)
@@ -1090,12 +1080,12 @@ internal partial class Inventory
     /// <summary>
     /// Raised when the dealer prices have been reloaded after the applied discount changed.
     /// </summary>
-    internal void axy(EventHandler value)
+    internal void AddDiscountChanged(EventHandler value)
     {
         discountChanged += value;
     }
 
-    internal void axz(EventHandler value)
+    internal void RemoveDiscountChanged(EventHandler value)
     {
         discountChanged -= value;
     }
@@ -1238,17 +1228,12 @@ internal partial class Inventory
         SetItemAt(it, to, idx);
     }
 
-    internal void ayl(Item it, ItemContainer to, int idx)
-    {
-        SetItemAt(it, to, idx);
-    }
-
     /// <summary>
     /// Puts an item that left its place (a drag the server refused, ingredients taken out of the
     /// cauldron) back where it belongs: magic potions and shields to the hero, anything else into
     /// the first free bag slot unless the bag already holds it.
     /// </summary>
-    internal void azk(Item it)
+    internal void PutItemBack(Item it)
     {
         if (it == null)
         {
@@ -1315,7 +1300,7 @@ internal partial class Inventory
     /// A copy of an item sent by the server: an item the inventory already has (same id) takes its
     /// new prices, block and forge state and its skills; a new one goes into the first free bag slot.
     /// </summary>
-    internal void ayz(Item it)
+    internal void UpdateItemFromServer(Item it)
     {
         if (it == null)
         {
@@ -1340,11 +1325,11 @@ internal partial class Inventory
 
     internal void UseForceCraftOnStartCraft(Item it)
     {
-        ayz(it);
+        UpdateItemFromServer(it);
     }
 
     /// <summary>
-    /// Asks the server for the item again; its answer (user_item) comes back through ayz.
+    /// Asks the server for the item again; its answer (user_item) comes back through UpdateItemFromServer.
     /// </summary>
     internal void UpdateItem(string id)
     {
@@ -1587,11 +1572,6 @@ internal partial class Inventory
         return list;
     }
 
-    internal List<Item> azk()
-    {
-        return GetBoosters();
-    }
-
     /// <summary>
     /// The boosters, the potions on the hero and the applied discount.
     /// </summary>
@@ -1734,11 +1714,6 @@ internal partial class Inventory
     internal List<Item> GetGifts()
     {
         return new List<Item>(giftItems);
-    }
-
-    internal List<Item> ayj()
-    {
-        return GetGifts();
     }
 
     /// <summary>

@@ -8,7 +8,7 @@ internal class ItemAction2 : Action
 		Item item = null;
 		// The parsed item is added to the bag, then passed on to the handler.
 		item = Item.FromJson(tbl);
-		World.Instance.Character.GetItemBag().ayz(item);
+		World.Instance.Character.GetItemBag().UpdateItemFromServer(item);
 		if (evnt != null)
 		{
 			evnt(item, null);

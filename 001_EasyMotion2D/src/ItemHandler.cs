@@ -129,7 +129,7 @@ public class ItemHandler : MonoBehaviour
 					}
 				}
 			} else if (DraggingItem.item != null && !DraggingItem.item.HasNoId()) {
-				World.GetCharacter().GetItemBag().azk(DraggingItem.item);
+				World.GetCharacter().GetItemBag().PutItemBack(DraggingItem.item);
 			}
 			UnityEngine.Object.Destroy(DraggingItem.gameObject);
 			DraggingItem = null;

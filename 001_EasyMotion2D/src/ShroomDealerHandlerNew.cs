@@ -357,7 +357,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 		}
 		Packet packet = new DealerPricesPacket();
 		ServerHandler.QueuePacket(packet, OnDealerPricesResponse);
-		World.GetCharacter().GetItemBag().axy(new EventHandler(OnPurchaseSucceeded));
+		World.GetCharacter().GetItemBag().AddDiscountChanged(new EventHandler(OnPurchaseSucceeded));
 		// Tango builds always have ads off, whatever enableAD was set to.
 		if (World.UseTango)
 		{
@@ -513,7 +513,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 		LoadDealerClip();
 		AnimationsGUI_collider.AnimationTarget = m_animationsGui;
 		RequestMgatesBalance();
-		World.GetCharacter().GetItemBag().axy(new EventHandler(OnItemBagChanged));
+		World.GetCharacter().GetItemBag().AddDiscountChanged(new EventHandler(OnItemBagChanged));
 		World.GetCharacter().GetItemBag().RefreshDiscounts();
 	}
 
@@ -1568,8 +1568,8 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 			// Fresh delegates built from the same target and method compare equal, so these
 			// removals undo the subscriptions made in Awake and Start.
 			World.GetCharacter().RemoveMoneyTwoChanged(new ProgressHandler(OnProgressChanged));
-			World.GetCharacter().GetItemBag().axz(new EventHandler(OnItemBagChanged));
-			World.GetCharacter().GetItemBag().axz(new EventHandler(OnPurchaseSucceeded));
+			World.GetCharacter().GetItemBag().RemoveDiscountChanged(new EventHandler(OnItemBagChanged));
+			World.GetCharacter().GetItemBag().RemoveDiscountChanged(new EventHandler(OnPurchaseSucceeded));
 		}
 		if (m_animationsGui != null)
 		{

@@ -35,8 +35,8 @@ public class UserProfileHandler : MonoBehaviour
 	{
 		// Both registrations are paired with the removals in OnDestroy; any inventory change
 		// rebuilds the booster icons.
-		Inventory.ayc (new EventHandler (OnServerResponse));
-		Inventory.aye (new EventHandler (OnServerResponse));
+		Inventory.AddMagicAdded (new EventHandler (OnServerResponse));
+		Inventory.AddItemsUpdated (new EventHandler (OnServerResponse));
 		TransformTools.SetActiveRecursively(itemInfoBaloon.gameObject, false);
 		if(LockSendMessage)
 			Destroy(btnSend.gameObject);			
@@ -62,8 +62,8 @@ public class UserProfileHandler : MonoBehaviour
 	
 	void OnDestroy()
 	{
-		Inventory.ayd(new EventHandler (OnServerResponse));
-		Inventory.ayf(new EventHandler (OnServerResponse));
+		Inventory.RemoveMagicAdded(new EventHandler (OnServerResponse));
+		Inventory.RemoveItemsUpdated(new EventHandler (OnServerResponse));
 	}
 
 	/// <summary>
@@ -208,7 +208,7 @@ public class UserProfileHandler : MonoBehaviour
 		
 		ClearBoosters();
 		
-		List<Item> items = player.GetItemBag().azk();
+		List<Item> items = player.GetItemBag().GetBoosters();
 		
 		int it = 0;
 		foreach(var m_item in items){
