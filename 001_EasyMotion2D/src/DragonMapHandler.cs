@@ -671,14 +671,14 @@ public class DragonMapHandler : BaseScreenHandler
 			World.GetCharacter().RemoveMailCountChanged(OnMessagesCountChanged);
 		}
 
-		EntryCollection.bbi(OnEntriesChanged);
+		EntryCollection.RemoveEntriesUpdated(OnEntriesChanged);
 		if (World.GetCharacter() != null)
 		{
 			World.GetCharacter().RemoveLifeFilter(CorrectLife);
 			World.GetCharacter().guildData.m_BonusEvent -= OnBonusReceived;
 		}
 
-		EntryCollection.bbk(OnRatingVisible);
+		EntryCollection.RemoveOwnEntryAdded(OnRatingVisible);
 
 		m_DragonFly.m_AI.m_DragonSkinChanged -= OnDragonSkinChanged;
 		m_DragonFly.m_AI.m_DragonHealthChanged -= OnDragonHealthChanged;
@@ -1301,7 +1301,7 @@ public class DragonMapHandler : BaseScreenHandler
 
 		TransformTools.SetActiveRecursively(m_NoEnoughtSlots.gameObject, false);
 
-		EntryCollection.bbh(OnEntriesChanged);
+		EntryCollection.AddEntriesUpdated(OnEntriesChanged);
 		World.GetCharacter().guildData.m_BonusEvent += OnBonusReceived;
 
 		s_ExitRequested = false;
@@ -1319,7 +1319,7 @@ public class DragonMapHandler : BaseScreenHandler
 		m_HelthLow.parent.GetComponent<UITable>().repositionNow = true;
 
 		m_ProgressHealth.LabelStyle = UIProgressBarColored.ELabelStyle.CustomText;
-		EntryCollection.bbj(OnRatingVisible);
+		EntryCollection.AddOwnEntryAdded(OnRatingVisible);
 
 		s_LastID = 0;
 		base.Start();

@@ -222,7 +222,7 @@ public class TowerDefHandler : BaseScreenHandler
 		// The hit handler is removed before the null check on the character, so this line throws
 		// if the character is already gone.
 		World.GetCharacter().RemoveHitHandler(new IntRefPredicate(this.HitDragon));
-		EntryCollection.bbk(new EventHandler(this.OnBattleTimeout));
+		EntryCollection.RemoveOwnEntryAdded(new EventHandler(this.OnBattleTimeout));
 		if (World.GetCharacter() != null)
 		{
 			World.GetCharacter().guildData.m_UserBomb1Changed -= this.OnUserBombChanged1;
@@ -566,7 +566,7 @@ public class TowerDefHandler : BaseScreenHandler
 		TransformTools.SetActiveRecursively(this.m_NoEnoughtSlots.gameObject, curValue == 0);
 		TransformTools.SetActiveRecursively(this.m_HelthLow.gameObject, false);
 		this.m_HelthLow.parent.GetComponent<UITable>().repositionNow = true;
-		EntryCollection.bbj(new EventHandler(this.OnBattleTimeout));
+		EntryCollection.AddOwnEntryAdded(new EventHandler(this.OnBattleTimeout));
 		if (World.GetCharacter().cityData.IsEmpty())
 		{
 			this.ShowTutorial(false);

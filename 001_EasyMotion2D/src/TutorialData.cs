@@ -291,12 +291,12 @@ internal class EntryCollection
     }
 
     // Subscriptions to the rebuilt list.
-    internal static void bbh(EventHandler value) { m_EntriesUpdated += value; }
-    internal static void bbi(EventHandler value) { m_EntriesUpdated -= value; }
+    internal static void AddEntriesUpdated(EventHandler value) { m_EntriesUpdated += value; }
+    internal static void RemoveEntriesUpdated(EventHandler value) { m_EntriesUpdated -= value; }
 
     // Subscriptions to the player's own entry turning up.
-    internal static void bbj(EventHandler value) { m_OwnEntryAdded += value; }
-    internal static void bbk(EventHandler value) { m_OwnEntryAdded -= value; }
+    internal static void AddOwnEntryAdded(EventHandler value) { m_OwnEntryAdded += value; }
+    internal static void RemoveOwnEntryAdded(EventHandler value) { m_OwnEntryAdded -= value; }
 
     public bool IsEmpty() {
         return this.EntriesById.Count == 0;
