@@ -1612,7 +1612,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 		// slider.
 		RequestMgatesBalance();
 		RemoveBonusBaloon();
-		PriceRegistry.bbn();
+		PriceRegistry.ClearFirstPayBonus();
 		RefreshSliders();
 	}
 

@@ -403,14 +403,6 @@ internal class PriceRegistry
     {
         m_Prices.Remove(GameConfigKey.money2_bonus_packs_first_pay);
     }
-
-    /// <summary>
-    /// Called by the shroom dealer when the purchase progress changes: the first-pay bonus is gone.
-    /// </summary>
-    internal static void bbn()
-    {
-        ClearFirstPayBonus();
-    }
 }
 
 /// <summary>
