@@ -326,7 +326,7 @@ public class DragonMapHandler : BaseScreenHandler
 	void OnClickHero()
 	{
 		if (!IsShotIdle()) return;
-		World.GetCharacter().guildData.bha();
+		World.GetCharacter().guildData.DropHeldBonuses();
 		World.ShowScreenWithData(EScreenID.hero, new ScreenSaveData());
 	}
 
@@ -634,7 +634,7 @@ public class DragonMapHandler : BaseScreenHandler
 
 	void OnBonusArrived(object sender, System.EventArgs e)
 	{
-		World.GetCharacter().guildData.bgw();
+		World.GetCharacter().guildData.ReleaseHeldBonuses();
 	}
 
 	UnityEngine.Transform GetBonusTarget(BuyPacketData.BuyType tp)
@@ -709,7 +709,7 @@ public class DragonMapHandler : BaseScreenHandler
 
 			World.GetCharacter().RemoveLifeChanged(OnUserLifeChanged);
 
-			World.GetCharacter().guildData.bha();
+			World.GetCharacter().guildData.DropHeldBonuses();
 		}
 
 		// The packets still pending are handed to the exit packet rather than dropped.
@@ -801,7 +801,7 @@ public class DragonMapHandler : BaseScreenHandler
 
 	void Awake()
 	{
-		World.GetCharacter().guildData.bha();
+		World.GetCharacter().guildData.DropHeldBonuses();
 		ServerHandler.QueuePacket(new SyncTimePacket());
 
 		s_ShotInFlight = false;
@@ -881,7 +881,7 @@ public class DragonMapHandler : BaseScreenHandler
 
 		m_RightAttachTooltip.SendMessage("FadeOut");
 
-		PlayerStats.bgu(OnStatsLoaded);
+		PlayerStats.AddStatsLoaded(OnStatsLoaded);
 		ServerHandler.QueuePacket(new DragonIndexPacket(), OnDragonIndex);
 
 		m_ShowTutorial = !PlayerPrefs.HasKey("ALREADY_PLAY_DRAGON");
@@ -898,7 +898,7 @@ public class DragonMapHandler : BaseScreenHandler
 	/// </summary>
 	void OnStatsLoaded(object sender, System.EventArgs e)
 	{
-		PlayerStats.bgv(OnStatsLoaded);
+		PlayerStats.RemoveStatsLoaded(OnStatsLoaded);
 		if (m_Loading)
 		{
 			m_Loading = false;
@@ -1021,7 +1021,7 @@ public class DragonMapHandler : BaseScreenHandler
 	void OnClickChat()
 	{
 		if (!IsShotIdle()) return;
-		World.GetCharacter().guildData.bha();
+		World.GetCharacter().guildData.DropHeldBonuses();
 		World.ShowScreenWithData(EScreenID.chat, new ScreenSaveData());
 	}
 
@@ -1196,7 +1196,7 @@ public class DragonMapHandler : BaseScreenHandler
 			if (m_ActiveBombs.ContainsKey(bh.ccs))
 			{
 				HitData bb = m_ActiveBombs[bh.ccs].ccy;
-				damage = World.GetCharacter().guildData.bgx(bh.m_Target, bb.m_weapon);
+				damage = World.GetCharacter().guildData.GetHitDamage(bh.m_Target, bb.m_weapon);
 				bb.m_Hit = bh.m_Target;
 				bb.m_Damage += damage;
 				Stats.dodgeCount += damage;
@@ -1209,7 +1209,7 @@ public class DragonMapHandler : BaseScreenHandler
 				if (m_ActiveBombs[bh.ccq] != null)
 				{
 					HitData bb = m_ActiveBombs[bh.ccq].ccy;
-					damage = World.GetCharacter().guildData.bgx(bh.m_Target, bb.m_weapon);
+					damage = World.GetCharacter().guildData.GetHitDamage(bh.m_Target, bb.m_weapon);
 					bb.m_Hit = bh.m_Target;
 					bb.m_Damage = damage;
 					Stats.dodgeCount += damage;
@@ -1892,7 +1892,7 @@ public class DragonMapHandler : BaseScreenHandler
 
 	internal bool CanUseBomb()
 	{
-		if (!World.GetCharacter().guildData.bhl(m_CurrSelectedBomb))
+		if (!World.GetCharacter().guildData.IsBombReady(m_CurrSelectedBomb))
 		{
 			m_CurrSelectedBomb = 0;
 			m_CurrSelectedSlot = 0;
@@ -2064,7 +2064,7 @@ public class DragonMapHandler : BaseScreenHandler
 
 		if (World.GetCharacter().guildData.UseShield)
 		{
-			if (World.GetCharacter().guildData.CountShell > 0 || World.GetCharacter().guildData.bhh())
+			if (World.GetCharacter().guildData.CountShell > 0 || World.GetCharacter().guildData.TakeHeldShield())
 			{
 				is_shell = true;
 				// The flag is cleared around this setter so that CorrectShell, which the setter

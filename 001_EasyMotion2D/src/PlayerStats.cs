@@ -520,12 +520,12 @@ class PlayerStats
 	{
 	}
 
-	internal static void bgu(EventHandler value)
+	internal static void AddStatsLoaded(EventHandler value)
 	{
 		m_StatsLoaded += value;
 	}
 
-	internal static void bgv(EventHandler value)
+	internal static void RemoveStatsLoaded(EventHandler value)
 	{
 		m_StatsLoaded -= value;
 	}
@@ -580,7 +580,7 @@ class PlayerStats
 	/// <summary>
 	///  A bonus won in the fight has reached its button: the counts held back by Update are handed over.
 	/// </summary>
-	internal void bgw()
+	internal void ReleaseHeldBonuses()
 	{
 		Int32 fire = m_fire, shot = m_shot, shield = m_shield, trajectory = m_trajectory;
 		m_fire = m_shot = m_shield = m_trajectory = 0;
@@ -598,7 +598,7 @@ class PlayerStats
 	///  Damage of one hit: the weapon's base damage times a random factor between its min and max, rounded up.
 	///  A miss or an unknown weapon deals nothing.
 	/// </summary>
-	internal Int32 bgx(EHitTarget target, ProjectileKind weapon)
+	internal Int32 GetHitDamage(EHitTarget target, ProjectileKind weapon)
 	{
 		if (target == EHitTarget.miss)
 			return 0;
@@ -617,7 +617,7 @@ class PlayerStats
 	/// <summary>
 	///  Leaving the fight drops the bonuses still held back; the next server table counts them in.
 	/// </summary>
-	internal void bha()
+	internal void DropHeldBonuses()
 	{
 		m_fire = m_shot = m_shield = m_trajectory = 0;
 		m_bonus.Clear();
@@ -626,17 +626,12 @@ class PlayerStats
 	/// <summary>
 	///  Takes one shield from a shield bonus that has not reached its button yet.
 	/// </summary>
-	internal bool bhh()
+	internal bool TakeHeldShield()
 	{
 		if (m_shield <= 0)
 			return false;
 		m_shield--;
 		return true;
-	}
-
-	internal bool bhl(int bomb)
-	{
-		return IsBombReady(bomb);
 	}
 
 	/// <summary>
