@@ -44,21 +44,21 @@ internal partial class MailAuthInfo : AuthSysInfo {
     }
   }
 
-  // Listeners of MailChanged: apd adds, ape removes.
-  internal static void apd(EventHandler value) {
+  // Listeners of MailChanged: AddMailChanged adds, RemoveMailChanged removes.
+  internal static void AddMailChanged(EventHandler value) {
     MailChanged += value;
   }
 
-  internal static void ape(EventHandler value) {
+  internal static void RemoveMailChanged(EventHandler value) {
     MailChanged -= value;
   }
 
-  // Listeners of PassChanged: apb adds, apc removes.
-  internal static void apb(EventHandler value) {
+  // Listeners of PassChanged: AddPassChanged adds, RemovePassChanged removes.
+  internal static void AddPassChanged(EventHandler value) {
     PassChanged += value;
   }
 
-  internal static void apc(EventHandler value) {
+  internal static void RemovePassChanged(EventHandler value) {
     PassChanged -= value;
   }
   internal override AuthProvider m_AuthType {

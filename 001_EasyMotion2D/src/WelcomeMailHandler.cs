@@ -23,8 +23,8 @@ public class WelcomeMailHandler : MonoBehaviour
 
     private void OnDestroy()
     {
-        MailAuthInfo.ape(new EventHandler(this.OnMailSet));
-        MailAuthInfo.apc(new EventHandler(this.OnPassReset));
+        MailAuthInfo.RemoveMailChanged(new EventHandler(this.OnMailSet));
+        MailAuthInfo.RemovePassChanged(new EventHandler(this.OnPassReset));
     }
 
     private void OnMailSet(object sender, EventArgs e)
@@ -39,8 +39,8 @@ public class WelcomeMailHandler : MonoBehaviour
 
     private void Start()
     {
-        MailAuthInfo.apd(new EventHandler(this.OnMailSet));
-        MailAuthInfo.apb(new EventHandler(this.OnPassReset));
+        MailAuthInfo.AddMailChanged(new EventHandler(this.OnMailSet));
+        MailAuthInfo.AddPassChanged(new EventHandler(this.OnPassReset));
         this.m_BtnDone.transform.FindChild("Label").gameObject.GetComponent<UILabel>().LocaleID = 0x318;
         this.m_BtnForgot.transform.FindChild("Label").gameObject.GetComponent<UILabel>().LocaleID = 0x5a5;
         this.m_InputPass.label.text = this.GetTextPass();
