@@ -497,12 +497,12 @@ public class BarracksHandler : BaseScreenHandler
     }
 
     /// <summary>
-    /// On leaving, the guild is cleared, max fights is set to zero and the village screen is shown.
+    /// On leaving, the guild is cleared, the guild id is set to zero and the village screen is shown.
     /// </summary>
     void OnLeaveGuildSucced(object sender, EventArgs e)
     {
         World.CurrentGuild = null;
-        World.GetCharacter().SetMaxFights(0);
+        World.GetCharacter().StoreGuildId(0);
         World.ShowScreen(EScreenID.village);
     }
     #endregion

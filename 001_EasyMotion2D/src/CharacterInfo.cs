@@ -820,7 +820,7 @@ public class CharacterInfo
 		return guildId;
 	}
 
-	internal void SetMaxFights(int value)
+	internal void StoreGuildId(int value)
 	{
 		guildId = value;
 	}

@@ -521,10 +521,10 @@ public partial class World : MonoBehaviour
 					if (eh.Params.ContainsKey("guild_flag"))
 						wp.ExtraText = eh.Params [ "guild_flag" ].ToString ();
 					// Leaving the guild only resets state when the kick is for the player's
-					// current guild: fights drop to zero and the cached guild is cleared.
+					// current guild: the guild id drops to zero and the cached guild is cleared.
 					if (eh.Params.ContainsKey ("guild_id") && GetCharacter ().GetGuildId () == (int)eh.Params["guild_id"])
 					{
-						GetCharacter ().SetMaxFights (0);
+						GetCharacter ().StoreGuildId (0);
 						CurrentGuild = null;
 					}
 				}
