@@ -474,7 +474,7 @@ public class CharacterInfo
 	}
 
 	[MethodImpl(MethodImplOptions.Synchronized)]
-	internal void SetMoneyOneFromServer(ProgressHandler value)
+	internal void RemoveMoneyThreeChanged(ProgressHandler value)
 	{
 		moneyThreeChanged -= value;
 	}
