@@ -4118,8 +4118,6 @@ public class CharacterInfo
 	internal void AddLevelChangedHandler(IntHandler value) => AddLevelSet(value);
 	internal void AddChangeHandler(IntHandler value) => AddLevelSet(value);
 	internal void RemoveChangeHandler(IntHandler value) => RemoveLevelSet(value);
-	internal void AddLevelUpListener(ProgressHandler value) => AddExperienceChanged(value);
-	internal void AddExperienceChangedHandler(ProgressHandler value) => AddExperienceChanged(value);
 	internal void AddEnergyChangedHandler(ProgressHandler value) => AddEnergyChanged(value);
 	internal void AddLifeChangedHandler(ProgressHandler value) => AddLifeChanged(value);
 	internal void AddHealthOutdateHandler(ProgressHandler value) => AddLifeChanged(value);

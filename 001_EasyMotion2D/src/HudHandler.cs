@@ -190,7 +190,7 @@ public class HudHandler : MonoBehaviour
 
 		World.Instance.Character.AddLevelChangedHandler(new IntHandler(OnLevelChanged));
 		World.Instance.Character.AddEnergyChangedHandler(new ProgressHandler(OnEnergyChanged));
-		World.Instance.Character.AddExperienceChangedHandler(new ProgressHandler(OnExperienceChanged));
+		World.Instance.Character.AddExperienceChanged(new ProgressHandler(OnExperienceChanged));
 		World.Instance.Character.AddMessageCountChangedHandler(new EventHandler(OnMessageCountChanged));
 		World.Instance.Character.AddLifeChangedHandler(new ProgressHandler(OnLifeChanged));
 		World.Instance.Character.AddStatsChangedHandler(new ProgressHandler(OnStatsChanged));

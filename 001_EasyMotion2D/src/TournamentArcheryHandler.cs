@@ -149,7 +149,7 @@ public class TournamentArcheryHandler : BaseScreenHandler
 
 		// A level change alters the experience share checked before joining, so the labels are
 		// refreshed.
-		World.GetCharacter().AddLevelUpListener(new ProgressHandler(OnLevelUp));
+		World.GetCharacter().AddExperienceChanged(new ProgressHandler(OnLevelUp));
 	}
 
 	void OnLevelUp(int _old, int _new)
