@@ -302,7 +302,7 @@ public class BaseScreenInventoryHandler : BaseScreenHandler {
 						request.State = PendingItem.m_ItemState;
 						request.IsSelected = true;
 						if (Instance != null) {
-							World.GetCharacter().RequestItems(new EventHandler(Instance.OnSetUserItems));
+							World.GetCharacter().AddItemsChanged(new EventHandler(Instance.OnSetUserItems));
 							Inventory.Changed = new EventHandler(Instance.OnHeroItemsReset);
 						}
 						Inventory.ShowTitledDialog(request);

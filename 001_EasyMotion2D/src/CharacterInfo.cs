@@ -4116,19 +4116,14 @@ public class CharacterInfo
 
 	internal void AddLevelChanged(IntHandler value) => AddLevelSet(value);
 	internal void AddLevelChangedHandler(IntHandler value) => AddLevelSet(value);
-	internal void AddChangeHandler(IntHandler value) => AddLevelSet(value);
-	internal void RemoveChangeHandler(IntHandler value) => RemoveLevelSet(value);
 	internal void AddEnergyChangedHandler(ProgressHandler value) => AddEnergyChanged(value);
 	internal void AddLifeChangedHandler(ProgressHandler value) => AddLifeChanged(value);
 	internal void AddHealthOutdateHandler(ProgressHandler value) => AddLifeChanged(value);
 	internal void RemoveHealthOutdateHandler(ProgressHandler value) => RemoveLifeChanged(value);
-	internal void AddProgressChanged(ProgressHandler value) => AddLifeChanged(value);
-	internal void RemoveProgressChanged(ProgressHandler value) => RemoveLifeChanged(value);
 	internal void AddHitHandler(IntRefPredicate value) => AddLifeFilter(value);
 	internal void RemoveHitHandler(IntRefPredicate value) => RemoveLifeFilter(value);
 	internal void AddMessageCountChangedHandler(EventHandler value) => AddMailCountChanged(value);
 	internal void AddNameChangedHandler(NameHandler value) => AddNameChanged(value);
-	internal void AddStatsChangedHandler(ProgressHandler value) => AddFightsChanged(value);
 	internal void SubscribeToFightsChanged(ProgressHandler value) => AddFightsChanged(value);
 	internal void UnsubscribeToFightsChanged(ProgressHandler value) => RemoveFightsChanged(value);
 	internal void AddGoldChangeHandler(ProgressHandler value) => AddMoneyOneChanged(value);
@@ -4181,16 +4176,12 @@ public class CharacterInfo
 	/// tutorial state runs there.
 	/// </summary>
 	internal void AddActionToDo(EventHandler value) => AddVarsApplied(value);
-	internal void RemoveCallbackIgnoringLoadState(EventHandler value) => RemoveVarsApplied(value);
 	internal void AddBodyIndexChanged(EventHandler value) => AddAppearanceChanged(value);
 	internal void RemoveBodyIndexChanged(EventHandler value) => RemoveAppearanceChanged(value);
-	internal void AddPotionApplied(BoolHandler value) => AddActiveChanged(value);
 	internal void AddSetUserItemsListener(EventHandler value) => AddItemsChanged(value);
 	internal void RemoveSetUserItemsListener(EventHandler value) => RemoveItemsChanged(value);
 	internal void AddUserItemsSet(EventHandler value) => AddItemsChanged(value);
 	internal void RemoveUserItemsSet(EventHandler value) => RemoveItemsChanged(value);
-	internal void setUserItemsInBags(EventHandler value) => AddItemsChanged(value);
-	internal void RequestItems(EventHandler value) => AddItemsChanged(value);
 
 	internal event SkillValueHandler onSkillChange
 	{

@@ -10,7 +10,7 @@ public class GUIForgeVillageRentHandler : BaseScreenHandler {
     private void InitTutor(object sender, System.EventArgs e)
     {
         // Removed first so a deferred call does not run again.
-        World.GetCharacter().RemoveCallbackIgnoringLoadState(InitTutor);
+        World.GetCharacter().RemoveVarsApplied(InitTutor);
         if (World.ActiveAction != null)
         {
             if (m_TutorPanelHandler != null)

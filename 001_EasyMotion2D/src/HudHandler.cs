@@ -193,7 +193,7 @@ public class HudHandler : MonoBehaviour
 		World.Instance.Character.AddExperienceChanged(new ProgressHandler(OnExperienceChanged));
 		World.Instance.Character.AddMessageCountChangedHandler(new EventHandler(OnMessageCountChanged));
 		World.Instance.Character.AddLifeChangedHandler(new ProgressHandler(OnLifeChanged));
-		World.Instance.Character.AddStatsChangedHandler(new ProgressHandler(OnStatsChanged));
+		World.Instance.Character.AddFightsChanged(new ProgressHandler(OnStatsChanged));
 		World.Instance.Character.AddGoldChangedHandler(new ProgressHandler(OnGoldChanged));
 		World.Instance.Character.AddNameChangedHandler(new NameHandler(OnNameChanged));
 		World.Instance.Character.AddShroomsChangedHandler(new ProgressHandler(OnShroomsChanged));

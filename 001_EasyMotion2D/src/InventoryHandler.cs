@@ -1656,7 +1656,7 @@ public class InventoryHandler : MonoBehaviour
     /// </summary>
     internal static void Initialize(ItemRequest _params, System.EventHandler EvntSetUserItems, System.EventHandler EvntOnInserted)
     {
-        World.GetCharacter().setUserItemsInBags(EvntSetUserItems);
+        World.GetCharacter().AddItemsChanged(EvntSetUserItems);
         Inventory.ShowTitledDialog(_params);
         Inventory.Changed = EvntOnInserted;
     }

@@ -1110,11 +1110,11 @@ partial class GoldenMineScreen : ScreenBase
     /// </summary>
     internal GoldenMineScreen()
     {
-        m_Char.AddChangeHandler(new IntHandler(OnChangeChar));
+        m_Char.AddLevelSet(new IntHandler(OnChangeChar));
     }
     protected override void OnDestroy()
     {
-        m_Char.RemoveChangeHandler(new IntHandler(OnChangeChar));
+        m_Char.RemoveLevelSet(new IntHandler(OnChangeChar));
         if (m_UpdateWnd != null)
         {
             m_UpdateWnd.Delete(true);

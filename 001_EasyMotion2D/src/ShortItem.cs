@@ -298,7 +298,7 @@ public class ShortItem : MonoBehaviour
 
 	void Awake()
 	{
-		World.GetCharacter().AddPotionApplied(new BoolHandler(PotionApplied));
+		World.GetCharacter().AddActiveChanged(new BoolHandler(PotionApplied));
 		Init();
 		OnAvailabilityChanged(null, null);
 	}
@@ -365,9 +365,9 @@ public class ShortItem : MonoBehaviour
 			break;
 		case EScreenID.game_dragon:
 			if (subscribe)
-				World.GetCharacter().AddProgressChanged(new ProgressHandler(OnProgressChanged));
+				World.GetCharacter().AddLifeChanged(new ProgressHandler(OnProgressChanged));
 			else 
-				World.GetCharacter().RemoveProgressChanged(new ProgressHandler(OnProgressChanged));
+				World.GetCharacter().RemoveLifeChanged(new ProgressHandler(OnProgressChanged));
 			// These screens have no timer event for their block, so Update rechecks them on a
 			// timer instead.
 			m_IsPossibleRepainting = true;
