@@ -2455,7 +2455,7 @@ public class CharacterInfo
 
 	internal void SetFightsSkill(int val)
 	{
-		m_Skils.AddExperience(val);
+		m_Skils.SetExperience(val);
 		if (experienceChanged != null)
 		{
 			experienceChanged(val, maxFightsValue);

@@ -50,9 +50,6 @@ public class HeroSkills {
                 return 0;
         }
     }
-    internal void AddExperience(int exp) {
-        SetExperience(exp);
-    }
     internal int GetMaxSkillLevel() {
         // The dictionary is filled in the constructor, so the int.MinValue start is always
         // replaced by a real level.
