@@ -90,9 +90,9 @@ public class CharacterInfo
 
 	internal string itemKey;
 
-	internal int fightsSpent;
+	internal int prevLevelExperience;
 
-	internal int maxFightsValue;
+	internal int nextLevelExperience;
 
 	internal Dictionary<EStatistics, int> statistics;
 
@@ -2386,16 +2386,16 @@ public class CharacterInfo
 	}
 
 	/// <summary>
-	/// Both differences are taken against fightsSpent, which OnPrevLevelExperience sets.
+	/// Both differences are taken against prevLevelExperience, which OnPrevLevelExperience sets.
 	/// </summary>
 	internal int GetFightsAvailable()
 	{
-		return maxFightsValue - fightsSpent;
+		return nextLevelExperience - prevLevelExperience;
 	}
 
 	internal int GetFightsRemaining()
 	{
-		return m_Skils.GetExperience() - fightsSpent;
+		return m_Skils.GetExperience() - prevLevelExperience;
 	}
 
 	internal int GetSkillsCurrent()
@@ -2458,7 +2458,7 @@ public class CharacterInfo
 		m_Skils.SetExperience(val);
 		if (experienceChanged != null)
 		{
-			experienceChanged(val, maxFightsValue);
+			experienceChanged(val, nextLevelExperience);
 		}
 	}
 
@@ -3463,9 +3463,9 @@ public class CharacterInfo
 	private void OnNextLevelExperience(object o, bool from_vars)
 	{
 		int value = Convert.ToInt32(o);
-		if (maxFightsValue != value)
+		if (nextLevelExperience != value)
 		{
-			maxFightsValue = value;
+			nextLevelExperience = value;
 			SetFightsSkill(m_Skils.GetExperience());
 		}
 	}
@@ -3535,9 +3535,9 @@ public class CharacterInfo
 	private void OnPrevLevelExperience(object o, bool from_vars)
 	{
 		int value = Convert.ToInt32(o);
-		if (fightsSpent != value)
+		if (prevLevelExperience != value)
 		{
-			fightsSpent = value;
+			prevLevelExperience = value;
 			SetFightsSkill(m_Skils.GetExperience());
 		}
 	}

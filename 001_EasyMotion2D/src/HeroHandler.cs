@@ -442,7 +442,7 @@ public class HeroHandler: BaseScreenInventoryHandler
 
 	void OnExperienceChanged(int e, int max_e)
 	{
-		UpdateExpProgress(World.Instance.Character.fightsSpent, e, max_e);
+		UpdateExpProgress(World.Instance.Character.prevLevelExperience, e, max_e);
 	}
 
 	/// <summary>

@@ -229,11 +229,11 @@ public class HudHandler : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The bar's lower bound is fightsSpent, not zero.
+	/// The bar's lower bound is prevLevelExperience, not zero.
 	/// </summary>
 	void OnExperienceChanged(int e, int max_e)
 	{
-		SetExperience(World.Instance.Character.fightsSpent, e, max_e);
+		SetExperience(World.Instance.Character.prevLevelExperience, e, max_e);
 	}
 
 	void OnMessageCountChanged(object sender, EventArgs e)
@@ -283,7 +283,7 @@ public class HudHandler : MonoBehaviour
 
 		SetLevel(character_data.GetLevel());
 
-		SetExperience(character_data.fightsSpent, character_data.GetFightsRemaining(), character_data.maxFightsValue);
+		SetExperience(character_data.prevLevelExperience, character_data.GetFightsRemaining(), character_data.nextLevelExperience);
 
 		SetLife(character_data.GetLife(), character_data.GetItemChance());
 

@@ -104,7 +104,7 @@ public class SkillsUpdateHandler : MonoBehaviour
 	private void OnShowExpTooltip(int idx)
 	{
 		// Shows (eqw - spent)/(max - spent). With eqw 30, max 50 and spent 10 it shows "20/40".
-		m_TooltipLabelExp.text = (World.GetCharacter().m_Skils.GetExperience() - World.GetCharacter().fightsSpent).ToString() + "/" + (World.GetCharacter().maxFightsValue - World.GetCharacter().fightsSpent);
+		m_TooltipLabelExp.text = (World.GetCharacter().m_Skils.GetExperience() - World.GetCharacter().prevLevelExperience).ToString() + "/" + (World.GetCharacter().nextLevelExperience - World.GetCharacter().prevLevelExperience);
 	}
 
 	private void OnShowToolTip(int index)
