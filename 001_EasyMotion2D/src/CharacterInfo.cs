@@ -2388,17 +2388,17 @@ public class CharacterInfo
 	/// <summary>
 	/// Both differences are taken against prevLevelExperience, which OnPrevLevelExperience sets.
 	/// </summary>
-	internal int GetFightsAvailable()
+	internal int GetLevelExperienceSpan()
 	{
 		return nextLevelExperience - prevLevelExperience;
 	}
 
-	internal int GetFightsRemaining()
+	internal int GetExperienceInLevel()
 	{
 		return m_Skils.GetExperience() - prevLevelExperience;
 	}
 
-	internal int GetSkillsCurrent()
+	internal int GetExperience()
 	{
 		return m_Skils.GetExperience();
 	}
@@ -2453,7 +2453,7 @@ public class CharacterInfo
 		}
 	}
 
-	internal void SetFightsSkill(int val)
+	internal void SetExperience(int val)
 	{
 		m_Skils.SetExperience(val);
 		if (experienceChanged != null)
@@ -3330,7 +3330,7 @@ public class CharacterInfo
 	private void OnExperience(object o, bool from_vars)
 	{
 		int value = Convert.ToInt32(o);
-		SetFightsSkill(value);
+		SetExperience(value);
 	}
 
 	private void OnEnergy(object o, bool from_vars)
@@ -3466,7 +3466,7 @@ public class CharacterInfo
 		if (nextLevelExperience != value)
 		{
 			nextLevelExperience = value;
-			SetFightsSkill(m_Skils.GetExperience());
+			SetExperience(m_Skils.GetExperience());
 		}
 	}
 
@@ -3538,7 +3538,7 @@ public class CharacterInfo
 		if (prevLevelExperience != value)
 		{
 			prevLevelExperience = value;
-			SetFightsSkill(m_Skils.GetExperience());
+			SetExperience(m_Skils.GetExperience());
 		}
 	}
 

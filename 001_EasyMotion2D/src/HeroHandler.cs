@@ -420,8 +420,8 @@ public class HeroHandler: BaseScreenInventoryHandler
 		OnHeroInvTabClick(0);
 		OnHeroTabClick(0);
 		m_Level.text = World.GetCharacter().GetLevel().ToString();
-		m_Expprogress.SetMaxValue(World.GetCharacter().GetFightsAvailable());
-		m_Expprogress.SetValue(World.GetCharacter().GetFightsRemaining());
+		m_Expprogress.SetMaxValue(World.GetCharacter().GetLevelExperienceSpan());
+		m_Expprogress.SetValue(World.GetCharacter().GetExperienceInLevel());
 		World.Instance.Character.AddExperienceChanged(OnExperienceChanged);
 		m_Attack.repositionNow = true;
 		m_Defence.repositionNow = true;

@@ -283,7 +283,7 @@ public class HudHandler : MonoBehaviour
 
 		SetLevel(character_data.GetLevel());
 
-		SetExperience(character_data.prevLevelExperience, character_data.GetFightsRemaining(), character_data.nextLevelExperience);
+		SetExperience(character_data.prevLevelExperience, character_data.GetExperienceInLevel(), character_data.nextLevelExperience);
 
 		SetLife(character_data.GetLife(), character_data.GetItemChance());
 
