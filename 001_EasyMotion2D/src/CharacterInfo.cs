@@ -4044,8 +4044,6 @@ public class CharacterInfo
 		}
 	}
 
-	internal void SetHudVisible(bool show) => SetHelpButtonVisible(show);
-
 	internal void AddBackClickedHandler(EventHandler value)
 	{
 		HudHandler hud = World.GetHudHandler();

@@ -43,7 +43,7 @@ public class GUIQuestGameSelectorHandler : MonoBehaviour {
 	
 	private void OnDestroy()
 	{
-		World.GetCharacter().SetHudVisible(true);
+		World.GetCharacter().SetHelpButtonVisible(true);
 		isActive = false;
 	}
 	
@@ -66,7 +66,7 @@ public class GUIQuestGameSelectorHandler : MonoBehaviour {
 		
 		World.GetCharacter().SetViewState(ViewVisibilityMode.back);
 		
-		World.GetCharacter().SetHudVisible(false);
+		World.GetCharacter().SetHelpButtonVisible(false);
 		
 		
 		
