@@ -50,7 +50,7 @@ public class DragonOutroHandler : MonoBehaviour
 		// Saved so OnDestroy can restore it when no current screen base exists.
 		curr_hud = World.GetCharacter().curr_hud;
 
-		if (!ScreenScaler.avy())
+		if (!ScreenScaler.IsWideScreen())
 		{
 			World.Instance.m_UIAnchor.SendMessage("ResetOffsetIPone");
 			World.GetCharacter().OnHUD(ViewVisibilityMode.everythinghide);
@@ -67,7 +67,7 @@ public class DragonOutroHandler : MonoBehaviour
 	{
 		isActive = false;
 		World.PlayMusicPositioned(BaseScreenHandler.GetScreenTrack(World.GetCurrentScreen()), true, false, true);
-		if (!ScreenScaler.avy())
+		if (!ScreenScaler.IsWideScreen())
 		{
 			World.Instance.m_UIAnchor.SendMessage("SetOffsetIPone");
 		}

@@ -127,7 +127,7 @@ internal partial class ScreenScaler
 	/// <summary>
 	/// A screen narrower than the design aspect (an iPad) leaves bands above and below the design.
 	/// </summary>
-	internal static global::System.Boolean avx()
+	internal static global::System.Boolean IsNarrowScreen()
 	{
 		return (global::System.Single)global::UnityEngine.Screen.width / (global::System.Single)global::UnityEngine.Screen.height < DesignAspect;
 	}
@@ -135,23 +135,19 @@ internal partial class ScreenScaler
 	/// <summary>
 	/// A screen wider than the design aspect (an iPhone 5) leaves bands left and right of the design.
 	/// </summary>
-	internal static global::System.Boolean avy()
+	internal static global::System.Boolean IsWideScreen()
 	{
 		return (global::System.Single)global::UnityEngine.Screen.width / (global::System.Single)global::UnityEngine.Screen.height > DesignAspect;
 	}
 
-	internal static global::System.Boolean IsNarrowScreen() { return avx(); }
+	internal static global::System.Boolean ActivateTexture() { return IsNarrowScreen(); }
 
-	internal static global::System.Boolean IsWideScreen() { return avy(); }
-
-	internal static global::System.Boolean ActivateTexture() { return avx(); }
-
-	internal static global::System.Boolean ActivateTextureIPhone5() { return avy(); }
+	internal static global::System.Boolean ActivateTextureIPhone5() { return IsWideScreen(); }
 
 	/// <summary>
 	/// The scene arrows are off on a narrow screen, whose lower band holds the short-key panel.
 	/// </summary>
-	internal static global::System.Boolean IsArrowDisabled() { return avx(); }
+	internal static global::System.Boolean IsArrowDisabled() { return IsNarrowScreen(); }
 
 	internal static global::System.Boolean IsScaled()
 	{

@@ -416,9 +416,9 @@ public partial class World : MonoBehaviour
         string panelName = string.Empty;
         // If both checks pass, the iPhone 5 panel wins because it is assigned last. On other
         // devices no panel is loaded.
-        if (ScreenScaler.avx())
+        if (ScreenScaler.IsNarrowScreen())
             panelName = "iPadShortKeys";
-        if (ScreenScaler.avy())
+        if (ScreenScaler.IsWideScreen())
             panelName = "iPhone5ShortKeys";
         if (panelName != string.Empty)
         {
