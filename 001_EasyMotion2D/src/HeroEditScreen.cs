@@ -43,7 +43,7 @@ internal partial class HeroEditScreen : ScreenBase
             bk.UserName = m_Char.GetLocale();
             m_Char.m_BackUpChar = bk;
         }
-        SpriteAnimationUtility.gli();
+        SpriteAnimationUtility.ResetSpriteState();
         HomeInit();
         if (World.GetCharacter() == null)
         {

@@ -32,7 +32,7 @@ public class MiningHandler : BaseScreenHandler
             m_ShroomAnimation.Delete();
         }
         // Runs after both animations are deleted so nothing still refers to the loaded clips.
-        SpriteAnimationUtility.gli();
+        SpriteAnimationUtility.ResetSpriteState();
         // Destroy with a null dialog is allowed, so this holds even if cancel was never pressed.
         Destroy(m_Dialog);
     }

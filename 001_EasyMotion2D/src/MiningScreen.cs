@@ -51,7 +51,7 @@ internal partial class MiningScreen : ScreenBase
 	protected override void OnDestroy()
 	{
 		// Sprite animation cleanup runs before the screen object is destroyed.
-		SpriteAnimationUtility.gli();
+		SpriteAnimationUtility.ResetSpriteState();
 		UnityEngine.Object.Destroy(m_ScreenGameObject);
 	}
 

@@ -1579,7 +1579,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 		{
 			UnityEngine.Camera.mainCamera.SendMessage("ResetCamera2D");
 		}
-		SpriteAnimationUtility.gli();
+		SpriteAnimationUtility.ResetSpriteState();
 	}
 
 	private void RequestMgatesBalance()

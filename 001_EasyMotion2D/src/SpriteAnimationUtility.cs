@@ -979,7 +979,6 @@ static void OnCounter( object sender, System.EventArgs e )
 	}
 	
 	// The screens call the sprite cache's reset under these names when they have deleted their animations.
-	internal static void gli() { ResetSpriteState(); }
 	internal static void Clear() { ResetSpriteState(); }
 	internal static void ClearAtlasHash() { ResetSpriteState(); }
 	internal static void ClearCache() { ResetSpriteState(); }
