@@ -42,7 +42,7 @@ internal class ActionCounters
 	/// Starts a new batch once the pending hits have been sent: the hits and the damage counted for
 	/// that batch go back to zero.
 	/// </summary>
-	internal void asz()
+	internal void ResetBatchCounts()
 	{
 		hitCount = 0;
 		dodgeCount = 0;
@@ -50,7 +50,7 @@ internal class ActionCounters
 
 	internal void ClearDragon()
 	{
-		asz();
+		ResetBatchCounts();
 	}
 
 	internal void UpdateCounters(Dictionary<int, PacketDataBase> m_ActionsProcess)

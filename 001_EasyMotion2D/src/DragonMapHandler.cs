@@ -585,7 +585,7 @@ public class DragonMapHandler : BaseScreenHandler
 		Stats.UpdateCounters(m_PendingPackets);
 		Packet p = new HitsPacket(m_PendingPackets, true);
 		m_PendingPackets.Clear();
-		Stats.asz();
+		Stats.ResetBatchCounts();
 
 		SetIdleTime(-10f);
 
@@ -1137,7 +1137,7 @@ public class DragonMapHandler : BaseScreenHandler
 			SetIdleTime(-10f);
 			ServerHandler.QueuePacket(p, OnHitsResult);
 			m_PendingPackets.Clear();
-			Stats.asz();
+			Stats.ResetBatchCounts();
 		}
 
 		m_LifeInitialized = true;
@@ -1233,7 +1233,7 @@ public class DragonMapHandler : BaseScreenHandler
 			ServerHandler.QueuePacket(hits_packet, OnHitsResult);
 
 			m_PendingPackets.Clear();
-			Stats.asz();
+			Stats.ResetBatchCounts();
 		}
 	}
 
@@ -1402,7 +1402,7 @@ public class DragonMapHandler : BaseScreenHandler
 			Stats.UpdateCounters(m_PendingPackets);
 			HitsPacket p = new HitsPacket(m_PendingPackets, true);
 			m_PendingPackets.Clear();
-			Stats.asz();
+			Stats.ResetBatchCounts();
 
 			SetIdleTime(-10f);
 			ServerHandler.QueuePacket(p, RequestTop5);
@@ -1493,7 +1493,7 @@ public class DragonMapHandler : BaseScreenHandler
 		Stats.UpdateCounters(m_PendingPackets);
 		Packet p = new HitsPacket(m_PendingPackets, true);
 		m_PendingPackets.Clear();
-		Stats.asz();
+		Stats.ResetBatchCounts();
 
 		SetIdleTime(-10f);
 
@@ -1861,7 +1861,7 @@ public class DragonMapHandler : BaseScreenHandler
 			if (m_DragonFly.m_AI.CurrHealth <= 0)
 			{
 				m_PendingPackets.Clear();
-				Stats.asz();
+				Stats.ResetBatchCounts();
 
 				IsClosing = true;
 
@@ -2056,7 +2056,7 @@ public class DragonMapHandler : BaseScreenHandler
 				ServerHandler.QueuePacket(p, OnHitsResult);
 
 				m_PendingPackets.Clear();
-				Stats.asz();
+				Stats.ResetBatchCounts();
 			}
 		}
 
@@ -2189,7 +2189,7 @@ public class DragonMapHandler : BaseScreenHandler
 			ServerHandler.QueuePacket(p, OnHitsResult);
 
 			m_PendingPackets.Clear();
-			Stats.asz();
+			Stats.ResetBatchCounts();
 		}
 	}
 
