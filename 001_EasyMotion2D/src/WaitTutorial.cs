@@ -34,8 +34,8 @@ internal partial class WaitTutorial : TBaseAction
 		// StartDone runs before the wait coroutine starts.
 		this.StartDone();
 		World.Instance.StartNamedCoroutine("WaitForTime", wrapAssignDelegate);
-		// asl(true) sets a lock that ResetLocks clears with asl(false).
-		this.asl(true);
+		// SetTutorialLock(true) sets a lock that ResetLocks clears with SetTutorialLock(false).
+		this.SetTutorialLock(true);
 		if (et.UseSwipeObject)
 		{
 			string str = (et.SwipeLR ? "GUITutorSwipeHandLR" : "GUITutorSwipeHand");
@@ -54,7 +54,7 @@ internal partial class WaitTutorial : TBaseAction
 	/// Holds (true) or releases (false) the "tutorial" input lock, so the screen takes no press
 	/// until the wait is over.
 	/// </summary>
-	private void asl(bool locked)
+	private void SetTutorialLock(bool locked)
 	{
 		if (locked)
 		{
@@ -87,7 +87,7 @@ internal partial class WaitTutorial : TBaseAction
 
 	internal override void ResetLocks()
 	{
-		this.asl(false);
+		this.SetTutorialLock(false);
 		this.m_Stop = true;
 		UnityEngine.Object.Destroy(this.m_swipe);
 	}
