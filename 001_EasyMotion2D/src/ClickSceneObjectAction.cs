@@ -9,7 +9,7 @@ internal partial class ClickSceneObjectAction : TBaseAction
     private GameObject arrow;
 
     /// <summary>
-    /// Object whose click ends the step while bfg holds it.
+    /// Object whose click ends the step while EnableSceneObjectClick holds it.
     /// </summary>
     private GameObject clickTarget;
 
@@ -118,7 +118,7 @@ internal partial class ClickSceneObjectAction : TBaseAction
                 this.arrow.transform.localPosition = position;
             }
         }
-        this.bfg(true);
+        this.EnableSceneObjectClick(true);
         // Character input is off while the step waits. ResetLocks turns it back on.
         if (World.GetCharacter() != null)
         {
@@ -142,7 +142,7 @@ internal partial class ClickSceneObjectAction : TBaseAction
     }
 
     /// <summary>
-    /// Undoes what Init set up: restores depth order, re-enables the character, calls bfg(false),
+    /// Undoes what Init set up: restores depth order, re-enables the character, calls EnableSceneObjectClick(false),
     /// and marks the step stopped.
     /// </summary>
     internal override void ResetLocks()
@@ -154,7 +154,7 @@ internal partial class ClickSceneObjectAction : TBaseAction
             info.Enabled = true;
             World.GetCharacter().SendMessage("SetEnable", info);
         }
-        this.bfg(false);
+        this.EnableSceneObjectClick(false);
         World.GetUiRoot().BroadcastMessage("ReSetZorderMerchArena");
         base.m_Stop = true;
         this.openBuilding = false;
@@ -167,7 +167,7 @@ internal partial class ClickSceneObjectAction : TBaseAction
     /// scene object) ends the step; the step then reports its start. With off, the click is let go.
     /// ResetLocks puts the colliders back.
     /// </summary>
-    private void bfg(bool on)
+    private void EnableSceneObjectClick(bool on)
     {
         if (on)
         {
