@@ -132,11 +132,6 @@ internal class BuildingConfig
 		return 0;
 	}
 
-	internal static global::System.Int32 awy(EBuildings bld)
-	{
-		return global::BuildingConfig.GetMaxLevel(bld);
-	}
-
 	/// <summary>
 	/// A string entry is a full level table; any other entry must be a dictionary, from which only
 	/// min_level is read.

@@ -164,7 +164,7 @@ partial class BuildingWindowController
 	{
 		if (level == -1)
 			level = World.Instance.Character.GetBuildingIndex (m_Building);
-		if (level == BuildingConfig.awy (m_Building)) {
+		if (level == BuildingConfig.GetMaxLevel (m_Building)) {
 			rez = new PriceHolder ();
 			rez.IsFlagged = true;
 			return false;
@@ -273,7 +273,7 @@ partial class BuildingWindowController
 			return;
 
 		int level = World.GetCharacter ().GetBuildingIndex (m_Building);
-		bool isMax = level >= BuildingConfig.awy (m_Building);
+		bool isMax = level >= BuildingConfig.GetMaxLevel (m_Building);
 
 		m_UpWnd.desc1Text = "[feb7b5]" + World.GetBuildingName (m_Building) + " " + Locale.GetText (624) + " " + level + "[-]";
 		m_UpWnd.desc2Text = isMax ? string.Empty : Locale.GetText (624) + " " + (level + 1);

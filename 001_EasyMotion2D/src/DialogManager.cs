@@ -554,10 +554,10 @@ internal static class DialogManager
 			wrapWndParams.sound = EDialogSound.ui_negative;
 			wrapWndParams.text = Locale.GetText(724);
 			wrapWndParams.NoticeId = "ib_notice";
-			// The Tower button is offered only when the tower's value from cio differs from
-			// BuildingConfig.awy and IsActive() is false. Otherwise only Back is shown. This case calls
+			// The Tower button is offered only when the tower's level from GetBuildingIndex differs from
+			// BuildingConfig.GetMaxLevel and IsActive() is false. Otherwise only Back is shown. This case calls
 			// World.GetCharacter() without a null check.
-			if (World.GetCharacter().GetBuildingIndex(EBuildings.tower) != BuildingConfig.awy(EBuildings.tower) && !World.GetCharacter().IsActive())
+			if (World.GetCharacter().GetBuildingIndex(EBuildings.tower) != BuildingConfig.GetMaxLevel(EBuildings.tower) && !World.GetCharacter().IsActive())
 			{
 				wrapWndParams.Buttons = new ArrayList
 				{
