@@ -19,19 +19,12 @@ internal class ResourcesProc
 
 	/// <summary>
 	/// The file in the cache folder that holds the update_time of the last complete download.
+	/// A bundle that can't be read from the cache deletes this file, so the next start downloads
+	/// the resources again.
 	/// </summary>
 	internal static string GetTimeFileName()
 	{
 		return "update_time.txt";
-	}
-
-	/// <summary>
-	/// A bundle that can't be read from the cache deletes this file, so the next start downloads
-	/// the resources again.
-	/// </summary>
-	internal static string ftl()
-	{
-		return GetTimeFileName();
 	}
 
 	/// <summary>

@@ -502,9 +502,9 @@ public partial class World : MonoBehaviour
 							yield break;
 						}
 
-						// When no notice is shown, the file named by ftl() is deleted from the
+						// When no notice is shown, the file named by GetTimeFileName() is deleted from the
 						// cache directory.
-						string cachePath = ResourcesProc.GetCachedDirectory() + "/" + ResourcesProc.ftl();
+						string cachePath = ResourcesProc.GetCachedDirectory() + "/" + ResourcesProc.GetTimeFileName();
 						if(File.Exists(cachePath))
 							File.Delete(cachePath);
 					}
