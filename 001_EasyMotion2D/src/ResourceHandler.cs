@@ -853,7 +853,7 @@ public class ResourceHandler
         System.Collections.Generic.List<string> list = new System.Collections.Generic.List<string>();
         foreach (System.Collections.Generic.KeyValuePair<string, string> current in ResourceHandler.resourceTypes)
         {
-            if (ResourcesProc.ftj(current.Value) && ResourceHandler.IsSupportedOnScreen(current.Key))
+            if (ResourcesProc.IsPreloadedType(current.Value) && ResourceHandler.IsSupportedOnScreen(current.Key))
             {
                 list.Add(current.Key);
             }

@@ -38,7 +38,7 @@ internal class ResourcesProc
 	/// <summary>
 	/// Types that ResourceHandler serves from its specific resources and so must be loaded ahead.
 	/// </summary>
-	internal static bool ftj(string type)
+	internal static bool IsPreloadedType(string type)
 	{
 		return type == "TextAsset" || type == "Shader" || type == "Font";
 	}
