@@ -122,7 +122,7 @@ internal partial class MessageDialog
 	/// <summary>
 	/// Shows the message.
 	/// </summary>
-	internal void awh()
+	internal void Show()
 	{
 		this.Init();
 	}
@@ -130,7 +130,7 @@ internal partial class MessageDialog
 	/// <summary>
 	/// A message opened from the info board need not wait for the HUD.
 	/// </summary>
-	internal global::System.Boolean awi()
+	internal global::System.Boolean IsFromInfoBoard()
 	{
 		return this.fromInfoBoard;
 	}

@@ -329,14 +329,14 @@ public partial class World : MonoBehaviour
 
 	private IEnumerator NewsEx(MessageDialog window)
 	{
-		// Waits until the HUD is visible or awi() returns true, checking once a second.
-		while(IsHudVisible == false && window.awi() == false)
+		// Waits until the HUD is visible or IsFromInfoBoard() returns true, checking once a second.
+		while(IsHudVisible == false && window.IsFromInfoBoard() == false)
 		{
 			yield return new WaitForSeconds(1.0f);
 		}
 
 		if(window != null)
-			window.awh();
+			window.Show();
 
 		yield return 0;
 	}
