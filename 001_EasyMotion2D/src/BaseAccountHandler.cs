@@ -15,7 +15,7 @@ public class BaseAccountHandler : MonoBehaviour
 
     virtual internal void Init() { }
     /// <summary>
-    /// In the refuse state the button is enabled only when ant() is above 1; in the attach state it
+    /// In the refuse state the button is enabled only when GetAttachedProviderCount() is above 1; in the attach state it
     /// is always enabled. Process runs in both cases.
     /// </summary>
     protected void RefreshAttachButton(object sender, EventArgs e)
@@ -23,7 +23,7 @@ public class BaseAccountHandler : MonoBehaviour
         if (this == null || m_Attach == null) return;
         if (currentState == ECurrState.refuse)
         {
-            if (LoginHandler.authData.ant() > 1)
+            if (LoginHandler.authData.GetAttachedProviderCount() > 1)
             {
                 m_Attach.IsEnable = true;
             }

@@ -627,7 +627,7 @@ class AuthManager
     /// The build's referer from the config (ServerHandler.Referer), sent as "ref" on hero creation
     /// when no install referral is known; empty when the config names none.
     /// </summary>
-    internal String ano
+    internal String ConfigReferer
     {
         get
         {
@@ -637,7 +637,7 @@ class AuthManager
     /// <summary>
     /// Number of attached login methods other than guest; the last one can't be refused.
     /// </summary>
-    internal int ant()
+    internal int GetAttachedProviderCount()
     {
         int count = providers.Count;
         if (providers.ContainsKey(AuthProvider.guest))

@@ -27,9 +27,9 @@ internal class RegisterPacket : Packet
         m_form.AddIntField("eyes", 0);
         m_form.AddIntField("mouth", 0);
         m_form.AddField("race", ((int)race).ToString());
-        if ((LoginHandler.authData.ano != string.Empty) && (referrer == string.Empty))
+        if ((LoginHandler.authData.ConfigReferer != string.Empty) && (referrer == string.Empty))
         {
-            referrer = LoginHandler.authData.ano;
+            referrer = LoginHandler.authData.ConfigReferer;
         }
         if (referrer != string.Empty)
         {
