@@ -380,7 +380,7 @@ class DragonAI
             int l_iAwayDuration = l_iWillFlyAt - l_iArrivedAt;
 
             // до возвращения дракона осталось
-            int l_iBackToEarthIn = l_iWillFlyAt - World.utm();
+            int l_iBackToEarthIn = l_iWillFlyAt - World.GetServerTimeInt();
 
             // The timer starts only while the return is still ahead and lies inside the away
             // window.

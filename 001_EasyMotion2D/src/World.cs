@@ -878,7 +878,7 @@ public partial class World : MonoBehaviour
         return GetServerTime();
     }
 
-    internal static int utm()
+    internal static int GetServerTimeInt()
     {
         return (int)GetServerTime();
     }
