@@ -39,7 +39,7 @@ public class MiningHandler : BaseScreenHandler
     protected override void Start()
     {
         base.Start();
-        float maxTime = World.Instance.TimerService.icb(ETimer.shrooms_cave_timer);
+        float maxTime = World.Instance.TimerService.GetDuration(ETimer.shrooms_cave_timer);
         // The bar holds whole seconds; the fractional part of the timer is dropped.
         m_Progress.SetMaxValue((int)maxTime);
         CreateMinerAnimation();

@@ -332,11 +332,6 @@ internal class TimerManager
         return this.timers.GetTimerLength(tm);
     }
 
-    internal float icb(ETimer tm)
-    {
-        return this.timers.GetTimerLength(tm);
-    }
-
     // Whether the timer is running.
     internal bool IsRunning(ETimer tm)
     {
@@ -396,11 +391,6 @@ internal class TimerManager
     }
 
     internal bool IsTimerEnded(ETimer tm)
-    {
-        return this.CanStartTimerSaving(tm, false);
-    }
-
-    internal bool bai(ETimer tm)
     {
         return this.CanStartTimerSaving(tm, false);
     }

@@ -248,7 +248,7 @@ public class UserProfileHandler : MonoBehaviour
 	void OnAttackClick()
 	{
 		// When the fight timer check fails, the profile just closes without opening the arena.
-		if(!World.Instance.TimerService.bai(ETimer.fight_timer)) {
+		if(!World.Instance.TimerService.CanStartTimerSaving(ETimer.fight_timer, false)) {
 			Destroy(this.gameObject);
 			return;
 		}
