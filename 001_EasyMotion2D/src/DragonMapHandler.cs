@@ -817,7 +817,7 @@ public class DragonMapHandler : BaseScreenHandler
 
 		TransformTools.SetActiveRecursively(m_RewardPanel.gameObject, false);
 
-		m_Avatar.TextureName = World.Instance.Character.appearanceCatalog.ibq();
+		m_Avatar.TextureName = World.Instance.Character.appearanceCatalog.GetAvatarName();
 		m_AvatarBG.color = ColorManager.GetRaceColor(World.Instance.Character.CurrRace);
 
 		IsClosing = false;

@@ -69,6 +69,4 @@ class HeroHeadBuilder
     }
 
     internal string getAvaTexturePath() => GetAvatarName();
-
-    internal string ibq() => GetAvatarName();
 }
