@@ -16,7 +16,7 @@ internal partial class LoginResultAction : Action
 		this.tmp_user = true;
 		if (World.UseTango && World.Instance.tango != null && World.Instance.tango.accountId != string.Empty)
 		{
-			World.Instance.tango.gmv();
+			World.Instance.tango.BindTangoIdOnServer();
 		}
 		this.current = evnt;
 		if (tbl.ContainsKey("current_user"))

@@ -23,7 +23,7 @@ public class Tango : MonoBehaviour
     internal static bool isTangoRequired;
     /// <summary>
     /// Set by LoginHandler.StartTango for a sign-in the player started. The server binding and
-    /// the friends board that follow it wait for the login result (gmv) and run once per sign-in.
+    /// the friends board that follow it wait for the login result (BindTangoIdOnServer) and run once per sign-in.
     /// </summary>
     internal static bool needDelayHint;
     
@@ -734,7 +734,7 @@ public class Tango : MonoBehaviour
     /// Called on the login result of a Tango session: binds the Tango id on the server once per
     /// sign-in, and OnTangoInitedInServer then handles the answer.
     /// </summary>
-    internal void gmv()
+    internal void BindTangoIdOnServer()
     {
         if( !needDelayHint )
             return;
