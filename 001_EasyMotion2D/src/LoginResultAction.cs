@@ -66,14 +66,14 @@ internal partial class LoginResultAction : Action
 		}
 		// The screen id is read after ApplyTable, so it reflects the server data.
 		this.screenID = World.Instance.Character.screenId;
-		this.atq();
+		this.ReportLoginDone();
 	}
 
 	/// <summary>
 	/// Reports the finished login: a null sender means success, and the arguments say whether the
 	/// user is temporary and which screen the server stored.
 	/// </summary>
-	private void atq()
+	private void ReportLoginDone()
 	{
 		if (this.current != null)
 		{
