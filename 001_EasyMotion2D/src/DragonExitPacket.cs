@@ -7,18 +7,18 @@ internal partial class DragonExitPacket : Packet
 	internal DragonExitPacket(Dictionary<int, PacketDataBase> tmpl) : base()
 	{
 		this.crcPrefix = string.Empty;
-		// With no hits, neither hits nor ats is sent.
+		// With no hits, hits is not sent and SetCrcPrefix is not called.
 		if (tmpl.Count > 0)
 		{
 			string hits = HitsPacket.BuildPayload(tmpl);
 			this.m_form.AddField("hits", hits);
-			this.ats(hits);
+			this.SetCrcPrefix(hits);
 		}
 	}
 
 	protected override void AddCRC(string cw)
 	{
-		// The crc is the MD5 of crcPrefix + cw; crcPrefix is empty unless ats sets it.
+		// The crc is the MD5 of crcPrefix + cw; crcPrefix is empty unless SetCrcPrefix sets it.
 		string crc = World.ComputeMd5Text(this.crcPrefix + cw);
 		this.m_form.AddField("crc", crc);
 	}
@@ -26,7 +26,7 @@ internal partial class DragonExitPacket : Packet
 	/// <summary>
 	/// The posted hits become the prefix that AddCRC hashes together with the cw code.
 	/// </summary>
-	private void ats(string hits)
+	private void SetCrcPrefix(string hits)
 	{
 		this.crcPrefix = hits;
 	}
