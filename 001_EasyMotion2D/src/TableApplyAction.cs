@@ -5,11 +5,11 @@ using System.Collections.Generic;
 internal partial class TableApplyAction : Action
 {
 	/// <summary>
-	/// Applies the table through asa before the handler runs, so the handler sees applied data.
+	/// Applies the table through LoadBuildingTables before the handler runs, so the handler sees applied data.
 	/// </summary>
 	internal TableApplyAction(Dictionary<string, object> tbl, EventHandler e)
 	{
-		this.asa(tbl);
+		this.LoadBuildingTables(tbl);
 		if (e != null)
 		{
 			e(null, null);
@@ -20,7 +20,7 @@ internal partial class TableApplyAction : Action
 	/// The upgrade tables asked for by guild/get_upgrade_data/ are those of the guild buildings;
 	/// BuildingConfig loads them.
 	/// </summary>
-	private void asa(Dictionary<string, object> tbl)
+	private void LoadBuildingTables(Dictionary<string, object> tbl)
 	{
 		new BuildingConfig(tbl, true);
 	}
