@@ -16,7 +16,7 @@ internal class ColumnInfo
 	/// <summary>
 	/// The title and each column on a line of its own, as a label shows them.
 	/// </summary>
-	internal string arg()
+	internal string ToLabelText()
 	{
 		string text = Title;
 		foreach (string column in Columns)

@@ -27,7 +27,7 @@ public class HeroEffectsHandler : MonoBehaviour
 			UILabel text			= background.GetComponentInChildren<UILabel>();
 			UISprite bg			= background.GetComponentInChildren<UISprite>();
 			
-			text.text	=	list[i].arg();
+			text.text	=	list[i].ToLabelText();
 			text.eventReciever	= transform;
 			text.functionNameOnRecalc	= "OnLebelSetContent";
 			Vector3	tmp	= bg.transform.localScale;
