@@ -10,8 +10,8 @@ internal partial class HeroScreen : ScreenBase {
   /// Creating this screen clears any pending character changes.
   /// </summary>
   internal HeroScreen() {
-    apu = Vector2.zero;
-    apv = Vector2.zero;
+    m_ScrollPos1 = Vector2.zero;
+    m_ScrollPos2 = Vector2.zero;
     m_Char.ClearPending();
   }
 
@@ -81,7 +81,7 @@ internal partial class HeroScreen : ScreenBase {
   }
 
   protected override void OnDestroy() {
-    World.RemoveCloseRequested(new ConditionCheck(apz));
+    World.RemoveCloseRequested(new ConditionCheck(CanClose));
     Object.Destroy(m_ScreenGameObject);
   }
 
@@ -102,7 +102,7 @@ internal partial class HeroScreen : ScreenBase {
       World.GetCharacter().SetHudState(ViewVisibilityMode.back);
     }
 
-    aqb();
+    LoadHeroView();
   }
 
   protected override void Back(object sender, System.EventArgs eventData) {
@@ -115,31 +115,31 @@ internal partial class HeroScreen : ScreenBase {
 
   private bool CanUpgradeSkill(SkillID id) {
     int cost = m_Char.GetSkillLevel(id, m_Char.GetSkill(id) + 1);
-    // A skill can be upgraded only when the cost of the next level is no more than the value ckt
+    // A skill can be upgraded only when the cost of the next level is no more than the value GetMoneyOne
     // returns.
     return cost <= m_Char.GetMoneyOne();
   }
 
   // Scroll positions of the hero view.
-  private Vector2 apu;
-  private Vector2 apv;
+  private Vector2 m_ScrollPos1;
+  private Vector2 m_ScrollPos2;
 
   /// <summary>
   /// Loads the hero view; it is the inventory screen besides the merchant that leads on to the
   /// tower, so it carries that name.
   /// </summary>
-  private void aqb() {
+  private void LoadHeroView() {
     m_ScreenGameObject = World.LoadGuiObject("GUIInterface/GUIHero", PanelNames.GetTowerScreenName(), false);
     m_HeroHandler = m_ScreenGameObject.GetComponent<HeroHandler>();
     m_HeroHandler.Init();
-    World.AddCloseRequested(new ConditionCheck(apz));
+    World.AddCloseRequested(new ConditionCheck(CanClose));
   }
 
   /// <summary>
   /// A close request goes through unless the hero has unsaved changes, which the handler is asked
   /// to confirm first.
   /// </summary>
-  private bool apz() {
+  private bool CanClose() {
     return Close(null, true);
   }
 }
