@@ -193,7 +193,7 @@ internal partial class VillageScreen : ScreenBase {
     World.ScreenBeforeDialog = EScreenID.village;
     ResourceHandler.SetScreenId(EScreenID.village);
     InitTutor();
-    aow(null, null);
+    OnVillageShown(null, null);
   }
 
   private void InitTutor() {
@@ -209,7 +209,7 @@ internal partial class VillageScreen : ScreenBase {
   /// <summary>
   /// The village is on screen: the page it shows is kept and the HUD shows the character anew.
   /// </summary>
-  private void aow(object sender, System.EventArgs e) {
+  private void OnVillageShown(object sender, System.EventArgs e) {
     m_Index = UIDraggablePanel.mCurrentScreen;
     HudHandler hud = World.GetHudHandler();
     if (hud != null) {
