@@ -37,7 +37,7 @@ class CostFormatter
     /// Experience in the same style as the costs: the icon, then the amount; zero gives an empty
     /// string.
     /// </summary>
-    static internal String amd(int experience)
+    static internal String FormatExperience(int experience)
     {
         if (experience == 0)
             return string.Empty;

@@ -998,7 +998,7 @@ public class DragonMapHandler : BaseScreenHandler
 		if (money[0] != 0 || money[1] != 0 || experience != 0)
 		{
 			string reward_str = Locale.GetText(1982) + CostFormatter.FormatCost(money) +
-				"  " + CostFormatter.amd(experience);
+				"  " + CostFormatter.FormatExperience(experience);
 			m_RewardCount.text = reward_str;
 			m_RewardCount.MarkAsChanged();
 			if (!m_RewardShown)
