@@ -292,7 +292,7 @@ partial class BuildingWindowController
 	/// The upgrade button: the next level is bought when the character can pay for it; otherwise a
 	/// dialog says which money is short.
 	/// </summary>
-	internal void akm ()
+	internal void BuyUpgrade ()
 	{
 		PriceHolder rez;
 		if (CheckUpgradeRequirements (out rez, -1, m_Building)) {
@@ -314,7 +314,7 @@ partial class BuildingWindowController
 	/// <summary>
 	/// The details button: the table of every level of the building.
 	/// </summary>
-	internal void akr ()
+	internal void ShowLevelTable ()
 	{
 		GameObject table = World.LoadGuiObjectWithSnap ("GUIUpTable", "up_table", true, true);
 		if (table != null)

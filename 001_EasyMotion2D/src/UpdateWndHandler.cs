@@ -103,11 +103,11 @@ public class UpdateWndHandler : MonoBehaviour
 	
 	void	OnClickUpgrade()
 	{
-	  upgradeActions.akm ();		
+	  upgradeActions.BuyUpgrade ();		
 	}
 	
 	void	OnClickDetails()
 	{
-		upgradeActions.akr ();
+		upgradeActions.ShowLevelTable ();
 	}
 }
