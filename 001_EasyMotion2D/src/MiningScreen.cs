@@ -35,7 +35,7 @@ internal partial class MiningScreen : ScreenBase
 		{
 			World.GetCharacter().SetHudState(ViewVisibilityMode.back);
 		}
-		aji();
+		LoadMiningView();
 		World.Instance.m_SpinnerHandler.SetLock(ScreenID.ToString(), false);
 	}
 
@@ -58,7 +58,7 @@ internal partial class MiningScreen : ScreenBase
 	/// <summary>
 	/// Loads the view of the running shroom mine with its miner and shroom animations.
 	/// </summary>
-	private void aji()
+	private void LoadMiningView()
 	{
 		m_ScreenGameObject = World.LoadGuiObject("GUIInterface/GUIShroomsMine", ScreenIDStr, false);
 		miningHandler = m_ScreenGameObject.GetComponent<MiningHandler>();
