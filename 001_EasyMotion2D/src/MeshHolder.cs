@@ -14,7 +14,7 @@ internal class MeshHolder
 	/// <summary>
 	/// The plate's texture has loaded: the plate takes it and builds its quad.
 	/// </summary>
-	public void bem(Object assign, WrapAssignDelegate wd)
+	public void OnTextureLoaded(Object assign, WrapAssignDelegate wd)
 	{
 		parentPlate.Texture = assign as Texture2D;
 		if (parentPlate.Texture != null)

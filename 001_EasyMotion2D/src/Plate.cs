@@ -45,7 +45,7 @@ internal class Plate
         holder.meshCollider = mc;
         holder.parentPlate = rez;
         holder.evnt = evnt;
-        WrapAssignDelegate wrapAssignDelegate = new WrapAssignDelegate(new AssignDelegate(holder.bem), holder);
+        WrapAssignDelegate wrapAssignDelegate = new WrapAssignDelegate(new AssignDelegate(holder.OnTextureLoaded), holder);
         holder.parentPlate.Texture = (Texture2D)ResourceHandler.Load(name, wrapAssignDelegate, true);
         if (!World.UseResources)
         {
