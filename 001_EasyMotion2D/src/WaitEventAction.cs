@@ -43,11 +43,11 @@ internal partial class WaitEventAction : TBaseAction
         // once.
         if (et.WaitScreen)
         {
-            World.AddBackRequested(new EventHandler(this.beb));
+            World.AddBackRequested(new EventHandler(this.OnScreenChanged));
         }
         else
         {
-            this.bed();
+            this.StartWaiting();
             this.StartDone();
         }
     }
@@ -60,20 +60,20 @@ internal partial class WaitEventAction : TBaseAction
     /// <summary>
     /// A screen has been shown: the step starts waiting on it, once.
     /// </summary>
-    private void beb(object sender, EventArgs e)
+    private void OnScreenChanged(object sender, EventArgs e)
     {
         if (this.isWaiting)
         {
             return;
         }
-        this.bed();
+        this.StartWaiting();
         this.StartDone();
     }
 
     /// <summary>
     /// Starts the wait for the event, with the step's arrows on their targets.
     /// </summary>
-    private void bed()
+    private void StartWaiting()
     {
         this.isWaiting = true;
         this.TutorialArrowsInit();
@@ -83,7 +83,7 @@ internal partial class WaitEventAction : TBaseAction
     {
         this.Notify(null, null);
         // A new delegate on the same instance and method equals the one added in Init.
-        World.RemoveBackRequested(new EventHandler(this.beb));
+        World.RemoveBackRequested(new EventHandler(this.OnScreenChanged));
     }
 
     internal override void ResetLocks()
