@@ -26,7 +26,7 @@ internal partial class SwipeTutorial : TBaseAction
 	/// <summary>
 	/// The panorama has settled on a location: reaching the step's target location ends the step.
 	/// </summary>
-	private void asi(int location)
+	private void OnLocationChanged(int location)
 	{
 		if (location == this.pos)
 		{
@@ -44,7 +44,7 @@ internal partial class SwipeTutorial : TBaseAction
 		this.m_swipe.transform.localPosition = localPosition;
 		this.pos = parametrs.m_Targetlocation;
 		// Must be removed in ResetLocks; otherwise the static event keeps this instance alive.
-		UIDraggablePanel.LocationChanged += new IntHandler(this.asi);
+		UIDraggablePanel.LocationChanged += new IntHandler(this.OnLocationChanged);
 		// The z-order is forwarded to the blank texture's collider; a missing receiver is allowed.
 		World.GetUiRoot().BroadcastMessage("TutorialSet_ZOrderCollider", parametrs.zOrder, SendMessageOptions.DontRequireReceiver);
 		this.StartDone();
@@ -59,7 +59,7 @@ internal partial class SwipeTutorial : TBaseAction
 
 	internal override void ResetLocks()
 	{
-		UIDraggablePanel.LocationChanged -= new IntHandler(this.asi);
+		UIDraggablePanel.LocationChanged -= new IntHandler(this.OnLocationChanged);
 		if (World.GetCharacter() != null)
 		{
 			StringListInfo characterLock = new StringListInfo();
