@@ -26,7 +26,7 @@ internal partial class ArrowTutorial : TBaseAction
 	/// <summary>
 	/// The step is in front: it reports itself started.
 	/// </summary>
-	private void asf(object sender, EventArgs e)
+	private void OnBroughtToFront(object sender, EventArgs e)
 	{
 		this.StartDone();
 	}
@@ -212,8 +212,8 @@ internal partial class ArrowTutorial : TBaseAction
 		{
 			this.RemoveSlotMashineStopButton(true, SlotMashineHandler.GetArrowAndCombinationNames());
 		}
-		// asf is passed as the callback for when the step is brought to the front.
-		this.BringToFront(et, new EventHandler(this.asf));
+		// OnBroughtToFront is passed as the callback for when the step is brought to the front.
+		this.BringToFront(et, new EventHandler(this.OnBroughtToFront));
 	}
 
 	/// <summary>
