@@ -27,21 +27,21 @@ internal partial class TreasuryScreen : ScreenBase
 		}
 		// OnDestroy must remove this subscription. Otherwise the handler keeps firing after the
 		// screen is gone.
-		CharacterSaveAction.afterSaveHandler += ait;
+		CharacterSaveAction.afterSaveHandler += OnCharacterSaved;
 		// After a dialog, the game returns to the mansion screen.
 		World.ScreenBeforeDialog = EScreenID.mansion;
 	}
 
 	protected override void OnDestroy()
 	{
-		CharacterSaveAction.afterSaveHandler -= ait;
+		CharacterSaveAction.afterSaveHandler -= OnCharacterSaved;
 		UnityEngine.Object.Destroy(m_ScreenGameObject);
 	}
 
 	/// <summary>
 	/// The treasury levels were saved, so the doors and stairs show them.
 	/// </summary>
-	private void ait(object sender, System.EventArgs e)
+	private void OnCharacterSaved(object sender, System.EventArgs e)
 	{
 		if (treasuryHandler != null)
 		{
