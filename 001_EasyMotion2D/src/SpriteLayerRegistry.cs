@@ -18,13 +18,13 @@ internal partial class SpriteLayerRegistry
         // Fixed at 32 slots, so layer ids must be 0 to 31.
         this.layerIds = new int[32];
         this.layers = new SpriteLayer[32];
-        this.bfa();
+        this.CreateLayers();
     }
 
     /// <summary>
     /// Makes the 32 layers, each with its own index as id; the draw order is the ids' order.
     /// </summary>
-    private void bfa()
+    private void CreateLayers()
     {
         for (int i = 0; i < this.layers.Length; i++)
         {
