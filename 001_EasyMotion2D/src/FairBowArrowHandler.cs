@@ -8,7 +8,7 @@ public partial class FairBowArrowHandler : MonoBehaviour
     public float gravity = 12f;
     // Wind: the horizontal acceleration of the arrow in flight, given by the game at launch.
     internal Vector2 m_ac = Vector2.zero;
-    internal Vector2 dbo { get { return m_ac; } set { m_ac = value; } }
+    internal Vector2 Wind { get { return m_ac; } set { m_ac = value; } }
     
     float t;
 

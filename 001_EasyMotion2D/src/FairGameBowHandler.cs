@@ -159,7 +159,7 @@ public partial class FairGameBowHandler : BaseScreenHandler
 		labelTimer.text = string.Format ("{0:00}:{1:00}", time.Minutes, time.Seconds);
 		arrowsLeft = 20;
 		SetWindPower (0);
-		arrowHandler.dbo = UnityEngine.Vector2.zero;
+		arrowHandler.Wind = UnityEngine.Vector2.zero;
 		labelArrowsCount.text = "20";
 		scoreDigits.CurrentNumber = 0;
 		coeffDigits.CurrentNumber = 10;
@@ -242,7 +242,7 @@ public partial class FairGameBowHandler : BaseScreenHandler
 		if (isAiming && ! _pressed) {
 			arrowHandler.transform.parent = base.transform;
 			TransformTools.LocalPositionZ (arrowHandler.transform, target.transform.localPosition.z);
-			arrowHandler.dbo = windVector;
+			arrowHandler.Wind = windVector;
 			arrowHandler.Launch (angle, power);
 			power = 0f;
 			// A trigger collider stops further presses until the arrow resolves and
@@ -563,7 +563,7 @@ public partial class FairGameBowHandler : BaseScreenHandler
 			isAiming = false;
 			arrowHandler.transform.parent = base.transform;
 			TransformTools.LocalPositionZ (arrowHandler.transform, target.transform.localPosition.z);
-			arrowHandler.dbo = windVector;
+			arrowHandler.Wind = windVector;
 			arrowHandler.Launch (angle, power);
 			power = 0f;
 			boxCollider.isTrigger = true;
