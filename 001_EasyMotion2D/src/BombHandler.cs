@@ -44,11 +44,6 @@ public class BombHandler : MonoBehaviour
 	/// </summary>
 	internal Transform m_pin;
 
-	internal int ccq { get { return tmpInternalID; } set { tmpInternalID = value; } }
-	internal bool ccr { get { return elem; } set { elem = value; } }
-	internal int ccs { get { return groupID; } set { groupID = value; } }
-	internal Transform ccu { get { return m_pin; } set { m_pin = value; } }
-	internal HitData ccy { get { return m_WeaponInfo; } set { m_WeaponInfo = value; } }
 	internal int multiID { get { return groupID; } set { groupID = value; } }
 	internal int idBomb { get { return groupID; } set { groupID = value; } }
 	internal bool isMultiTouch { get { return elem; } set { elem = value; } }

@@ -1177,7 +1177,7 @@ public class DragonMapHandler : BaseScreenHandler
 		World.PlayFx("mg_dragon_hit_dragon");
 		m_DragonFly.SetDamage();
 
-		if (bh.ccu != null)
+		if (bh.m_pin != null)
 		{
 			Transform rew = (Transform)GameObject.Instantiate(m_StarHit);
 			TransformTools.SetActiveRecursively(rew.gameObject, true);
@@ -1191,11 +1191,11 @@ public class DragonMapHandler : BaseScreenHandler
 
 		// Grouped bombs add up their damage into the shared HitData. A single bomb overwrites its
 		// own value, because it reports one hit.
-		if (bh.ccr)
+		if (bh.isMultiTouch)
 		{
-			if (m_ActiveBombs.ContainsKey(bh.ccs))
+			if (m_ActiveBombs.ContainsKey(bh.multiID))
 			{
-				HitData bb = m_ActiveBombs[bh.ccs].ccy;
+				HitData bb = m_ActiveBombs[bh.multiID].m_WeaponInfo;
 				damage = World.GetCharacter().guildData.GetHitDamage(bh.m_Target, bb.m_weapon);
 				bb.m_Hit = bh.m_Target;
 				bb.m_Damage += damage;
@@ -1204,11 +1204,11 @@ public class DragonMapHandler : BaseScreenHandler
 		}
 		else
 		{
-			if (m_ActiveBombs.ContainsKey(bh.ccq))
+			if (m_ActiveBombs.ContainsKey(bh.tmpInternalID))
 			{
-				if (m_ActiveBombs[bh.ccq] != null)
+				if (m_ActiveBombs[bh.tmpInternalID] != null)
 				{
-					HitData bb = m_ActiveBombs[bh.ccq].ccy;
+					HitData bb = m_ActiveBombs[bh.tmpInternalID].m_WeaponInfo;
 					damage = World.GetCharacter().guildData.GetHitDamage(bh.m_Target, bb.m_weapon);
 					bb.m_Hit = bh.m_Target;
 					bb.m_Damage = damage;
@@ -1797,19 +1797,19 @@ public class DragonMapHandler : BaseScreenHandler
 				SetIdleTime(30f);
 			}
 
-			// A grouped bomb is stored once, under its shared ccs key. Only the first bomb of a
+			// A grouped bomb is stored once, under its shared multiID key. Only the first bomb of a
 			// group adds it, so later members do not collide in the dictionary.
-			tr.ccq = GetID();
-			if (tr.ccr)
+			tr.tmpInternalID = GetID();
+			if (tr.isMultiTouch)
 			{
-				if (!m_ActiveBombs.ContainsKey(tr.ccs))
+				if (!m_ActiveBombs.ContainsKey(tr.multiID))
 				{
-					m_ActiveBombs.Add(tr.ccs, tr);
+					m_ActiveBombs.Add(tr.multiID, tr);
 				}
 			}
 			else
 			{
-				m_ActiveBombs.Add(tr.ccq, tr);
+				m_ActiveBombs.Add(tr.tmpInternalID, tr);
 
 
 			}
@@ -2161,19 +2161,19 @@ public class DragonMapHandler : BaseScreenHandler
 		BombHandler bh = (BombHandler)sender;
 		// All bombs of a group share one HitData. The group's packet is queued only when the last
 		// member is destroyed, so it goes out once, with the summed damage from SetDamage.
-		if (bh.ccr)
+		if (bh.isMultiTouch)
 		{
-			bh.ccy.group_count--;
-			if (bh.ccy.group_count <= 0)
+			bh.m_WeaponInfo.group_count--;
+			if (bh.m_WeaponInfo.group_count <= 0)
 			{
-				m_ActiveBombs.Remove(bh.ccs);
-				m_PendingPackets.Add(bh.ccs, bh.ccy);
+				m_ActiveBombs.Remove(bh.multiID);
+				m_PendingPackets.Add(bh.multiID, bh.m_WeaponInfo);
 			}
 		}
 		else
 		{
-			m_ActiveBombs.Remove(bh.ccq);
-			m_PendingPackets.Add(bh.ccq, bh.ccy);
+			m_ActiveBombs.Remove(bh.tmpInternalID);
+			m_PendingPackets.Add(bh.tmpInternalID, bh.m_WeaponInfo);
 		}
 
 		// Hits are sent once the batch holds more packets than the dragon needs to reach its next
