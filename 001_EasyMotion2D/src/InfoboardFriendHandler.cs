@@ -37,13 +37,13 @@ public class InfoboardFriendHandler : MonoBehaviour
     /// </summary>
     public bool isConfirmed = true;
 
-    private Friend est;
+    private Friend friend;
 
     internal void Init(Friend _friend)
     {
-        est = _friend;
+        friend = _friend;
 
-        if (!est.confirmedFriendship)
+        if (!friend.confirmedFriendship)
         {
             EvntSprite.color = Color.gray;
             EvntSprite.GetComponent<BoxCollider>().isTrigger = true;
@@ -52,17 +52,17 @@ public class InfoboardFriendHandler : MonoBehaviour
 
     void Start()
     {
-        // Init must run before Start, because est is dereferenced here without a null check. Only
+        // Init must run before Start, because friend is dereferenced here without a null check. Only
         // a social-messenger friend who is also my friend gets the social layout, and only when
         // that messenger is switched on.
-        if (est.socialType == ESocialType.tango && World.UseTango && est.isMyFriend)
+        if (friend.socialType == ESocialType.tango && World.UseTango && friend.isMyFriend)
         {
-            avatar.SetTexture(est.socialAvatar);
+            avatar.SetTexture(friend.socialAvatar);
             social_icon.TextureName = "tango_small";
 
             // An empty gameId means the social friend has no game character yet, so the row can
             // only offer an invite.
-            if (est.gameId == string.Empty)
+            if (friend.gameId == string.Empty)
             {
                 ShowButtons(true);
 
@@ -71,9 +71,9 @@ public class InfoboardFriendHandler : MonoBehaviour
                 // The invite is enabled only if every platform the friend supports appears in the
                 // game's platform list. When the friend lists more platforms than the game does,
                 // at least one cannot match, so the loop is skipped and the invite is disabled.
-                if (GameSettings.tangoPlatforms.Count >= est.tangoSupportedPlatforms.Count)
+                if (GameSettings.tangoPlatforms.Count >= friend.tangoSupportedPlatforms.Count)
                 {
-                    foreach (string s in est.tangoSupportedPlatforms)
+                    foreach (string s in friend.tangoSupportedPlatforms)
                     {
                         if (!GameSettings.tangoPlatforms.Contains(s))
                         {
@@ -87,7 +87,7 @@ public class InfoboardFriendHandler : MonoBehaviour
                 }
 
                 buttonSocialInvite.SetEnable(isEnabled);
-                nameLabel.text = "[ffffff]" + est.socialName + "[-]";
+                nameLabel.text = "[ffffff]" + friend.socialName + "[-]";
                 buttonSocialInvite.GetComponent<UIButtonMessage>().target = gameObject;
                 buttonSocialInvite.GetComponent<UIButtonMessage>().functionName = "OnTangoInviteClick";
             }
@@ -101,10 +101,10 @@ public class InfoboardFriendHandler : MonoBehaviour
                 DelSprite.GetComponent<UIButtonMessage>().target = gameObject;
                 DelSprite.GetComponent<UIButtonMessage>().functionName = "OnTangoMessageClick";
 
-                id = est.gameId;
+                id = friend.gameId;
 
-                nameLabel.text = est.gameName + "\n[ffffff]" + est.socialName + "[-]";
-                descrLabel.text = World.GetRaceName(est.race) + "\n" + Locale.GetText(Keys.level) + " " + est.level;
+                nameLabel.text = friend.gameName + "\n[ffffff]" + friend.socialName + "[-]";
+                descrLabel.text = World.GetRaceName(friend.race) + "\n" + Locale.GetText(Keys.level) + " " + friend.level;
             }
         }
         else
@@ -114,23 +114,23 @@ public class InfoboardFriendHandler : MonoBehaviour
             Destroy(social_icon.gameObject);
             ShowButtons(false);
 
-            if (!est.confirmedFriendship)
+            if (!friend.confirmedFriendship)
             {
                 Background.spriteName = "win_frame_green";
             }
 
-            if (!est.confirmedFriendship)
+            if (!friend.confirmedFriendship)
             {
                 MsgSprite.spriteName = "inf_add";
             }
 
             // OnClickFriendMsg reads this flag. Unconfirmed rows send a friendship confirmation
             // instead of opening chat.
-            isConfirmed = est.confirmedFriendship;
-            id = est.gameId;
-            avatar.TextureName = est.gameAvatar;
-            nameLabel.text = est.gameName;
-            descrLabel.text = World.GetRaceName(est.race) + "\n" + Locale.GetText(Keys.level) + " " + est.level;
+            isConfirmed = friend.confirmedFriendship;
+            id = friend.gameId;
+            avatar.TextureName = friend.gameAvatar;
+            nameLabel.text = friend.gameName;
+            descrLabel.text = World.GetRaceName(friend.race) + "\n" + Locale.GetText(Keys.level) + " " + friend.level;
         }
     }
 
@@ -301,7 +301,7 @@ public class InfoboardFriendHandler : MonoBehaviour
 
         // The reply sender is wrapped with the friend data, so listeners learn whose events these
         // are.
-        FriendEvents fe = new FriendEvents(sender, est);
+        FriendEvents fe = new FriendEvents(sender, friend);
 
         if (onGetFriendsEventsCallBack != null)
         {
@@ -311,15 +311,15 @@ public class InfoboardFriendHandler : MonoBehaviour
 
     private void OnTangoMessageClick()
     {
-        if (est != null)
-            est.OpenTangoMessage();
+        if (friend != null)
+            friend.OpenTangoMessage();
     }
 
     private void OnTangoInviteClick()
     {
-        if (est != null)
+        if (friend != null)
         {
-            est.InviteOnTango();
+            friend.InviteOnTango();
             // The button is disabled after one invite so repeated clicks do not send duplicates.
             buttonSocialInvite.SetEnable(false);
         }
