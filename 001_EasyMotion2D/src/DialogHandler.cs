@@ -415,7 +415,7 @@ public class DialogHandler : MonoBehaviour
 				// The cost is reset after tracking so the same payment is reported only once.
 				if (GuardHandler.money2_cost_renew > 0)
 				{
-					GoogleAnalytics.dkt.TrackEvent("Shrooms", "Pay", "GuargingRenew", GuardHandler.money2_cost_renew);
+					GoogleAnalytics.instance.TrackEvent("Shrooms", "Pay", "GuargingRenew", GuardHandler.money2_cost_renew);
 					GuardHandler.money2_cost_renew = 0;
 				}
 				break;

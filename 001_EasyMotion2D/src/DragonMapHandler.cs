@@ -1531,7 +1531,7 @@ public class DragonMapHandler : BaseScreenHandler
 		// A cost of zero means nothing was recorded by OnShopBuyClick, so nothing is tracked.
 		if (m_PurchaseCost > 0)
 		{
-			GoogleAnalytics.dkt.TrackEvent("Shrooms", "Pay", "DragonBuy:" + m_PurchaseType, m_PurchaseCost);
+			GoogleAnalytics.instance.TrackEvent("Shrooms", "Pay", "DragonBuy:" + m_PurchaseType, m_PurchaseCost);
 			m_PurchaseCost = 0;
 		}
 	}

@@ -43,7 +43,7 @@ public class KarmRedeemHandler : MonoBehaviour
 			// success dialog follows.
 			if (sender is ServerResponse) return;
 		}
-		GoogleAnalytics.dkt.TrackEvent("Shrooms", "Pay", "OracleRedeemKarma", m_Slider.currentStep + 1);
+		GoogleAnalytics.instance.TrackEvent("Shrooms", "Pay", "OracleRedeemKarma", m_Slider.currentStep + 1);
 		DialogManager.ShowDialogWindowNGUI(259);
 	}
 	

@@ -1326,7 +1326,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 			UpdateTokenCost();
 			return;
 		}
-		GoogleAnalytics.dkt.TrackEvent("Shrooms", "Pay", "DealerBuyGold", m_goldPurchased);
+		GoogleAnalytics.instance.TrackEvent("Shrooms", "Pay", "DealerBuyGold", m_goldPurchased);
 		Dictionary<string, string> dictionary = new Dictionary<string, string>();
 		dictionary.Add("value", "[dea613]" + m_goldPending + "[-]");
 		// The dialog text is built from m_goldPending before it is reset, so this order must stay.
@@ -1366,7 +1366,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 			}
 			return;
 		}
-		GoogleAnalytics.dkt.TrackEvent("Shrooms", "Pay", "DealerBuyToken", m_tokenPurchased);
+		GoogleAnalytics.instance.TrackEvent("Shrooms", "Pay", "DealerBuyToken", m_tokenPurchased);
 		Dictionary<string, string> dictionary = new Dictionary<string, string>();
 		dictionary.Add("value", "[dea613]" + m_tokenPending + "[-]");
 		m_tokenPending = 0;

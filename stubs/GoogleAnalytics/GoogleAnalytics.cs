@@ -1,7 +1,7 @@
 // Stand-in for the Google Analytics tracker plug-in (the GoogleAnalytics class and its GATracker) that the
 // game reports screens, events, timings, purchases and sessions to. Not that plug-in: it sends nothing and
-// writes each hit to the debug output (UnityEngine.Debug.Log). The files reach it as GoogleAnalytics.instance,
-// GoogleAnalytics.Instance and GoogleAnalytics.dkt (one object), and as GATracker through ServerHandler.cs's
+// writes each hit to the debug output (UnityEngine.Debug.Log). The files reach it as GoogleAnalytics.instance
+// and GoogleAnalytics.Instance (one object), and as GATracker through ServerHandler.cs's
 // "using static GoogleAnalytics;".
 using System;
 using UnityEngine;
@@ -10,7 +10,6 @@ public class GoogleAnalytics
 {
 	public static readonly GoogleAnalytics instance = new GoogleAnalytics();
 	public static GoogleAnalytics Instance => instance;
-	public static GoogleAnalytics dkt => instance;
 
 	/// <summary>
 	/// The campaign or invite that brought the player, sent with the hits that follow.
