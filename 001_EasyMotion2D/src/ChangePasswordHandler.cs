@@ -120,7 +120,7 @@ public class ChangePasswordHandler : MonoBehaviour
                 {
                     if (m_ForcePass)
                     {
-                        World.SetBackgroundMode(true);
+                        World.SetPassChanged(true);
                         World.SetDebugOverlay(true);
                         PlayerPrefs.SetInt("SkipPassChanged", 1);
                         PlayerPrefs.SetInt("PassChanged", 1);
@@ -195,7 +195,7 @@ public class ChangePasswordHandler : MonoBehaviour
         PlayerPrefs.SetInt("PassChanged", 1);
         PlayerPrefs.SetInt("SkipPassChanged", 1);
         World.SetDebugOverlay(true);
-        World.SetBackgroundMode(true);
+        World.SetPassChanged(true);
         PlayerPrefs.Save();
     }
     

@@ -580,7 +580,7 @@ public class LoginHandler : MonoBehaviour
 			if (p1 != p2)
 			{
 				World.SetDebugOverlay(true);
-				World.SetBackgroundMode(true);
+				World.SetPassChanged(true);
 
 				PlayerPrefs.SetInt("SkipPassChanged", 1);
 				PlayerPrefs.SetInt("PassChanged", 1);
@@ -590,7 +590,7 @@ public class LoginHandler : MonoBehaviour
 			if (authData.CurrentType() == AuthProvider.fb)
 			{
 				World.SetDebugOverlay(true);
-				World.SetBackgroundMode(true);
+				World.SetPassChanged(true);
 
 				PlayerPrefs.SetInt("SkipPassChanged", 1);
 				PlayerPrefs.SetInt("PassChanged", 1);

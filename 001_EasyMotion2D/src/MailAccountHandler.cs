@@ -183,7 +183,7 @@ public class MailAccountHandler : BaseAccountHandler
 		PlayerPrefs.SetInt("PassChanged", 1);
 		PlayerPrefs.SetInt("SkipPassChanged", 1);
 		World.SetDebugOverlay(true);
-		World.SetBackgroundMode(true);
+		World.SetPassChanged(true);
 		PlayerPrefs.Save();
 	}
 

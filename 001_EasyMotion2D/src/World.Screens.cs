@@ -889,11 +889,11 @@ public partial class World : MonoBehaviour
 		{
 			UseDebugLog = PlayerPrefs.GetInt("dbgmode", 0) == 1;
 		}
-		SetBackgroundMode(PlayerPrefs.GetInt("PassChanged", 0) != 0);
+		SetPassChanged(PlayerPrefs.GetInt("PassChanged", 0) != 0);
 		SetDebugOverlay(PlayerPrefs.GetInt("SkipPassChanged", 0) != 0);
 		if (UseDebugLog)
 		{
-			Debug.LogError(string.Concat(new object[] {"PASS CHANGED ---------------------  ", GetBackgroundMode(), " SKIP CHANGE PASS -------------------", GetDebugOverlay()}));
+			Debug.LogError(string.Concat(new object[] {"PASS CHANGED ---------------------  ", GetPassChanged(), " SKIP CHANGE PASS -------------------", GetDebugOverlay()}));
 		}
 		CheckOn = PlayerPrefs.GetInt("checkon", 0) == 1;
 		ActivateCurrentHoliday();

@@ -33,7 +33,7 @@ public partial class World : MonoBehaviour
     static Dictionary<string, int> ActiveLocks = new Dictionary<string, int>();
     internal static bool ColliderActive = true;
     internal static bool CheckOn = false;
-    internal static bool BackgroundMode = false;
+    internal static bool PassChanged = false;
     internal static bool DebugOverlay = false;
     internal static bool IsLoggedOut = false;
     internal static WheelOfFortuneData WheelData = null;
@@ -391,14 +391,14 @@ public partial class World : MonoBehaviour
     #endregion
     #endregion
 
-    internal static bool GetBackgroundMode()
+    internal static bool GetPassChanged()
     {
-        return BackgroundMode;
+        return PassChanged;
     }
 
-    internal static void SetBackgroundMode(bool value)
+    internal static void SetPassChanged(bool value)
     {
-        BackgroundMode = value;
+        PassChanged = value;
     }
 
     internal static bool GetDebugOverlay()
