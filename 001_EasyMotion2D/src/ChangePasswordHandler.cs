@@ -121,7 +121,7 @@ public class ChangePasswordHandler : MonoBehaviour
                     if (m_ForcePass)
                     {
                         World.SetPassChanged(true);
-                        World.SetDebugOverlay(true);
+                        World.SetSkipPassChanged(true);
                         PlayerPrefs.SetInt("SkipPassChanged", 1);
                         PlayerPrefs.SetInt("PassChanged", 1);
                         PlayerPrefs.Save();
@@ -194,7 +194,7 @@ public class ChangePasswordHandler : MonoBehaviour
         DialogManager.ShowDialogWindowNGUI(188);
         PlayerPrefs.SetInt("PassChanged", 1);
         PlayerPrefs.SetInt("SkipPassChanged", 1);
-        World.SetDebugOverlay(true);
+        World.SetSkipPassChanged(true);
         World.SetPassChanged(true);
         PlayerPrefs.Save();
     }
@@ -224,7 +224,7 @@ public class ChangePasswordHandler : MonoBehaviour
         // When forced, closing marks the change as skipped but not as done.
         if (m_ForcePass)
         {
-            World.SetDebugOverlay(true);
+            World.SetSkipPassChanged(true);
             PlayerPrefs.SetInt("SkipPassChanged", 1);
             PlayerPrefs.Save();
         }

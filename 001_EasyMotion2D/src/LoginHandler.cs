@@ -579,7 +579,7 @@ public class LoginHandler : MonoBehaviour
 			string p2 = World.GetGoogleAccountName();
 			if (p1 != p2)
 			{
-				World.SetDebugOverlay(true);
+				World.SetSkipPassChanged(true);
 				World.SetPassChanged(true);
 
 				PlayerPrefs.SetInt("SkipPassChanged", 1);
@@ -589,7 +589,7 @@ public class LoginHandler : MonoBehaviour
 
 			if (authData.CurrentType() == AuthProvider.fb)
 			{
-				World.SetDebugOverlay(true);
+				World.SetSkipPassChanged(true);
 				World.SetPassChanged(true);
 
 				PlayerPrefs.SetInt("SkipPassChanged", 1);

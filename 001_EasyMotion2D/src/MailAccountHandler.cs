@@ -182,7 +182,7 @@ public class MailAccountHandler : BaseAccountHandler
 
 		PlayerPrefs.SetInt("PassChanged", 1);
 		PlayerPrefs.SetInt("SkipPassChanged", 1);
-		World.SetDebugOverlay(true);
+		World.SetSkipPassChanged(true);
 		World.SetPassChanged(true);
 		PlayerPrefs.Save();
 	}

@@ -890,10 +890,10 @@ public partial class World : MonoBehaviour
 			UseDebugLog = PlayerPrefs.GetInt("dbgmode", 0) == 1;
 		}
 		SetPassChanged(PlayerPrefs.GetInt("PassChanged", 0) != 0);
-		SetDebugOverlay(PlayerPrefs.GetInt("SkipPassChanged", 0) != 0);
+		SetSkipPassChanged(PlayerPrefs.GetInt("SkipPassChanged", 0) != 0);
 		if (UseDebugLog)
 		{
-			Debug.LogError(string.Concat(new object[] {"PASS CHANGED ---------------------  ", GetPassChanged(), " SKIP CHANGE PASS -------------------", GetDebugOverlay()}));
+			Debug.LogError(string.Concat(new object[] {"PASS CHANGED ---------------------  ", GetPassChanged(), " SKIP CHANGE PASS -------------------", GetSkipPassChanged()}));
 		}
 		CheckOn = PlayerPrefs.GetInt("checkon", 0) == 1;
 		ActivateCurrentHoliday();

@@ -34,7 +34,7 @@ public partial class World : MonoBehaviour
     internal static bool ColliderActive = true;
     internal static bool CheckOn = false;
     internal static bool PassChanged = false;
-    internal static bool DebugOverlay = false;
+    internal static bool SkipPassChanged = false;
     internal static bool IsLoggedOut = false;
     internal static WheelOfFortuneData WheelData = null;
     internal static Texture2D PlaceholderTexture = null;
@@ -401,14 +401,14 @@ public partial class World : MonoBehaviour
         PassChanged = value;
     }
 
-    internal static bool GetDebugOverlay()
+    internal static bool GetSkipPassChanged()
     {
-        return DebugOverlay;
+        return SkipPassChanged;
     }
 
-    internal static void SetDebugOverlay(bool value)
+    internal static void SetSkipPassChanged(bool value)
     {
-        DebugOverlay = value;
+        SkipPassChanged = value;
     }
 
     internal static void LoadShortKeyPanel()
