@@ -6,7 +6,7 @@ using UnityEngine;
 public class AudioDataWrap
 {
 	internal bool IsPlaying;
-	internal bool IsLooped;
+	internal bool PlayFromPosition;
 	internal float position;
 	internal float MinVolume;
 	internal float MaxVolume;

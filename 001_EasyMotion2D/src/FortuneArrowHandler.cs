@@ -27,7 +27,7 @@ class FortuneArrowHandler : MonoBehaviour
 	void OnTriggerExit(Collider other) 
     {
 		AudioDataWrap audioData = new AudioDataWrap();
-		audioData.IsLooped = true;
+		audioData.PlayFromPosition = true;
 		audioData.position = 0.14f;
 		World.PlayFx("wheel_click", audioData);
 		

@@ -880,7 +880,7 @@ public partial class World : MonoBehaviour
 
         // MaxVolume carries the pitch here, as set by PlayFx(clip, volume, pitch).
         auds.pitch = adw.MaxVolume;
-        if (adw.IsLooped)
+        if (adw.PlayFromPosition)
             auds.time = adw.time;
 
 
@@ -1011,7 +1011,7 @@ public partial class World : MonoBehaviour
 
             AudioDataWrap param = new AudioDataWrap()
             {
-                IsLooped = true,
+                PlayFromPosition = true,
                 IsPlaying = loop,
                 MinVolume = volumepercent,
                 AssignCallback = dlg
@@ -1056,7 +1056,7 @@ public partial class World : MonoBehaviour
             StatusMessage = clip_name;
 
             AudioDataWrap param = new AudioDataWrap() {
-                IsLooped = fromPosition,
+                PlayFromPosition = fromPosition,
                 IsPlaying = loop,
                 MinVolume = volumepercent
             };
@@ -1120,7 +1120,7 @@ public partial class World : MonoBehaviour
 
         // When resuming, playback continues from the position stored in TimerValues; otherwise it
         // restarts from zero.
-        if (pt.IsLooped && gko.clip != null && TimerValues.ContainsKey(gko.clip.name))
+        if (pt.PlayFromPosition && gko.clip != null && TimerValues.ContainsKey(gko.clip.name))
         {
             gko.time = TimerValues[clip.name];
         }
