@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class AudioDataWrap
 {
-	internal bool IsPlaying;
+	internal bool Loop;
 	internal bool PlayFromPosition;
 	internal float position;
 	internal float MinVolume;

@@ -875,7 +875,7 @@ public partial class World : MonoBehaviour
         go.tag = "fx";
 
         AudioSource auds = go.AddComponent<AudioSource>();
-        auds.loop = adw.IsPlaying;
+        auds.loop = adw.Loop;
         auds.clip = clip;
 
         // MaxVolume carries the pitch here, as set by PlayFx(clip, volume, pitch).
@@ -1012,7 +1012,7 @@ public partial class World : MonoBehaviour
             AudioDataWrap param = new AudioDataWrap()
             {
                 PlayFromPosition = true,
-                IsPlaying = loop,
+                Loop = loop,
                 MinVolume = volumepercent,
                 AssignCallback = dlg
             };
@@ -1057,7 +1057,7 @@ public partial class World : MonoBehaviour
 
             AudioDataWrap param = new AudioDataWrap() {
                 PlayFromPosition = fromPosition,
-                IsPlaying = loop,
+                Loop = loop,
                 MinVolume = volumepercent
             };
 
@@ -1129,7 +1129,7 @@ public partial class World : MonoBehaviour
             gko.time = 0f;
         }
 
-        gko.loop = pt.IsPlaying;
+        gko.loop = pt.Loop;
 
         musicFadeVolume = SfxVolume / 100f;
         // The source restarts silent, and FadeInMusic raises it to musicFadeVolume.
