@@ -5,11 +5,11 @@ public class QuestInfo
 {
     internal string Name = string.Empty;
     internal string Description = string.Empty;
-    internal int EnergyCost = 10;
+    internal int Duration = 10;
     internal int quest_acceleration = 0;
     internal string Subtitle = string.Empty;
     internal string Tooltip = string.Empty;
-    internal int Capacity = 10;
+    internal int EnergyCost = 10;
     internal int Location = 1;
     internal int skip_price = 1;    
     internal int GoldReward = 0;
@@ -92,10 +92,10 @@ public class QuestInfo
 
     public string GetInfo()
     {
-        // EnergyCost is printed for both the clock and the energy entries, each with
+        // Duration is printed for both the clock and the energy entries, each with
         // quest_acceleration shown as a reduction.
-        string _out = Locale.GetText(1085) + ":\n[i:clock] " + EnergyCost + "([fea388]-" + quest_acceleration + "[-]) " 
-            + Locale.GetText(1008) + " [i:energy] " + EnergyCost + "([fea388]-" + quest_acceleration + "[-])\n";
+        string _out = Locale.GetText(1085) + ":\n[i:clock] " + Duration + "([fea388]-" + quest_acceleration + "[-]) " 
+            + Locale.GetText(1008) + " [i:energy] " + Duration + "([fea388]-" + quest_acceleration + "[-])\n";
         _out += Locale.GetText(1086) + ":";
         if (ShroomReward > 0)
             _out += " [i:i_s_shroo] " + ShroomReward;

@@ -25,9 +25,8 @@ public class QuestUtils
         }
         if (dic.ContainsKey("quest_duration"))
         {
-            // The keys map crosswise: quest_duration fills EnergyCost and energy_cost fills
-            // Capacity.
-            result.EnergyCost = (int)dic["quest_duration"];
+            // quest_duration fills Duration; energy_cost fills EnergyCost below.
+            result.Duration = (int)dic["quest_duration"];
         }
         if (dic.ContainsKey("quest_acceleration"))
         {
@@ -35,7 +34,7 @@ public class QuestUtils
         }
         if (dic.ContainsKey("energy_cost"))
         {
-            result.Capacity = (int)dic["energy_cost"];
+            result.EnergyCost = (int)dic["energy_cost"];
         }
         if (dic.ContainsKey("quest_location"))
         {

@@ -179,8 +179,8 @@ public class TavernStrangerHandler : BaseScreenHandler
 			return;
 		}
 
-		// Capacity is the quest's energy; dialog 35 is shown when the hero has less.
-		if(quests[selectedQuestIndex].Capacity > m_CI.GetEnergy())
+		// EnergyCost is the quest's energy; dialog 35 is shown when the hero has less.
+		if(quests[selectedQuestIndex].EnergyCost > m_CI.GetEnergy())
 		{
 			DialogManager.ShowDialogWindowNGUI(35);
 			return;
