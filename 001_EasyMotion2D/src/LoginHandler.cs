@@ -638,8 +638,8 @@ public class LoginHandler : MonoBehaviour
 
 				// True on the 400x240 screen type, or on a display of exactly 960 by 640; when
 				// true, the intro is skipped.
-				bool showPortalScreen = (EScreenTypes.screen400x240 != (ScreenScaler.GetScreenType())?(Screen.width == 960?(Screen.height == 640):(false)):(true));
-				if (showPortalScreen)
+				bool skipIntro = (EScreenTypes.screen400x240 != (ScreenScaler.GetScreenType())?(Screen.width == 960?(Screen.height == 640):(false)):(true));
+				if (skipIntro)
 				{
 					World.ShowScreen(EScreenID.craft_hero);
 				}
