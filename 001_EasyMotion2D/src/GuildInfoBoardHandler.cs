@@ -136,14 +136,15 @@ public class GuildInfoBoardHandler : BaseScreenHandler
 		{
 			DialogGuildNotFound();
 		}
-		// This runs on every branch, so a page change also requests the page a second time.
+		// This runs on every branch, so a page change sets the column header icons a second time;
+		// GetRatingInfoPage sends no request.
 		GetRatingInfoPage();
 	}
 	
 	private void OnSliderChangeEnd(UISlider sender)
 	{
-		// Refetches only when the page actually changed, so releasing the slider on the same step
-		// sends nothing.
+		// Acts only when the page actually changed: displayPage follows the slider and the header
+		// icons are set again (GetRatingInfoPage sends no request).
 		if(displayPage != (sender.currentStep + 1))
 		{
 			displayPage = sender.currentStep + 1;
