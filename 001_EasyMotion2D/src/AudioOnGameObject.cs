@@ -5,8 +5,8 @@ using UnityEngine;
 /// </summary>
 public class AudioDataWrap
 {
-	internal bool IsPlaying;
-	internal bool IsLooped;
+	internal bool Loop;
+	internal bool PlayFromPosition;
 	internal float position;
 	internal float MinVolume;
 	internal float MaxVolume;

@@ -27,15 +27,6 @@ internal class BuildingConfig
 			{
 				this.LoadTable(index, tbls, name);
 			}
-			else
-			{
-				// tbls must hold the name here, or the lookup throws.
-				global::System.Collections.Generic.Dictionary<global::System.String, global::System.Object> table = (global::System.Collections.Generic.Dictionary<global::System.String, global::System.Object>)tbls[name];
-				if (table.ContainsKey("min_level"))
-				{
-					global::BuildingConfig.minLevels[(EBuildings)index] = (global::System.Int32)table["min_level"];
-				}
-			}
 			index++;
 		}
 	}
@@ -93,15 +84,6 @@ internal class BuildingConfig
 					this.LoadTable(index, tbls, name);
 				}
 			}
-			else
-			{
-				// tbls must hold the name here, or the lookup throws.
-				global::System.Collections.Generic.Dictionary<global::System.String, global::System.Object> table = (global::System.Collections.Generic.Dictionary<global::System.String, global::System.Object>)tbls[name];
-				if (table.ContainsKey("min_level"))
-				{
-					global::BuildingConfig.minLevels[(EBuildings)index] = (global::System.Int32)table["min_level"];
-				}
-			}
 		}
 	}
 
@@ -148,11 +130,6 @@ internal class BuildingConfig
 			return global::BuildingConfig.maxLevels[bld];
 		}
 		return 0;
-	}
-
-	internal static global::System.Int32 awy(EBuildings bld)
-	{
-		return global::BuildingConfig.GetMaxLevel(bld);
 	}
 
 	/// <summary>

@@ -90,9 +90,9 @@ public class CharacterInfo
 
 	internal string itemKey;
 
-	internal int fightsSpent;
+	internal int prevLevelExperience;
 
-	internal int maxFightsValue;
+	internal int nextLevelExperience;
 
 	internal Dictionary<EStatistics, int> statistics;
 
@@ -248,7 +248,7 @@ public class CharacterInfo
 	/// <summary>
 	/// Set when the app is paused in the middle of a fair bow round.
 	/// </summary>
-	internal bool cgw;
+	internal bool fairBowRoundPaused;
 
 	/// <summary>
 	/// Awake and Start run before side is assigned, so they see the default side rather than the
@@ -474,7 +474,7 @@ public class CharacterInfo
 	}
 
 	[MethodImpl(MethodImplOptions.Synchronized)]
-	internal void SetMoneyOneFromServer(ProgressHandler value)
+	internal void RemoveMoneyThreeChanged(ProgressHandler value)
 	{
 		moneyThreeChanged -= value;
 	}
@@ -820,7 +820,7 @@ public class CharacterInfo
 		return guildId;
 	}
 
-	internal void SetMaxFights(int value)
+	internal void StoreGuildId(int value)
 	{
 		guildId = value;
 	}
@@ -2386,19 +2386,19 @@ public class CharacterInfo
 	}
 
 	/// <summary>
-	/// Both differences are taken against fightsSpent, which OnPrevLevelExperience sets.
+	/// Both differences are taken against prevLevelExperience, which OnPrevLevelExperience sets.
 	/// </summary>
-	internal int GetFightsAvailable()
+	internal int GetLevelExperienceSpan()
 	{
-		return maxFightsValue - fightsSpent;
+		return nextLevelExperience - prevLevelExperience;
 	}
 
-	internal int GetFightsRemaining()
+	internal int GetExperienceInLevel()
 	{
-		return m_Skils.GetExperience() - fightsSpent;
+		return m_Skils.GetExperience() - prevLevelExperience;
 	}
 
-	internal int GetSkillsCurrent()
+	internal int GetExperience()
 	{
 		return m_Skils.GetExperience();
 	}
@@ -2453,12 +2453,12 @@ public class CharacterInfo
 		}
 	}
 
-	internal void SetFightsSkill(int val)
+	internal void SetExperience(int val)
 	{
-		m_Skils.AddExperience(val);
+		m_Skils.SetExperience(val);
 		if (experienceChanged != null)
 		{
-			experienceChanged(val, maxFightsValue);
+			experienceChanged(val, nextLevelExperience);
 		}
 	}
 
@@ -2985,7 +2985,7 @@ public class CharacterInfo
 			// money2 as shown is the sum of the money2 and money3 fields. money3 is also kept
 			// apart in moneyTwoOnly, so GetMoneyTwoBase can subtract it. For example, money2 = 50
 			// and money3 = 20 store 70 here and 20 there.
-			int moneyTwoValue = 0;
+			int moneyTwoValue = from_vars ? GetMoneyTwoBase() : 0;
 			if (!table.ContainsKey("money2") && !from_vars)
 			{
 				moneyTwoValue = 0;
@@ -3015,8 +3015,8 @@ public class CharacterInfo
 				{
 					ErrorReportException.SentFormattedMSG("PlayerMoney3 < 0  ==== " + GetMoneyTwoOnly(), string.Empty);
 				}
-				moneyTwoValue += GetMoneyTwoOnly();
 			}
+			moneyTwoValue += GetMoneyTwoOnly();
 			SetMoneyTwo(moneyTwoValue);
 			if (table.ContainsKey("money4"))
 			{
@@ -3330,7 +3330,7 @@ public class CharacterInfo
 	private void OnExperience(object o, bool from_vars)
 	{
 		int value = Convert.ToInt32(o);
-		SetFightsSkill(value);
+		SetExperience(value);
 	}
 
 	private void OnEnergy(object o, bool from_vars)
@@ -3463,10 +3463,10 @@ public class CharacterInfo
 	private void OnNextLevelExperience(object o, bool from_vars)
 	{
 		int value = Convert.ToInt32(o);
-		if (maxFightsValue != value)
+		if (nextLevelExperience != value)
 		{
-			maxFightsValue = value;
-			SetFightsSkill(m_Skils.GetExperience());
+			nextLevelExperience = value;
+			SetExperience(m_Skils.GetExperience());
 		}
 	}
 
@@ -3535,10 +3535,10 @@ public class CharacterInfo
 	private void OnPrevLevelExperience(object o, bool from_vars)
 	{
 		int value = Convert.ToInt32(o);
-		if (fightsSpent != value)
+		if (prevLevelExperience != value)
 		{
-			fightsSpent = value;
-			SetFightsSkill(m_Skils.GetExperience());
+			prevLevelExperience = value;
+			SetExperience(m_Skils.GetExperience());
 		}
 	}
 
@@ -3790,7 +3790,6 @@ public class CharacterInfo
 	internal int GetCoins() => GetMoneyOne();
 	internal int GetGemsCount() => GetMoneyOne();
 	internal int gold => GetMoneyOne();
-	internal int clh() => GetMoneyTwo();
 	internal int GetMoney2() => GetMoneyTwo();
 	internal int GetShrooms() => GetMoneyTwo();
 	internal int GetShroomsCount() => GetMoneyTwo();
@@ -3801,10 +3800,8 @@ public class CharacterInfo
 	internal int Shroomies => GetMoneyTwo();
 	internal int shroom => GetMoneyTwo();
 	internal void SetMoney2(int value) => SetMoneyTwo(value);
-	internal int clj() => GetMoneyTwoOnly();
 	internal int GetGems() => GetMoneyTwoOnly();
 	internal int GetShroomsBonus() => GetMoneyTwoOnly();
-	internal int ckl() => GetMoneyTwoBase();
 	internal int GetMoney4() => GetMoneyThree();
 	internal int GetTokens() => GetMoneyThree();
 	internal int GetTokenCount() => GetMoneyThree();
@@ -3858,7 +3855,7 @@ public class CharacterInfo
 	/// The magic book count is the server's magic_book value, which SetWallDefenceBonus keeps.
 	/// Buying book n brings the count to n.
 	/// </summary>
-	internal int clr() => GetWallDefenceBonus();
+	internal int GetMagicBookCount() => GetWallDefenceBonus();
 	internal void withdrawShroom(int book_index) => SetWallDefenceBonus(book_index);
 	internal int GetProtectionEndTime() => GetCantBeAttackedTill();
 	internal int ShieldLeftTime => GetCantBeAttackedTill();
@@ -3880,9 +3877,8 @@ public class CharacterInfo
 	internal int GetSlotCountByHolder(ItemHolders fltr) => GetHolderCapacity(fltr);
 	internal int cellCountByHolderType(ItemHolders fltr) => GetHolderCapacity(fltr);
 	internal bool IsBagFull() => CheckBagState();
-	internal List<Item> cjf() => GetBagItems();
+	internal List<Item> GetEquippedItems() => GetBagItems();
 	internal void SetItemIndexSlot(Item it, ItemContainer to, int idx) => MoveItemToHolder(it, to, idx);
-	internal void cju(Item item) => RemoveItem(item);
 
 	/// <summary>
 	/// An item taken from the hero comes off it into the first free slot of the opened bag (with none free, it stays
@@ -3979,10 +3975,9 @@ public class CharacterInfo
 
 	// The HUD: its view state, back button, notifications and components.
 
-	internal ViewVisibilityMode erk => hudState;
 	internal ViewVisibilityMode curr_hud => hudState;
 
-	internal void esg(ViewVisibilityMode state)
+	internal void SetHudState(ViewVisibilityMode state)
 	{
 		hudState = state;
 		HudHandler hud = World.GetHudHandler();
@@ -3992,12 +3987,12 @@ public class CharacterInfo
 		}
 	}
 
-	internal void OnHUD(ViewVisibilityMode state) => esg(state);
-	internal void SetState(ViewVisibilityMode state) => esg(state);
-	internal void SetViewMode(ViewVisibilityMode state) => esg(state);
-	internal void SetViewState(ViewVisibilityMode state) => esg(state);
-	internal void SetVisibilityMode(ViewVisibilityMode state) => esg(state);
-	internal void FadeIn(ViewVisibilityMode state) => esg(state);
+	internal void OnHUD(ViewVisibilityMode state) => SetHudState(state);
+	internal void SetState(ViewVisibilityMode state) => SetHudState(state);
+	internal void SetViewMode(ViewVisibilityMode state) => SetHudState(state);
+	internal void SetViewState(ViewVisibilityMode state) => SetHudState(state);
+	internal void SetVisibilityMode(ViewVisibilityMode state) => SetHudState(state);
+	internal void FadeIn(ViewVisibilityMode state) => SetHudState(state);
 
 	internal void Reinit()
 	{
@@ -4031,7 +4026,7 @@ public class CharacterInfo
 
 	internal void makeScreenShot() => InitCounter();
 
-	internal void eso()
+	internal void RefreshAvatar()
 	{
 		HudHandler hud = World.GetHudHandler();
 		if (hud != null)
@@ -4040,7 +4035,7 @@ public class CharacterInfo
 		}
 	}
 
-	internal void esk(bool show)
+	internal void SetHelpButtonVisible(bool show)
 	{
 		HudHandler hud = World.GetHudHandler();
 		if (hud != null)
@@ -4049,9 +4044,7 @@ public class CharacterInfo
 		}
 	}
 
-	internal void SetHudVisible(bool show) => esk(show);
-
-	internal void ero(EventHandler value)
+	internal void AddBackClickedHandler(EventHandler value)
 	{
 		HudHandler hud = World.GetHudHandler();
 		if (hud != null)
@@ -4060,7 +4053,7 @@ public class CharacterInfo
 		}
 	}
 
-	internal void erp(EventHandler value)
+	internal void RemoveBackClickedHandler(EventHandler value)
 	{
 		HudHandler hud = World.GetHudHandler();
 		if (hud != null)
@@ -4121,36 +4114,24 @@ public class CharacterInfo
 
 	internal void AddLevelChanged(IntHandler value) => AddLevelSet(value);
 	internal void AddLevelChangedHandler(IntHandler value) => AddLevelSet(value);
-	internal void AddChangeHandler(IntHandler value) => AddLevelSet(value);
-	internal void RemoveChangeHandler(IntHandler value) => RemoveLevelSet(value);
-	internal void cju(IntHandler value) => AddLevelSet(value);
-	internal void AddLevelUpListener(ProgressHandler value) => AddExperienceChanged(value);
-	internal void AddExperienceChangedHandler(ProgressHandler value) => AddExperienceChanged(value);
 	internal void AddEnergyChangedHandler(ProgressHandler value) => AddEnergyChanged(value);
 	internal void AddLifeChangedHandler(ProgressHandler value) => AddLifeChanged(value);
 	internal void AddHealthOutdateHandler(ProgressHandler value) => AddLifeChanged(value);
 	internal void RemoveHealthOutdateHandler(ProgressHandler value) => RemoveLifeChanged(value);
-	internal void AddProgressChanged(ProgressHandler value) => AddLifeChanged(value);
-	internal void RemoveProgressChanged(ProgressHandler value) => RemoveLifeChanged(value);
 	internal void AddHitHandler(IntRefPredicate value) => AddLifeFilter(value);
 	internal void RemoveHitHandler(IntRefPredicate value) => RemoveLifeFilter(value);
 	internal void AddMessageCountChangedHandler(EventHandler value) => AddMailCountChanged(value);
 	internal void AddNameChangedHandler(NameHandler value) => AddNameChanged(value);
-	internal void AddStatsChangedHandler(ProgressHandler value) => AddFightsChanged(value);
 	internal void SubscribeToFightsChanged(ProgressHandler value) => AddFightsChanged(value);
 	internal void UnsubscribeToFightsChanged(ProgressHandler value) => RemoveFightsChanged(value);
 	internal void AddGoldChangeHandler(ProgressHandler value) => AddMoneyOneChanged(value);
 	internal void AddGoldChangedHandler(ProgressHandler value) => AddMoneyOneChanged(value);
 	internal void RemoveGoldChangeHandler(ProgressHandler value) => RemoveMoneyOneChanged(value);
 	internal void RemoveGoldChangedHandler(ProgressHandler value) => RemoveMoneyOneChanged(value);
-	internal void cja(ProgressHandler value) => AddMoneyOneChanged(value);
-	internal void cjb(ProgressHandler value) => RemoveMoneyOneChanged(value);
 	internal void AddShroomsChangeHandler(ProgressHandler value) => AddMoneyTwoChanged(value);
 	internal void AddShroomsChangedHandler(ProgressHandler value) => AddMoneyTwoChanged(value);
 	internal void RemoveShroomsChangeHandler(ProgressHandler value) => RemoveMoneyTwoChanged(value);
 	internal void RemoveShroomsChangedHandler(ProgressHandler value) => RemoveMoneyTwoChanged(value);
-	internal void ciu(ProgressHandler value) => AddMoneyTwoChanged(value);
-	internal void civ(ProgressHandler value) => RemoveMoneyTwoChanged(value);
 
 	/// <summary>
 	/// Money listeners with no arguments: told after any of the three moneys changes.
@@ -4193,16 +4174,12 @@ public class CharacterInfo
 	/// tutorial state runs there.
 	/// </summary>
 	internal void AddActionToDo(EventHandler value) => AddVarsApplied(value);
-	internal void RemoveCallbackIgnoringLoadState(EventHandler value) => RemoveVarsApplied(value);
 	internal void AddBodyIndexChanged(EventHandler value) => AddAppearanceChanged(value);
 	internal void RemoveBodyIndexChanged(EventHandler value) => RemoveAppearanceChanged(value);
-	internal void AddPotionApplied(BoolHandler value) => AddActiveChanged(value);
 	internal void AddSetUserItemsListener(EventHandler value) => AddItemsChanged(value);
 	internal void RemoveSetUserItemsListener(EventHandler value) => RemoveItemsChanged(value);
 	internal void AddUserItemsSet(EventHandler value) => AddItemsChanged(value);
 	internal void RemoveUserItemsSet(EventHandler value) => RemoveItemsChanged(value);
-	internal void setUserItemsInBags(EventHandler value) => AddItemsChanged(value);
-	internal void RequestItems(EventHandler value) => AddItemsChanged(value);
 
 	internal event SkillValueHandler onSkillChange
 	{

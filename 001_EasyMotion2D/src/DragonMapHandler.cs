@@ -326,7 +326,7 @@ public class DragonMapHandler : BaseScreenHandler
 	void OnClickHero()
 	{
 		if (!IsShotIdle()) return;
-		World.GetCharacter().guildData.bha();
+		World.GetCharacter().guildData.DropHeldBonuses();
 		World.ShowScreenWithData(EScreenID.hero, new ScreenSaveData());
 	}
 
@@ -495,15 +495,15 @@ public class DragonMapHandler : BaseScreenHandler
 			case 0: m_ShopCost[0].text = Locale.GetText(2134).Replace("&cost", World.GetCharacter().guildData.firePrice.ToString());
 				m_ShopCost[1].text = Locale.GetText(2134).Replace("&cost", (World.GetCharacter().guildData.firePrice * 5).ToString());
 				m_ShopCost[2].text = Locale.GetText(2134).Replace("&cost", (World.GetCharacter().guildData.firePrice * 10).ToString());
-				if (World.GetCharacter().clh() >= World.GetCharacter().guildData.firePrice)
+				if (World.GetCharacter().GetMoneyTwo() >= World.GetCharacter().guildData.firePrice)
 				{
 					m_ButtonsBuy[0].SetEnable(true);
 				}
-				if (World.GetCharacter().clh() >= World.GetCharacter().guildData.firePrice * 5)
+				if (World.GetCharacter().GetMoneyTwo() >= World.GetCharacter().guildData.firePrice * 5)
 				{
 					m_ButtonsBuy[1].SetEnable(true);
 				}
-				if (World.GetCharacter().clh() >= World.GetCharacter().guildData.firePrice * 10)
+				if (World.GetCharacter().GetMoneyTwo() >= World.GetCharacter().guildData.firePrice * 10)
 				{
 					m_ButtonsBuy[2].SetEnable(true);
 				}
@@ -511,15 +511,15 @@ public class DragonMapHandler : BaseScreenHandler
 			case 1: m_ShopCost[0].text = Locale.GetText(2134).Replace("&cost", World.GetCharacter().guildData.shotPrice.ToString());
 				m_ShopCost[1].text = Locale.GetText(2134).Replace("&cost", (World.GetCharacter().guildData.shotPrice * 5).ToString());
 				m_ShopCost[2].text = Locale.GetText(2134).Replace("&cost", (World.GetCharacter().guildData.shotPrice * 10).ToString());
-				if (World.GetCharacter().clh() >= World.GetCharacter().guildData.shotPrice)
+				if (World.GetCharacter().GetMoneyTwo() >= World.GetCharacter().guildData.shotPrice)
 				{
 					m_ButtonsBuy[0].SetEnable(true);
 				}
-				if (World.GetCharacter().clh() >= World.GetCharacter().guildData.shotPrice * 5)
+				if (World.GetCharacter().GetMoneyTwo() >= World.GetCharacter().guildData.shotPrice * 5)
 				{
 					m_ButtonsBuy[1].SetEnable(true);
 				}
-				if (World.GetCharacter().clh() >= World.GetCharacter().guildData.shotPrice * 10)
+				if (World.GetCharacter().GetMoneyTwo() >= World.GetCharacter().guildData.shotPrice * 10)
 				{
 					m_ButtonsBuy[2].SetEnable(true);
 				}
@@ -527,16 +527,16 @@ public class DragonMapHandler : BaseScreenHandler
 			case 2: m_ShopCost[0].text = Locale.GetText(2134).Replace("&cost", World.GetCharacter().guildData.shieldPrice.ToString());
 				m_ShopCost[1].text = Locale.GetText(2134).Replace("&cost", (World.GetCharacter().guildData.shieldPrice * 5).ToString());
 				m_ShopCost[2].text = Locale.GetText(2134).Replace("&cost", (World.GetCharacter().guildData.shieldPrice * 10).ToString());
-				if (World.GetCharacter().clh() >= World.GetCharacter().guildData.shieldPrice)
+				if (World.GetCharacter().GetMoneyTwo() >= World.GetCharacter().guildData.shieldPrice)
 				{
 					m_ButtonsBuy[0].SetEnable(true);
 				}
-				if (World.GetCharacter().clh() >= World.GetCharacter().guildData.shieldPrice * 5)
+				if (World.GetCharacter().GetMoneyTwo() >= World.GetCharacter().guildData.shieldPrice * 5)
 				{
 					m_ButtonsBuy[1].SetEnable(true);
 
 				}
-				if (World.GetCharacter().clh() >= World.GetCharacter().guildData.shieldPrice * 10)
+				if (World.GetCharacter().GetMoneyTwo() >= World.GetCharacter().guildData.shieldPrice * 10)
 				{
 					m_ButtonsBuy[2].SetEnable(true);
 
@@ -545,17 +545,17 @@ public class DragonMapHandler : BaseScreenHandler
 			case 3: m_ShopCost[0].text = Locale.GetText(2134).Replace("&cost", World.GetCharacter().guildData.trajectoryPrice.ToString());
 				m_ShopCost[1].text = Locale.GetText(2134).Replace("&cost", (World.GetCharacter().guildData.trajectoryPrice * 5).ToString());
 				m_ShopCost[2].text = Locale.GetText(2134).Replace("&cost", (World.GetCharacter().guildData.trajectoryPrice * 10).ToString());
-				if (World.GetCharacter().clh() >= World.GetCharacter().guildData.trajectoryPrice)
+				if (World.GetCharacter().GetMoneyTwo() >= World.GetCharacter().guildData.trajectoryPrice)
 				{
 					m_ButtonsBuy[0].SetEnable(true);
 
 				}
-				if (World.GetCharacter().clh() >= World.GetCharacter().guildData.trajectoryPrice * 5)
+				if (World.GetCharacter().GetMoneyTwo() >= World.GetCharacter().guildData.trajectoryPrice * 5)
 				{
 					m_ButtonsBuy[1].SetEnable(true);
 
 				}
-				if (World.GetCharacter().clh() >= World.GetCharacter().guildData.trajectoryPrice * 10)
+				if (World.GetCharacter().GetMoneyTwo() >= World.GetCharacter().guildData.trajectoryPrice * 10)
 				{
 					m_ButtonsBuy[2].SetEnable(true);
 
@@ -585,7 +585,7 @@ public class DragonMapHandler : BaseScreenHandler
 		Stats.UpdateCounters(m_PendingPackets);
 		Packet p = new HitsPacket(m_PendingPackets, true);
 		m_PendingPackets.Clear();
-		Stats.asz();
+		Stats.ResetBatchCounts();
 
 		SetIdleTime(-10f);
 
@@ -634,7 +634,7 @@ public class DragonMapHandler : BaseScreenHandler
 
 	void OnBonusArrived(object sender, System.EventArgs e)
 	{
-		World.GetCharacter().guildData.bgw();
+		World.GetCharacter().guildData.ReleaseHeldBonuses();
 	}
 
 	UnityEngine.Transform GetBonusTarget(BuyPacketData.BuyType tp)
@@ -666,19 +666,19 @@ public class DragonMapHandler : BaseScreenHandler
 		m_Destroyed = true;
 		if (World.GetCharacter() != null)
 		{
-			World.GetCharacter().cjb(OnMinesChanged);
-			World.GetCharacter().civ(OnMoneyChanged);
+			World.GetCharacter().RemoveMoneyOneChanged(OnMinesChanged);
+			World.GetCharacter().RemoveMoneyTwoChanged(OnMoneyChanged);
 			World.GetCharacter().RemoveMailCountChanged(OnMessagesCountChanged);
 		}
 
-		EntryCollection.bbi(OnEntriesChanged);
+		EntryCollection.RemoveEntriesUpdated(OnEntriesChanged);
 		if (World.GetCharacter() != null)
 		{
 			World.GetCharacter().RemoveLifeFilter(CorrectLife);
 			World.GetCharacter().guildData.m_BonusEvent -= OnBonusReceived;
 		}
 
-		EntryCollection.bbk(OnRatingVisible);
+		EntryCollection.RemoveOwnEntryAdded(OnRatingVisible);
 
 		m_DragonFly.m_AI.m_DragonSkinChanged -= OnDragonSkinChanged;
 		m_DragonFly.m_AI.m_DragonHealthChanged -= OnDragonHealthChanged;
@@ -709,7 +709,7 @@ public class DragonMapHandler : BaseScreenHandler
 
 			World.GetCharacter().RemoveLifeChanged(OnUserLifeChanged);
 
-			World.GetCharacter().guildData.bha();
+			World.GetCharacter().guildData.DropHeldBonuses();
 		}
 
 		// The packets still pending are handed to the exit packet rather than dropped.
@@ -801,7 +801,7 @@ public class DragonMapHandler : BaseScreenHandler
 
 	void Awake()
 	{
-		World.GetCharacter().guildData.bha();
+		World.GetCharacter().guildData.DropHeldBonuses();
 		ServerHandler.QueuePacket(new SyncTimePacket());
 
 		s_ShotInFlight = false;
@@ -817,7 +817,7 @@ public class DragonMapHandler : BaseScreenHandler
 
 		TransformTools.SetActiveRecursively(m_RewardPanel.gameObject, false);
 
-		m_Avatar.TextureName = World.Instance.Character.appearanceCatalog.ibq();
+		m_Avatar.TextureName = World.Instance.Character.appearanceCatalog.GetAvatarName();
 		m_AvatarBG.color = ColorManager.GetRaceColor(World.Instance.Character.CurrRace);
 
 		IsClosing = false;
@@ -870,8 +870,8 @@ public class DragonMapHandler : BaseScreenHandler
 		World.GetCharacter().guildData.m_UserCountTrajectoryCorrection += CorrectTrajectory;
 		World.GetCharacter().guildData.m_UserHealthCorrection += CorrectHealth;
 
-		World.GetCharacter().cja(OnMinesChanged);
-		World.GetCharacter().ciu(OnMoneyChanged);
+		World.GetCharacter().AddMoneyOneChanged(OnMinesChanged);
+		World.GetCharacter().AddMoneyTwoChanged(OnMoneyChanged);
 		World.GetCharacter().AddLifeChanged(OnUserLifeChanged);
 
 		World.GetCharacter().guildData.Init();
@@ -881,7 +881,7 @@ public class DragonMapHandler : BaseScreenHandler
 
 		m_RightAttachTooltip.SendMessage("FadeOut");
 
-		PlayerStats.bgu(OnStatsLoaded);
+		PlayerStats.AddStatsLoaded(OnStatsLoaded);
 		ServerHandler.QueuePacket(new DragonIndexPacket(), OnDragonIndex);
 
 		m_ShowTutorial = !PlayerPrefs.HasKey("ALREADY_PLAY_DRAGON");
@@ -898,7 +898,7 @@ public class DragonMapHandler : BaseScreenHandler
 	/// </summary>
 	void OnStatsLoaded(object sender, System.EventArgs e)
 	{
-		PlayerStats.bgv(OnStatsLoaded);
+		PlayerStats.RemoveStatsLoaded(OnStatsLoaded);
 		if (m_Loading)
 		{
 			m_Loading = false;
@@ -998,7 +998,7 @@ public class DragonMapHandler : BaseScreenHandler
 		if (money[0] != 0 || money[1] != 0 || experience != 0)
 		{
 			string reward_str = Locale.GetText(1982) + CostFormatter.FormatCost(money) +
-				"  " + CostFormatter.amd(experience);
+				"  " + CostFormatter.FormatExperience(experience);
 			m_RewardCount.text = reward_str;
 			m_RewardCount.MarkAsChanged();
 			if (!m_RewardShown)
@@ -1021,7 +1021,7 @@ public class DragonMapHandler : BaseScreenHandler
 	void OnClickChat()
 	{
 		if (!IsShotIdle()) return;
-		World.GetCharacter().guildData.bha();
+		World.GetCharacter().guildData.DropHeldBonuses();
 		World.ShowScreenWithData(EScreenID.chat, new ScreenSaveData());
 	}
 
@@ -1137,7 +1137,7 @@ public class DragonMapHandler : BaseScreenHandler
 			SetIdleTime(-10f);
 			ServerHandler.QueuePacket(p, OnHitsResult);
 			m_PendingPackets.Clear();
-			Stats.asz();
+			Stats.ResetBatchCounts();
 		}
 
 		m_LifeInitialized = true;
@@ -1177,7 +1177,7 @@ public class DragonMapHandler : BaseScreenHandler
 		World.PlayFx("mg_dragon_hit_dragon");
 		m_DragonFly.SetDamage();
 
-		if (bh.ccu != null)
+		if (bh.m_pin != null)
 		{
 			Transform rew = (Transform)GameObject.Instantiate(m_StarHit);
 			TransformTools.SetActiveRecursively(rew.gameObject, true);
@@ -1191,12 +1191,12 @@ public class DragonMapHandler : BaseScreenHandler
 
 		// Grouped bombs add up their damage into the shared HitData. A single bomb overwrites its
 		// own value, because it reports one hit.
-		if (bh.ccr)
+		if (bh.isMultiTouch)
 		{
-			if (m_ActiveBombs.ContainsKey(bh.ccs))
+			if (m_ActiveBombs.ContainsKey(bh.multiID))
 			{
-				HitData bb = m_ActiveBombs[bh.ccs].ccy;
-				damage = World.GetCharacter().guildData.bgx(bh.m_Target, bb.m_weapon);
+				HitData bb = m_ActiveBombs[bh.multiID].m_WeaponInfo;
+				damage = World.GetCharacter().guildData.GetHitDamage(bh.m_Target, bb.m_weapon);
 				bb.m_Hit = bh.m_Target;
 				bb.m_Damage += damage;
 				Stats.dodgeCount += damage;
@@ -1204,12 +1204,12 @@ public class DragonMapHandler : BaseScreenHandler
 		}
 		else
 		{
-			if (m_ActiveBombs.ContainsKey(bh.ccq))
+			if (m_ActiveBombs.ContainsKey(bh.tmpInternalID))
 			{
-				if (m_ActiveBombs[bh.ccq] != null)
+				if (m_ActiveBombs[bh.tmpInternalID] != null)
 				{
-					HitData bb = m_ActiveBombs[bh.ccq].ccy;
-					damage = World.GetCharacter().guildData.bgx(bh.m_Target, bb.m_weapon);
+					HitData bb = m_ActiveBombs[bh.tmpInternalID].m_WeaponInfo;
+					damage = World.GetCharacter().guildData.GetHitDamage(bh.m_Target, bb.m_weapon);
 					bb.m_Hit = bh.m_Target;
 					bb.m_Damage = damage;
 					Stats.dodgeCount += damage;
@@ -1233,7 +1233,7 @@ public class DragonMapHandler : BaseScreenHandler
 			ServerHandler.QueuePacket(hits_packet, OnHitsResult);
 
 			m_PendingPackets.Clear();
-			Stats.asz();
+			Stats.ResetBatchCounts();
 		}
 	}
 
@@ -1301,7 +1301,7 @@ public class DragonMapHandler : BaseScreenHandler
 
 		TransformTools.SetActiveRecursively(m_NoEnoughtSlots.gameObject, false);
 
-		EntryCollection.bbh(OnEntriesChanged);
+		EntryCollection.AddEntriesUpdated(OnEntriesChanged);
 		World.GetCharacter().guildData.m_BonusEvent += OnBonusReceived;
 
 		s_ExitRequested = false;
@@ -1319,7 +1319,7 @@ public class DragonMapHandler : BaseScreenHandler
 		m_HelthLow.parent.GetComponent<UITable>().repositionNow = true;
 
 		m_ProgressHealth.LabelStyle = UIProgressBarColored.ELabelStyle.CustomText;
-		EntryCollection.bbj(OnRatingVisible);
+		EntryCollection.AddOwnEntryAdded(OnRatingVisible);
 
 		s_LastID = 0;
 		base.Start();
@@ -1402,7 +1402,7 @@ public class DragonMapHandler : BaseScreenHandler
 			Stats.UpdateCounters(m_PendingPackets);
 			HitsPacket p = new HitsPacket(m_PendingPackets, true);
 			m_PendingPackets.Clear();
-			Stats.asz();
+			Stats.ResetBatchCounts();
 
 			SetIdleTime(-10f);
 			ServerHandler.QueuePacket(p, RequestTop5);
@@ -1467,16 +1467,16 @@ public class DragonMapHandler : BaseScreenHandler
 			return;
 		}
 		if (bt == BuyPacketData.BuyType.fire &&
-			World.GetCharacter().guildData.firePrice > World.GetCharacter().clh()) return;
+			World.GetCharacter().guildData.firePrice > World.GetCharacter().GetMoneyTwo()) return;
 
 		if (bt == BuyPacketData.BuyType.shield &&
-			World.GetCharacter().guildData.shieldPrice > World.GetCharacter().clh()) return;
+			World.GetCharacter().guildData.shieldPrice > World.GetCharacter().GetMoneyTwo()) return;
 		if (bt == BuyPacketData.BuyType.health &&
-			World.GetCharacter().guildData.healthPrice > World.GetCharacter().clh()) return;
+			World.GetCharacter().guildData.healthPrice > World.GetCharacter().GetMoneyTwo()) return;
 		if (bt == BuyPacketData.BuyType.shot &&
-			World.GetCharacter().guildData.shotPrice > World.GetCharacter().clh()) return;
+			World.GetCharacter().guildData.shotPrice > World.GetCharacter().GetMoneyTwo()) return;
 		if (bt == BuyPacketData.BuyType.trajectory &&
-			World.GetCharacter().guildData.trajectoryPrice > World.GetCharacter().clh()) return;
+			World.GetCharacter().guildData.trajectoryPrice > World.GetCharacter().GetMoneyTwo()) return;
 		if (bt == BuyPacketData.BuyType.health)
 		{
 			World.PlayFx("ui_drink");
@@ -1493,7 +1493,7 @@ public class DragonMapHandler : BaseScreenHandler
 		Stats.UpdateCounters(m_PendingPackets);
 		Packet p = new HitsPacket(m_PendingPackets, true);
 		m_PendingPackets.Clear();
-		Stats.asz();
+		Stats.ResetBatchCounts();
 
 		SetIdleTime(-10f);
 
@@ -1531,7 +1531,7 @@ public class DragonMapHandler : BaseScreenHandler
 		// A cost of zero means nothing was recorded by OnShopBuyClick, so nothing is tracked.
 		if (m_PurchaseCost > 0)
 		{
-			GoogleAnalytics.dkt.TrackEvent("Shrooms", "Pay", "DragonBuy:" + m_PurchaseType, m_PurchaseCost);
+			GoogleAnalytics.instance.TrackEvent("Shrooms", "Pay", "DragonBuy:" + m_PurchaseType, m_PurchaseCost);
 			m_PurchaseCost = 0;
 		}
 	}
@@ -1589,7 +1589,7 @@ public class DragonMapHandler : BaseScreenHandler
 		// FIRE
 		if (m_CurrSelectedSlot == 1)
 		{
-			if (World.GetCharacter().clh() < World.GetCharacter().guildData.firePrice)
+			if (World.GetCharacter().GetMoneyTwo() < World.GetCharacter().guildData.firePrice)
 			{
 				hp.m_DisableBtn = true;
 			}
@@ -1598,7 +1598,7 @@ public class DragonMapHandler : BaseScreenHandler
 		// SHOT
 		if (m_CurrSelectedSlot == 2)
 		{
-			if (World.GetCharacter().clh() < World.GetCharacter().guildData.shotPrice) hp.m_DisableBtn = true;
+			if (World.GetCharacter().GetMoneyTwo() < World.GetCharacter().guildData.shotPrice) hp.m_DisableBtn = true;
 			hp.m_text = hp.m_text.Replace("&cost", World.GetCharacter().guildData.shotPrice.ToString());
 		}
 		// SHIELD
@@ -1797,19 +1797,19 @@ public class DragonMapHandler : BaseScreenHandler
 				SetIdleTime(30f);
 			}
 
-			// A grouped bomb is stored once, under its shared ccs key. Only the first bomb of a
+			// A grouped bomb is stored once, under its shared multiID key. Only the first bomb of a
 			// group adds it, so later members do not collide in the dictionary.
-			tr.ccq = GetID();
-			if (tr.ccr)
+			tr.tmpInternalID = GetID();
+			if (tr.isMultiTouch)
 			{
-				if (!m_ActiveBombs.ContainsKey(tr.ccs))
+				if (!m_ActiveBombs.ContainsKey(tr.multiID))
 				{
-					m_ActiveBombs.Add(tr.ccs, tr);
+					m_ActiveBombs.Add(tr.multiID, tr);
 				}
 			}
 			else
 			{
-				m_ActiveBombs.Add(tr.ccq, tr);
+				m_ActiveBombs.Add(tr.tmpInternalID, tr);
 
 
 			}
@@ -1861,7 +1861,7 @@ public class DragonMapHandler : BaseScreenHandler
 			if (m_DragonFly.m_AI.CurrHealth <= 0)
 			{
 				m_PendingPackets.Clear();
-				Stats.asz();
+				Stats.ResetBatchCounts();
 
 				IsClosing = true;
 
@@ -1892,7 +1892,7 @@ public class DragonMapHandler : BaseScreenHandler
 
 	internal bool CanUseBomb()
 	{
-		if (!World.GetCharacter().guildData.bhl(m_CurrSelectedBomb))
+		if (!World.GetCharacter().guildData.IsBombReady(m_CurrSelectedBomb))
 		{
 			m_CurrSelectedBomb = 0;
 			m_CurrSelectedSlot = 0;
@@ -2056,7 +2056,7 @@ public class DragonMapHandler : BaseScreenHandler
 				ServerHandler.QueuePacket(p, OnHitsResult);
 
 				m_PendingPackets.Clear();
-				Stats.asz();
+				Stats.ResetBatchCounts();
 			}
 		}
 
@@ -2064,7 +2064,7 @@ public class DragonMapHandler : BaseScreenHandler
 
 		if (World.GetCharacter().guildData.UseShield)
 		{
-			if (World.GetCharacter().guildData.CountShell > 0 || World.GetCharacter().guildData.bhh())
+			if (World.GetCharacter().guildData.CountShell > 0 || World.GetCharacter().guildData.TakeHeldShield())
 			{
 				is_shell = true;
 				// The flag is cleared around this setter so that CorrectShell, which the setter
@@ -2161,19 +2161,19 @@ public class DragonMapHandler : BaseScreenHandler
 		BombHandler bh = (BombHandler)sender;
 		// All bombs of a group share one HitData. The group's packet is queued only when the last
 		// member is destroyed, so it goes out once, with the summed damage from SetDamage.
-		if (bh.ccr)
+		if (bh.isMultiTouch)
 		{
-			bh.ccy.group_count--;
-			if (bh.ccy.group_count <= 0)
+			bh.m_WeaponInfo.group_count--;
+			if (bh.m_WeaponInfo.group_count <= 0)
 			{
-				m_ActiveBombs.Remove(bh.ccs);
-				m_PendingPackets.Add(bh.ccs, bh.ccy);
+				m_ActiveBombs.Remove(bh.multiID);
+				m_PendingPackets.Add(bh.multiID, bh.m_WeaponInfo);
 			}
 		}
 		else
 		{
-			m_ActiveBombs.Remove(bh.ccq);
-			m_PendingPackets.Add(bh.ccq, bh.ccy);
+			m_ActiveBombs.Remove(bh.tmpInternalID);
+			m_PendingPackets.Add(bh.tmpInternalID, bh.m_WeaponInfo);
 		}
 
 		// Hits are sent once the batch holds more packets than the dragon needs to reach its next
@@ -2189,7 +2189,7 @@ public class DragonMapHandler : BaseScreenHandler
 			ServerHandler.QueuePacket(p, OnHitsResult);
 
 			m_PendingPackets.Clear();
-			Stats.asz();
+			Stats.ResetBatchCounts();
 		}
 	}
 

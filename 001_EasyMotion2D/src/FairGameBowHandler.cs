@@ -159,7 +159,7 @@ public partial class FairGameBowHandler : BaseScreenHandler
 		labelTimer.text = string.Format ("{0:00}:{1:00}", time.Minutes, time.Seconds);
 		arrowsLeft = 20;
 		SetWindPower (0);
-		arrowHandler.dbo = UnityEngine.Vector2.zero;
+		arrowHandler.Wind = UnityEngine.Vector2.zero;
 		labelArrowsCount.text = "20";
 		scoreDigits.CurrentNumber = 0;
 		coeffDigits.CurrentNumber = 10;
@@ -242,7 +242,7 @@ public partial class FairGameBowHandler : BaseScreenHandler
 		if (isAiming && ! _pressed) {
 			arrowHandler.transform.parent = base.transform;
 			TransformTools.LocalPositionZ (arrowHandler.transform, target.transform.localPosition.z);
-			arrowHandler.dbo = windVector;
+			arrowHandler.Wind = windVector;
 			arrowHandler.Launch (angle, power);
 			power = 0f;
 			// A trigger collider stops further presses until the arrow resolves and
@@ -395,7 +395,7 @@ public partial class FairGameBowHandler : BaseScreenHandler
 		SetInputEnabled (true);
 		arrowPending = false;
 		shotResults.Add ("0");
-		if (timeLeft <= 0f) {
+		if (timeLeft <= 0f && arrowsLeft > 0) {
 			GameOver ();
 		}
 	}
@@ -460,7 +460,7 @@ public partial class FairGameBowHandler : BaseScreenHandler
 		}
 		// The coefficient display shows the multiplier times ten, so 1.5 reads as 15.
 		coeffDigits.CurrentNumber = (int)(multiplier * 10f);
-		if (timeLeft <= 0f) {
+		if (timeLeft <= 0f && arrowsLeft > 0) {
 			GameOver ();
 		}
 	}
@@ -563,7 +563,7 @@ public partial class FairGameBowHandler : BaseScreenHandler
 			isAiming = false;
 			arrowHandler.transform.parent = base.transform;
 			TransformTools.LocalPositionZ (arrowHandler.transform, target.transform.localPosition.z);
-			arrowHandler.dbo = windVector;
+			arrowHandler.Wind = windVector;
 			arrowHandler.Launch (angle, power);
 			power = 0f;
 			boxCollider.isTrigger = true;
@@ -765,7 +765,7 @@ public partial class FairGameBowHandler : BaseScreenHandler
 		// right away through WWW and the screen is left.
 		if (pause && isGameRunning) {
 			if (World.GetCharacter () != null) {
-				World.GetCharacter ().cgw = true;
+				World.GetCharacter ().fairBowRoundPaused = true;
 			}
 			isGameRunning = false;
 			Packet packet = new SubmitScorePacket (tournamentId, shotResults);

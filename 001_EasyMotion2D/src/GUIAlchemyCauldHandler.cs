@@ -89,7 +89,7 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 	private void Awake()
 	{
 		boilProcess = false;
-		World.GetCharacter().esg(ViewVisibilityMode.back);
+		World.GetCharacter().SetHudState(ViewVisibilityMode.back);
 		
 		activeAnimation = gameObject.GetComponent<ActiveAnimation>();
 		
@@ -244,16 +244,16 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 	/// </summary>
 	void ReLoadInventoryMagicLocks()
 	{
-		int count = World.GetCharacter().clr();
+		int count = World.GetCharacter().GetMagicBookCount();
 		
 		MagicBooksPrice alch = null;
-		// Prices are read only while clr() is below 3; at 3 or more every book gets cost 0.
+		// Prices are read only while GetMagicBookCount() is below 3; at 3 or more every book gets cost 0.
 		if (count < 3) alch = PriceRegistry.GetPrice(GameConfigKey.magic_books) as MagicBooksPrice;
 					
 		for (int i = 0; i < MagicBooks.Length; i++)
 		{
 			int cost = 0;
-			// A book is enabled only when its Index is above clr(). Its price key is the array
+			// A book is enabled only when its Index is above GetMagicBookCount(). Its price key is the array
 			// position plus one, not Index.
 			if (MagicBooks[i].Index > count)
 			{
@@ -425,7 +425,7 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 		// screen.
 		MarketBuyHandler.m_UpdateEvnts += new EventHandler (OnBuyBox);
 		base.Start();
-		World.GetCharacter().cju(new IntHandler(OnChangedHeroLevel));
+		World.GetCharacter().AddLevelSet(new IntHandler(OnChangedHeroLevel));
 	}
 
 	/// <summary>
@@ -523,7 +523,7 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 		}
 		else
 		if (recipe_total_count == recepts.Count
-			&& World.GetCharacter().clr() < 3)
+			&& World.GetCharacter().GetMagicBookCount() < 3)
 		{
 			// Обновить замки
 			for (int i = 0; i < MagicBooks.Length; i++)
@@ -688,7 +688,8 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 		{
 			// Error 12010 is the only error that still plays the animation; its key replaces the
 			// result sprite in OnBoilFinish and its title is stored. Any other error returns
-			// without animation, so the boil button and colliderLock keep their locked state.
+			// without animation, after unlocking the boil button and colliderLock; the ingredients stay
+			// in the cauldron.
 			if ((int)dict["errorID"] == 12010)
 			{
 				if (dict.ContainsKey("key"))
@@ -707,6 +708,11 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 			}
 			
 			// Прочая ошибка
+			SetValueButtonAlchemToMagic(true);
+			
+			if (colliderLock != null)
+				colliderLock.isTrigger = true;
+			
 			boilProcess = false;
 			return;
 		}
@@ -747,9 +753,9 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 				isRecipeNew = false;
 			}
 			
-			// A recipe is stored only when clr() is above zero; at zero the flag set above decides
+			// A recipe is stored only when GetMagicBookCount() is above zero; at zero the flag set above decides
 			// the dialog text. AddRecept returns false for a default or duplicate recipe.
-			if (World.GetCharacter().clr() > 0)
+			if (World.GetCharacter().GetMagicBookCount() > 0)
 			{
 				isRecipeNew = AddRecept (_dict);
 				
@@ -954,7 +960,7 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 		// Выбор сообщения - если был получен новый символ, или нет
 		if (isRecipeNew)
 		{
-			if (World.GetCharacter().clr () == 0)
+			if (World.GetCharacter().GetMagicBookCount () == 0)
 				_dialogData.text += "\n\n"+Locale.GetText(1631).Replace("&ingredient", resultItem.BuildTitle());
 			else
 				_dialogData.text += "\n\n"+Locale.GetText(1632).Replace("&ingredient", resultItem.BuildTitle());
@@ -978,7 +984,7 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 		ItemHandler[] handl = slotInventory.GetComponentsInChildren<ItemHandler>();
 		for (int i = 0; i < handl.Length; i++)
 		{
-			World.GetCharacter().GetItemBag().azk(handl[i].item);
+			World.GetCharacter().GetItemBag().PutItemBack(handl[i].item);
 		}
 	}
 	
@@ -1008,7 +1014,7 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 			if (Recepts.Length > j)
 				Recepts[j].Init(pair.Value);
 			else
-				Recepts[j].Init(new Recept ());
+				break;
 			
 			j++;
 		}
@@ -1047,7 +1053,7 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 		it.item.SecondaryHolders(it.StartHolder);
 		it.item.PrimaryHolders(it.CurrHolder);
 				
-		World.GetCharacter().cju(it.item);
+		World.GetCharacter().RemoveItem(it.item);
 	}
 	
 	/// <summary>
@@ -1075,7 +1081,7 @@ public class GUIAlchemyCauldHandler : BaseScreenHandler
 		
 		if (index == -1) return;
 		
-		World.GetCharacter().GetItemBag().ayl(it.item, ItemContainer.bag, index);
+		World.GetCharacter().GetItemBag().SetItemAt(it.item, ItemContainer.bag, index);
 	}
 	
 	/// <summary>

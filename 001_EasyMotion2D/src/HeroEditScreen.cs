@@ -43,13 +43,13 @@ internal partial class HeroEditScreen : ScreenBase
             bk.UserName = m_Char.GetLocale();
             m_Char.m_BackUpChar = bk;
         }
-        SpriteAnimationUtility.gli();
+        SpriteAnimationUtility.ResetSpriteState();
         HomeInit();
         if (World.GetCharacter() == null)
         {
             World.CreateHud();
         }
-        World.GetCharacter().esg(ViewVisibilityMode.back);
+        World.GetCharacter().SetHudState(ViewVisibilityMode.back);
     }
 
     protected override void Back(object sender, System.EventArgs eventData)

@@ -420,8 +420,8 @@ public class HeroHandler: BaseScreenInventoryHandler
 		OnHeroInvTabClick(0);
 		OnHeroTabClick(0);
 		m_Level.text = World.GetCharacter().GetLevel().ToString();
-		m_Expprogress.SetMaxValue(World.GetCharacter().GetFightsAvailable());
-		m_Expprogress.SetValue(World.GetCharacter().GetFightsRemaining());
+		m_Expprogress.SetMaxValue(World.GetCharacter().GetLevelExperienceSpan());
+		m_Expprogress.SetValue(World.GetCharacter().GetExperienceInLevel());
 		World.Instance.Character.AddExperienceChanged(OnExperienceChanged);
 		m_Attack.repositionNow = true;
 		m_Defence.repositionNow = true;
@@ -442,7 +442,7 @@ public class HeroHandler: BaseScreenInventoryHandler
 
 	void OnExperienceChanged(int e, int max_e)
 	{
-		UpdateExpProgress(World.Instance.Character.fightsSpent, e, max_e);
+		UpdateExpProgress(World.Instance.Character.prevLevelExperience, e, max_e);
 	}
 
 	/// <summary>
@@ -1273,6 +1273,8 @@ public class HeroHandler: BaseScreenInventoryHandler
 		MarketBuyHandler.m_UpdateEvnts -= OnUpdateMarketEvent;
 		BoostPanelHandler.m_UpdateBoost -= DiscountSmallPanelHandler_m_UpdateBoost;
 		HeroActivityPaneHandler.TimerExpired -= HeroInActivityPaneHandler_m_ClickExit;
+		World.GetCharacter().RemoveLevelSet(UpdateLevelOfHero);
+		World.GetCharacter().RemoveExperienceChanged(OnExperienceChanged);
 		if(World.GetCharacter() != null && _WrapAnimationHero != null)
 		{
 			World.GetCharacter().RemoveItemHolderEvent(OnHeroItemsChanged, InventoryChange.ContainsEquipChanged);

@@ -190,10 +190,10 @@ public class HudHandler : MonoBehaviour
 
 		World.Instance.Character.AddLevelChangedHandler(new IntHandler(OnLevelChanged));
 		World.Instance.Character.AddEnergyChangedHandler(new ProgressHandler(OnEnergyChanged));
-		World.Instance.Character.AddExperienceChangedHandler(new ProgressHandler(OnExperienceChanged));
+		World.Instance.Character.AddExperienceChanged(new ProgressHandler(OnExperienceChanged));
 		World.Instance.Character.AddMessageCountChangedHandler(new EventHandler(OnMessageCountChanged));
 		World.Instance.Character.AddLifeChangedHandler(new ProgressHandler(OnLifeChanged));
-		World.Instance.Character.AddStatsChangedHandler(new ProgressHandler(OnStatsChanged));
+		World.Instance.Character.AddFightsChanged(new ProgressHandler(OnStatsChanged));
 		World.Instance.Character.AddGoldChangedHandler(new ProgressHandler(OnGoldChanged));
 		World.Instance.Character.AddNameChangedHandler(new NameHandler(OnNameChanged));
 		World.Instance.Character.AddShroomsChangedHandler(new ProgressHandler(OnShroomsChanged));
@@ -229,11 +229,11 @@ public class HudHandler : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The bar's lower bound is fightsSpent, not zero.
+	/// The bar's lower bound is prevLevelExperience, not zero.
 	/// </summary>
 	void OnExperienceChanged(int e, int max_e)
 	{
-		SetExperience(World.Instance.Character.fightsSpent, e, max_e);
+		SetExperience(World.Instance.Character.prevLevelExperience, e, max_e);
 	}
 
 	void OnMessageCountChanged(object sender, EventArgs e)
@@ -283,7 +283,7 @@ public class HudHandler : MonoBehaviour
 
 		SetLevel(character_data.GetLevel());
 
-		SetExperience(character_data.fightsSpent, character_data.GetFightsRemaining(), character_data.maxFightsValue);
+		SetExperience(character_data.prevLevelExperience, character_data.GetExperienceInLevel(), character_data.nextLevelExperience);
 
 		SetLife(character_data.GetLife(), character_data.GetItemChance());
 

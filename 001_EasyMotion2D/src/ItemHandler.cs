@@ -129,7 +129,7 @@ public class ItemHandler : MonoBehaviour
 					}
 				}
 			} else if (DraggingItem.item != null && !DraggingItem.item.HasNoId()) {
-				World.GetCharacter().GetItemBag().azk(DraggingItem.item);
+				World.GetCharacter().GetItemBag().PutItemBack(DraggingItem.item);
 			}
 			UnityEngine.Object.Destroy(DraggingItem.gameObject);
 			DraggingItem = null;
@@ -411,8 +411,9 @@ public class ItemHandler : MonoBehaviour
 		componentInChildren.m_EventTextureLoad += new EventHandler(OnTextureLoaded);
 		componentInChildren.TextureName = item.displayName;
 		if (item.unblockTime > 0 || item.blockEndTime > 0) {
-			if (TimerLabel == null) CreateTimerLabel();
+			CreateTimerLabel();
 		} else {
+			ResetTimerLabel();
 			if (TimerBackground != null) TransformTools.SetActiveRecursively(TimerBackground.gameObject, false);
 		}
 		SlotHandler slotHandler = GetParentSlot();

@@ -579,8 +579,8 @@ public class LoginHandler : MonoBehaviour
 			string p2 = World.GetGoogleAccountName();
 			if (p1 != p2)
 			{
-				World.SetDebugOverlay(true);
-				World.SetBackgroundMode(true);
+				World.SetSkipPassChanged(true);
+				World.SetPassChanged(true);
 
 				PlayerPrefs.SetInt("SkipPassChanged", 1);
 				PlayerPrefs.SetInt("PassChanged", 1);
@@ -589,8 +589,8 @@ public class LoginHandler : MonoBehaviour
 
 			if (authData.CurrentType() == AuthProvider.fb)
 			{
-				World.SetDebugOverlay(true);
-				World.SetBackgroundMode(true);
+				World.SetSkipPassChanged(true);
+				World.SetPassChanged(true);
 
 				PlayerPrefs.SetInt("SkipPassChanged", 1);
 				PlayerPrefs.SetInt("PassChanged", 1);
@@ -636,10 +636,10 @@ public class LoginHandler : MonoBehaviour
 					GoogleAnalytics.instance.TrackEvent("User", "Game", "FirstRun", 0);
 				}
 
-				// True unless the screen type is 400x240 and the display is not exactly 960 by
-				// 640; when true, the intro is skipped.
-				bool showPortalScreen = (EScreenTypes.screen400x240 != (ScreenScaler.GetScreenType())?(Screen.width == 960?(Screen.height == 640):(false)):(true));
-				if (showPortalScreen)
+				// True on the 400x240 screen type, or on a display of exactly 960 by 640; when
+				// true, the intro is skipped.
+				bool skipIntro = (EScreenTypes.screen400x240 != (ScreenScaler.GetScreenType())?(Screen.width == 960?(Screen.height == 640):(false)):(true));
+				if (skipIntro)
 				{
 					World.ShowScreen(EScreenID.craft_hero);
 				}

@@ -182,8 +182,8 @@ public class MailAccountHandler : BaseAccountHandler
 
 		PlayerPrefs.SetInt("PassChanged", 1);
 		PlayerPrefs.SetInt("SkipPassChanged", 1);
-		World.SetDebugOverlay(true);
-		World.SetBackgroundMode(true);
+		World.SetSkipPassChanged(true);
+		World.SetPassChanged(true);
 		PlayerPrefs.Save();
 	}
 
@@ -343,6 +343,10 @@ public class MailAccountHandler : BaseAccountHandler
 						LoginHandler.Login();
 					}
 				}
+			}
+			else
+			{
+				NewState();
 			}
 		}
 		else 

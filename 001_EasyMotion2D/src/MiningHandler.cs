@@ -32,14 +32,14 @@ public class MiningHandler : BaseScreenHandler
             m_ShroomAnimation.Delete();
         }
         // Runs after both animations are deleted so nothing still refers to the loaded clips.
-        SpriteAnimationUtility.gli();
+        SpriteAnimationUtility.ResetSpriteState();
         // Destroy with a null dialog is allowed, so this holds even if cancel was never pressed.
         Destroy(m_Dialog);
     }
     protected override void Start()
     {
         base.Start();
-        float maxTime = World.Instance.TimerService.icb(ETimer.shrooms_cave_timer);
+        float maxTime = World.Instance.TimerService.GetDuration(ETimer.shrooms_cave_timer);
         // The bar holds whole seconds; the fractional part of the timer is dropped.
         m_Progress.SetMaxValue((int)maxTime);
         CreateMinerAnimation();

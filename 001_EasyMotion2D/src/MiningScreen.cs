@@ -33,9 +33,9 @@ internal partial class MiningScreen : ScreenBase
 	{
 		if (World.GetCharacter() != null)
 		{
-			World.GetCharacter().esg(ViewVisibilityMode.back);
+			World.GetCharacter().SetHudState(ViewVisibilityMode.back);
 		}
-		aji();
+		LoadMiningView();
 		World.Instance.m_SpinnerHandler.SetLock(ScreenID.ToString(), false);
 	}
 
@@ -51,14 +51,14 @@ internal partial class MiningScreen : ScreenBase
 	protected override void OnDestroy()
 	{
 		// Sprite animation cleanup runs before the screen object is destroyed.
-		SpriteAnimationUtility.gli();
+		SpriteAnimationUtility.ResetSpriteState();
 		UnityEngine.Object.Destroy(m_ScreenGameObject);
 	}
 
 	/// <summary>
 	/// Loads the view of the running shroom mine with its miner and shroom animations.
 	/// </summary>
-	private void aji()
+	private void LoadMiningView()
 	{
 		m_ScreenGameObject = World.LoadGuiObject("GUIInterface/GUIShroomsMine", ScreenIDStr, false);
 		miningHandler = m_ScreenGameObject.GetComponent<MiningHandler>();

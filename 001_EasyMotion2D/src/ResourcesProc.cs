@@ -19,19 +19,12 @@ internal class ResourcesProc
 
 	/// <summary>
 	/// The file in the cache folder that holds the update_time of the last complete download.
+	/// A bundle that can't be read from the cache deletes this file, so the next start downloads
+	/// the resources again.
 	/// </summary>
 	internal static string GetTimeFileName()
 	{
 		return "update_time.txt";
-	}
-
-	/// <summary>
-	/// A bundle that can't be read from the cache deletes this file, so the next start downloads
-	/// the resources again.
-	/// </summary>
-	internal static string ftl()
-	{
-		return GetTimeFileName();
 	}
 
 	/// <summary>
@@ -45,7 +38,7 @@ internal class ResourcesProc
 	/// <summary>
 	/// Types that ResourceHandler serves from its specific resources and so must be loaded ahead.
 	/// </summary>
-	internal static bool ftj(string type)
+	internal static bool IsPreloadedType(string type)
 	{
 		return type == "TextAsset" || type == "Shader" || type == "Font";
 	}

@@ -149,7 +149,7 @@ public class TournamentArcheryHandler : BaseScreenHandler
 
 		// A level change alters the experience share checked before joining, so the labels are
 		// refreshed.
-		World.GetCharacter().AddLevelUpListener(new ProgressHandler(OnLevelUp));
+		World.GetCharacter().AddExperienceChanged(new ProgressHandler(OnLevelUp));
 	}
 
 	void OnLevelUp(int _old, int _new)
@@ -782,7 +782,7 @@ public class TournamentArcheryHandler : BaseScreenHandler
 	void OnDestroy()
 	{
 		// The level-up listener added in Awake is passed here by a fresh delegate on teardown.
-		World.GetCharacter().SetMoneyOneFromServer(new ProgressHandler(OnLevelUp));
+		World.GetCharacter().RemoveExperienceChanged(new ProgressHandler(OnLevelUp));
 
 		// A clip whose atlas never loaded is not deleted here.
 		if (clip != null && clip.atlas != null)

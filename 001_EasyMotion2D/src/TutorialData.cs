@@ -291,12 +291,12 @@ internal class EntryCollection
     }
 
     // Subscriptions to the rebuilt list.
-    internal static void bbh(EventHandler value) { m_EntriesUpdated += value; }
-    internal static void bbi(EventHandler value) { m_EntriesUpdated -= value; }
+    internal static void AddEntriesUpdated(EventHandler value) { m_EntriesUpdated += value; }
+    internal static void RemoveEntriesUpdated(EventHandler value) { m_EntriesUpdated -= value; }
 
     // Subscriptions to the player's own entry turning up.
-    internal static void bbj(EventHandler value) { m_OwnEntryAdded += value; }
-    internal static void bbk(EventHandler value) { m_OwnEntryAdded -= value; }
+    internal static void AddOwnEntryAdded(EventHandler value) { m_OwnEntryAdded += value; }
+    internal static void RemoveOwnEntryAdded(EventHandler value) { m_OwnEntryAdded -= value; }
 
     public bool IsEmpty() {
         return this.EntriesById.Count == 0;
@@ -402,14 +402,6 @@ internal class PriceRegistry
     internal static void ClearFirstPayBonus()
     {
         m_Prices.Remove(GameConfigKey.money2_bonus_packs_first_pay);
-    }
-
-    /// <summary>
-    /// Called by the shroom dealer when the purchase progress changes: the first-pay bonus is gone.
-    /// </summary>
-    internal static void bbn()
-    {
-        ClearFirstPayBonus();
     }
 }
 

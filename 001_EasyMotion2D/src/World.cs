@@ -33,8 +33,8 @@ public partial class World : MonoBehaviour
     static Dictionary<string, int> ActiveLocks = new Dictionary<string, int>();
     internal static bool ColliderActive = true;
     internal static bool CheckOn = false;
-    internal static bool BackgroundMode = false;
-    internal static bool DebugOverlay = false;
+    internal static bool PassChanged = false;
+    internal static bool SkipPassChanged = false;
     internal static bool IsLoggedOut = false;
     internal static WheelOfFortuneData WheelData = null;
     internal static Texture2D PlaceholderTexture = null;
@@ -391,24 +391,24 @@ public partial class World : MonoBehaviour
     #endregion
     #endregion
 
-    internal static bool GetBackgroundMode()
+    internal static bool GetPassChanged()
     {
-        return BackgroundMode;
+        return PassChanged;
     }
 
-    internal static void SetBackgroundMode(bool value)
+    internal static void SetPassChanged(bool value)
     {
-        BackgroundMode = value;
+        PassChanged = value;
     }
 
-    internal static bool GetDebugOverlay()
+    internal static bool GetSkipPassChanged()
     {
-        return DebugOverlay;
+        return SkipPassChanged;
     }
 
-    internal static void SetDebugOverlay(bool value)
+    internal static void SetSkipPassChanged(bool value)
     {
-        DebugOverlay = value;
+        SkipPassChanged = value;
     }
 
     internal static void LoadShortKeyPanel()
@@ -416,9 +416,9 @@ public partial class World : MonoBehaviour
         string panelName = string.Empty;
         // If both checks pass, the iPhone 5 panel wins because it is assigned last. On other
         // devices no panel is loaded.
-        if (ScreenScaler.avx())
+        if (ScreenScaler.IsNarrowScreen())
             panelName = "iPadShortKeys";
-        if (ScreenScaler.avy())
+        if (ScreenScaler.IsWideScreen())
             panelName = "iPhone5ShortKeys";
         if (panelName != string.Empty)
         {
@@ -751,15 +751,15 @@ public partial class World : MonoBehaviour
         if (World.Instance.Character.GetMoneyOne () - it.prices [0] < 0) {
             World.ShowItemNeededDialog (it.BuildTitle (), ico_);
             return false;
-        } else if (World.Instance.Character.clh () - it.prices [1] < 0) {
+        } else if (World.Instance.Character.GetMoneyTwo () - it.prices [1] < 0) {
             World.ShowItemMissingDialog (it.BuildTitle (), ico_);
             return false;
-        } else if (World.Instance.Character.clj () - it.prices [2] < 0) {
+        } else if (World.Instance.Character.GetMoneyTwoOnly () - it.prices [2] < 0) {
             Dictionary<string, string> h = new Dictionary<string, string> ();
             h.Add ("value_1", "[dc66c2]" + it.prices [2].ToString () + "[-]");
             // The second value shown is the slot-2 price plus the current slot-2 balance; with a
             // price of 50 and a balance of 20 it shows 70.
-            h.Add ("value_2", "[dc66c2]" + (it.prices [2] + World.Instance.Character.clj ()).ToString () + "[-]");
+            h.Add ("value_2", "[dc66c2]" + (it.prices [2] + World.Instance.Character.GetMoneyTwoOnly ()).ToString () + "[-]");
             
             DialogManager.ShowDialogWindowNGUI (270, h, null);
             return false;
@@ -878,7 +878,7 @@ public partial class World : MonoBehaviour
         return GetServerTime();
     }
 
-    internal static int utm()
+    internal static int GetServerTimeInt()
     {
         return (int)GetServerTime();
     }
@@ -1003,7 +1003,7 @@ public partial class World : MonoBehaviour
     internal static void UpdateWindowState(ViewVisibilityMode state)
     {
         if (GetCharacter() != null)
-            GetCharacter().esg(state);
+            GetCharacter().SetHudState(state);
     }
 
     internal static void ClearHud()

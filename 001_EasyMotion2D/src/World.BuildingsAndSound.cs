@@ -875,12 +875,12 @@ public partial class World : MonoBehaviour
         go.tag = "fx";
 
         AudioSource auds = go.AddComponent<AudioSource>();
-        auds.loop = adw.IsPlaying;
+        auds.loop = adw.Loop;
         auds.clip = clip;
 
         // MaxVolume carries the pitch here, as set by PlayFx(clip, volume, pitch).
         auds.pitch = adw.MaxVolume;
-        if (adw.IsLooped)
+        if (adw.PlayFromPosition)
             auds.time = adw.time;
 
 
@@ -1011,8 +1011,8 @@ public partial class World : MonoBehaviour
 
             AudioDataWrap param = new AudioDataWrap()
             {
-                IsLooped = true,
-                IsPlaying = loop,
+                PlayFromPosition = true,
+                Loop = loop,
                 MinVolume = volumepercent,
                 AssignCallback = dlg
             };
@@ -1056,8 +1056,8 @@ public partial class World : MonoBehaviour
             StatusMessage = clip_name;
 
             AudioDataWrap param = new AudioDataWrap() {
-                IsLooped = fromPosition,
-                IsPlaying = loop,
+                PlayFromPosition = fromPosition,
+                Loop = loop,
                 MinVolume = volumepercent
             };
 
@@ -1120,7 +1120,7 @@ public partial class World : MonoBehaviour
 
         // When resuming, playback continues from the position stored in TimerValues; otherwise it
         // restarts from zero.
-        if (pt.IsLooped && gko.clip != null && TimerValues.ContainsKey(gko.clip.name))
+        if (pt.PlayFromPosition && gko.clip != null && TimerValues.ContainsKey(gko.clip.name))
         {
             gko.time = TimerValues[clip.name];
         }
@@ -1129,7 +1129,7 @@ public partial class World : MonoBehaviour
             gko.time = 0f;
         }
 
-        gko.loop = pt.IsPlaying;
+        gko.loop = pt.Loop;
 
         musicFadeVolume = SfxVolume / 100f;
         // The source restarts silent, and FadeInMusic raises it to musicFadeVolume.

@@ -707,6 +707,7 @@ public partial class World : MonoBehaviour
 			CurrentScreen2 = data.ScreenID;
 			if (CurrentScreen2 == EScreenID.craft_hero)
 			{
+				RemoveLock("AssignScreen");
 				return;
 			}
 			if (ScreenHandler.currentScreen != null)
@@ -762,7 +763,7 @@ public partial class World : MonoBehaviour
 		}
 		else if (ScreenHandler.currentScreen != null)
 		{
-			ShowScreen(Instance.ScreenReturnMap[ScreenHandler.currentScreen.ScreenID]);
+			ShowScreen(GetScreenReturn(ScreenHandler.currentScreen.ScreenID));
 		}
 		RemoveLock("AssignScreen");
 	}
@@ -888,11 +889,11 @@ public partial class World : MonoBehaviour
 		{
 			UseDebugLog = PlayerPrefs.GetInt("dbgmode", 0) == 1;
 		}
-		SetBackgroundMode(PlayerPrefs.GetInt("PassChanged", 0) != 0);
-		SetDebugOverlay(PlayerPrefs.GetInt("SkipPassChanged", 0) != 0);
+		SetPassChanged(PlayerPrefs.GetInt("PassChanged", 0) != 0);
+		SetSkipPassChanged(PlayerPrefs.GetInt("SkipPassChanged", 0) != 0);
 		if (UseDebugLog)
 		{
-			Debug.LogError(string.Concat(new object[] {"PASS CHANGED ---------------------  ", GetBackgroundMode(), " SKIP CHANGE PASS -------------------", GetDebugOverlay()}));
+			Debug.LogError(string.Concat(new object[] {"PASS CHANGED ---------------------  ", GetPassChanged(), " SKIP CHANGE PASS -------------------", GetSkipPassChanged()}));
 		}
 		CheckOn = PlayerPrefs.GetInt("checkon", 0) == 1;
 		ActivateCurrentHoliday();

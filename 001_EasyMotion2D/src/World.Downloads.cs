@@ -329,14 +329,14 @@ public partial class World : MonoBehaviour
 
 	private IEnumerator NewsEx(MessageDialog window)
 	{
-		// Waits until the HUD is visible or awi() returns true, checking once a second.
-		while(IsHudVisible == false && window.awi() == false)
+		// Waits until the HUD is visible or IsFromInfoBoard() returns true, checking once a second.
+		while(IsHudVisible == false && window.IsFromInfoBoard() == false)
 		{
 			yield return new WaitForSeconds(1.0f);
 		}
 
 		if(window != null)
-			window.awh();
+			window.Show();
 
 		yield return 0;
 	}
@@ -387,8 +387,9 @@ public partial class World : MonoBehaviour
 						if(entry.IsVisible)
 						{
 							// Visible entries load the download as an image into their existing
-							// Texture2D and do not take part in the waiting list.
+							// Texture2D and release their waiting-list key.
 							request.LoadImageIntoTexture((Texture2D)entry.TargetObject);
+							World.ResourceLists.Remove(entry.name);
 						}
 						else if(request.assetBundle != null && request.assetBundle.mainAsset != null)
 						{
@@ -445,9 +446,11 @@ public partial class World : MonoBehaviour
 								if(entry.Assigner != null && entry.Assigner.Callback != null)
 									entry.Assigner.Callback(asset, entry.Assigner);
 
-								if(World.ResourceLists.ContainsKey(asset.name.ToLower()))
+								string assetKey = (asset != null) ? asset.name.ToLower() : entry.name;
+
+								if(World.ResourceLists.ContainsKey(assetKey))
 								{
-									List<FieldWrapInfo> waitingList = World.ResourceLists[asset.name.ToLower()];
+									List<FieldWrapInfo> waitingList = World.ResourceLists[assetKey];
 
 									for(int waitIndex = 0; waitIndex < waitingList.Count; waitIndex++)
 									{
@@ -457,13 +460,25 @@ public partial class World : MonoBehaviour
 											waitingList[waitIndex].Assigner.Callback(asset, waitingList[waitIndex].Assigner);
 									}
 
-									World.ResourceLists.Remove(asset.name.ToLower());
+									World.ResourceLists.Remove(assetKey);
 								}
 							}
 						}
 					}
 					else
 					{
+						if(World.ResourceLists.ContainsKey(entry.name))
+						{
+							List<FieldWrapInfo> failedList = World.ResourceLists[entry.name];
+							World.ResourceLists.Remove(entry.name);
+
+							for(int failIndex = 0; failIndex < failedList.Count; failIndex++)
+							{
+								if(failedList[failIndex].Assigner != null && failedList[failIndex].Assigner.Callback != null)
+									failedList[failIndex].Assigner.Callback(null, failedList[failIndex].Assigner);
+							}
+						}
+
 						// isBlocked takes the value of IsExternalStorageMounted, so the notice is
 						// shown only when storage is available but not mounted.
 						bool isBlocked = true;
@@ -487,9 +502,9 @@ public partial class World : MonoBehaviour
 							yield break;
 						}
 
-						// When no notice is shown, the file named by ftl() is deleted from the
+						// When no notice is shown, the file named by GetTimeFileName() is deleted from the
 						// cache directory.
-						string cachePath = ResourcesProc.GetCachedDirectory() + "/" + ResourcesProc.ftl();
+						string cachePath = ResourcesProc.GetCachedDirectory() + "/" + ResourcesProc.GetTimeFileName();
 						if(File.Exists(cachePath))
 							File.Delete(cachePath);
 					}
@@ -545,9 +560,9 @@ public partial class World : MonoBehaviour
 
 		int lastVersion = PlayerPrefs.GetInt("LastVersion", -1);
 		
-		// maxVersion starts at UInt32.MaxValue, so the comparison never raises it. lastVersion is
-		// then always below it, and the stored value is that maximum cast to int.
-		uint maxVersion = UInt32.MaxValue;
+		// maxVersion starts at 0 and is raised to the newest version found; the stored value is
+		// that maximum cast to int.
+		uint maxVersion = 0;
 		
 		bool anyLoaded = false;
 		
