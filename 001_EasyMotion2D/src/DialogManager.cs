@@ -279,7 +279,7 @@ internal static class DialogManager
 			// other windows: -30 - 5 = -35. With a window at -45: -50.
 			float num = GetZorder(gameObject) - 5f;
 			bool flag = false;
-			// The character flag is read only when a character exists and ckr() returns a
+			// The character flag is read only when a character exists and GetLocale() returns a
 			// non-empty string. Otherwise it stays false.
 			if (World.GetCharacter() != null && World.GetCharacter().GetLocale() != string.Empty)
 			{

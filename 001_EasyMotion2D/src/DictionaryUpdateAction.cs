@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 internal class DictionaryUpdateAction : Action {
 	/// <summary>
-	/// The update is skipped when the character has no cgg, but the callback still runs.
+	/// The update is skipped when the character has no guildData, but the callback still runs.
 	/// </summary>
 	internal DictionaryUpdateAction(Dictionary<string, object> tbl, EventHandler ev) {
 		if(World.GetCharacter().guildData != null) {

@@ -11,7 +11,7 @@ internal class GuildUpdateAction : Action
 		Guild guild = null;
 		if (tbl.ContainsKey("id") && tbl.ContainsKey("creator_id"))
 		{
-			// The guild is ours if its id matches cki(), or if cki() is 0 and we created it.
+			// The guild is ours if its id matches GetGuildId(), or if GetGuildId() is 0 and we created it.
 			if ((int)tbl["id"] == World.GetCharacter().GetGuildId() || World.GetCharacter().GetGuildId() == 0 && (int)tbl["creator_id"] == World.GetCharacter().m_UserID_int)
 			{
 				if (World.CurrentGuild == null)

@@ -1093,7 +1093,7 @@ public class ShroomDealerHandlerNew : BaseScreenHandler
 
 	private void OnGoogleClick()
 	{
-		// ckm() of 3 or more offers a market choice; otherwise the in-app purchase starts
+		// A level of 3 or more offers a market choice; otherwise the in-app purchase starts
 		// directly.
 		if (World.GetCharacter().GetLevel() >= 3)
 		{

@@ -103,7 +103,7 @@ public class SkillsUpdateHandler : MonoBehaviour
 
 	private void OnShowExpTooltip(int idx)
 	{
-		// Shows (eqw - spent)/(max - spent). With eqw 30, max 50 and spent 10 it shows "20/40".
+		// Shows (experience - spent)/(max - spent). With experience 30, max 50 and spent 10 it shows "20/40".
 		m_TooltipLabelExp.text = (World.GetCharacter().m_Skils.GetExperience() - World.GetCharacter().prevLevelExperience).ToString() + "/" + (World.GetCharacter().nextLevelExperience - World.GetCharacter().prevLevelExperience);
 	}
 
@@ -480,7 +480,7 @@ public class SkillsUpdateHandler : MonoBehaviour
 
 	private bool CanAffordSkill(SkillID id)
 	{
-		// Affordable when the next level's cost is at most ckt(). A cost of 100 with 100 passes.
+		// Affordable when the next level's cost is at most GetMoneyOne(). A cost of 100 with 100 passes.
 		int num = World.GetCharacter().GetSkillLevel(id, World.GetCharacter().GetSkill(id) + 1);
 		return num <= World.GetCharacter().GetMoneyOne();
 	}
