@@ -777,7 +777,7 @@ public class DragonMapHandler : BaseScreenHandler
 		OnShellCountChanged(0, World.GetCharacter().guildData.CountShell);
 		OnTrajectoryCountChanged(0, World.GetCharacter().guildData.CountTrajectory);
 		OnHealthCountChanged(0, World.GetCharacter().guildData.CountHealth);
-		OnUserLifeChanged(0, World.GetCharacter().GetLife());
+		OnUserLifeChanged(World.GetCharacter().GetLife(), World.GetCharacter().GetItemChance());
 		OnUserMaxLifeChanged(0, World.GetCharacter().GetItemChance());
 	}
 

@@ -56,6 +56,8 @@ namespace Game.Tests
 				game.Run("click " + Village + "Dragon");
 				game.WaitFor("the raid with the dragon", () => Text(Raid + "DragonBar/Name") == "Ignarok");
 				Assert.Equal("0", Text(Raid + "LeftGroup/Fire/Count"));
+				// The hero comes in with full life: the life bar shows it, not an empty bar.
+				Assert.Equal(1f, PlayerScene.Find(Raid + "UserLife").GetComponent<UIProgressBarColored>().sliderValue);
 
 				game.Run("click " + Raid + "RightGroup/Shop");
 				game.Run("click " + Raid + "Shop/Buttons/Buy1");
