@@ -219,12 +219,10 @@ public class TowerDefHandler : BaseScreenHandler
 	/// </summary>
 	private void OnDestroy()
 	{
-		// The hit handler is removed before the null check on the character, so this line throws
-		// if the character is already gone.
-		World.GetCharacter().RemoveHitHandler(new IntRefPredicate(this.HitDragon));
 		EntryCollection.RemoveOwnEntryAdded(new EventHandler(this.OnBattleTimeout));
 		if (World.GetCharacter() != null)
 		{
+			World.GetCharacter().RemoveHitHandler(new IntRefPredicate(this.HitDragon));
 			World.GetCharacter().guildData.m_UserBomb1Changed -= this.OnUserBombChanged1;
 			World.GetCharacter().guildData.m_UserBomb2Changed -= this.OnUserBombChanged2;
 			World.GetCharacter().guildData.m_UserCountShellChanged -= this.OnUserShellChange;
@@ -242,9 +240,9 @@ public class TowerDefHandler : BaseScreenHandler
 	}
 
 	/// <summary>
-	/// Pushes the current values through the change handlers with a previous value of 0, so the
-	/// labels and shield start in the right state. A shell count above 0 therefore switches the
-	/// shield on if UseShield is set.
+	/// Pushes the current values through the change handlers, the counters with a previous value of
+	/// 0 and the life with its maximum, so the labels, life bar and shield start in the right state.
+	/// A shell count above 0 therefore switches the shield on if UseShield is set.
 	/// </summary>
 	private void DontSayAnything()
 	{
@@ -253,7 +251,7 @@ public class TowerDefHandler : BaseScreenHandler
 		this.OnUserShellChange(0, World.GetCharacter().guildData.CountShell);
 		this.OnUserTrajectoryChanged(0, World.GetCharacter().guildData.CountTrajectory);
 		this.OnUserHealthChanged(0, World.GetCharacter().guildData.CountHealth);
-		this.OnUserMaxHealthChanged(0, World.GetCharacter().GetLife());
+		this.OnUserMaxHealthChanged(World.GetCharacter().GetLife(), World.GetCharacter().GetItemChance());
 		this.OnUserReady(0, World.GetCharacter().GetItemChance());
 	}
 
