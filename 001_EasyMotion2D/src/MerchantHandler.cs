@@ -2162,7 +2162,7 @@ public partial class MerchantHandler : BaseScreenInventoryHandler
 
     void OnChecuksetus(object sender, EventArgs e)
     {
-        World.GetCharacter().RemoveUserItemsSet(new EventHandler(OnSetUserItems));
+        World.GetCharacter().RemoveUserItemsSet(new EventHandler(OnChecuksetus));
         if (this == null)
             return;
 
