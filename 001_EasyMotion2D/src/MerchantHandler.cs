@@ -623,11 +623,13 @@ public partial class MerchantHandler : BaseScreenInventoryHandler
                             {
                                 if (World.GetCharacter().HasActiveTimer())
                                 {
+                                    Destroy(ss);
                                     return;
                                 }
 
                                 if (World.GetCharacter() != null && World.GetCharacter().GetPotionsCount() == World.GetCharacter().GetPotionsLimit())
                                 {
+                                    Destroy(ss);
                                     Inventory.ShowPotionsLimitDialog();
                                     return;
                                 }

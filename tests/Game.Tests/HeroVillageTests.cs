@@ -187,6 +187,14 @@ namespace Game.Tests
 				game.DoubleClick("GetShopScreenName/Shop/Potions/Slot03");
 				game.WaitFor("the merchant's refusal", () => PlayerScene.Find("dlg_243/Buttons/Button0") != null);
 				Assert.Equal("70", Text("HudObjectName/Hud/Gold/Label"));
+				// The refused potion leaves no second copy on the merchant's shelf.
+				game.Run("wait 0.1");
+				int copies = 0;
+				foreach (Transform child in PlayerScene.Find("GetShopScreenName/Shop/Potions/Slot03").transform)
+				{
+					copies += child.name == "item" ? 1 : 0;
+				}
+				Assert.Equal(1, copies);
 				game.Run("click dlg_243/Buttons/Button0");
 				game.Run("click HudObjectName/Back/BtnBack");
 				game.WaitFor("the village", () => PlayerScene.Find("HudObjectName/Avatar") != null);
