@@ -21,9 +21,25 @@ class HeroHeadBuilder
         this.m_Character = character; 
     }
 
+    /// <summary>
+    /// Sorts the parts by type, gender and race, in the order given, for the texture lookups.
+    /// </summary>
     internal void Init(HeroPartInfo[] _parts)
     {
         this.m_CurrentParts = _parts;      
+        foreach (HeroPartInfo part in _parts)
+        {
+            Dictionary<EGender, Dictionary<ERace, List<HeroPartInfo>>> byGender = (part.m_TypePart == ETypePart.Head) ? this.m_Head : this.m_Body;
+            if (!byGender.ContainsKey(part.m_Gender))
+            {
+                byGender[part.m_Gender] = new Dictionary<ERace, List<HeroPartInfo>>();
+            }
+            if (!byGender[part.m_Gender].ContainsKey(part.m_Race))
+            {
+                byGender[part.m_Gender][part.m_Race] = new List<HeroPartInfo>();
+            }
+            byGender[part.m_Gender][part.m_Race].Add(part);
+        }
     }
 
     internal Texture2D GetHeadTexture(EGender gender, ERace race)
