@@ -307,6 +307,8 @@ public class ShortItem : MonoBehaviour
 	void OnDestroy()
 	{
 		SubscribeSkillPointChanging(false);
+		if(World.GetCharacter() != null)
+			World.GetCharacter().RemoveActiveChanged(new BoolHandler(PotionApplied));
 	}
 
 	/// <summary>
