@@ -24,9 +24,9 @@ public class UIDigitLabel : MonoBehaviour {
 			return currentDigit;
 		}
 		set	{
+			targetDigit = value;
 			if( currentDigit != value )
 			{
-				targetDigit = value;
 				SetNextDigit();
 				DigitProcess();
 			}
