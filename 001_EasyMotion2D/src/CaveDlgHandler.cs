@@ -109,8 +109,8 @@ public class CaveDlgHandler : MonoBehaviour
             }
             else
             {
-                // A blank packet goes out first. Its reply checks the cave count again before the
-                // start packet is sent.
+                // A blank packet goes out first. Its reply checks the life again before the start
+                // packet is sent.
                 Packet packet = new BlankPacket();
                 ServerHandler.QueuePacket(packet, new EventHandler(OnMiningStart));
             }
@@ -124,6 +124,7 @@ public class CaveDlgHandler : MonoBehaviour
         if (this == null) return;
         if (World.Instance.Character.GetLife() == 0)
         {
+            EnableBtns();
             DialogManager.ShowDialogWindowNGUI(96);
         }
         else
