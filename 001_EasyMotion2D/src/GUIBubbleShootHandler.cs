@@ -103,6 +103,9 @@ public class GUIBubbleShootHandler : MonoBehaviour
 
   private void OnClick()
   {
+    // A shot already on its way or snapping into the grid is not launched again.
+    if (this.shootBall.transform.parent == this.bubblePlace)
+      return;
     // The mouse point is divided by the UI root scale to turn it into local units before the
     // direction is taken.
     Vector3 vector3 = Camera.mainCamera.ScreenToWorldPoint(Input.mousePosition) / World.Instance.m_UIRoot.transform.localScale.x;
