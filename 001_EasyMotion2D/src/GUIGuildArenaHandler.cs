@@ -22,6 +22,8 @@ public class GUIGuildArenaHandler : BaseScreenHandler
     protected override void Start()
     {
         base.Start();
+        opponent = new GUIJalrizo.AnimationsGUI(transform);
+        clip = SpriteAnimationUtility.LoadClipFromFile("hero_blank", false);
     }
 
     private void OnSelectOpponent(CharacterInfo opponent)
@@ -44,8 +46,7 @@ public class GUIGuildArenaHandler : BaseScreenHandler
         if (currOpponent == null)
             return;
 
-        // No clip is assigned in this class, so the preview animation is shown only if something
-        // else supplies one.
+        // Start loads the hero clip that every opponent's atlas and bone textures dress.
         if (clip == null)
             return;
 
