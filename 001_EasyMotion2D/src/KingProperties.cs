@@ -512,8 +512,8 @@ partial class MansionScreen : ScreenBase
         ResourceHandler.SetScreenId(EScreenID.mansion);
         if (World.ActiveAction.IsPartPending("MANSION"))
         {
-               // The flag is inverted twice, so the tutorial step starts only when TUTOR_CANCEL is
-               // set.
+               // The flag is inverted twice, so the tutorial step starts only while TUTOR_CANCEL is
+               // clear, the tutorial not cancelled.
                bool tutor_cancel = !World.ActiveAction.IsPartPending(TutorialFlags.TUTOR_CANCEL.ToString());
             if (!tutor_cancel)
             {
@@ -842,7 +842,7 @@ class AuthManager
         {
             providers.Remove(tp);
         }
-        if (tp == m_AuthType)
+        if (tp == m_AuthType && !providers.ContainsKey(tp))
         {
             System.Collections.IEnumerator rator = (System.Collections.IEnumerator)providers.GetEnumerator();
             if (rator != null && rator.MoveNext())
