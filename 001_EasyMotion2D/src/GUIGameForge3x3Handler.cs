@@ -17,8 +17,8 @@ public class GUIGameForge3x3Handler : GUIGameForgeHandler
 	#endregion
 	
 	/// <summary>
-	/// The tutorial panels are hidden for VIP accounts and whenever CheckStepDone returns false for
-	/// the first-3x3 flag. Otherwise only the small hint 2273 is shown.
+	/// The tutorial panels are hidden for VIP accounts and once the first-3x3 flag is set, its step
+	/// done. Otherwise only the small hint 2273 is shown.
 	/// </summary>
 	protected override void Start() 
 	{

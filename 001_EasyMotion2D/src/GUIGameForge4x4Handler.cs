@@ -29,8 +29,8 @@ public class GUIGameForge4x4Handler : GUIGameForgeHandler
 
         if(m_TutorPanelHandler != null)
         {
-			// The intro chain 2288 → 2289 → 2290 is skipped for VIP accounts and whenever
-			// CheckStepDone is false for the first-4x4 flag.
+			// The intro chain 2288 → 2289 → 2290 is skipped for VIP accounts and once the first-4x4
+			// flag is set, its step done.
 			if (World.ActiveAction.IsVipAccount() || !World.ActiveAction.IsFlagClear(TutorialFlags.VILLAGE_FORGE_FIRST_4X4))
 			{
                 TransformTools.SetActiveRecursively(m_TutorPanelHandler.gameObject, false);
